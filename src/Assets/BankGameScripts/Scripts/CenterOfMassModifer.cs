@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class CenterOfMassModifer : MonoBehaviour
+{
+	void Start()
+	{
+		transform.parent.rigidbody.centerOfMass = transform.localPosition;
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class DisableMeshCollider : MonoBehaviour
+{
+    private void Start()
+    {
+        this.GetComponent<Collider>().enabled = false;
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class DialogState : TriggeredState
+{
+    public DialogState() : base("NewDialogState")
+    {
+        typeName = "DialogState";
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class MGTriggerHandler : MonoBehaviour
+{
+		// Use this for initialization
+		void Start()
+		{
+		}
+	
+}

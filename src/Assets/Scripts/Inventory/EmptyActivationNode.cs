@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class EmptyActivationNodeState : HiddenObjectState
+{
+	public EmptyActivationNodeState():base("NewEmptyNode")
+	{
+		typeName = "EmptyActivationNodeState";
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class LaboratoryGenerator : MonoBehaviour
+{
+    public iTweenEvent tween;
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+
+public class ParticlesController 
+{
+	public ParticlesController ()
+	{
+	}
+	
+	void Start () {
+		
+	}
+	
+	void Update () {
+		
+	}
+}

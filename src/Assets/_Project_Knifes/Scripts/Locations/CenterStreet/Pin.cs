@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class Pin : MonoBehaviour {
+	public GameObject realPin;
+	
+	private void SwapPins()
+	{
+		gameObject.SetActive(false);
+		realPin.SetActive(true);
+	}
+}

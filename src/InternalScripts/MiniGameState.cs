@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class MiniGameState : TriggeredState
+{
+	public MiniGameState() : base("NewMiniGameState")
+	{
+		typeName = "MiniGameState";
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class WindowClosingSignaller : MonoBehaviour
+{
+    void OnHideWindow()
+    {
+        InventoryPanel.Instance.ProcessHideDeskWithAnySecondsDelay();
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class QuestGame : MonoBehaviour
+{
+	void Awake ()
+	{
+		GlobalsBridge.Instance.LevelsManager.GoByWay("QuestBasis");
+	}
+}
