@@ -83,7 +83,7 @@ public class WindowsManager : GlobalManager
 		return null;
 	}
 	
-	public void ShowWindow(Window window, GameObject src)
+	public void ShowWindow(Window window, GameObject src = null)
 	{
 		if(!Windows.Contains(window))
 			AddWindow(window, src);
@@ -110,7 +110,7 @@ public class WindowsManager : GlobalManager
 	}
 	
 	// Public Method for Delayed Opening of Windows
-	public void ShowWindowDelayed(Window window, GameObject src)
+	public void ShowWindowDelayed(Window window, GameObject src = null)
 	{
 		StartCoroutine(ShowWindowCoroutine(window, src));
 	}
@@ -152,7 +152,7 @@ public class WindowsManager : GlobalManager
 		}
 	}
 	
-	public void RemoveWindow(Window wnd, bool destroy)
+	public void RemoveWindow(Window wnd, bool destroy = true)
 	{
 		if(windows.Contains(wnd))
 		{
@@ -176,13 +176,13 @@ public class WindowsManager : GlobalManager
 		}
 	}
 	
-	public void RemoveWindow(Window wnd, float delay, bool destroy)
+	public void RemoveWindow(Window wnd, float delay, bool destroy = false)
 	{
 		if(!wnd.DelayedRemoveCallback(new Window.DRCData(delay, destroy)))
 			StartCoroutine(WaitRemove(wnd, delay, destroy));
 	}
 	
-	public void RemovePopUpWindow(string name, float time, bool destroy)
+	public void RemovePopUpWindow(string name, float time, bool destroy = false)
 	{
 		foreach(Window wnd in Windows)
 		{

@@ -1,5 +1,4 @@
 using System;
-using thelab.core;
 using UnityEngine;
 
 [Serializable]

@@ -15,6 +15,7 @@ public class DataPathProvider
 		Zallelio,
 		Elmelia,
 		ValdeFen,
+		BigFishGames,
 	}
 	
 	public static string CreateDataPath(PublisherType publisher)

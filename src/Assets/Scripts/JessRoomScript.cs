@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using DialogsManager;
+using static DialogsManager;
 
 public class JessRoomScript : MonoBehaviour, TriggerManager.ITriggerListener
 {

@@ -1,5 +1,5 @@
 using UnityEngine;
-using DialogsManager;
+using static DialogsManager;
 
 public class JessRoomSwine : MonoBehaviour
 {

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 public static class ColliderWorker
 {
-	public static void UnActivateCollider( GameObject go )
+	public static void UnActivateCollider( this GameObject go )
 	{
 		if(go==null) return;
 
@@ -123,7 +123,7 @@ public static class ColliderWorker
 		}
 	}
 
-	public static List<Collider> DisableAllSceneColliders(Collider except)
+	public static List<Collider> DisableAllSceneColliders(Collider except = null)
     {
         List<Collider> ret = new List<Collider>();
         Collider[] cols = (Collider[])Object.FindObjectsOfType(typeof(Collider));

@@ -32,13 +32,13 @@ public class InventoryPanel : MonoBehaviour, ICheats
     protected float waitTimeForDown = 3f;
     private List<iTween> MoveTweens = new List<iTween>();
 
-    public event Action OnInventoryDeskWasShown;
+    public event System.Action OnInventoryDeskWasShown;
 
-    public event Action OnInventoryDeskHidden;
+    public event System.Action OnInventoryDeskHidden;
 
-    public event Action OnInventoryDeskHiding;
+    public event System.Action OnInventoryDeskHiding;
 
-    public event Action OnInventoryDeskShowing;
+    public event System.Action OnInventoryDeskShowing;
 
     public static InventoryPanel Instance
     {

@@ -84,7 +84,7 @@ public class DragObject : MonoBehaviour
 				moveSound = ParentHandler.PlayObjectMoveSound();
 				wasSoundPlayed = true;
 			}
-			prevMousePos = currMousePos;
+			prevMousePos = currMousPos;
 		}
 		else
 		{

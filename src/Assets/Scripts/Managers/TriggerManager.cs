@@ -10,6 +10,7 @@ public class TriggerManager {
 		UnAssigned,
         FalseState,
         TrueState,
+        Undefined = UnAssigned, NoneState = UnAssigned, FalsePersistState = UnAssigned, // other names callers use for "never set"
 	}
 	#endregion
 

@@ -7,6 +7,9 @@ public class StrategyVampiresTutorial : StrategyType
 	{
 	}
 
+	public static class Phases { public const TutorialMessage.Phases JOURNAL_FILLING = TutorialMessage.Phases.Journal, SELECTING_PERK = TutorialMessage.Phases.MapButton; }
+	public static class Phase { public const TutorialMessage.Phases JournalCheck = TutorialMessage.Phases.JournalButton; }
+
     protected override void createActiveOperations() 
 	{
         ActionShower InnerAS = null;

@@ -91,7 +91,7 @@ public class StrategyVampiresWindowsMgrType : StrategyType
         return ShowWindowFromPrefab(Parameters[0], Parameters[1], mg.gameObject) != null ? true : false;
     }
     
-    public static Window ShowWindowFromPrefab(string wname, string ppath, GameObject src)
+    public static Window ShowWindowFromPrefab(string wname, string ppath, GameObject src = null)
     {
         GameObject win = GameObject.Find(wname);
         if (win == null)

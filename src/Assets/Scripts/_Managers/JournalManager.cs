@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-using Journal;
 
 /// <summary>
 /// Журнал. Представляет собой обертку с методами для доступа к JournalFiller. Также кроме этого хранит все записи, которые в последующем будут  
@@ -196,7 +195,7 @@ public class JournalManager : GlobalManager
     /// Показываем все объекты на страницах доски
     /// </summary>
     /// <param name="time"></param>
-    public void ShowTurn(int turn, float time)
+    public void ShowTurn(int turn, float time = 0f)
     {
         jourFiller.ClearPages(time);
         int index;
@@ -364,6 +363,7 @@ public class JournalManager : GlobalManager
             STANDARD,
             NEW_PAGE, // Позволяет в Journal Maker ставить новую доску
             NEW_TURN, // Позволяет в Journal Maker ставить новую страницу (по две доски на страницу)
+            NONE = STANDARD,
         }
 
         public enum JOURNAL_OBJECT_TYPE

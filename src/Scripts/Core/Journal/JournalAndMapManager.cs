@@ -28,7 +28,7 @@ public class JournalAndMapManager : MonoBehaviour, ICheats
 
 	public JournalFiller filler;
  
-	public enum TypeOfCurrentJournalOrMap { JOURNAL, MAP } 
+	public enum TypeOfCurrentJournalOrMap { JOURNAL, MAP, NONE } 
 	private static TypeOfCurrentJournalOrMap currentType = TypeOfCurrentJournalOrMap.JOURNAL;
 
 	private float fadingTime; 

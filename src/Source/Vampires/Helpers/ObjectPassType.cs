@@ -27,7 +27,8 @@ public class ObjectPassType : MonoBehaviour, TriggerManager.ITriggerListener
 		InactiveWindow,
 		InactiveSpeakingHero,
 		HiddenObjectONOFF,
-		FakeTransfer
+		FakeTransfer,
+		NoPass = None, WaitForClick = InteractiveObject
 	}
 
 	#endregion

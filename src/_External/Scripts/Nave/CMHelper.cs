@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class CMHelper
+public static class CMHelper
 {
 	
 	public static int targetHeight = 640;
@@ -40,14 +40,14 @@ public class CMHelper
 		return new Vector3(x*PPU+cam.transform.position.x, y * PPU + cam.transform.position.y, z);
 	}
 	
-	public static Vector3 returnSizeInUnitsFromPixelsInDepth(Camera cam, float x, float y, float z)
+	public static Vector3 returnSizeInUnitsFromPixelsInDepth(this Camera cam, float x, float y, float z)
 	{
 		float PPU = returnPPUFromDepth(cam, z);
 		
 		return new Vector3(x*PPU, y * PPU, z);
 	}
 	
-	public static float returnUnitsFromPixelsInDepth(Camera cam, float val, float z)
+	public static float returnUnitsFromPixelsInDepth(this Camera cam, float val, float z)
 	{
 		float PPU = returnPPUFromDepth(cam, z);
 		
@@ -61,7 +61,7 @@ public class CMHelper
 		return new Vector2(Mathf.Round((x - cam.transform.position.x)/PPU), Mathf.Round((y - cam.transform.position.y)/PPU));
 	}
 	
-	public static Vector2 returnSizeInPixelsFromUnitsInDepth(Camera cam, float x, float y, float depth)
+	public static Vector2 returnSizeInPixelsFromUnitsInDepth(this Camera cam, float x, float y, float depth)
 	{
 		float PPU = returnPPUFromDepth(cam, depth);
 		
@@ -82,7 +82,7 @@ public class CMHelper
 		return new Vector2((x - cam.transform.position.x)/PPU, (y - cam.transform.position.y)/PPU);
 	}
 	
-	public static float returnPixelsFromUnitsInDepth(Camera cam, float val, float depth)
+	public static float returnPixelsFromUnitsInDepth(Camera cam, float val, float depth = 1f)
 	{
 		float PPU = returnPPUFromDepth(cam, depth);
 		

@@ -1,4 +1,5 @@
 using pumpkin.display;
+using SpritePumkin = pumpkin.display.Sprite;
 using UnityEngine;
 
 

@@ -27,7 +27,7 @@ public class InventorySlider : MonoBehaviour
 	private float currentShift;
 	private Boolean isMove;
 	private GameObject sysToPlayOnMoveObject;
-	private Action currentEffectFunction;
+	private System.Action currentEffectFunction;
 	protected Transform substrateTransform;
 	protected Vector3 substrateOrgPosition;
 	protected Boolean isBlocked;
@@ -524,7 +524,7 @@ public class InventorySlider : MonoBehaviour
 		ShowObject(pos, showEffect, ShowHintWithInventoryDeskMoving);
 	}
 
-	public void ShowObject(Int32 pos, Boolean showEffect, Action effectFunction)
+	public void ShowObject(Int32 pos, Boolean showEffect, System.Action effectFunction)
 	{
 		if (pos < InventoryObjectsFrom.Count)
 		{

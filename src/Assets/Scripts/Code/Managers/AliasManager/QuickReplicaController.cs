@@ -23,6 +23,7 @@ public class QuickReplicaController : MonoBehaviour
         Decreasing,             
         Dissapearing,
     }
+    public static class State { public const ReplicaState Play = ReplicaState.Idle; } // ready to play the next replica
 
     // положение героя
     public enum HeroAnchor

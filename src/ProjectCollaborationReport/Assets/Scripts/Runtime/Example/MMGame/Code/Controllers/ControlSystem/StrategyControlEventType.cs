@@ -1,3 +1,4 @@
+using UnityEngine;
 class StrategyControlEventType : StrategyType {
 
     ControlMiniGameObject controlMiniGame;

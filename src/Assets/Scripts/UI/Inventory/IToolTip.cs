@@ -1,0 +1,5 @@
+// Something the tool tip can name.
+public interface IToolTip
+{
+	string GetToolTipName();
+}

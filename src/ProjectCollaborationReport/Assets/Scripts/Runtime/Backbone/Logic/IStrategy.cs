@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+public interface IStrategy {
+    List<ActionShower> getActionShowers();
+
+    List<ConditionShower> getConditionShowers();
+
+    string[] GetStrategyTypeEnumValues();
+}

@@ -1,0 +1,76 @@
+// Stand-in for Unity's UnityEngine: Random (seedable pseudo-random numbers).
+using System;
+
+namespace UnityEngine
+{
+	public static class Random
+	{
+		static int s_Seed = Environment.TickCount;
+		static System.Random s_Rng = new System.Random(s_Seed);
+
+		public static int seed
+		{
+			get { return s_Seed; }
+			set { InitState(value); }
+		}
+
+		public static void InitState(int newSeed)
+		{
+			s_Seed = newSeed;
+			s_Rng = new System.Random(newSeed);
+		}
+
+		// 0..1 inclusive.
+		public static float value
+		{
+			get { return (float)(s_Rng.Next() / (double)(int.MaxValue - 1)); }
+		}
+
+		// min inclusive, max inclusive.
+		public static float Range(float min, float max)
+		{
+			return min + (max - min) * value;
+		}
+
+		// min inclusive, max exclusive (returns min when they are equal).
+		public static int Range(int min, int max)
+		{
+			if (min == max)
+				return min;
+			if (min < max)
+				return (int)(min + (long)(s_Rng.NextDouble() * ((long)max - min)));
+			return (int)(min - (long)(s_Rng.NextDouble() * ((long)min - max)));
+		}
+
+		public static Vector2 insideUnitCircle
+		{
+			get
+			{
+				double angle = s_Rng.NextDouble() * 2.0 * Math.PI;
+				double r = Math.Sqrt(s_Rng.NextDouble());
+				return new Vector2((float)(Math.Cos(angle) * r), (float)(Math.Sin(angle) * r));
+			}
+		}
+
+		public static Vector3 onUnitSphere
+		{
+			get
+			{
+				double z = s_Rng.NextDouble() * 2.0 - 1.0;
+				double angle = s_Rng.NextDouble() * 2.0 * Math.PI;
+				double r = Math.Sqrt(1.0 - z * z);
+				return new Vector3((float)(Math.Cos(angle) * r), (float)(Math.Sin(angle) * r), (float)z);
+			}
+		}
+
+		public static Vector3 insideUnitSphere
+		{
+			get { return onUnitSphere * (float)Math.Pow(s_Rng.NextDouble(), 1.0 / 3.0); }
+		}
+
+		public static Quaternion rotation
+		{
+			get { return Quaternion.AngleAxis(value * 360f, onUnitSphere); }
+		}
+	}
+}
