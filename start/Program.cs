@@ -22,6 +22,8 @@ namespace Start
 		/// Sets the engine's folders and platform, and loads the first scene: Globals and the splash.
 		public static void Boot(string persistentData)
 		{
+			// a fresh start: the game's globals of an earlier boot in this process go
+			GlobalsBridge.Instance = null;
 			Directory.CreateDirectory(persistentData);
 			Application.persistentDataPath = persistentData;
 			Application.platform = RuntimePlatform.WindowsPlayer;

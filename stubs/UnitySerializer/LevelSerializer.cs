@@ -72,11 +72,7 @@ public static class LevelSerializer
 			foreach (KeyValuePair<Transform, JsonObject> kv in found)
 			{
 				Transform t = kv.Key;
-				JsonObject entry = kv.Value;
-				t.localPosition = (Vector3)graph.Read(entry["position"], typeof(Vector3), t.localPosition);
-				t.localRotation = (Quaternion)graph.Read(entry["rotation"], typeof(Quaternion), t.localRotation);
-				t.localScale = (Vector3)graph.Read(entry["scale"], typeof(Vector3), t.localScale);
-				JsonObject components = entry["components"].AsObject();
+				JsonObject components = kv.Value["components"].AsObject();
 				foreach (KeyValuePair<string, MonoBehaviour> c in Components(t.gameObject))
 				{
 					JsonNode node;
@@ -86,6 +82,14 @@ public static class LevelSerializer
 					graph.Populate(o, c.Value);
 					c.Value.enabled = (bool)o["$enabled"];
 				}
+			}
+			// transforms last: a component's property setter (a positioner's Position, say) may have moved its object
+			foreach (KeyValuePair<Transform, JsonObject> kv in found)
+			{
+				Transform t = kv.Key;
+				t.localPosition = (Vector3)graph.Read(kv.Value["position"], typeof(Vector3), t.localPosition);
+				t.localRotation = (Quaternion)graph.Read(kv.Value["rotation"], typeof(Quaternion), t.localRotation);
+				t.localScale = (Vector3)graph.Read(kv.Value["scale"], typeof(Vector3), t.localScale);
 			}
 			graph.CallDeserialized();
 		}

@@ -160,13 +160,15 @@ public partial class iTween
 	void StartRotate(Transform tr)
 	{
 		if (method != "to")
-		{
 			to = Amount() * (method == "by" ? 360f : 1f);
-			return;
+		else
+		{
+			from = isLocal ? tr.localEulerAngles : tr.eulerAngles;
+			Vector3 target = Axes(args["rotation"] is Vector3 r ? r : from);
+			to = new Vector3(from.x + DeltaAngle(from.x, target.x), from.y + DeltaAngle(from.y, target.y), from.z + DeltaAngle(from.z, target.z));
 		}
-		from = isLocal ? tr.localEulerAngles : tr.eulerAngles;
-		Vector3 target = Axes(args["rotation"] is Vector3 r ? r : from);
-		to = new Vector3(from.x + DeltaAngle(from.x, target.x), from.y + DeltaAngle(from.y, target.y), from.z + DeltaAngle(from.z, target.z));
+		if (args.Contains("speed") && F(args["speed"]) > 0f)
+			time = (method == "to" ? to - from : to).magnitude / F(args["speed"]);
 	}
 
 	void StartScale(Transform tr)

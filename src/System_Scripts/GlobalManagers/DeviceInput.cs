@@ -45,14 +45,16 @@ public class DeviceInput : MonoBehaviour
     private void RaiseUp()
     {
         Raise(OnUp);
-        if (Time.time - lastUpTime <= DoubleClickTime)
+        // real time: a paused game (timeScale 0) still tells a double click from two clicks
+        float now = Time.realtimeSinceStartup;
+        if (now - lastUpTime <= DoubleClickTime)
         {
             lastUpTime = float.NegativeInfinity;
             Raise(OnDouble);
         }
         else
         {
-            lastUpTime = Time.time;
+            lastUpTime = now;
         }
     }
 

@@ -136,6 +136,7 @@ namespace UnityEngine
 		internal static void ResetState()
 		{
 			isQuitting = false;
+			platform = RuntimePlatform.WindowsPlayer;
 			isLoadingLevel = false;
 			loadedLevel = -1;
 			loadedLevelName = "";

@@ -85,9 +85,21 @@ namespace UnityEngine
 					if (f.DeclaringType == typeof(MonoBehaviour))
 						continue;
 					object value = f.GetValue(src);
+					if (!all && value != null && !(value is Object) && !Serialized(value.GetType()))
+						continue;	// Unity does not serialize it: the copy keeps its own initial value
 					f.SetValue(dst, CopyValue(value, map, all));
 				}
 			}
+		}
+
+		static bool Serialized(Type t)
+		{
+			if (t.IsArray)
+				return Serialized(t.GetElementType());
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+				return Serialized(t.GetGenericArguments()[0]);
+			return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)
+				|| (t.IsSerializable && !typeof(IDictionary).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t) && !t.IsGenericType) || IsEngineType(t);
 		}
 
 		static object CopyValue(object value, Dictionary<Object, Object> map, bool engineOwned)

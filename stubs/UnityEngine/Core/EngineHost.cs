@@ -98,6 +98,7 @@ namespace UnityEngine
 			OnEngineFrame = null;
 			Resources.ResetRegistry();
 			Time.ResetClock();
+			Input.EngineReset();
 			Application.ResetState();
 			fixedTime = 0f;
 		}

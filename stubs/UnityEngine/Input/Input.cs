@@ -133,6 +133,17 @@ namespace UnityEngine
 
 		// ---- engine side ----
 
+		// A fresh input state, as at the player's start.
+		internal static void EngineReset()
+		{
+			mouse = Vector3.zero;
+			Array.Clear(buttons, 0, buttons.Length);
+			keys.Clear();
+			current = new Touch[0];
+			hovered = pressed = null;
+			EngineEndFrame();
+		}
+
 		// End of frame: drop this frame's edges and text; ended touches go, the rest become stationary.
 		internal static void EngineEndFrame()
 		{

@@ -4,7 +4,8 @@ using System.Collections.Generic;
 /// <summary>
 /// The cursor prefabs of Resources/Prefabs/Cursors are art that is not shipped here: each is made
 /// as a blank sprite carrying the cursor class its code expects, and registered with the engine under its path.
-/// The plain sprite prefabs the cursor and desk code loads (Cross, WayArrow, CrossLine) are made the same way.
+/// The plain sprite prefabs the cursor and desk code loads (Cross, WayArrow, CrossLine) are made the same way,
+/// and the particle prefabs of the hidden-object scene as a blank particle system.
 /// </summary>
 public static class CursorPrefabs
 {
@@ -23,6 +24,8 @@ public static class CursorPrefabs
 	
 	static readonly string[] spritePrefabs = { "Prefabs/Cursors/Cross", "Prefabs/Cursors/WayArrow", "Prefabs/HiddenObject/CrossLine" };
 	
+	static readonly string[] particlePrefabs = { "HiddenObjectTail", "HiddenObjectHint", "HiddenObjectAntiClick" };
+	
 	/// <summary>
 	/// Registers every cursor and sprite prefab.
 	/// </summary>
@@ -38,6 +41,8 @@ public static class CursorPrefabs
 			string spriteName = path.Substring(path.LastIndexOf('/') + 1);
 			EngineHost.RegisterPrefab(path, () => MakeSprite<tk2dSprite>(spriteName, spriteName).gameObject);
 		}
+		foreach (string particles in particlePrefabs)
+			EngineHost.RegisterPrefab("Prefabs/Particles/HiddenObject/" + particles, () => new GameObject(particles, typeof(ParticleSystem), typeof(MeshRenderer)));
 	}
 	
 	/// <summary>

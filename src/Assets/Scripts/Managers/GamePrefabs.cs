@@ -9,6 +9,7 @@ public static class GamePrefabs
 {
 	public static void Register()
 	{
+		CursorPrefabs.RegisterAll();
 		Manager<WindowsManager>();
 		Manager<LevelsManager>();
 		Manager<PlayersManager>();

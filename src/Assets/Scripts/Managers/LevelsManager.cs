@@ -279,6 +279,7 @@ public class LevelsManager : GlobalManager
 
 	void StartMove()
 	{
+		Debug.Log("LevelsManager: OnLevelStartEnding, " + (CurLevel != null ? CurLevel.GetName() : "?") + " -> " + levelToLoad.GetName());
 		if(OnLevelStartEnding != null)
 			OnLevelStartEnding();
 
@@ -294,6 +295,7 @@ public class LevelsManager : GlobalManager
 	{
 		Loading.Instance.OnLoadingWasShown -= OnLoadingWasShown;
 
+		Debug.Log("LevelsManager: OnLevelEnding (loading screen shown)");
 		if(OnLevelEnding != null)
 			OnLevelEnding();
 
@@ -323,6 +325,7 @@ public class LevelsManager : GlobalManager
 		loading.OnLoadingWasHidden -= OnLoadingWasHidden;
 		loading.OnLoadingWasHidden += OnLoadingWasHidden;
 
+		Debug.Log("LevelsManager: OnLevelLoaded, " + CurLevel.GetName());
 		if(OnLevelLoaded != null)
 			OnLevelLoaded(CurLevel);
 
@@ -333,6 +336,7 @@ public class LevelsManager : GlobalManager
 	{
 		Loading.Instance.OnLoadingWasHidden -= OnLoadingWasHidden;
 
+		Debug.Log("LevelsManager: OnLevelLoadedAndFadeWasHiden (loading screen hidden)");
 		if(OnLevelLoadedAndFadeWasHiden != null)
 			OnLevelLoadedAndFadeWasHiden();
 	}

@@ -13,6 +13,8 @@ public class ToolKit2dPictureButton : ToolKit2dButton
 	public bool isEnabled = true;
 	
 	protected tk2dBaseSprite sprite;
+	// the pointer is over the button (a release is reported as up outside too)
+	protected bool isOver;
 	
 	public bool Enabled
 	{
@@ -81,6 +83,7 @@ public class ToolKit2dPictureButton : ToolKit2dButton
 	
 	public override void OnEnter(GameObject sender)
 	{
+		isOver = true;
 		if (isEnabled)
 		{
 			ShowSprite(buttonHoverSpriteId);
@@ -89,6 +92,7 @@ public class ToolKit2dPictureButton : ToolKit2dButton
 	
 	public override void OnExit(GameObject sender)
 	{
+		isOver = false;
 		if (isEnabled && !wasDown)
 		{
 			ShowSprite(buttonDefaultSpriteId);
@@ -122,7 +126,7 @@ public class ToolKit2dPictureButton : ToolKit2dButton
 		wasDown = false;
 		if (isEnabled)
 		{
-			ShowSprite(buttonDefaultSpriteId);
+			ShowSprite(isOver && buttonHoverSpriteId != -1 ? buttonHoverSpriteId : buttonDefaultSpriteId);
 		}
 	}
 }

@@ -1,0 +1,179 @@
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	/// Input reaching the game: clicks and touches to DeviceInput, pinch and drag to a scene camera, the tutorial hand.
+	public class InputTests : EngineTest
+	{
+		static readonly Vector2 Center = new Vector2(512, 384);
+
+		public InputTests()
+		{
+			GlobalsBridge.Instance = null;
+			GamePrefabs.Register();
+			Input.SetTouches();
+			Input.SetMouseButton(0, false);
+			Input.SetMousePosition(new Vector3(0, 0, 0));
+			GlobalsBridge.CreateGlobals();
+		}
+
+		static Camera SceneCamera()
+		{
+			GameObject go = new GameObject("Camera", typeof(Camera));
+			go.tag = "MainCamera";
+			go.transform.position = new Vector3(0, 0, -10);
+			go.camera.orthographic = true;
+			GlobalsBridge.Instance.WindowsManager.RefreshSceneCameras();
+			return go.camera;
+		}
+
+		static void Touch(TouchPhase phase, params Vector2[] fingers)
+		{
+			Touch[] touches = new Touch[fingers.Length];
+			for (int i = 0; i < fingers.Length; i++)
+				touches[i] = new Touch { fingerId = i, position = fingers[i], phase = phase };
+			Input.SetTouches(touches);
+			EngineHost.Step();
+			Input.SetTouches();
+		}
+
+		// two fingers spreading from 100 to 900 pixels apart
+		static void Pinch()
+		{
+			Touch(TouchPhase.Began, Center - new Vector2(50, 0), Center + new Vector2(50, 0));
+			for (int i = 1; i <= 40; i++)
+				Touch(TouchPhase.Moved, Center - new Vector2(50 + 10 * i, 0), Center + new Vector2(50 + 10 * i, 0));
+			Touch(TouchPhase.Ended, Center - new Vector2(450, 0), Center + new Vector2(450, 0));
+		}
+
+		static void Mouse(Vector2 at, bool down)
+		{
+			Input.SetMousePosition(at);
+			Input.SetMouseButton(0, down);
+			EngineHost.Step();
+		}
+
+		static Action SetTriggerWhen(string trigger, string controlEvent)
+		{
+			Action action = new Action();
+			action.helper = new ActionHelper("TriggerSystem", "SetTriggerTrue") { paramValues = new[] { trigger } };
+			Condition condition = new Condition();
+			condition.helper = new ConditionHelper("ControlEvent", controlEvent);
+			action.Conditions.Add(condition);
+			return action;
+		}
+
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void AClickReachesTheObjectsDeviceInputHandlers(bool touch)
+		{
+			SceneCamera();
+			GameObject door = new GameObject("Door", typeof(BoxCollider), typeof(DeviceInput), typeof(MiniGame), typeof(ControlMiniGameObject));
+			ControlMiniGameObject control = door.GetComponent<ControlMiniGameObject>();
+			control.enableFromDown = control.enableFromUp = true;
+			door.GetComponent<MiniGame>().Actions.Add(SetTriggerWhen("DoorPressed", "ControlDownEvent"));
+			door.GetComponent<MiniGame>().Actions.Add(SetTriggerWhen("DoorClicked", "ControlUpEvent"));
+			TriggerManager triggers = GlobalsBridge.Instance.TriggerManager;
+
+			if (touch) Touch(TouchPhase.Began, Center); else Mouse(Center, true);
+			Assert.Equal(TriggerManager.TriggerState.TrueState, triggers.GetTriggerState("DoorPressed"));
+			Assert.Equal(TriggerManager.TriggerState.UnAssigned, triggers.GetTriggerState("DoorClicked"));
+			if (touch) Touch(TouchPhase.Ended, Center); else Mouse(Center, false);
+			Assert.Equal(TriggerManager.TriggerState.TrueState, triggers.GetTriggerState("DoorClicked"));
+			Assert.Empty(EngineHost.Exceptions);
+		}
+
+		[Theory]
+		[InlineData(0.2f, 1f, 1)]
+		[InlineData(0.6f, 1f, 0)]
+		[InlineData(0.6f, 0f, 0)]
+		public void TwoClicksCloseTogetherMakeADoubleClick(float gap, float timeScale, int doubles)
+		{
+			SceneCamera();
+			Time.timeScale = timeScale;
+			DeviceInput input = new GameObject("Door", typeof(BoxCollider), typeof(DeviceInput)).GetComponent<DeviceInput>();
+			int count = 0;
+			input.OnDouble += sender => count++;
+			Mouse(Center, true);
+			Mouse(Center, false);
+			EngineHost.RunSeconds(gap);
+			Mouse(Center, true);
+			Mouse(Center, false);
+			Assert.Equal(doubles, count);
+		}
+
+		[Fact]
+		public void APinchZoomsTheSceneCameraWithinItsLimitsAndZoomOutReturnsTo100()
+		{
+			Camera cam = SceneCamera();
+			OrthoCameraZoomer zoomer = cam.gameObject.AddComponent<OrthoCameraZoomer>();
+			EngineHost.Step();
+			float aspect = Screen.width / (float)Screen.height;
+
+			Pinch();
+			Assert.Equal(zoomer.maxZoom, zoomer.CurrentZoom, 2);
+			Assert.Equal(5f * 100f / zoomer.maxZoom, cam.orthographicSize, 3);
+
+			// a drag to the right moves the camera left until the edge of the scene
+			Touch(TouchPhase.Began, new Vector2(100, 384));
+			for (int i = 1; i <= 60; i++)
+				Touch(TouchPhase.Moved, new Vector2(100 + 15 * i, 384));
+			Touch(TouchPhase.Ended, new Vector2(1000, 384));
+			EngineHost.Step();
+			Assert.Equal(-aspect * (5f - cam.orthographicSize), cam.transform.position.x, 2);
+
+			bool finished = false;
+			zoomer.ZoomOutFinishedFunction += () => finished = true;
+			EngineHost.RunSeconds(zoomer.ZoomOut() + 0.1f);
+			Assert.True(finished);
+			Assert.Equal(100f, zoomer.CurrentZoom, 2);
+			Assert.Equal(0f, cam.transform.position.x, 2);
+			Assert.Empty(EngineHost.Exceptions);
+		}
+
+		[Fact]
+		public void ZoomStaysStoppedUntilEveryOwnerRunsIt()
+		{
+			GameObject window = new GameObject("Window"), dialog = new GameObject("Dialog");
+			CameraZoomer.StopZoom(window);
+			OrthoCameraZoomer zoomer = SceneCamera().gameObject.AddComponent<OrthoCameraZoomer>();
+			EngineHost.Step();
+			CameraZoomer.StopZoom(dialog);
+			CameraZoomer.RunZoom(window);
+			Pinch();
+			Assert.Equal(100f, zoomer.CurrentZoom);
+			CameraZoomer.RunZoom(dialog);
+			Pinch();
+			Assert.True(zoomer.IsZoom);
+		}
+
+		[Fact]
+		public void TheTutorialHandTurnsALockPinThenFinishes()
+		{
+			SceneCamera();
+			GameObject pin = new GameObject("Pin", typeof(BoxCollider));
+			pin.AddComponent<LockPin>();
+			LockMGTutorialHandler tutorial = new GameObject("Tutorial").AddComponent<LockMGTutorialHandler>();
+			tutorial.ArrowSocket = new GameObject("ArrowSocket", typeof(tk2dSprite));
+			tutorial.ArrowPinLeft = new GameObject("ArrowPinLeft", typeof(tk2dSprite));
+			tutorial.ArrowPinRight = new GameObject("ArrowPinRight", typeof(tk2dSprite));
+			tutorial.wayPoints = new[] { Point(0.4f, 0f), Point(0f, 0.4f) };
+			int finished = 0;
+			tutorial.OnTutorialFinished += () => finished++;
+
+			Assert.True(EngineHost.RunUntil(() => !tutorial.isActive, 5f));
+			Assert.Equal(1, finished);
+			Assert.Equal(90f, pin.transform.eulerAngles.z, 0);
+			Assert.Empty(EngineHost.Exceptions);
+		}
+
+		static Transform Point(float x, float y)
+		{
+			Transform t = new GameObject("WayPoint").transform;
+			t.position = new Vector3(x, y, 0);
+			return t;
+		}
+	}
+}

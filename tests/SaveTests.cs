@@ -1,0 +1,205 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Serialization;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	/// The whole game booted and past its splash; it quits as the game does at the end, so nothing of it outlives the test.
+	public abstract class BootedGameTest : EngineTest, IDisposable
+	{
+		protected string data;
+
+		protected BootedGameTest()
+		{
+			data = Application.persistentDataPath;
+			GlobalsBridge.Instance = null;
+			Apsalar.SentEvents.Clear();
+			PushNotificationsAndroid.Tags.Clear();
+			Boot();
+		}
+
+		void Boot()
+		{
+			Start.Program.Boot(data);
+			Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == "MainMenu" && !Loading.Instance.gameObject.activeSelf, 15));
+		}
+
+		// The game ends as on quitting, and starts again from the same data folder.
+		protected void Restart()
+		{
+			Application.Quit();
+			GlobalsBridge.Instance = null;
+			EngineHost.Reset();
+			Boot();
+		}
+
+		public new void Dispose()
+		{
+			Application.Quit();
+			GlobalsBridge.Instance = null;
+			base.Dispose();
+		}
+	}
+
+	/// Saving through the game's own paths (PlayersManager, MGMainHandler) and the serializer's rules they rest on.
+	public class SaveTests : BootedGameTest
+	{
+		static PlayersManager Players
+		{
+			get { return GlobalsBridge.Instance.PlayersManager; }
+		}
+
+		[Fact]
+		public void PlayerSaveWrittenOnQuitReadsBackAfterRestart()
+		{
+			PlayersManager.Player anna = Players.Players.AddPlayer("Anna");
+			// as the main menu's player list makes a new player current
+			Players.Players.CurrentPlayer = anna;
+			Players.Save();
+			anna.Load();
+			GlobalsBridge.Instance.TriggerManager.UpdateTriggersToCurrentPlayer();
+			SaveGame save = anna.save;
+			GlobalsBridge.Instance.TriggerManager.SetTrigger("Prison_DoorOpened", true);
+			save.InventoryObjects.Add("Key", new InventoryPanel.InternalInventoryInfo(save.Inventory["Key"], 2));
+			save.HiddenObjectsOnLevel["Vault"] = new List<HiddenObject.HiddenObjectInfo> { new HiddenObject.HiddenObjectInfo { Name = "Cup", isCollect = true } };
+			save.MGSerializedData["Vault_MG_Puzzle"] = "state";
+			save.DarkForestRightWay = new int[] { 3, 1, 4, 1 };
+			save.rateItDialogLaterPressed[2] = true;
+			save.gameModeType = HintSettings.TYPE_OF_GAME.ADVANCE;
+			save.SittingRoomSecretCode = "Ï-42";
+			save.gameSettings.musicVolume = 0.25f;
+
+			Restart();
+
+			Assert.Equal(new[] { Settings.cheatName, "Anna" }, Players.Players.Players.ConvertAll(p => p.name));
+			Assert.Equal(3u, Players.Players.curMaxID);
+			Assert.Equal("Anna", Players.Players.CurrentPlayer.name);
+			SaveGame back = Players.Players.CurrentPlayer.save;
+			Assert.Equal(TriggerManager.TriggerState.TrueState, GlobalsBridge.Instance.TriggerManager.GetTriggerState("Prison_DoorOpened"));
+			Assert.Equal(2, back.InventoryObjects["Key"].count);
+			Assert.Same(back.Inventory["Key"], back.InventoryObjects["Key"].info);
+			Assert.True(back.HiddenObjectsOnLevel["Vault"][0].isCollect);
+			Assert.Equal("Cup", back.HiddenObjectsOnLevel["Vault"][0].Name);
+			Assert.Equal("state", back.MGSerializedData["Vault_MG_Puzzle"]);
+			Assert.Equal(new[] { 3, 1, 4, 1 }, back.DarkForestRightWay);
+			Assert.Equal(new[] { false, false, true, false }, back.rateItDialogLaterPressed);
+			Assert.Equal(HintSettings.TYPE_OF_GAME.ADVANCE, back.gameModeType);
+			Assert.Equal("Ï-42", back.SittingRoomSecretCode);
+			Assert.Equal(0.25f, back.gameSettings.musicVolume);
+			Assert.Equal(save.Inventory.Count, back.Inventory.Count);
+			Assert.Empty(EngineHost.Exceptions);
+		}
+
+		[Fact]
+		public void DoNotSerializeMembersAreNeitherWrittenNorRead()
+		{
+			PlayersManager.Player player = Players.Players.CurrentPlayer;
+			player.save.TAP_TO_HINT_TRUE = false;
+			player.save.Inventory["Key"].localizationName = "Schlüssel";
+			player.save.InventoryObjects.Add("Key", new InventoryPanel.InternalInventoryInfo("Key", 1, true));
+			Restart();
+
+			string players = File.ReadAllText(Players.SavePath + "/players.dat");
+			string game = File.ReadAllText(Players.Players.CurrentPlayer.SavePath);
+			Assert.DoesNotContain("\"save\"", players);
+			Assert.DoesNotContain("CurrentPlayer", players);
+			Assert.DoesNotContain("TAP_TO_HINT", game);
+			Assert.DoesNotContain("\"Triggers\"", game);
+			Assert.DoesNotContain("Schlüssel", game);
+			SaveGame back = Players.Players.CurrentPlayer.save;
+			Assert.True(back.TAP_TO_HINT_TRUE);
+			Assert.False(back.InventoryObjects["Key"].isFake);
+			Assert.Equal(string.Empty, back.Inventory["Key"].localizationName);
+		}
+
+		[Fact]
+		public void HintTreeKeepsPrivateFieldsNodeTypesAndParents()
+		{
+			LocationDescription location = new LocationDescription("Vault", "Hint/Descriptions/Vault.txt");
+			ObjectState chest = new ObjectState("Chest");
+			chest.SceneObjectPath = "Vault/Chest";
+			chest.Parent = location;
+			HiddenObjectState cup = new HiddenObjectState("Cup");
+			cup.ActivationTrigger = "Vault_ChestOpened";
+			cup.Parent = chest;
+			MemoryStream stream = new MemoryStream();
+			UnitySerializer.JSONSerialize(location, stream);
+
+			LocationDescription back = UnitySerializer.JSONDeserialize<LocationDescription>(new MemoryStream(stream.ToArray()));
+
+			Assert.Equal("Vault", back.Name);
+			Assert.Equal("Hint/Descriptions/Vault.txt", back.Path);
+			ObjectState chestBack = Assert.IsType<ObjectState>(Assert.Single(back.Childs));
+			Assert.Equal("/Vault/Chest", chestBack.SceneObjectPath);
+			HiddenObjectState cupBack = Assert.IsType<HiddenObjectState>(Assert.Single(chestBack.Childs));
+			Assert.Equal("Vault_ChestOpened", cupBack.ActivationTrigger);
+			Assert.Equal("HiddenObjectState", cupBack.TypeName);
+			// parents are not written: IDeserialized.Deserialized puts them back
+			Assert.Same(chestBack, cupBack.Parent);
+			Assert.Equal("Vault/Chest/Cup", cupBack.GetFullPath());
+		}
+
+		// The puzzle as its scene holds it: camera, hint button, the handler and two pieces with start and target (pixels).
+		static void BuildPuzzle()
+		{
+			GameObject cam = new GameObject("Main Camera", typeof(Camera));
+			cam.tag = "MainCamera";
+			cam.camera.orthographic = true;
+			cam.transform.position = new Vector3(0, 0, -100);
+			MGHint hint = new GameObject("Hint", typeof(BoxCollider)).AddComponent<MGHint>();
+			hint.Substrate = new GameObject("Substrate").AddComponent<tk2dSlicedSprite>();
+			hint.MaxSubstrateDimension = hint.Substrate.dimensions = new Vector2(40, 80);
+			hint.Ellipse = new GameObject("Ellipse");
+			hint.Ellipse.transform.parent = new GameObject("Fill").transform;
+			hint.gameObject.SendMessage("OnEnableInterface");
+			GameObject handler = new GameObject("MGHandler");
+			for (int i = 0; i < 2; i++)
+			{
+				GameObject piece = new GameObject("Piece" + i, typeof(tk2dSprite), typeof(BoxCollider), typeof(tk2dSpritePositioner));
+				piece.transform.parent = handler.transform;
+				MoveObject mo = piece.AddComponent<MoveObject>();
+				mo.StartPosition = new Vector2(-100 + 200 * i, -50);
+				mo.TargetPosition = new Vector2(-100 + 200 * i, 50);
+			}
+			handler.AddComponent<MoveObjectHandler>();
+		}
+
+		static void GoTo(string level)
+		{
+			Assert.True(GlobalsBridge.Instance.LevelsManager.GoTo(level));
+			Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == level && !Loading.Instance.gameObject.activeSelf, 10));
+		}
+
+		[Fact]
+		public void HalfSolvedMiniGameComesBackWhenItsLevelIsLoadedAgain()
+		{
+			EngineHost.RegisterScene("Vault_MG_Puzzle", BuildPuzzle);
+			EngineHost.RegisterScene("Vault", () => new GameObject("Vault"));
+			GoTo("Vault_MG_Puzzle");
+			MoveObject piece = GameObject.Find("MGHandler/Piece1").GetComponent<MoveObject>();
+			Vector3 start = piece.transform.position;
+			// dropped on its place: the piece mounts itself
+			piece.transform.position = new Vector3(piece.TargetPosition.x, piece.TargetPosition.y, start.z);
+			EngineHost.RunFrames(2);
+			Assert.True(piece.isTargetPosition);
+			Vector3 mounted = piece.transform.position;
+
+			GoTo("Vault");
+			Assert.True(Players.Players.CurrentPlayer.save.MGSerializedData.ContainsKey("Vault_MG_Puzzle"));
+			GoTo("Vault_MG_Puzzle");
+
+			piece = GameObject.Find("MGHandler/Piece1").GetComponent<MoveObject>();
+			MoveObject other = GameObject.Find("MGHandler/Piece0").GetComponent<MoveObject>();
+			Assert.True(piece.isTargetPosition);
+			Assert.Equal(mounted, piece.transform.position);
+			Assert.False(piece.collider.enabled);
+			Assert.False(other.isTargetPosition);
+			Assert.True(other.collider.enabled);
+			Assert.False(MGMainHandler.instance.isCompleted);
+			Assert.Empty(EngineHost.Exceptions);
+		}
+	}
+}
