@@ -116,8 +116,6 @@ namespace Tests
 		// it copies four times) plays in the hint FX camera
 		static LocationHintParticleEffecter ShowHintOnKey(out Vector3 target)
 		{
-			EngineHost.RegisterPrefab("Prefabs/Effects/LocationHint/LocationHint", () => new GameObject("LocationHint", typeof(LocationHintParticleEffecter)));
-			EngineHost.RegisterPrefab("Prefabs/Particles/Inventory/InventoryObjectHint", () => new GameObject("InventoryObjectHint", typeof(ParticleSystem)));
 			LocationHintParticleEffecter.HintDestroyedAll();
 			Camera scene = OrthoCamera("Main Camera", -10f, 1f);
 			scene.tag = "MainCamera";
@@ -156,17 +154,6 @@ namespace Tests
 		}
 
 		// a sparkle burst of about a second (emitting for 1 s, each particle living 0.5 s)
-		static GameObject Sparkle()
-		{
-			GameObject go = new GameObject("InteractiveObject");
-			ParticleSystem ps = go.AddComponent<ParticleSystem>();
-			ps.loop = false;
-			ps.duration = 1f;
-			ps.emissionRate = 120f;
-			ps.startLifetime = 0.5f;
-			return go;
-		}
-
 		static ParticleSystem Interactive(string name, float x, Transform parent = null)
 		{
 			GameObject go = new GameObject(name, typeof(BoxCollider));
@@ -185,7 +172,6 @@ namespace Tests
 		[Fact]
 		public void InteractiveSparklesOfAScenePlayOneAfterAnother()
 		{
-			EngineHost.RegisterPrefab("Prefabs/Particles/Scene/InteractiveObject", Sparkle);
 			ParticleSystem[] sparkles = { Interactive("Door", -1f), Interactive("Lamp", 0f), Interactive("Chest", 1f) };
 
 			List<int> order = new List<int>();
@@ -204,7 +190,6 @@ namespace Tests
 		[Fact]
 		public void InExpertModeInteractiveObjectsGetNoSparkles()
 		{
-			EngineHost.RegisterPrefab("Prefabs/Particles/Scene/InteractiveObject", Sparkle);
 			HintSettingsManager.Instance.CurrentType = TYPE_OF_GAME.ADVANCE;
 			Assert.Null(Interactive("Door", 0f));
 			Assert.Empty(EngineHost.Exceptions);
@@ -213,7 +198,6 @@ namespace Tests
 		[Fact]
 		public void ASparkleWhoseObjectIsDestroyedLeavesItsGroupAndTheNextOneStarts()
 		{
-			EngineHost.RegisterPrefab("Prefabs/Particles/Scene/InteractiveObject", Sparkle);
 			ParticleSystem[] sparkles = { Interactive("Door", -1f), Interactive("Lamp", 0f), Interactive("Chest", 1f) };
 			EngineHost.RunSeconds(0.2f);
 			Assert.Equal(0, Playing(sparkles));
@@ -229,7 +213,6 @@ namespace Tests
 		[Fact]
 		public void WindowSparklesPlayWhileTheirWindowIsShownAndSceneSparklesStopOnAParallaxMove()
 		{
-			EngineHost.RegisterPrefab("Prefabs/Particles/Scene/InteractiveObject", Sparkle);
 			GameObject window = new GameObject("SafeWindow", typeof(Window));
 			ParticleSystem scene = Interactive("Door", -1f);
 			ParticleSystem inWindow = Interactive("Lock", 0f, window.transform);

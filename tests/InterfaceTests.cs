@@ -133,11 +133,8 @@ namespace Tests
 		[Fact]
 		public void PauseWindowStopsAndRestartsGameTime()
 		{
-			GameObject window = new GameObject("PauseMenuWindow");
-			Window wnd = window.AddComponent<Window>();
-			GameObject menu = new GameObject("PauseMenu");
-			menu.transform.parent = window.transform;
-			menu.AddComponent<PauseMenu>();
+			GamePrefabs.Register();
+			Window wnd = StrategyVampiresWindowsMgrType.GetWindowFromPrefab("Prefabs/Interface/PauseMenuWindow");
 			GameObject wheel = new GameObject("Wheel");
 			wheel.AddComponent<Rotate>();
 

@@ -20,6 +20,32 @@ public static class GamePrefabs
 		EngineHost.RegisterPrefab("Globals/AudioManager", AudioManagerPrefab);
 		EngineHost.RegisterPrefab("Prefabs/Interface/LoadingScreen", LoadingScreen);
 		EngineHost.RegisterPrefab("Prefabs/Interface/FPS", () => new GameObject("FPS", typeof(tk2dTextMesh)));
+		EngineHost.RegisterPrefab("Prefabs/Interface/PauseMenuWindow", PauseMenuWindow);
+		EngineHost.RegisterPrefab("Prefabs/Effects/LocationHint/LocationHint", () => new GameObject("LocationHint", typeof(LocationHintParticleEffecter)));
+		EngineHost.RegisterPrefab("Prefabs/Effects/PassTypeHint/PassTypeHint", () => new GameObject("PassTypeHint", typeof(LocationTransferHintParticalEffecter)));
+		EngineHost.RegisterPrefab("Prefabs/Effects/InventoryHint/InventoryHint", () => new GameObject("InventoryHint", typeof(InventoryHintParticleEffecter)));
+		foreach (string particles in new string[] { "Inventory/InventoryObjectHint", "Inventory/InventoryObjectHint1", "Inventory/InventoryTail",
+			"Inventory/InventoryBum", "Inventory/InventoryShowNewObject", "Inventory/InventoryObjectSelection", "Scene/InteractiveObject", "MiniGames/MagicFlames" })
+			EngineHost.RegisterPrefab("Prefabs/Particles/" + particles, Particles);
+	}
+
+	// a short burst of particles; the art of the effect is not here
+	static GameObject Particles()
+	{
+		GameObject go = new GameObject("Particles", typeof(MeshRenderer));
+		ParticleSystem ps = go.AddComponent<ParticleSystem>();
+		ps.loop = false;
+		ps.duration = 1f;
+		ps.emissionRate = 120f;
+		ps.startLifetime = 0.5f;
+		return go;
+	}
+
+	static GameObject PauseMenuWindow()
+	{
+		GameObject go = new GameObject("PauseMenuWindow", typeof(Window));
+		Child(go, "PauseMenu", typeof(PauseMenu));
+		return go;
 	}
 
 	static void Manager<T>() where T : GlobalManager
