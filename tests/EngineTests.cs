@@ -171,6 +171,43 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AnInvokeFiresAfterItsDelayAndIsThenDone()
+		{
+			new GameObject("ThimblerigHandler");
+			GameObject cupObject = new GameObject("Cup", typeof(DeviceInput));
+			new GameObject("Sprite").transform.parent = cupObject.transform;
+			new GameObject("Shadow", typeof(tk2dSprite)).transform.parent = cupObject.transform;
+			ThimbleCup cup = cupObject.AddComponent<ThimbleCup>();
+			EngineHost.Step();
+			cup.StartOpen();
+			EngineHost.RunSeconds(0.3f);
+			Assert.True(cup.isOpen && cup.IsInvoking("StartClose"));
+			EngineHost.RunSeconds(0.9f);
+			Assert.True(cup.isOpen);
+			EngineHost.RunSeconds(0.5f);
+			Assert.False(cup.isOpen || cup.IsInvoking());
+			Assert.Equal(0f, cupObject.transform.Find("Sprite").position.y, 3);
+			Assert.Empty(EngineHost.Exceptions);
+		}
+
+		[Fact]
+		public void ActivatingAParentEnablesOnlyTheChildrenActiveBelowIt()
+		{
+			GameObject room = new GameObject("Room");
+			GameObject shelf = new GameObject("Shelf");
+			shelf.transform.parent = room.transform;
+			GameObject key = new GameObject("Key");
+			key.transform.parent = shelf.transform;
+			room.SetActive(false);
+			shelf.SetActive(false);
+			InventoryToPanelObjectLite item = key.AddComponent<InventoryToPanelObjectLite>();
+			room.SetActive(true);
+			Assert.Null(item.DevInput);	// OnEnable not called: the shelf is still off
+			shelf.SetActive(true);
+			Assert.NotNull(item.DevInput);
+		}
+
+		[Fact]
 		public void LoadingALevelKeepsOnlyDontDestroyOnLoadObjects()
 		{
 			GameObject music = new GameObject("Music");

@@ -74,7 +74,7 @@ public class BackButtonController
 	}
 
 	/// <summary>
-	/// Takes the back button's way: the given one, else the scene's LevelBackward pass object's destination,
+	/// Takes the back button's way: the given one, else the scene's LevelBackward pass object's destination level,
 	/// else the current level's way out ("LEVEL_To_..."), else the previous level.
 	/// </summary>
 	protected void GoBack(string way)
@@ -86,7 +86,7 @@ public class BackButtonController
 		foreach(Object obj in Object.FindObjectsOfType(typeof(ObjectPassType)))
 		{
 			ObjectPassType pass = obj as ObjectPassType;
-			if(pass != null && pass.Type == ObjectPassType.PassType.LevelBackward && !string.IsNullOrEmpty(pass.Destination) && lm.GoByWay(pass.Destination))
+			if(pass != null && pass.Type == ObjectPassType.PassType.LevelBackward && !string.IsNullOrEmpty(pass.Destination) && lm.GoTo(pass.Destination))
 				return;
 		}
 

@@ -232,7 +232,7 @@ namespace UnityEngine
 						continue;
 					foreach (Coroutine c in mb.coroutines.ToArray())
 					{
-						if (c.finished || endOfFrame.Contains(c) || !Ready(c))
+						if (c.finished || c.frame == Time.frameCount || endOfFrame.Contains(c) || !Ready(c))
 							continue;
 						c.waitingFor = null;
 						StepCoroutine(c);
@@ -286,6 +286,7 @@ namespace UnityEngine
 					continue;
 				}
 				c.waitingFor = y;
+				c.frame = Time.frameCount;
 				if (y is WaitForSeconds w)
 					c.resumeTime = Time.time + w.seconds;
 				else if (y is WaitForEndOfFrame)
@@ -346,7 +347,7 @@ namespace UnityEngine
 			foreach (Transform t in go.transform.SelfAndDescendants().ToList())
 			{
 				GameObject g = t.gameObject;
-				if (g.isDestroyed || g.isAsset || (t != go.transform && !g.activeSelf))
+				if (g.isDestroyed || g.isAsset || !ActiveUpTo(t, go.transform))
 					continue;
 				foreach (Component c in g.components.ToArray())
 				{
@@ -362,6 +363,14 @@ namespace UnityEngine
 					}
 				}
 			}
+		}
+
+		static bool ActiveUpTo(Transform t, Transform top)
+		{
+			for (; t != top; t = t.parentTransform)
+				if (!t.gameObject.activeSelf)
+					return false;
+			return true;
 		}
 
 		internal static void BehaviourEnabledChanged(Behaviour b, bool enabled)

@@ -34,6 +34,7 @@ namespace UnityEngine
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal object waitingFor;
 		internal float resumeTime;
+		internal int frame = -1;
 		internal bool finished;
 	}
 
@@ -84,6 +85,11 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
+			if (!gameObject.activeInHierarchy)
+			{
+				Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
+				return null;
+			}
 			Coroutine c = new Coroutine { owner = this };
 			c.stack.Push(routine);
 			coroutines.Add(c);
@@ -98,13 +104,13 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
+			if (!gameObject.activeInHierarchy)
+				return StartCoroutine((IEnumerator)null);
 			IEnumerator routine = Messages.Call(this, methodName, value, true) as IEnumerator;
 			if (routine == null)
 				return null;
-			Coroutine c = new Coroutine { owner = this, methodName = methodName };
-			c.stack.Push(routine);
-			coroutines.Add(c);
-			EngineHost.StepCoroutine(c);
+			Coroutine c = StartCoroutine(routine);
+			c.methodName = methodName;
 			return c;
 		}
 

@@ -288,6 +288,7 @@ public class LevelsManager : GlobalManager
 		loading.OnLoadingWasShown += OnLoadingWasShown;
 		// Loading switches itself off once hidden
 		loading.gameObject.SetActive(true);
+		loading.showTime = fadingTime;
 		loading.Show(levelToLoad);
 	}
 
