@@ -17,6 +17,9 @@ namespace Tests
 			EngineHost.Reset();
 			GlobalsBridge.Instance = null;
 			GameInterfaceManager.CurrentState = GameInterfaceManager.InterfaceState.None;
+			UnityEngine.Random.seed = 1;
+			AudioListener.pause = false;
+			AudioListener.volume = 1f;
 			Debug.Output = null;
 			Resources.RootFolder = Path.Combine(RepoRoot(), "Resources");
 			Application.persistentDataPath = Directory.CreateTempSubdirectory("standin-test").FullName;

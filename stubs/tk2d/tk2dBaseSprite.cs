@@ -136,6 +136,8 @@ public abstract class tk2dBaseSprite : MonoBehaviour
 		Material mat = def != null && def.material != null ? def.material : (Collection.materials.Length > 0 ? Collection.materials[0] : null);
 		ApplyMesh(this, ref mesh, local, mat);
 		BoxCollider box = GetComponent<BoxCollider>();
+		if (box == null && def != null && def.colliderType == tk2dSpriteDefinition.ColliderType.Box)
+			box = gameObject.AddComponent<BoxCollider>();
 		if (box != null)
 		{
 			box.size = new Vector3(local.size.x, local.size.y, box.size.z);

@@ -18,6 +18,9 @@ public class tk2dSpriteDefinition
 	public int regionH;
 	public Vector2[] uvs = new Vector2[] { new Vector2(0f, 0f), new Vector2(1f, 0f), new Vector2(0f, 1f), new Vector2(1f, 1f) };
 	public Material material;
+	// Box: a sprite showing this definition gets a BoxCollider fitted to it.
+	public enum ColliderType { Unset, None, Box }
+	public ColliderType colliderType = ColliderType.Unset;
 
 	public tk2dSpriteDefinition()
 	{

@@ -68,6 +68,12 @@ namespace UnityEngine
 			Resources.RegisterPrefab(path, factory);
 		}
 
+		/// Registers the asset (e.g. an AudioClip of a given length) Resources.Load returns for a path and its type.
+		public static void RegisterAsset(string path, Object asset)
+		{
+			Resources.RegisterAsset(path, asset);
+		}
+
 		/// Builds objects that are assets (prefabs): they take no part in the scene until instantiated.
 		public static T BuildAsset<T>(Func<T> build)
 		{

@@ -67,6 +67,11 @@ namespace UnityEngine
 			loaded.Remove(path + "|prefab");
 		}
 
+		internal static void RegisterAsset(string path, Object asset)
+		{
+			loaded[path + "|" + asset.GetType().FullName] = asset;
+		}
+
 		internal static void ResetRegistry()
 		{
 			factories.Clear();

@@ -100,17 +100,19 @@ namespace UnityEngine
 	{
 		public Vector3 center = Vector3.zero;
 		public Vector3 size = Vector3.one;
+		bool fitted;
 
 		internal override void OnEngineAdded()
 		{
 			base.OnEngineAdded();
-			// Like Unity, a new box fits the object's mesh.
+			// Like Unity, a new box fits the object's mesh; a copy (Instantiate) keeps the box it was copied with.
 			Bounds b;
-			if (MeshLocalBounds(null, out b))
+			if (!fitted && MeshLocalBounds(null, out b))
 			{
 				center = b.center;
 				size = b.size;
 			}
+			fitted = true;
 		}
 
 		internal override Bounds WorldBounds()

@@ -31,11 +31,12 @@ namespace UnityEngine
 	{
 		internal static readonly List<Rigidbody> all = new List<Rigidbody>();
 
-		Vector3 linear = Vector3.zero;
-		Vector3 angular = Vector3.zero;
-		Vector3 pendingAccel = Vector3.zero, pendingVelocity = Vector3.zero;
-		Vector3 pendingAngAccel = Vector3.zero, pendingAngVelocity = Vector3.zero;
-		bool sleeping;
+		// the motion is the body's runtime state: a copy (Instantiate) starts at rest
+		[NonSerialized] Vector3 linear = Vector3.zero;
+		[NonSerialized] Vector3 angular = Vector3.zero;
+		[NonSerialized] Vector3 pendingAccel = Vector3.zero, pendingVelocity = Vector3.zero;
+		[NonSerialized] Vector3 pendingAngAccel = Vector3.zero, pendingAngVelocity = Vector3.zero;
+		[NonSerialized] bool sleeping;
 
 		public float mass = 1f;
 		public float drag;
@@ -173,6 +174,11 @@ namespace UnityEngine
 
 		internal void Step(float dt)
 		{
+			// A constant force pushes every step, so it keeps its body awake.
+			ConstantForce cf = GetComponent<ConstantForce>();
+			bool pushed = cf != null && cf.enabled && (cf.force != Vector3.zero || cf.relativeForce != Vector3.zero || cf.torque != Vector3.zero || cf.relativeTorque != Vector3.zero);
+			if (pushed)
+				sleeping = false;
 			if (isKinematic || sleeping)
 			{
 				pendingAccel = pendingVelocity = pendingAngAccel = pendingAngVelocity = Vector3.zero;
@@ -181,7 +187,6 @@ namespace UnityEngine
 			Vector3 accel = pendingAccel;
 			Vector3 angAccel = pendingAngAccel;
 			if (useGravity) accel += Physics.gravity;
-			ConstantForce cf = GetComponent<ConstantForce>();
 			if (cf != null && cf.enabled)
 			{
 				float m = mass > 0f ? mass : 1f;
@@ -202,7 +207,7 @@ namespace UnityEngine
 			float turn = angular.magnitude * Mathf.Rad2Deg * dt;
 			if (turn > 0f) transform.rotation = Quaternion.AngleAxis(turn, angular.normalized) * transform.rotation;
 
-			if (linear.magnitude < Physics.sleepVelocity && angular.magnitude < Physics.sleepAngularVelocity)
+			if (!pushed && linear.magnitude < Physics.sleepVelocity && angular.magnitude < Physics.sleepAngularVelocity)
 				Sleep();
 		}
 	}

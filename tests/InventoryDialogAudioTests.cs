@@ -1,0 +1,319 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	/// The game's core systems: the inventory (scene item to panel, panel item onto its target), dialogs and audio.
+	public class InventoryDialogAudioTests : EngineTest
+	{
+		public InventoryDialogAudioTests()
+		{
+			GlobalsBridge.Instance = null;
+			GamePrefabs.Register();
+		}
+
+		static TriggerManager Triggers { get { return GlobalsBridge.Instance.TriggerManager; } }
+
+		static GameObject Child(GameObject parent, string name, params System.Type[] components)
+		{
+			GameObject go = new GameObject(name, components);
+			go.transform.parent = parent.transform;
+			go.transform.localPosition = Vector3.zero;
+			return go;
+		}
+
+		static Camera SceneCamera()
+		{
+			Camera cam = new GameObject("Main Camera").AddComponent<Camera>();
+			cam.tag = "MainCamera";
+			cam.orthographic = true;
+			cam.orthographicSize = 5f;
+			cam.transform.position = new Vector3(0f, 0f, -10f);
+			return cam;
+		}
+
+		static void Click(Camera cam, GameObject target)
+		{
+			Input.SetMousePosition(cam.WorldToScreenPoint(target.transform.position));
+			EngineHost.Step();
+			Input.SetMouseButton(0, true);
+			EngineHost.Step();
+			Input.SetMouseButton(0, false);
+			EngineHost.Step();
+		}
+
+		#region Inventory
+
+		// the inventory panel of the game interface as its prefab holds it: the desk, its tap button and arrows,
+		// and the slider with its substrate, item container and page buttons
+		static InventoryPanel Panel()
+		{
+			GameInterfaceManager.LoadInterface();
+			GameObject group = GameInterfaceManager.Instance.GetObjectsOfState(GameInterfaceManager.InterfaceState.Inventory).objectsGroup;
+			GameObject desk = Child(group, "InventoryPanel", typeof(tk2dSprite));
+			desk.transform.localPosition = new Vector3(0f, -85f, 0f);
+			InventoryPanel panel = desk.AddComponent<InventoryPanel>();
+			panel.InventoryTapButton = Child(desk, "TapButton", typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput), typeof(SpriteButton));
+			panel.UpArrow = Child(desk, "UpArrow", typeof(tk2dSprite));
+			panel.DownArrow = Child(desk, "DownArrow", typeof(tk2dSprite));
+			panel.InventoryPreCuttingCamera = GameInterfaceManager.Instance.mainInterfaceCamera;
+			GameObject sliderObject = Child(desk, "Slider");
+			InventorySlider slider = sliderObject.AddComponent<InventorySlider>();
+			slider.SubstrateVisual = Child(sliderObject, "Substrate", typeof(BoxCollider), typeof(DeviceInput));
+			slider.SubstrateVisual.GetComponent<BoxCollider>().size = new Vector3(120f, 20f, 1f);
+			slider.SubstrateVisual.transform.localPosition = new Vector3(0f, 0f, 1f);
+			slider.SubstrateContainer = Child(sliderObject, "Container");
+			slider.leftButton = PageButton(sliderObject, "Left");
+			slider.rightButton = PageButton(sliderObject, "Right");
+			slider.pageIndicator = Child(sliderObject, "Page", typeof(tk2dSprite));
+			slider.subBlocker = Child(sliderObject, "Blocker");
+			panel.Slider = slider;
+			GameObject tip = Child(desk, "ToolTip", typeof(tk2dSlicedSprite));
+			Child(tip, "Text", typeof(tk2dTextMesh));
+			tip.AddComponent<ToolTip>();
+			return panel;
+		}
+
+		static InventoryButtonSenderMessage PageButton(GameObject slider, string side)
+		{
+			GameObject go = Child(slider, side + "Button", typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput), typeof(SpriteInventoryButton));
+			go.transform.localPosition = new Vector3(side == "Left" ? -70f : 70f, 0f, 0f);
+			return go.AddComponent<InventoryButtonSenderMessage>();
+		}
+
+		static Condition When(string strategy, string operation, params string[] values)
+		{
+			Condition condition = new Condition();
+			condition.helper = new ConditionHelper(strategy, operation) { valueValues = values };
+			return condition;
+		}
+
+		// an action run on a release on the object while the item is the active inventory item
+		static Action Do(string item, string strategy, string operation, params string[] parameters)
+		{
+			Action action = new Action();
+			action.helper = new ActionHelper(strategy, operation) { paramValues = parameters };
+			action.Conditions.Add(When("ControlEvent", "ControlUpEvent"));
+			action.ConditionSigns.Add(SIGN_LOGIC.AND);
+			action.Conditions.Add(When("Inventory", "GetActiveObject", item));
+			return action;
+		}
+
+		// the locked door: its scripting uses the item it works with when that item is released on it
+		static GameObject Door(Camera cam, string item)
+		{
+			GameObject door = new GameObject("Door", typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput), typeof(MiniGame));
+			door.transform.position = new Vector3(-2f, 0f, 0f);
+			door.GetComponent<tk2dSprite>().viewCamera = cam;
+			door.AddComponent<ControlMiniGameObject>().enableFromUp = true;
+			door.AddComponent<ObjectPassType>().worksWithObject = item;
+			door.GetComponent<MiniGame>().Actions = new List<Action> { Do(item, "Inventory", "UseActiveObject"), Do(item, "TriggerSystem", "SetTriggerTrue", "JessRoom_DoorOpened") };
+			return door;
+		}
+
+		// the items' art (the panel picture of an item is boxed for clicks) and the shown inventory panel
+		static InventoryPanel KeyArtAndPanel()
+		{
+			tk2dSpriteDefinition small = new tk2dSpriteDefinition("Key_small", 64, 64, tk2dSpriteDefinition.DefaultTexel);
+			small.colliderType = tk2dSpriteDefinition.ColliderType.Box;
+			tk2dSpriteCollectionData.Register(new tk2dSpriteCollectionData("InventoryItems", new tk2dSpriteDefinition("Key", 96, 96, tk2dSpriteDefinition.DefaultTexel), small));
+			InventoryFromPanelObject.InventoryTemplateObject = null;	// the game caches the cell prefab
+			InventoryPanel panel = Panel();
+			GameInterfaceManager.CurrentState = GameInterfaceManager.InterfaceState.Inventory;
+			return panel;
+		}
+
+		[Fact]
+		public void APickedKeyFliesIntoThePanelAndIsUsedOnTheDoor()
+		{
+			Camera cam = SceneCamera();
+			InventoryPanel panel = KeyArtAndPanel();
+
+			GameObject key = new GameObject("Key", typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput));
+			key.transform.position = new Vector3(2f, 0f, 0f);
+			key.GetComponent<tk2dSprite>().viewCamera = cam;
+			InventoryToPanelObject pick = key.AddComponent<InventoryToPanelObject>();
+			pick.info = new InventoryPanel.InventoryInfo("Key", 1);
+			pick.isPickedTrigger = "JessRoom_KeyPicked";
+
+			GameObject door = Door(cam, "Key");
+			EngineHost.RunFrames(3);
+
+			Click(cam, key);
+			Assert.True(EngineHost.RunUntil(() => !key, 5f));
+			Assert.Equal(TriggerManager.TriggerState.TrueState, Triggers.GetTriggerState("JessRoom_KeyPicked"));
+			Assert.Equal(1, panel.InventoryObjects["Key"].count);
+			InventoryFromPanelObject cell = panel.Slider.GetSubstrateItem("Key");
+			Assert.True(cell.isVisible);
+
+			Click(GameInterfaceManager.Instance.mainInterfaceCamera, cell.transform.Find("Picture").gameObject);
+			Assert.Equal("Key", panel.ActiveObject.name);
+			EngineHost.RunSeconds(1f);
+			Click(cam, door);
+			Assert.Equal(TriggerManager.TriggerState.TrueState, Triggers.GetTriggerState("JessRoom_DoorOpened"));
+			Assert.Null(panel.ActiveObject);
+			Assert.True(EngineHost.RunUntil(() => !panel.InventoryObjects.ContainsKey("Key"), 3f));
+			Assert.Null(panel.Slider.GetSubstrateItem("Key"));
+			Assert.Empty(EngineHost.Exceptions);
+		}
+
+		[Fact]
+		public void AWrongItemIsRefusedWithAQuickReplicaAndStaysInTheInventory()
+		{
+			// a saved game with the key in the inventory
+			SaveGame save = GlobalsBridge.Instance.PlayersManager.Players.CurrentPlayer.save;
+			save.InventoryObjects.Add("Key", new InventoryPanel.InternalInventoryInfo(save.Inventory["Key"], 1));
+			Camera cam = SceneCamera();
+			InventoryPanel panel = KeyArtAndPanel();
+			DialogsManager dialogs = Dialogs();
+			for (int i = 0; i < 3; i++)
+			{
+				DialogsManager.Dialog wrong = new DialogsManager.Dialog("WrongAppliance_" + i);
+				wrong.Replicas.Add(new DialogsManager.Replica("Jess", "It does not fit " + i, 1f) { Localized = false });
+				dialogs.Dialogs.Add(wrong);
+			}
+			// the quick replica strip at the top of the game interface
+			GameObject strip = Child(GameInterfaceManager.Instance.mainInterfaceCamera.gameObject, "QuickReplica", typeof(tk2dSlicedSprite));
+			QuickReplicaController quick = strip.AddComponent<QuickReplicaController>();
+			quick.viewCamera = GameInterfaceManager.Instance.mainInterfaceCamera;
+			quick.textArea = Child(strip, "TextArea", typeof(BoxCollider), typeof(DeviceInput)).collider;
+			quick.leftDecor = Child(strip, "LeftDecor", typeof(tk2dSprite));
+			quick.rightDecor = Child(strip, "RightDecor", typeof(tk2dSprite));
+			GameObject door = Door(cam, "Crowbar");
+			EngineHost.RunSeconds(1f);
+
+			Click(GameInterfaceManager.Instance.mainInterfaceCamera, panel.Slider.GetSubstrateItem("Key").transform.Find("Picture").gameObject);
+			EngineHost.RunSeconds(1f);
+			Click(cam, door);
+			Assert.NotEqual(TriggerManager.TriggerState.TrueState, Triggers.GetTriggerState("JessRoom_DoorOpened"));
+			Assert.StartsWith("It does not fit", quick.curReplica.Text);
+			Assert.True(EngineHost.RunUntil(() => quick.curState == QuickReplicaController.ReplicaState.Showing, 3f));
+			Assert.True(EngineHost.RunUntil(() => quick.curState == QuickReplicaController.ReplicaState.Idle, 5f));
+			Assert.Equal("Key", panel.ActiveObject.name);
+			Assert.True(panel.InventoryObjects.ContainsKey("Key"));
+			Assert.Empty(EngineHost.Exceptions);
+		}
+
+		#endregion
+
+		#region Dialogs
+
+		static DialogsManager Dialogs()
+		{
+			DialogsManager dialogs = GlobalsBridge.Instance.DialogsManager;
+			foreach (string hero in new[] { "Jess", "Lawrence" })
+			{
+				string path = "Prefabs/Dialogs/Heroes/" + hero;
+				EngineHost.RegisterPrefab(path, () => new GameObject(hero, typeof(tk2dSprite), typeof(BoxCollider), typeof(HeroController)));
+				dialogs.Heroes.Add(new DialogsManager.Hero(hero, null, hero == "Jess") { visualRepresentationPath = path });
+			}
+			return dialogs;
+		}
+
+		[Fact]
+		public void ADialogShowsItsLocalizedReplicasInOrderAndEnds()
+		{
+			SceneCamera();
+			Panel();
+			GameInterfaceManager.CurrentState = GameInterfaceManager.InterfaceState.Inventory;
+			DialogsManager.Dialog dialog = new DialogsManager.Dialog("JessRoom_Tod_Law_1");
+			dialog.Replicas.Add(new DialogsManager.Replica("Lawrence", "I_Key", 1f));
+			dialog.Replicas.Add(new DialogsManager.Replica("Jess", "I_Amulet", 1f));
+			Dialogs().Dialogs.Add(dialog);
+			int finished = 0;
+
+			DialogHelper.DialogProcess("JessRoom_Tod_Law_1", () => finished++);
+			Window window = GlobalsBridge.Instance.WindowsManager.GetWindow("DialogWindow");
+			Camera cam = window.GetComponentInChildren<Camera>();
+			Transform panel = window.transform.Find("Root/Panel");
+			List<string> shown = new List<string>();
+			System.Action watch = () => { foreach (tk2dTextMesh text in panel.GetComponentsInChildren<tk2dTextMesh>())
+				if (text.text != string.Empty && text.text != "Template" && (shown.Count == 0 || shown[shown.Count - 1] != text.text)) shown.Add(text.text); };
+			EngineHost.OnEngineFrame += watch;
+			EngineHost.RunSeconds(4f);
+			Assert.Equal(new[] { "Key" }, shown);
+
+			Click(cam, window.transform.Find("Root/Next").gameObject);
+			EngineHost.RunSeconds(3f);
+			Assert.Equal(new[] { "Key", "Amulet" }, shown);
+			Assert.Equal(0, finished);
+
+			Click(cam, window.transform.Find("Root/Done").gameObject);
+			Assert.True(EngineHost.RunUntil(() => finished == 1, 5f));
+			EngineHost.Step();
+			Assert.False(window);
+			Assert.Empty(EngineHost.Exceptions);
+		}
+
+		#endregion
+
+		#region Audio
+
+		static AudioManager.Sound Sound(string name, AudioManager.SoundType type, string path, float seconds)
+		{
+			EngineHost.RegisterAsset(path, AudioClip.Create(name, (int)(seconds * 44100), 2, 44100, false));
+			return new AudioManager.Sound(name, type) { path = path };
+		}
+
+		// the audio manager as its prefab holds it: the level music, a sound effect and the level's playlist
+		static GameObject AudioManagerPrefab()
+		{
+			GameObject go = new GameObject("AudioManager", typeof(PlaylistContainer), typeof(SceneToPlaylistLinker));
+			AudioManager.SoundGroup music = new AudioManager.SoundGroup("Music");
+			music.AddSound(Sound("JessRoom1", AudioManager.SoundType.Music, "Music/JessRoom1", 10f));
+			music.AddSound(Sound("JessRoom2", AudioManager.SoundType.Music, "Music/JessRoom2", 10f));
+			AudioManager.SoundGroup sounds = new AudioManager.SoundGroup("Sounds");
+			sounds.AddSound(Sound("ItemsToInventory", AudioManager.SoundType.SoundFX, "Sounds/ItemsToInventory", 1f));
+			PlaylistContainer.Playlist playlist = new PlaylistContainer.Playlist { Name = "JessRoom" };
+			foreach (string track in new[] { "JessRoom1", "JessRoom2" })
+				playlist.Tracks.Add(new PlaylistContainer.Sound { Name = track, Group = "Music" });
+			go.GetComponent<PlaylistContainer>().PlaylistsData = new List<PlaylistContainer.Playlist> { playlist };
+			go.AddComponent<AudioManager>().soundGroups = new[] { music, sounds };
+			return go;
+		}
+
+		static AudioSource Track(string name)
+		{
+			GameObject go = GameObject.Find("Sound" + name);
+			return go != null ? go.GetComponent<AudioSource>() : null;
+		}
+
+		[Fact]
+		public void TheLevelsPlaylistPlaysItsTracksInTurnAsTheSettingsSay()
+		{
+			EngineHost.RegisterPrefab("Globals/AudioManager", AudioManagerPrefab);
+			Settings settings = GlobalsBridge.Instance.Settings;
+			settings.musicVolume = 0.8f;
+			new GameObject("JessRoomMusic").AddComponent<PlaylistStarter>().playlistName = "JessRoom";
+			EngineHost.RunSeconds(3f);
+			AudioSource first = Track("JessRoom1");
+			Assert.True(first.isPlaying);
+			Assert.Equal(0.8f, first.volume, 3);
+
+			// the options window's sliders: music quieter, then off; effects at their own volume
+			settings.musicVolume = 0.4f;
+			settings.soundVolume = 0.3f;
+			settings.Apply();
+			Assert.Equal(0.4f, first.volume, 3);
+			Assert.Equal(0.3f, AudioListener.volume, 3);
+			settings.musicEnabled = false;
+			settings.Apply();
+			Assert.True(first.mute);
+
+			Assert.True(EngineHost.RunUntil(() => Track("JessRoom2") != null, 10f));
+			EngineHost.Step();
+			Assert.False(first);
+			Assert.True(Track("JessRoom2").isPlaying);
+			Assert.True(Track("JessRoom2").mute);
+
+			SoundObject effect = GlobalsBridge.Instance.AudioManager.PlaySoundInGroup("Sounds", "ItemsToInventory");
+			Assert.True(effect.audio.isPlaying);
+			Assert.True(EngineHost.RunUntil(() => !effect, 2f));
+			Assert.Empty(EngineHost.Exceptions);
+			AudioListener.volume = 1f;
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,339 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	/// The game's core systems as the player drives them: main menu profiles, settings, journal and map, the tutorial.
+	public class MenuJournalTutorialTests : EngineTest, System.IDisposable
+	{
+		static readonly Vector2 Center = new Vector2(512, 384);
+
+		public MenuJournalTutorialTests()
+		{
+			GlobalsBridge.Instance = null;
+			GamePrefabs.Register();
+			Input.SetTouches();
+			GlobalsBridge.CreateGlobals();
+		}
+
+		// the listener's volume is the engine's own static state: the next test starts from full volume
+		public new void Dispose()
+		{
+			AudioListener.volume = 1f;
+			AudioListener.pause = false;
+			base.Dispose();
+		}
+
+		static PlayersManager Players { get { return GlobalsBridge.Instance.PlayersManager; } }
+		static TriggerManager Triggers { get { return GlobalsBridge.Instance.TriggerManager; } }
+
+		static Camera SceneCamera()
+		{
+			GameObject go = new GameObject("Camera", typeof(Camera));
+			go.tag = "MainCamera";
+			go.transform.position = new Vector3(0, 0, -10);
+			go.camera.orthographic = true;
+			GlobalsBridge.Instance.WindowsManager.RefreshSceneCameras();
+			return go.camera;
+		}
+
+		static void Touch(TouchPhase phase, Vector2 at)
+		{
+			Input.SetTouches(new Touch { fingerId = 0, position = at, phase = phase });
+			EngineHost.Step();
+			Input.SetTouches();
+		}
+
+		static void Tap(Vector2 at)
+		{
+			Touch(TouchPhase.Began, at);
+			Touch(TouchPhase.Ended, at);
+		}
+
+		// a preloaded pop-up window as the menu scene holds it, built inactive: Window, and under Root its camera; objects go under Root
+		static GameObject PopupWindow(string name, bool animated = false)
+		{
+			GameObject go = new GameObject(name);
+			go.SetActive(false);
+			GameObject root = new GameObject("Root");
+			root.transform.parent = go.transform;
+			Camera cam = new GameObject("Camera", typeof(Camera)).camera;
+			cam.transform.parent = root.transform;
+			cam.transform.localPosition = new Vector3(0, 0, -10);
+			cam.orthographic = true;
+			Window wnd = go.AddComponent<Window>();
+			wnd.preloaded = true;
+			wnd.visible = false;
+			if (animated)
+			{
+				WindowAppearance appearance = go.AddComponent<WindowAppearance>();
+				appearance.DefaultBackground = string.Empty;
+				appearance.moveCamera = cam;
+			}
+			return go;
+		}
+
+		static GameObject Child(GameObject parent, string name, Vector3 local, params System.Type[] components)
+		{
+			GameObject go = new GameObject(name, components);
+			go.transform.parent = parent.transform.Find("Root") ?? parent.transform;
+			go.transform.localPosition = local;
+			return go;
+		}
+
+		#region Main menu profiles
+
+		// The main menu as its scene holds it: the list of three player notes, the welcome line, and the pop-up windows to
+		// enter a new name and to confirm deleting.
+		static MainMenuChoosePlayerController MainMenu(out Window enter, out Window delete)
+		{
+			GameObject menu = new GameObject("MainMenuNode");
+			menu.SetActive(false);
+			GameObject enterWnd = PopupWindow("EnterNewPlayerWindow", true);
+			GameObject deleteWnd = PopupWindow("AreYouSureDeleteWindow", true);
+			enter = enterWnd.GetComponent<Window>();
+			delete = deleteWnd.GetComponent<Window>();
+
+			GameObject parser = Child(enterWnd, "KeyParser", Vector3.zero);
+			GameObject cursor = Child(parser, "Cursor", Vector3.zero, typeof(tk2dTextMesh));
+			cursor.AddComponent<LocalizationStyleStringMounter>().Style = "MainMenu";
+			KeyParserEnterNewName kp = parser.AddComponent<KeyParserEnterNewName>();
+			kp.window = enter;
+			kp.Cursor = cursor;
+			kp.ShadowOfWord = Child(parser, "Shadow", Vector3.zero, typeof(tk2dSprite), typeof(tk2dSpritePositioner));
+			kp.focusControl = Child(parser, "Focus", Vector3.zero, typeof(BoxCollider));
+			kp.focusControl.collider.enabled = false;
+			GameObject ok = Child(Child(enterWnd, "OKButton", new Vector3(0, -3, 0)), "Button", Vector3.zero, typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput));
+			MainMenuEnterNewPlayer okButton = ok.AddComponent<MainMenuEnterNewPlayer>();
+			okButton.KeyParserConcreate = parser;
+			okButton.window = enter;
+			kp.mainMenuEnterNewPlayerButton = okButton;
+
+			GameObject shadowText = Child(deleteWnd, "ShadowText", new Vector3(0, 1, 0), typeof(tk2dTextMesh));
+			Child(Child(deleteWnd, "OKButton", new Vector3(0, -3, 0)), "Button", Vector3.zero, typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput), typeof(MainMenuAreYouSureDelete))
+				.GetComponent<MainMenuAreYouSureDelete>().window = delete;
+
+			GameObject list = Child(menu, "PlayersList", Vector3.zero);
+			for (int i = 0; i < 3; i++)
+			{
+				GameObject note = Child(list, "Player" + i, new Vector3(-2, 2 - 1.5f * i, 0), typeof(BoxCollider), typeof(DeviceInput));
+				Child(note, "Name", Vector3.zero, typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>().text = "Create new player";
+				MainMenuChoosePlayer choose = note.AddComponent<MainMenuChoosePlayer>();
+				choose.devInput = note.GetComponent<DeviceInput>();
+				choose.substrateHalf = Child(note, "Half", Vector3.zero);
+				choose.checkCurrent = Child(note, "Check", Vector3.zero);
+				choose.deleteCurrent = Child(note, "Delete", new Vector3(2, 0, 0), typeof(BoxCollider), typeof(DeviceInput));
+				MainMenuChoosePlayerDeleter deleter = choose.deleteCurrent.AddComponent<MainMenuChoosePlayerDeleter>();
+				deleter.window = delete;
+				deleter.ShadowText = shadowText;
+				choose.window = enter;
+			}
+			MainMenuChoosePlayerController controller = list.AddComponent<MainMenuChoosePlayerController>();
+			GameObject welcome = Child(menu, "Welcome", new Vector3(0, 4, 0));
+			FreemiumArtController art = welcome.AddComponent<FreemiumArtController>();
+			art.Freemium = controller.WelcomMessageFreemium = Welcome(welcome, "WelcomeFreemium");
+			art.NotFreemium = controller.WelcomMessageNotFreemium = Welcome(welcome, "WelcomeNotFreemium");
+			enterWnd.SetActive(true);
+			deleteWnd.SetActive(true);
+			menu.SetActive(true);
+			return controller;
+		}
+
+		static GameObject Welcome(GameObject parent, string name)
+		{
+			GameObject go = Child(parent, name, Vector3.zero);
+			Child(go, "Text", Vector3.zero, typeof(tk2dTextMesh));
+			MainMenuChangePlayerButton button = go.AddComponent<MainMenuChangePlayerButton>();
+			button.TextSubstrateTexture = Child(go, "Substrate", Vector3.zero, typeof(tk2dSprite));
+			button.TextCamera = Camera.main;
+			return go;
+		}
+
+		[Fact]
+		public void PlayersAreCreatedChosenAndDeletedFromTheMainMenu()
+		{
+			SceneCamera();
+			MainMenuChoosePlayerController menu = MainMenu(out Window enter, out Window delete);
+			EngineHost.RunFrames(2);
+			string first = Players.Players.CurrentPlayer.name;
+			Assert.Equal(first, menu.transform.Find("Player0/Name").GetComponent<tk2dTextMesh>().text);
+
+			// a free note opens the new name window; the player types a name on the keyboard and presses OK
+			Click(-2, 0.5f);
+			EngineHost.RunSeconds(1f);
+			Assert.True(enter.visible);
+			TouchScreenKeyboard.lastOpened.text = "Anna";
+			EngineHost.RunFrames(2);
+			Click(0, -3);
+			EngineHost.RunSeconds(1f);
+			Assert.False(enter.visible);
+			Assert.Equal("Anna", Players.Players.CurrentPlayer.name);
+			Assert.Equal("Anna", menu.transform.Find("Player1/Name").GetComponent<tk2dTextMesh>().text);
+			Assert.NotNull(Players.Players.CurrentPlayer.save);
+
+			// choosing the first player again
+			Click(-2, 2);
+			Assert.Equal(first, Players.Players.CurrentPlayer.name);
+			Assert.True(menu.transform.Find("Player0/Check").gameObject.activeSelf);
+
+			// Anna's delete mark, then OK in the question window
+			Click(0, 0.5f);
+			EngineHost.RunSeconds(1f);
+			Assert.True(delete.visible);
+			Click(0, -3);
+			EngineHost.RunSeconds(1f);
+			Assert.False(delete.visible);
+			Assert.Equal(first, Players.Players.CurrentPlayer.name);
+			Assert.Equal("Create new player", menu.transform.Find("Player1/Name").GetComponent<tk2dTextMesh>().text);
+
+			// what PlayersManager wrote is what it reads back
+			Players.Load();
+			Assert.Equal(new[] { first }, Players.Players.Players.ConvertAll(p => p.name));
+			Assert.Empty(EngineHost.Exceptions);
+		}
+
+		#endregion
+
+		#region Settings
+
+		// a slider of the options window: its track (2 units wide), and the fill that reports to the settings
+		static Slider OptionsSlider<T>(GameObject window, string name, float y) where T : MainMenuSliderBarReceiver
+		{
+			GameObject track = new GameObject(name, typeof(tk2dSlicedSprite), typeof(BoxCollider), typeof(DeviceInput));
+			track.transform.parent = window.transform.Find("Root");
+			track.transform.localPosition = new Vector3(0, y, 0);
+			track.GetComponent<tk2dSlicedSprite>().dimensions = new Vector2(640, 20);
+			track.GetComponent<BoxCollider>().size = new Vector3(2, 0.2f, 1);
+			Slider slider = track.AddComponent<Slider>();
+			slider.viewCamera = window.GetComponentInChildren<Camera>();
+			GameObject fill = new GameObject("Fill", typeof(tk2dSlicedSprite));
+			fill.transform.parent = track.transform;
+			fill.AddComponent<T>().slider = slider;
+			return slider;
+		}
+
+		// a click at a point given in units of a camera of orthographic size 5 centred on the screen
+		static void Click(float worldX, float worldY)
+		{
+			Input.SetMousePosition(new Vector3(512 + worldX * 76.8f, 384 + worldY * 76.8f, 0));
+			Input.SetMouseButton(0, true);
+			EngineHost.Step();
+			Input.SetMouseButton(0, false);
+			EngineHost.Step();
+		}
+
+		[Fact]
+		public void OptionsSlidersStoreTheVolumesInThePlayersSaveAndApplyThem()
+		{
+			SceneCamera();
+			AudioManager audio = GlobalsBridge.Instance.AudioManager;
+			AudioManager.SoundGroup music = new AudioManager.SoundGroup("Music");
+			music.AddSound(new AudioManager.Sound("Theme", AudioManager.SoundType.Music) { path = "Audio/Music/Theme", loop = true });
+			audio.soundGroups = new[] { music };
+			AudioSource theme = audio.PlaySoundInGroup("Music", "Theme").audio;
+			GameObject options = PopupWindow("OptionsWindow");
+			Slider musicSlider = OptionsSlider<MainMenuMusicSliderBarReceiver>(options, "MusicSlider", 1);
+			Slider soundSlider = OptionsSlider<MainMenuSoundFXSliderBarReciever>(options, "SoundSlider", -1);
+			options.SetActive(true);
+			EngineHost.Step();
+			GlobalsBridge.Instance.WindowsManager.ShowWindow(options.GetComponent<Window>());
+			EngineHost.Step();
+			Assert.Equal(50, musicSlider.position);
+
+			Click(0.5f, 1);
+			Click(-0.6f, -1);
+
+			Settings settings = Players.Players.CurrentPlayer.save.gameSettings;
+			Assert.Equal(75, musicSlider.position);
+			Assert.Equal(0.75f, settings.musicVolume, 3);
+			Assert.Equal(0.2f, settings.soundVolume, 3);
+			Assert.Equal(0.75f, theme.volume, 3);
+			Assert.Equal(0.2f, AudioListener.volume, 3);
+
+			// another player brings his own settings; coming back applies these again
+			PlayersManager.Player first = Players.Players.CurrentPlayer;
+			PlayersManager.Player other = Players.Players.AddPlayer("Other");
+			other.Load();
+			Players.Players.CurrentPlayer = other;
+			Assert.Equal(0.5f, AudioListener.volume, 3);
+			Players.Players.CurrentPlayer = first;
+			Assert.Equal(0.2f, AudioListener.volume, 3);
+
+			// quitting writes them to the player's save file
+			Application.Quit();
+			PlayersManager.Player back = new PlayersManager.Player(first.name, first.id);
+			back.Load();
+			Assert.Equal(0.75f, back.save.gameSettings.musicVolume, 3);
+			Assert.Equal(0.2f, back.save.gameSettings.soundVolume, 3);
+			Assert.Empty(EngineHost.Exceptions);
+		}
+
+		#endregion
+
+		#region Tutorial
+
+		// a tutorial message of one phase, as the location's scene holds it: a text in it, pointing at a target
+		static TutorialMessage Message(string phase, GameObject target, bool tapToContinue)
+		{
+			GameObject go = new GameObject("Tutorial" + phase);
+			new GameObject("Text", typeof(tk2dTextMesh)).transform.parent = go.transform;
+			TutorialMessage msg = go.AddComponent<TutorialMessage>();
+			msg.phaseName = phase;
+			msg.target = target;
+			msg.tapToContinue = msg.showNextPhase = tapToContinue;
+			return msg;
+		}
+
+		static Action On(string controlEvent, string strategy, string operation)
+		{
+			Action action = new Action();
+			action.helper = new ActionHelper(strategy, operation) { paramValues = new string[0] };
+			Condition condition = new Condition();
+			condition.helper = new ConditionHelper("ControlEvent", controlEvent);
+			action.Conditions.Add(condition);
+			return action;
+		}
+
+		[Fact]
+		public void TutorialAdvancesItsPhasesAsThePlayerDoesTheSteps()
+		{
+			SceneCamera();
+			GameObject door = new GameObject("Door", typeof(BoxCollider), typeof(DeviceInput), typeof(MiniGame), typeof(ControlMiniGameObject));
+			door.GetComponent<ControlMiniGameObject>().enableFromUp = true;
+			// the door's scene action: clicking it finishes the step and shows the next phase
+			door.GetComponent<MiniGame>().Actions.Add(On("ControlUpEvent", "Tutorial", "ShowNextPhase"));
+			BoxCollider chest = new GameObject("Chest", typeof(BoxCollider)).GetComponent<BoxCollider>();
+			chest.transform.position = new Vector3(3, 0, 0);
+			TutorialMessage tap = Message("TapTap", null, true);
+			TutorialMessage dialog = Message("Dialog", door, false);
+			TutorialMessage ho = Message("HO", null, false);
+			EngineHost.Step();
+
+			Players.Players.CurrentPlayer.save.isTutorialActive = true;
+			StrategyVampiresTutorial.ShowPhase(TutorialMessage.Phases.TapTap);
+			EngineHost.RunSeconds(1f);
+			Assert.True(tap.transform.Find("TutorialRoot").gameObject.activeSelf);
+			Assert.False(dialog.transform.Find("TutorialRoot").gameObject.activeSelf);
+
+			// a tap anywhere continues
+			Tap(new Vector2(100, 100));
+			EngineHost.RunSeconds(1f);
+			Assert.Equal(TutorialMessage.Phases.Dialog, StrategyVampiresTutorial.GetCurrentPhase());
+			Assert.True(StrategyVampiresTutorial.IsPhaseCompleted(TutorialMessage.Phases.TapTap));
+			Assert.False(tap.transform.Find("TutorialRoot").gameObject.activeSelf);
+			Assert.True(dialog.transform.Find("TutorialRoot").gameObject.activeSelf);
+			// only the step's target answers now
+			Assert.False(chest.enabled);
+			Assert.True(door.collider.enabled);
+
+			Tap(Center);
+			EngineHost.RunSeconds(1f);
+			Assert.Equal(TutorialMessage.Phases.HO, StrategyVampiresTutorial.GetCurrentPhase());
+			Assert.True(ho.transform.Find("TutorialRoot").gameObject.activeSelf);
+			Assert.Empty(EngineHost.Exceptions);
+		}
+
+		#endregion
+	}
+}
