@@ -171,7 +171,7 @@ namespace Tests
 			{
 				DialogsManager.Dialog wrong = new DialogsManager.Dialog("WrongAppliance_" + i);
 				wrong.Replicas.Add(new DialogsManager.Replica("Jess", "It does not fit " + i, 1f) { Localized = false });
-				dialogs.Dialogs.Add(wrong);
+				dialogs.Dialogs.Insert(0, wrong);
 			}
 			// the quick replica strip at the top of the game interface
 			GameObject strip = Child(GameInterfaceManager.Instance.mainInterfaceCamera.gameObject, "QuickReplica", typeof(tk2dSlicedSprite));
@@ -220,7 +220,7 @@ namespace Tests
 			DialogsManager.Dialog dialog = new DialogsManager.Dialog("JessRoom_Tod_Law_1");
 			dialog.Replicas.Add(new DialogsManager.Replica("Lawrence", "I_Key", 1f));
 			dialog.Replicas.Add(new DialogsManager.Replica("Jess", "I_Amulet", 1f));
-			Dialogs().Dialogs.Add(dialog);
+			Dialogs().Dialogs.Insert(0, dialog);
 			int finished = 0;
 
 			DialogHelper.DialogProcess("JessRoom_Tod_Law_1", () => finished++);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -14,7 +15,12 @@ public static class GamePrefabs
 		Manager<LevelsManager>();
 		Manager<PlayersManager>();
 		Manager<LocalizationManager>();
-		Manager<DialogsManager>();
+		EngineHost.RegisterPrefab("Globals/DialogsManager", DialogsManagerPrefab);
+		foreach (string line in HeroDialogs)
+		{
+			string hero = line.Split(' ')[0].TrimEnd('*');
+			EngineHost.RegisterPrefab("Prefabs/Dialogs/Heroes/" + hero, () => new GameObject(hero, typeof(tk2dSprite), typeof(BoxCollider), typeof(HeroController)));
+		}
 		Manager<JournalManager>();
 		Manager<LocatorManager>();
 		EngineHost.RegisterPrefab("Globals/AudioManager", AudioManagerPrefab);
@@ -96,11 +102,87 @@ public static class GamePrefabs
 		EngineHost.RegisterPrefab("Globals/" + typeof(T).Name, () => new GameObject(typeof(T).Name, typeof(T)));
 	}
 
+	// the sound groups and sounds that the code plays by name ("*": the code keeps it playing until it stops it); the music
+	// group holds the accent track of the "Emotional" playlist. Each sound is a blank clip: 1 s, the music 10 s.
+	static readonly string[] SoundGroups = {
+		"Music: Emotional",
+		"Sounds: CircleOnMap Click Enter HintClicked hoCompleted hos_anticlick ItemFound ItemWasInstalled JournalTurnPage minigameCompleted QuickReplicaHide QuickReplicaShown RingDrinkBlood RingFlashStone RingToWindow ScrollInventory Walk WindowOpened WrongAppliance",
+		"AntiquaryShop: ClawAccomplished ClawFail ClawFallingDown ClawMoving ClawStopped ClawTakingUp ClawToyFallen",
+		"Bog: BatCatched LoadAmmo Shoot WoodDrop WorkSaw",
+		"Bridge: HeartBeat",
+		"Cemetery: FlyingCrow PlateHacking PlateThrowing ShovelDigging SkullOpen",
+		"CenterStreet: AttachNote BreakingGlass BrickFlying BrickOnPhone DialDown DialUp DropCoin GlassMoving KeyInserted KeyTurnEven KeyTurnOdd LongBeep* OldManNewsPaperDown RightBallPosition SetCorkscrew SetSpoke ShortBeep*",
+		"Corridor: CloseFinger ConfuseSpiders MatchSpiders OilWork OpenChest OpenFinger SelectSpider TakeSpear UnselectSpider",
+		"JessHouse: AmuletFalling MacheteAction MonocleActive MonocleDeactivated ScoopDigging StickApplied SymbolInstalled",
+		"JessRoom: BallInstalled BallLighting BoardInstalled Circle_on_map CurtainsOff CuttingSeat FeedingSwine Fur HungrySwine MovingPaper Swine",
+		"Laboratory: Discilation GazLoop* Generator Pounder Powder SocketPlug TorchBurning TurnOnLights WaterLoop*",
+		"LawrenceHouse: BreakingRocks",
+		"LawrenceRoom: BoilingAmber PutInAmber TorchBurning WoodBurning",
+		"OutDoors: HacksawSharpening",
+		"Parking: CarDrive CloseHoodIgnition DoorOpened GateOpening GearSlide OpenHood RotateTube SetGear SpinningGear1 TakeGear",
+		"Prison: GrateOpen PliersAction",
+		"Pub: Pub_AttachProjectorToWall Pub_Beer_Filled_Glasses Pub_Beer_Sliding_Glasses_Long Pub_Bingo Pub_InsertAnyItem Pub_Pouring_Glass Pub_Projector Pub_PushingProjectorScreen Pub_RewindFilm Pub_ShotGarlic",
+		"SideStreet: BlindnessTod ManHoleMoving1 ManHoleMoving2 PipeInstalled StoppedWaterStream TodPowder WaterBoiling WaterStream WreckingPipe",
+		"SittingRoom: CupboardPlay PictureFallen PressCodeButton StoneClick StoneMove StoneSet UnPressCodeButton ZackHide ZackUp",
+		"TheLake: AxeAtGlass BoltDroped FishingLine MoveRod SqueezyDoor TryOpen Unlocked WoodBridge",
+		"TheLakeBarn: AxeAtDoor",
+		"Vault: ConstantineHide ConstantineShow doorDrop rebuildRocks stoneFix",
+		"ZackRoom: BraceletsOpening Charging Damaged Explosion FallenGirder Fire Shot ZakShot Zak_Damaged",
+	};
+
 	static GameObject AudioManagerPrefab()
 	{
 		GameObject go = new GameObject("AudioManager", typeof(PlaylistContainer), typeof(SceneToPlaylistLinker));
-		go.GetComponent<PlaylistContainer>().PlaylistsData = new System.Collections.Generic.List<PlaylistContainer.Playlist>();
-		go.AddComponent<AudioManager>().soundGroups = new AudioManager.SoundGroup[0];
+		List<AudioManager.SoundGroup> groups = new List<AudioManager.SoundGroup>();
+		foreach (string line in SoundGroups)
+		{
+			string[] names = line.Split(new[] { ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			AudioManager.SoundGroup group = new AudioManager.SoundGroup(names[0]);
+			AudioManager.SoundType type = names[0] == "Music" ? AudioManager.SoundType.Music : AudioManager.SoundType.SoundFX;
+			for (int i = 1; i < names.Length; i++)
+			{
+				string name = names[i].TrimEnd('*');
+				string path = "Audio/" + names[0] + "/" + name;
+				EngineHost.RegisterAsset(path, AudioClip.Create(name, (type == AudioManager.SoundType.Music ? 10 : 1) * 44100, 2, 44100, false));
+				group.AddSound(new AudioManager.Sound(name, type) { path = path, loop = names[i].EndsWith("*") });
+			}
+			groups.Add(group);
+		}
+		PlaylistContainer.Playlist emotional = new PlaylistContainer.Playlist { Name = "Emotional" };
+		emotional.Tracks.Add(new PlaylistContainer.Sound { Name = "Emotional", Group = "Music" });
+		go.GetComponent<PlaylistContainer>().PlaylistsData = new List<PlaylistContainer.Playlist> { emotional };
+		go.GetComponent<SceneToPlaylistLinker>().links = new SceneToPlaylistLinker.MusicLink[0];
+		go.AddComponent<AudioManager>().soundGroups = groups.ToArray();
+		return go;
+	}
+
+	// the heroes who speak ("*": the main hero, Tod) and the dialogs and quick replicas the code starts by name, each one
+	// replica said by the hero of its line, its text the localization id "D_" + the dialog's name
+	static readonly string[] HeroDialogs = {
+		"Tod* Bog_Sticks_Crochet_Replica Bog_Sticks_Nests_Replica Bridge_TodFirstDialog CenterStreet_Tod_Replica_2 CenterStreet_Tod_Replica_3 CenterStreet_Tod_Replica_4 CenterStreet_WrongPhoneNumber_Replica Corridor_Knight DarkForest_AlreadyWasHere DarkForest_Crow_Replica DarkForest_SoDark InventorySaw JessHouse_Tod_Replica_2 JessRoom_Tod_Replica_1 JessRoom_Tod_Replica_2 JessRoom_Tod_Replica_4 Laboratory_Tod_Replica_1 Pub_Tod_Replica_1 Pub_Tod_Replica_2 SideStreet_GartlicInPub SideStreet_SunBurn TheLakeBoat_Tod_Replica_2 ZackRoom_Tod_Replica_1 WrongAppliance_0 WrongAppliance_1 WrongAppliance_2",
+		"Lawrence Bridge_LawrenceBlood_2 Bridge_Lawrence_BatCatch_1 Bridge_TalkDialog Bridge_TalkDialog_2 CenterStreet_Tod_Law_1 JessHouse_Tod_Law_1 JessHouse_Tod_Law_4 JessRoom_Tod_Law_1 JessRoom_Tod_Law_2 JessRoom_Tod_Law_3 JessRoom_Tod_Law_4 Parking_Tod_Law_1 TheLake_Law_Dialog1",
+		"Konstantin JessRoom_Tod_Const_1 JessRoom_Tod_Const_3 JessRoom_Tod_Const_4 Vault_Constantin",
+		"Zack Prison_Zack_Tod SittingRoom_Zack_Tod ZackRoom_FristDialog ZackRoom_SecondDialog",
+		"OldMan CenterStreet5_Talk_Old CenterStreet_Tod_Old_1 CenterStreet_Tod_Old_2 CenterStreet_Tod_Old_3",
+		"Barman Pub_Tod_Bar_1 Pub_Tod_Bar_2 Pub_Tod_Bar_21 Pub_Tod_Bar_3 Pub_Tod_Bar_41 Pub_Tod_Bar_42 Pub_Tod_Bar_5",
+	};
+
+	static GameObject DialogsManagerPrefab()
+	{
+		GameObject go = new GameObject("DialogsManager");
+		DialogsManager dialogs = go.AddComponent<DialogsManager>();
+		foreach (string line in HeroDialogs)
+		{
+			string[] names = line.Split(' ');
+			string hero = names[0].TrimEnd('*');
+			dialogs.Heroes.Add(new DialogsManager.Hero(hero, null, names[0].EndsWith("*")) { visualRepresentationPath = "Prefabs/Dialogs/Heroes/" + hero });
+			for (int i = 1; i < names.Length; i++)
+			{
+				DialogsManager.Dialog dialog = new DialogsManager.Dialog(names[i]);
+				dialog.Replicas.Add(new DialogsManager.Replica(hero, "D_" + names[i], 1f));
+				dialogs.Dialogs.Add(dialog);
+			}
+		}
 		return go;
 	}
 

@@ -1,0 +1,219 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	/// The journal and map: notes the game adds show on the journal's pages and the pages turn; the map takes the player to a location.
+	public class JournalMapTests : EngineTest
+	{
+		// the journal notes of the JournalManager prefab: one a board, each shown once its trigger is set, with a localized text
+		static readonly string[] NoteTriggers = { "prison_note_scroll", "prison_note_phone", "tunnel_note_map" };
+		static readonly string[] NoteTexts = { "I_ScrollWithACode", "I_PhoneNote", "I_Map" };
+
+		public JournalMapTests()
+		{
+			GlobalsBridge.Instance = null;
+			GameInterfaceManager.CurrentState = GameInterfaceManager.InterfaceState.None;
+			JournalAndMapManager.CurrentType = JournalAndMapManager.TypeOfCurrentJournalOrMap.JOURNAL;
+			GamePrefabs.Register();
+			EngineHost.RegisterScene("JournalAndMap", JournalScene);
+			Application.LoadLevel("Prison");
+			EngineHost.Step();
+		}
+
+		static TriggerManager Triggers { get { return GlobalsBridge.Instance.TriggerManager; } }
+		static SaveGame Save { get { return GlobalsBridge.Instance.PlayersManager.Players.CurrentPlayer.save; } }
+
+		// children are attached before their components, so that under an inactive parent they wake once their fields are set
+		static GameObject Child(GameObject parent, string name, float x, float y, params System.Type[] components)
+		{
+			GameObject go = new GameObject(name);
+			go.transform.parent = parent.transform;
+			go.transform.localPosition = new Vector3(x, y, 5f);
+			foreach (System.Type type in components)
+				go.AddComponent(type);
+			if (go.GetComponent<BoxCollider>() != null)
+				go.GetComponent<BoxCollider>().size = new Vector3(20f, 20f, 1f);
+			return go;
+		}
+
+		static void Click(Camera cam, GameObject target)
+		{
+			Input.SetMousePosition(cam.WorldToScreenPoint(target.transform.position));
+			EngineHost.Step();
+			Input.SetMouseButton(0, true);
+			EngineHost.Step();
+			Input.SetMouseButton(0, false);
+			EngineHost.Step();
+		}
+
+		// the inventory interface with its journal button and the bubble counting the notes not read yet
+		static GameObject Interface()
+		{
+			JournalManager journal = GlobalsBridge.Instance.JournalManager;
+			for (int i = 0; i < NoteTriggers.Length; i++)
+			{
+				JournalManager.JournalNote note = new JournalManager.JournalNote("Note" + i) { UseTrigger = true, Trigger = NoteTriggers[i] };
+				note.EndMarker = JournalManager.JournalNote.JOURNAL_NOTE_MARKER.NEW_PAGE;
+				note.AddItem(new TextJournalObject { Localized = true, LocalizsedParameter = NoteTexts[i] });
+				journal.AddItem(note);
+			}
+			Triggers.SetTriggerTrue("Tutorial_Was_Choosed");
+			GameInterfaceManager.LoadInterface();
+			GameObject group = GameInterfaceManager.Instance.GetObjectsOfState(GameInterfaceManager.InterfaceState.Inventory).objectsGroup;
+			GameObject button = Child(group, "JournalButton", 80f, -80f, typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput), typeof(SpriteInventoryButton), typeof(JournalButton));
+			GameObject bubble = Child(button, "Bubble", 10f, 10f, typeof(tk2dSprite), typeof(Animation));
+			button.GetComponent<JournalButton>().Bubble = bubble;
+			bubble.AddComponent<JournalNumericInInventoryPanel>().numericText = Child(bubble, "Number", 0f, 0f, typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>();
+			GameInterfaceManager.CurrentState = GameInterfaceManager.InterfaceState.Inventory;
+			EngineHost.Step();
+			return button;
+		}
+
+		// the JournalAndMap scene: its window with the camera, the journal (two pages with their numbers and page buttons),
+		// the map (crosses of three locations with their clouds and the markers), the clouds and the four journal/map buttons
+		static void JournalScene()
+		{
+			GameObject wnd = new GameObject("JournalAndMapWindow");
+			wnd.SetActive(false);
+			Window window = wnd.AddComponent<Window>();
+			window.preloaded = true;
+			GameObject root = Child(wnd, "Root", 0f, 0f, typeof(Camera));
+			Camera cam = root.GetComponent<Camera>();
+			cam.isOrthoGraphic = true;
+			cam.orthographicSize = 100f;
+			cam.farClipPlane = 10f;
+			GameObject journal = Child(root, "Journal", 0f, 0f);
+			JournalFiller filler = journal.AddComponent<JournalFiller>();
+			filler.ViewCamera = cam;
+			filler.FirstPage = Child(journal, "FirstPage", -45f, 0f, typeof(BoxCollider));
+			filler.SecondPage = Child(journal, "SecondPage", 45f, 0f, typeof(BoxCollider));
+			filler.FirstPage.GetComponent<BoxCollider>().size = filler.SecondPage.GetComponent<BoxCollider>().size = new Vector3(80f, 140f, 1f);
+			filler.FirstNumber = Child(journal, "FirstNumber", -45f, -80f);
+			filler.SecondNumber = Child(journal, "SecondNumber", 45f, -80f);
+			filler.PrevPageButton = Button(journal, "PrevPage", -90f, -80f, "Journal_PrevPage");
+			filler.NextPageButton = Button(journal, "NextPage", 90f, -80f, "Journal_NextPage");
+
+			GameObject map = Child(root, "Map", 0f, 0f);
+			CrossManager crosses = map.AddComponent<CrossManager>();
+			crosses.Marker = Child(map, "Marker", 0f, 0f, typeof(MovieClipBehaviour)).GetComponent<MovieClipBehaviour>();
+			crosses.MarkerMouse = Child(map, "MarkerMouse", 0f, 0f, typeof(MovieClipBehaviour)).GetComponent<MovieClipBehaviour>();
+			Cross(map, "Prison", -60f, cam);
+			Cross(map, "Tunnel", 60f, cam);
+			Cross(map, "Vault", 0f, cam);
+
+			JournalAndMapManager manager = Child(root, "JournalAndMapManager", 0f, 0f).AddComponent<JournalAndMapManager>();
+			manager.Journal = journal;
+			manager.Map = map;
+			manager.Clouds = Child(root, "Clouds", 0f, 0f, typeof(tk2dSprite));
+			manager.JournalButton = Button(root, "JournalButton", 130f, 40f, "ShowJournal");
+			manager.JournalButtonIsOpen = Child(root, "JournalButtonIsOpen", 130f, 40f, typeof(tk2dSprite));
+			manager.MapButton = Button(root, "MapButton", 130f, -40f, "ShowMap");
+			manager.MapButtonIsOpen = Child(root, "MapButtonIsOpen", 130f, -40f, typeof(tk2dSprite));
+			manager.JournalAndMapWindow = window;
+			manager.filler = filler;
+			wnd.SetActive(true);
+		}
+
+		// a button whose scene action runs an operation of the journal and map strategy when released on it
+		static GameObject Button(GameObject parent, string name, float x, float y, string operation)
+		{
+			GameObject go = Child(parent, name, x, y, typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput), typeof(MiniGame), typeof(ControlMiniGameObject));
+			go.GetComponent<ControlMiniGameObject>().enableFromUp = true;
+			Action action = new Action();
+			action.helper = new ActionHelper("StrategyJournalAndMapType", operation) { paramValues = new string[0] };
+			Condition condition = new Condition();
+			condition.helper = new ConditionHelper("ControlEvent", "ControlUpEvent");
+			action.Conditions.Add(condition);
+			go.GetComponent<MiniGame>().Actions.Add(action);
+			return go;
+		}
+
+		static void Cross(GameObject map, string location, float x, Camera cam)
+		{
+			GameObject go = Child(map, location, x, 20f, typeof(BoxCollider));
+			Cross cross = go.AddComponent<Cross>();
+			cross.rootLocationName = location;
+			cross.childLocationName = new[] { location };
+			cross.Clouds = new[] { Child(go, "Cloud", 0f, 0f, typeof(tk2dSprite)) };
+			cross.Text = Child(go, "Text", 0f, -15f, typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>();
+			cross.Text.text = location;
+			cross.Text.viewCamera = cam;
+			cross.Ramka = Child(go, "Ramka", 0f, -15f, typeof(tk2dSlicedSprite)).GetComponent<tk2dSlicedSprite>();
+			cross.Ramka.dimensions = new Vector2(60f, 20f);
+		}
+
+		// the texts shown on a page
+		static string[] Texts(GameObject page)
+		{
+			return page.GetComponentsInChildren<tk2dTextMesh>().Where(t => t.color.a > 0.99f).Select(t => t.text.Trim()).ToArray();
+		}
+
+		[Fact]
+		public void NotesTheGameAddsShowInTheJournalAndItsPagesTurn()
+		{
+			GameObject button = Interface();
+			tk2dTextMesh bubble = button.GetComponentInChildren<JournalNumericInInventoryPanel>().numericText;
+			foreach (string trigger in NoteTriggers)
+				Triggers.SetTriggerTrue(trigger);
+			EngineHost.RunSeconds(3.5f);
+			Assert.Equal("3", bubble.text);
+
+			Click(GameInterfaceManager.Instance.mainInterfaceCamera, button);
+			EngineHost.RunSeconds(2f);
+			Assert.Equal("JournalAndMap", Application.loadedLevelName);
+			JournalFiller filler = GlobalsBridge.Instance.JournalManager.JourFiller;
+			Assert.Equal(new[] { "Scroll with a code" }, Texts(filler.FirstPage));
+			Assert.Equal(new[] { "Phone note" }, Texts(filler.SecondPage));
+			Assert.Equal("1/3", filler.FirstNumber.GetComponentInChildren<tk2dTextMesh>().text);
+			Assert.Equal("2/3", filler.SecondNumber.GetComponentInChildren<tk2dTextMesh>().text);
+			Assert.Equal(3, Save.JournalCountOfOpenNotes);
+			Assert.False(filler.PrevPageButton.collider.enabled);
+
+			Click(filler.ViewCamera, filler.NextPageButton);
+			EngineHost.RunSeconds(1f);
+			Assert.Equal(1, Save.JournalCurrentTurn);
+			Assert.Equal(new[] { "Map" }, Texts(filler.FirstPage));
+			Assert.Empty(Texts(filler.SecondPage));
+			Assert.Equal("3/3", filler.FirstNumber.GetComponentInChildren<tk2dTextMesh>().text);
+			Assert.False(filler.NextPageButton.collider.enabled);
+			Assert.True(filler.PrevPageButton.collider.enabled);
+			Assert.Empty(EngineHost.Exceptions);
+		}
+
+		[Fact]
+		public void TheMapTakesThePlayerToAVisitedLocationOnly()
+		{
+			GameObject button = Interface();
+			LevelsManager lm = GlobalsBridge.Instance.LevelsManager;
+			Assert.True(lm.GoTo("Tunnel"));
+			EngineHost.RunSeconds(2f);
+			Click(GameInterfaceManager.Instance.mainInterfaceCamera, button);
+			EngineHost.RunSeconds(2f);
+			Assert.Equal("JournalAndMap", Application.loadedLevelName);
+
+			Camera cam = GlobalsBridge.Instance.JournalManager.JourFiller.ViewCamera;
+			Click(cam, JournalAndMapManager.instance.MapButton);
+			EngineHost.RunSeconds(2f);
+			Assert.Equal(JournalAndMapManager.TypeOfCurrentJournalOrMap.MAP, JournalAndMapManager.CurrentType);
+			Dictionary<string, Cross> crosses = CrossManager.instance.crosses;
+			// visited locations lose their clouds and answer; the one never reached stays under its cloud
+			Assert.True(crosses["Prison"].collider.enabled);
+			Assert.True(Triggers.IsTriggerStateTrue("Prison_MarkerShow"));
+			Assert.True(crosses["Vault"].Clouds[0].activeSelf);
+			Assert.False(crosses["Vault"].collider.enabled);
+			// the marker stands on the location the player came from
+			Assert.True(CrossManager.instance.Marker.renderer.enabled);
+			Assert.Equal(crosses["Tunnel"].transform.position.x, CrossManager.instance.Marker.transform.position.x);
+
+			Click(cam, crosses["Prison"].gameObject);
+			EngineHost.RunSeconds(2f);
+			Assert.Equal("Prison", Application.loadedLevelName);
+			Assert.Equal("Prison", lm.CurLevel.GetName());
+			Assert.Equal("JournalAndMap", lm.PrevLevel.GetName());
+			Assert.Empty(EngineHost.Exceptions);
+		}
+	}
+}
