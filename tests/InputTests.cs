@@ -1,5 +1,6 @@
 using UnityEngine;
 using Xunit;
+using static Tests.Scenes;
 
 namespace Tests
 {
@@ -16,16 +17,6 @@ namespace Tests
 			Input.SetMouseButton(0, false);
 			Input.SetMousePosition(new Vector3(0, 0, 0));
 			GlobalsBridge.CreateGlobals();
-		}
-
-		static Camera SceneCamera()
-		{
-			GameObject go = new GameObject("Camera", typeof(Camera));
-			go.tag = "MainCamera";
-			go.transform.position = new Vector3(0, 0, -10);
-			go.camera.orthographic = true;
-			GlobalsBridge.Instance.WindowsManager.RefreshSceneCameras();
-			return go.camera;
 		}
 
 		static void Touch(TouchPhase phase, params Vector2[] fingers)
@@ -47,13 +38,6 @@ namespace Tests
 			Touch(TouchPhase.Ended, Center - new Vector2(450, 0), Center + new Vector2(450, 0));
 		}
 
-		static void Mouse(Vector2 at, bool down)
-		{
-			Input.SetMousePosition(at);
-			Input.SetMouseButton(0, down);
-			EngineHost.Step();
-		}
-
 		static Action SetTriggerWhen(string trigger, string controlEvent)
 		{
 			Action action = new Action();
@@ -69,7 +53,7 @@ namespace Tests
 		[InlineData(true)]
 		public void AClickReachesTheObjectsDeviceInputHandlers(bool touch)
 		{
-			SceneCamera();
+			RefreshedCamera();
 			GameObject door = new GameObject("Door", typeof(BoxCollider), typeof(DeviceInput), typeof(MiniGame), typeof(ControlMiniGameObject));
 			ControlMiniGameObject control = door.GetComponent<ControlMiniGameObject>();
 			control.enableFromDown = control.enableFromUp = true;
@@ -91,7 +75,7 @@ namespace Tests
 		[InlineData(0.6f, 0f, 0)]
 		public void TwoClicksCloseTogetherMakeADoubleClick(float gap, float timeScale, int doubles)
 		{
-			SceneCamera();
+			RefreshedCamera();
 			Time.timeScale = timeScale;
 			DeviceInput input = new GameObject("Door", typeof(BoxCollider), typeof(DeviceInput)).GetComponent<DeviceInput>();
 			int count = 0;
@@ -107,7 +91,7 @@ namespace Tests
 		[Fact]
 		public void APinchZoomsTheSceneCameraWithinItsLimitsAndZoomOutReturnsTo100()
 		{
-			Camera cam = SceneCamera();
+			Camera cam = RefreshedCamera();
 			OrthoCameraZoomer zoomer = cam.gameObject.AddComponent<OrthoCameraZoomer>();
 			EngineHost.Step();
 			float aspect = Screen.width / (float)Screen.height;
@@ -138,7 +122,7 @@ namespace Tests
 		{
 			GameObject window = new GameObject("Window"), dialog = new GameObject("Dialog");
 			CameraZoomer.StopZoom(window);
-			OrthoCameraZoomer zoomer = SceneCamera().gameObject.AddComponent<OrthoCameraZoomer>();
+			OrthoCameraZoomer zoomer = RefreshedCamera().gameObject.AddComponent<OrthoCameraZoomer>();
 			EngineHost.Step();
 			CameraZoomer.StopZoom(dialog);
 			CameraZoomer.RunZoom(window);
@@ -152,7 +136,7 @@ namespace Tests
 		[Fact]
 		public void TheTutorialHandTurnsALockPinThenFinishes()
 		{
-			SceneCamera();
+			RefreshedCamera();
 			GameObject pin = new GameObject("Pin", typeof(BoxCollider));
 			pin.AddComponent<LockPin>();
 			LockMGTutorialHandler tutorial = new GameObject("Tutorial").AddComponent<LockMGTutorialHandler>();

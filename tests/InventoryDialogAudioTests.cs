@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using static Tests.Scenes;
 
 namespace Tests
 {
@@ -13,81 +14,7 @@ namespace Tests
 			GamePrefabs.Register();
 		}
 
-		static TriggerManager Triggers { get { return GlobalsBridge.Instance.TriggerManager; } }
-
-		static GameObject Child(GameObject parent, string name, params System.Type[] components)
-		{
-			GameObject go = new GameObject(name, components);
-			go.transform.parent = parent.transform;
-			go.transform.localPosition = Vector3.zero;
-			return go;
-		}
-
-		static Camera SceneCamera()
-		{
-			Camera cam = new GameObject("Main Camera").AddComponent<Camera>();
-			cam.tag = "MainCamera";
-			cam.orthographic = true;
-			cam.orthographicSize = 5f;
-			cam.transform.position = new Vector3(0f, 0f, -10f);
-			return cam;
-		}
-
-		static void Click(Camera cam, GameObject target)
-		{
-			Input.SetMousePosition(cam.WorldToScreenPoint(target.transform.position));
-			EngineHost.Step();
-			Input.SetMouseButton(0, true);
-			EngineHost.Step();
-			Input.SetMouseButton(0, false);
-			EngineHost.Step();
-		}
-
 		#region Inventory
-
-		// the inventory panel of the game interface as its prefab holds it: the desk, its tap button and arrows,
-		// and the slider with its substrate, item container and page buttons
-		static InventoryPanel Panel()
-		{
-			GameInterfaceManager.LoadInterface();
-			GameObject group = GameInterfaceManager.Instance.GetObjectsOfState(GameInterfaceManager.InterfaceState.Inventory).objectsGroup;
-			GameObject desk = Child(group, "InventoryPanel", typeof(tk2dSprite));
-			desk.transform.localPosition = new Vector3(0f, -85f, 0f);
-			InventoryPanel panel = desk.AddComponent<InventoryPanel>();
-			panel.InventoryTapButton = Child(desk, "TapButton", typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput), typeof(SpriteButton));
-			panel.UpArrow = Child(desk, "UpArrow", typeof(tk2dSprite));
-			panel.DownArrow = Child(desk, "DownArrow", typeof(tk2dSprite));
-			panel.InventoryPreCuttingCamera = GameInterfaceManager.Instance.mainInterfaceCamera;
-			GameObject sliderObject = Child(desk, "Slider");
-			InventorySlider slider = sliderObject.AddComponent<InventorySlider>();
-			slider.SubstrateVisual = Child(sliderObject, "Substrate", typeof(BoxCollider), typeof(DeviceInput));
-			slider.SubstrateVisual.GetComponent<BoxCollider>().size = new Vector3(120f, 20f, 1f);
-			slider.SubstrateVisual.transform.localPosition = new Vector3(0f, 0f, 1f);
-			slider.SubstrateContainer = Child(sliderObject, "Container");
-			slider.leftButton = PageButton(sliderObject, "Left");
-			slider.rightButton = PageButton(sliderObject, "Right");
-			slider.pageIndicator = Child(sliderObject, "Page", typeof(tk2dSprite));
-			slider.subBlocker = Child(sliderObject, "Blocker");
-			panel.Slider = slider;
-			GameObject tip = Child(desk, "ToolTip", typeof(tk2dSlicedSprite));
-			Child(tip, "Text", typeof(tk2dTextMesh));
-			tip.AddComponent<ToolTip>();
-			return panel;
-		}
-
-		static InventoryButtonSenderMessage PageButton(GameObject slider, string side)
-		{
-			GameObject go = Child(slider, side + "Button", typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput), typeof(SpriteInventoryButton));
-			go.transform.localPosition = new Vector3(side == "Left" ? -70f : 70f, 0f, 0f);
-			return go.AddComponent<InventoryButtonSenderMessage>();
-		}
-
-		static Condition When(string strategy, string operation, params string[] values)
-		{
-			Condition condition = new Condition();
-			condition.helper = new ConditionHelper(strategy, operation) { valueValues = values };
-			return condition;
-		}
 
 		// an action run on a release on the object while the item is the active inventory item
 		static Action Do(string item, string strategy, string operation, params string[] parameters)
@@ -119,9 +46,7 @@ namespace Tests
 			small.colliderType = tk2dSpriteDefinition.ColliderType.Box;
 			tk2dSpriteCollectionData.Register(new tk2dSpriteCollectionData("InventoryItems", new tk2dSpriteDefinition("Key", 96, 96, tk2dSpriteDefinition.DefaultTexel), small));
 			InventoryFromPanelObject.InventoryTemplateObject = null;	// the game caches the cell prefab
-			InventoryPanel panel = Panel();
-			GameInterfaceManager.CurrentState = GameInterfaceManager.InterfaceState.Inventory;
-			return panel;
+			return Panel();
 		}
 
 		[Fact]
@@ -199,23 +124,11 @@ namespace Tests
 
 		#region Dialogs
 
-		static DialogsManager Dialogs()
-		{
-			DialogsManager dialogs = GlobalsBridge.Instance.DialogsManager;
-			foreach (string hero in new[] { "Jess", "Lawrence" })
-			{
-				string path = "Prefabs/Dialogs/Heroes/" + hero;
-				EngineHost.RegisterPrefab(path, () => new GameObject(hero, typeof(tk2dSprite), typeof(BoxCollider), typeof(HeroController)));
-				dialogs.Heroes.Add(new DialogsManager.Hero(hero, null, hero == "Jess") { visualRepresentationPath = path });
-			}
-			return dialogs;
-		}
-
 		[Fact]
 		public void ADialogShowsItsLocalizedReplicasInOrderAndEnds()
 		{
 			SceneCamera();
-			Panel();
+			Panel(inventoryState: false);
 			GameInterfaceManager.CurrentState = GameInterfaceManager.InterfaceState.Inventory;
 			DialogsManager.Dialog dialog = new DialogsManager.Dialog("JessRoom_Tod_Law_1");
 			dialog.Replicas.Add(new DialogsManager.Replica("Lawrence", "I_Key", 1f));

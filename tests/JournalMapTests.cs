@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Tests.Scenes;
 
 namespace Tests
 {
@@ -22,10 +23,6 @@ namespace Tests
 			Application.LoadLevel("Prison");
 			EngineHost.Step();
 		}
-
-		static TriggerManager Triggers { get { return GlobalsBridge.Instance.TriggerManager; } }
-		static SaveGame Save { get { return GlobalsBridge.Instance.PlayersManager.Players.CurrentPlayer.save; } }
-
 		// children are attached before their components, so that under an inactive parent they wake once their fields are set
 		static GameObject Child(GameObject parent, string name, float x, float y, params System.Type[] components)
 		{
@@ -37,16 +34,6 @@ namespace Tests
 			if (go.GetComponent<BoxCollider>() != null)
 				go.GetComponent<BoxCollider>().size = new Vector3(20f, 20f, 1f);
 			return go;
-		}
-
-		static void Click(Camera cam, GameObject target)
-		{
-			Input.SetMousePosition(cam.WorldToScreenPoint(target.transform.position));
-			EngineHost.Step();
-			Input.SetMouseButton(0, true);
-			EngineHost.Step();
-			Input.SetMouseButton(0, false);
-			EngineHost.Step();
 		}
 
 		// the inventory interface with its journal button and the bubble counting the notes not read yet

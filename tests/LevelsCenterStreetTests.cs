@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using static Tests.Scenes;
 
 namespace Tests
 {
@@ -13,24 +14,12 @@ namespace Tests
 			GamePrefabs.Register();
 		}
 
-		static TriggerManager TM { get { return GlobalsBridge.Instance.TriggerManager; } }
-
-		static bool IsTrue(string trigger)
-		{
-			return TM.GetTriggerState(trigger) == TriggerManager.TriggerState.TrueState;
-		}
-
 		// the location loaded with its camera
 		static Camera Location(string level)
 		{
 			Application.LoadLevel(level);
 			EngineHost.Step();
-			Camera cam = new GameObject("Main Camera").AddComponent<Camera>();
-			cam.tag = "MainCamera";
-			cam.orthographic = true;
-			cam.orthographicSize = 5f;
-			cam.transform.position = new Vector3(0f, 0f, -10f);
-			return cam;
+			return SceneCamera();
 		}
 
 		static GameObject Sprite(string name, Transform parent = null, params System.Type[] more)
@@ -40,80 +29,6 @@ namespace Tests
 			foreach (System.Type t in more)
 				go.AddComponent(t);
 			return go;
-		}
-
-		// a scene object whose scripting calls METHOD on the object named TARGET when it is clicked
-		static GameObject Clickable(Camera cam, string name, Vector3 at, string target, string method)
-		{
-			GameObject go = new GameObject(name, typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput), typeof(MiniGame));
-			go.transform.position = at;
-			go.GetComponent<tk2dSprite>().viewCamera = cam;
-			go.AddComponent<ControlMiniGameObject>().enableFromUp = true;
-			Action call = new Action();
-			call.helper = new ActionHelper("MethodCaller", "CallMethodGlobal") { paramValues = new[] { target, method } };
-			Condition up = new Condition();
-			up.helper = new ConditionHelper("ControlEvent", "ControlUpEvent");
-			call.Conditions.Add(up);
-			go.GetComponent<MiniGame>().Actions = new List<Action> { call };
-			return go;
-		}
-
-		static void Click(Camera cam, GameObject target)
-		{
-			Input.SetMousePosition(cam.WorldToScreenPoint(target.transform.position));
-			EngineHost.Step();
-			Input.SetMouseButton(0, true);
-			EngineHost.Step();
-			Input.SetMouseButton(0, false);
-			EngineHost.Step();
-		}
-
-		// a hidden pop-up window of the location with its camera
-		static Window PopupWindow(string name)
-		{
-			GameObject go = new GameObject(name);
-			GameObject root = new GameObject("Root");
-			root.transform.parent = go.transform;
-			Camera cam = new GameObject("Camera", typeof(Camera)).camera;
-			cam.transform.parent = root.transform;
-			cam.orthographic = true;
-			Window wnd = go.AddComponent<Window>();	// loads its Root and hides itself until shown
-			wnd.preloaded = true;
-			return wnd;
-		}
-
-		static GameObject Child(GameObject parent, string name, params System.Type[] components)
-		{
-			GameObject go = new GameObject(name, components);
-			go.transform.parent = parent.transform;
-			go.transform.localPosition = Vector3.zero;
-			return go;
-		}
-
-		// the game interface's inventory panel (its desk, arrows and slider), which dialogs and item uses talk to
-		static InventoryPanel Panel()
-		{
-			GameInterfaceManager.LoadInterface();
-			GameObject group = GameInterfaceManager.Instance.GetObjectsOfState(GameInterfaceManager.InterfaceState.Inventory).objectsGroup;
-			GameObject desk = Child(group, "InventoryPanel", typeof(tk2dSprite));
-			InventoryPanel panel = desk.AddComponent<InventoryPanel>();
-			panel.InventoryTapButton = Child(desk, "TapButton", typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput), typeof(SpriteButton));
-			panel.UpArrow = Child(desk, "UpArrow", typeof(tk2dSprite));
-			panel.DownArrow = Child(desk, "DownArrow", typeof(tk2dSprite));
-			panel.InventoryPreCuttingCamera = GameInterfaceManager.Instance.mainInterfaceCamera;
-			InventorySlider slider = Child(desk, "Slider").AddComponent<InventorySlider>();
-			slider.SubstrateVisual = Child(slider.gameObject, "Substrate", typeof(BoxCollider), typeof(DeviceInput));
-			slider.SubstrateContainer = Child(slider.gameObject, "Container");
-			foreach (string side in new[] { "Left", "Right" })
-			{
-				InventoryButtonSenderMessage button = Child(slider.gameObject, side + "Button", typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput), typeof(SpriteInventoryButton)).AddComponent<InventoryButtonSenderMessage>();
-				if (side == "Left") slider.leftButton = button; else slider.rightButton = button;
-			}
-			slider.pageIndicator = Child(slider.gameObject, "Page", typeof(tk2dSprite));
-			slider.subBlocker = Child(slider.gameObject, "Blocker");
-			panel.Slider = slider;
-			GameInterfaceManager.CurrentState = GameInterfaceManager.InterfaceState.Inventory;
-			return panel;
 		}
 
 		// the audio manager prefab with the "Emotional" playlist of accent music
@@ -131,11 +46,6 @@ namespace Tests
 				go.AddComponent<AudioManager>().soundGroups = new[] { music };
 				return go;
 			});
-		}
-
-		static float Alpha(GameObject go)
-		{
-			return go.GetComponent<tk2dSprite>().color.a;
 		}
 
 		// a dialog of one replica said by Lawrence; closing it with Done finishes it
@@ -176,12 +86,12 @@ namespace Tests
 			street.man = man;
 			street.deadMan = deadMan;
 			if (cranePassed)
-				TM.SetTriggerTrue("AntiquaryShop_MG_ToyCraneMachinePassed");
+				Triggers.SetTriggerTrue("AntiquaryShop_MG_ToyCraneMachinePassed");
 			EngineHost.RunFrames(2);
 
-			TM.SetLevelTriggerTrue("CenterStreet", "PhoneRoomWasOpened");
+			Triggers.SetLevelTriggerTrue("CenterStreet", "PhoneRoomWasOpened");
 			Assert.False(man.activeSelf || deadMan.activeSelf);
-			TM.SetTriggerTrue("Pub_HO_PhoneNumberPicked");
+			Triggers.SetTriggerTrue("Pub_HO_PhoneNumberPicked");
 			Assert.Equal(!cranePassed, man.activeSelf);
 			Assert.Equal(cranePassed, deadMan.activeSelf);
 			Assert.Equal(!cranePassed, IsTrue("CenterStreet_ManVisible"));
@@ -202,9 +112,9 @@ namespace Tests
 			script.bikeWindow = bike;
 			EngineHost.RunFrames(2);
 
-			TM.SetTriggerTrue("CenterStreet_PuffPicked");
+			Triggers.SetTriggerTrue("CenterStreet_PuffPicked");
 			Assert.Equal(ObjectPassType.PassType.Window, bike.Type);
-			TM.SetTriggerTrue("CenterStreet_PinPicked");
+			Triggers.SetTriggerTrue("CenterStreet_PinPicked");
 			Assert.Equal(ObjectPassType.PassType.InactiveWindow, bike.Type);
 			Assert.Empty(EngineHost.Exceptions);
 		}
@@ -213,8 +123,8 @@ namespace Tests
 		public void TheBrickOnThePhoneReturnsTheCoinToTake()
 		{
 			Location("CenterStreet");
-			TM.SetTriggerTrue("CenterStreet_LampPicked");
-			Window phoneWindow = PopupWindow("PhoneRoomWindow");
+			Triggers.SetTriggerTrue("CenterStreet_LampPicked");
+			Window phoneWindow = PopupWindow("PhoneRoomWindow", active: true, z: 0f);
 			Transform root = phoneWindow.transform.Find("Root");
 			GameObject phone = Sprite("Phone", root, typeof(ObjectPassType));
 			PhoneController controller = phone.AddComponent<PhoneController>();
@@ -246,7 +156,7 @@ namespace Tests
 		public void TheBrickThrownAtTheLampBreaksItsGlassAndFreesTheLampToTake()
 		{
 			Camera cam = Location("CenterStreet");
-			Panel();
+			Panel(false, false, deskPlacedWithTip: false);
 			GameObject lamp = Sprite("Lamp", null, typeof(ObjectPassType), typeof(InventoryToPanelObject));
 			lamp.GetComponent<tk2dSprite>().viewCamera = cam;
 			GameObject glass = Sprite("Glass");
@@ -258,7 +168,7 @@ namespace Tests
 			throwing.lamp = lamp;
 			throwing.brokenLampLight = Sprite("LampLight");
 			throwing.particles = new GameObject("Sparks").AddComponent<ParticleSystem>();
-			GameObject post = Clickable(cam, "LampPost", new Vector3(2f, 0f, 0f), "BrickThrow", "StartAnimation");
+			GameObject post = Target(null, "LampPost", new Vector3(2f, 0f, 0f), "BrickThrow", "StartAnimation");
 			EngineHost.RunFrames(2);
 			Assert.False(lamp.collider.enabled);
 			Assert.Equal(ObjectPassType.PassType.None, lamp.GetComponent<ObjectPassType>().Type);
@@ -330,7 +240,7 @@ namespace Tests
 		{
 			AccentMusic();
 			Camera cam = Location("Cemetery");
-			Window graveWindow = PopupWindow("GraveWindow");
+			Window graveWindow = PopupWindow("GraveWindow", active: true, z: 0f);
 			GameObject ground = Sprite("GraveGround");
 			GameObject shovelObject = Sprite("Shovel", null, typeof(Animation));
 			shovelObject.transform.position = new Vector3(3f, 0f, 0f);
@@ -342,7 +252,7 @@ namespace Tests
 			shovel.graveWindow = graveWindow;
 			shovel.particles = new GameObject("Earth").AddComponent<ParticleSystem>();
 			shovel.particles2 = new GameObject("Earth2").AddComponent<ParticleSystem>();
-			GameObject grave = Clickable(cam, "Grave", new Vector3(-2f, 0f, 0f), "Shovel", "StartAnimation");
+			GameObject grave = Target(null, "Grave", new Vector3(-2f, 0f, 0f), "Shovel", "StartAnimation");
 			EngineHost.RunFrames(2);
 			Assert.True(IsTrue("Cemetery_Open"));
 
@@ -369,7 +279,7 @@ namespace Tests
 		{
 			Location("Cemetery");
 			GlobalsBridge.Instance.PlayersManager.Players.CurrentPlayer.save.CemeteryGravePiecesOfHelmet = 5;
-			Window graveWindow = PopupWindow("GraveWindow");
+			Window graveWindow = PopupWindow("GraveWindow", active: true, z: 0f);
 			GraveHelmetStarter starter = new GameObject("Helmet").AddComponent<GraveHelmetStarter>();
 			starter.transform.parent = graveWindow.transform.Find("Root");
 			starter.showText = false;
@@ -393,9 +303,9 @@ namespace Tests
 		{
 			AccentMusic();
 			Location("Bridge");
-			Panel();
+			Panel(false, false, deskPlacedWithTip: false);
 			Dialog("Bridge_TalkDialog");
-			Window arbaletWindow = PopupWindow("ArbaletWindow");
+			Window arbaletWindow = PopupWindow("ArbaletWindow", active: true, z: 0f);
 			GameObject first = Sprite("Lowerence1");
 			GameObject second = Sprite("Lowerence2");
 			BridgeLowerence lowerence = new GameObject("Lowerence").AddComponent<BridgeLowerence>();
@@ -421,9 +331,9 @@ namespace Tests
 		public void AfterTheBloodRingTheBridgeTalkRunsAndOpensThePassToCenterStreet()
 		{
 			Location("Bridge");
-			Panel();
+			Panel(false, false, deskPlacedWithTip: false);
 			Dialog("Bridge_TalkDialog_2");
-			TM.SetTriggerTrue("BloodRing_1_DrinkAmpula");
+			Triggers.SetTriggerTrue("BloodRing_1_DrinkAmpula");
 			GameObject pass = Sprite("PassControlToCenterStreet");
 			GameObject heart = Sprite("BloodHeart");
 			new GameObject("BridgeLevel").AddComponent<BridgeLevel>();

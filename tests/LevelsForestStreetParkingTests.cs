@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using static Tests.Scenes;
 
 namespace Tests
 {
@@ -17,30 +18,6 @@ namespace Tests
 			GamePrefabs.Register();
 		}
 
-		static TriggerManager TM { get { return GlobalsBridge.Instance.TriggerManager; } }
-
-		static SaveGame Save { get { return GlobalsBridge.Instance.PlayersManager.Players.CurrentPlayer.save; } }
-
-		static bool IsTrue(string trigger) { return TM.GetTriggerState(trigger) == TriggerManager.TriggerState.TrueState; }
-
-		static GameObject Child(GameObject parent, string name, params System.Type[] components)
-		{
-			GameObject go = new GameObject(name, components);
-			go.transform.parent = parent != null ? parent.transform : null;
-			go.transform.localPosition = Vector3.zero;
-			return go;
-		}
-
-		static void Click(Camera camera, GameObject target)
-		{
-			Input.SetMousePosition(camera.WorldToScreenPoint(target.transform.position));
-			EngineHost.Step();
-			Input.SetMouseButton(0, true);
-			EngineHost.Step();
-			Input.SetMouseButton(0, false);
-			EngineHost.Step();
-		}
-
 		// the location loaded with its camera and the game interface's inventory panel holding the given items (name, count;
 		// count 0: only the item's art, for an item to pick up); loaded again, the interface stays as it was)
 		void Location(string level, params (string name, int count)[] items)
@@ -48,120 +25,11 @@ namespace Tests
 			Application.LoadLevel(level);
 			EngineHost.Step();
 			bool again = panel;
-			cam = Child(null, "Main Camera", typeof(Camera)).GetComponent<Camera>();
-			cam.tag = "MainCamera";
-			cam.orthographic = true;
-			cam.orthographicSize = 5f;
-			cam.transform.position = new Vector3(0f, 0f, -10f);
+			cam = SceneCamera();
 			if (again)
 				return;
-			List<tk2dSpriteDefinition> art = new List<tk2dSpriteDefinition>();
-			foreach ((string item, int count) in items)
-			{
-				if (count > 0)
-					Save.InventoryObjects.Add(item, new InventoryPanel.InternalInventoryInfo(Save.Inventory[item], count));
-				tk2dSpriteDefinition small = new tk2dSpriteDefinition(item + "_small", 64, 64, tk2dSpriteDefinition.DefaultTexel);
-				small.colliderType = tk2dSpriteDefinition.ColliderType.Box;
-				art.Add(small);
-				art.Add(new tk2dSpriteDefinition(item, 96, 96, tk2dSpriteDefinition.DefaultTexel));
-			}
-			tk2dSpriteCollectionData.Register(new tk2dSpriteCollectionData("InventoryItems", art.ToArray()));
-			InventoryFromPanelObject.InventoryTemplateObject = null;
-			GameInterfaceManager.LoadInterface();
-			GameObject group = GameInterfaceManager.Instance.GetObjectsOfState(GameInterfaceManager.InterfaceState.Inventory).objectsGroup;
-			GameObject desk = Child(group, "InventoryPanel", typeof(tk2dSprite));
-			desk.transform.localPosition = new Vector3(0f, -85f, 0f);
-			panel = desk.AddComponent<InventoryPanel>();
-			panel.InventoryTapButton = Child(desk, "TapButton", typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput), typeof(SpriteButton));
-			panel.UpArrow = Child(desk, "UpArrow", typeof(tk2dSprite));
-			panel.DownArrow = Child(desk, "DownArrow", typeof(tk2dSprite));
-			panel.InventoryPreCuttingCamera = GameInterfaceManager.Instance.mainInterfaceCamera;
-			InventorySlider slider = Child(desk, "Slider").AddComponent<InventorySlider>();
-			slider.SubstrateVisual = Child(slider.gameObject, "Substrate", typeof(BoxCollider), typeof(DeviceInput));
-			slider.SubstrateVisual.GetComponent<BoxCollider>().size = new Vector3(120f, 20f, 1f);
-			slider.SubstrateVisual.transform.localPosition = new Vector3(0f, 0f, 1f);
-			slider.SubstrateContainer = Child(slider.gameObject, "Container");
-			slider.leftButton = Child(slider.gameObject, "LeftButton", typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput), typeof(SpriteInventoryButton)).AddComponent<InventoryButtonSenderMessage>();
-			slider.rightButton = Child(slider.gameObject, "RightButton", typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput), typeof(SpriteInventoryButton)).AddComponent<InventoryButtonSenderMessage>();
-			slider.pageIndicator = Child(slider.gameObject, "Page", typeof(tk2dSprite));
-			slider.subBlocker = Child(slider.gameObject, "Blocker");
-			panel.Slider = slider;
-			Child(Child(desk, "ToolTip", typeof(tk2dSlicedSprite)), "Text", typeof(tk2dTextMesh)).transform.parent.gameObject.AddComponent<ToolTip>();
-			GameInterfaceManager.CurrentState = GameInterfaceManager.InterfaceState.Inventory;
-		}
-
-		static Condition When(string strategy, string operation, params string[] values)
-		{
-			Condition condition = new Condition();
-			condition.helper = new ConditionHelper(strategy, operation) { valueValues = values };
-			return condition;
-		}
-
-		// a scene object whose action list calls RECEIVER's METHOD when it is clicked (with ITEM active, if given)
-		static GameObject Target(GameObject parent, string name, Vector3 at, string receiver, string method, string item = null, bool use = false)
-		{
-			GameObject go = Child(parent, name, typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput), typeof(MiniGame));
-			go.transform.position = at;
-			go.GetComponent<tk2dSprite>().viewCamera = ViewCamera(go);
-			go.AddComponent<ControlMiniGameObject>().enableFromUp = true;
-			Action action = new Action();
-			action.helper = new ActionHelper("MethodCaller", "CallMethodGlobal") { paramValues = new[] { receiver, method } };
-			action.Conditions.Add(When("ControlEvent", "ControlUpEvent"));
-			if (item != null)
-			{
-				go.AddComponent<ObjectPassType>().worksWithObject = item;
-				action.ConditionSigns.Add(SIGN_LOGIC.AND);
-				action.Conditions.Add(When("Inventory", "GetActiveObject", item));
-			}
-			go.GetComponent<MiniGame>().Actions = new List<Action> { action };
-			if (use)
-			{
-				Action useItem = new Action();
-				useItem.helper = new ActionHelper("Inventory", "UseActiveObject");
-				useItem.Conditions.Add(When("ControlEvent", "ControlUpEvent"));
-				go.GetComponent<MiniGame>().Actions.Add(useItem);
-			}
-			return go;
-		}
-
-		// the player takes the item from the panel and releases it on the target
-		void UseItemOn(string item, GameObject target)
-		{
-			EngineHost.RunSeconds(1f);
-			Click(GameInterfaceManager.Instance.mainInterfaceCamera, panel.Slider.GetSubstrateItem(item).transform.Find("Picture").gameObject);
-			Assert.Equal(item, panel.ActiveObject.name);
-			EngineHost.RunSeconds(1f);
-			Click(ViewCamera(target), target);
-		}
-
-		// a popup window of the scene (preloaded, its objects under Root/Objects)
-		static Window Popup(string name, out GameObject objects)
-		{
-			Window window = Child(null, name, typeof(Window)).GetComponent<Window>();
-			window.preloaded = true;
-			GameObject root = Child(window.gameObject, "Root");
-			Camera view = Child(root, "Camera", typeof(Camera)).GetComponent<Camera>();
-			view.orthographic = true;
-			view.orthographicSize = 5f;
-			view.transform.localPosition = new Vector3(0f, 0f, -10f);
-			objects = Child(root, "Objects");
-			return window;
-		}
-
-		static Camera ViewCamera(GameObject go)
-		{
-			Window window = go.transform.root.GetComponent<Window>();
-			return window != null ? window.GetComponentInChildren<Camera>() : Camera.main;
-		}
-
-		static Animation Clips(GameObject go, params string[] names)
-		{
-			Animation animation = go.AddComponent<Animation>();
-			animation.playAutomatically = false;
-			foreach (string clip in names)
-				animation.AddClip(new AnimationClip { name = clip, length = 1f }, clip);
-			animation.clip = animation[names[0]].clip;
-			return animation;
+			Items(true, items);
+			panel = Panel(pageButtonsPlaced: false);
 		}
 
 		static void Clean()
@@ -193,7 +61,7 @@ namespace Tests
 			Click(cam, knight);
 			Assert.Equal("Corridor", Loaded(1f));
 			GlobalsBridge.Instance.WindowsManager.ShowWindow(window, knight);
-			UseItemOn("Oiler", knightInWindow);
+			UseItemOn(panel, "Oiler", knightInWindow);
 			Assert.True(IsTrue("Corridor_KnightOiling"));
 			Assert.True(oiler.animation.isPlaying);
 			Assert.False(panel.InventoryObjects.ContainsKey("Oiler") && panel.InventoryObjects["Oiler"].count > 0);
@@ -207,8 +75,8 @@ namespace Tests
 			[Fact]
 		public void CorridorAfterTheirMiniGamesTheChestOpensAndTheSpearGoesToTheInventory()
 		{
-			TM.SetTriggerTrue("Corridor_MG_SymbolsPassed");
-			TM.SetTriggerTrue("Corridor_MG_KnightPassed");
+			Triggers.SetTriggerTrue("Corridor_MG_SymbolsPassed");
+			Triggers.SetTriggerTrue("Corridor_MG_KnightPassed");
 			Location("Corridor", ("Spear", 0));
 			CorridorScript corridor = Child(null, "Corridor").AddComponent<CorridorScript>();
 			corridor.chestAnimation = Child(null, "Chest").AddComponent<SmoothSpritesSequencer>();
@@ -263,7 +131,7 @@ namespace Tests
 			Assert.Equal(Color.white, elems[0].color);
 			Assert.Equal(0f, elems[1].color.a);
 			GlobalsBridge.Instance.WindowsManager.ShowWindow(window, puzzle);
-			UseItemOn("PieceOfGlass", frame);
+			UseItemOn(panel, "PieceOfGlass", frame);
 			Assert.Equal(3, Save.MGPuzzleActivePiecesCount);
 			EngineHost.RunSeconds(1.05f);
 			Assert.Equal(1f, elems[2].color.a);
@@ -285,16 +153,16 @@ namespace Tests
 			GameObject screw = Target(objects, "Screw", new Vector3(2f, 0f, 0f), "Lock", "ScrewdriverDropped", "Screwdriver", true);
 			GlobalsBridge.Instance.WindowsManager.ShowWindow(window, null);
 
-			UseItemOn("Pin", keyhole);
+			UseItemOn(panel, "Pin", keyhole);
 			Assert.True(Save.OutDoorsLockWindowPin);
 			EngineHost.RunSeconds(1.5f);
 			Assert.Equal(1f, starter.pin.color.a);
 			Assert.Equal("OutDoors", Application.loadedLevelName);
-			UseItemOn("Screwdriver", screw);
+			UseItemOn(panel, "Screwdriver", screw);
 			Assert.True(Save.OutDoorsLockWindowScrewdriver);
-			Assert.Equal(TriggerManager.TriggerState.TrueState, TM.GetLevelTriggerState("OutDoors", "ScrewdriverWasUsed"));
+			Assert.Equal(TriggerManager.TriggerState.TrueState, Triggers.GetLevelTriggerState("OutDoors", "ScrewdriverWasUsed"));
 			EngineHost.RunSeconds(1.5f);
-			Assert.Equal(TriggerManager.TriggerState.TrueState, TM.GetLevelTriggerState("OutDoors", "MGLockOpened"));
+			Assert.Equal(TriggerManager.TriggerState.TrueState, Triggers.GetLevelTriggerState("OutDoors", "MGLockOpened"));
 			Assert.Equal("OutDoors_MG_Lock", Loaded());
 			Clean();
 		}
@@ -310,10 +178,10 @@ namespace Tests
 			GameObject axle = Target(objects, "Axle", Vector3.zero, "Objects", "InstallGear", "Gear", true);
 			GlobalsBridge.Instance.WindowsManager.ShowWindow(window, null);
 			EngineHost.RunFrames(2);
-			Assert.Equal(TriggerManager.TriggerState.TrueState, TM.GetLevelTriggerState("Parking", "GearBoxWindowWasShown"));
+			Assert.Equal(TriggerManager.TriggerState.TrueState, Triggers.GetLevelTriggerState("Parking", "GearBoxWindowWasShown"));
 
-			UseItemOn("Gear", axle);
-			Assert.Equal(TriggerManager.TriggerState.TrueState, TM.GetLevelTriggerState("Parking", "GearInstalled"));
+			UseItemOn(panel, "Gear", axle);
+			Assert.Equal(TriggerManager.TriggerState.TrueState, Triggers.GetLevelTriggerState("Parking", "GearInstalled"));
 			Assert.False(panel.InventoryObjects.ContainsKey("Gear") && panel.InventoryObjects["Gear"].count > 0);
 			EngineHost.RunSeconds(1.1f);
 			Assert.Equal(1f, box.gear.GetComponent<tk2dSprite>().color.a);
@@ -353,12 +221,12 @@ namespace Tests
 			Assert.False(street.key.activeSelf);
 			Assert.False(street.ampula.collider.enabled);
 
-			UseItemOn("Catapult", stand);
+			UseItemOn(panel, "Catapult", stand);
 			Assert.True(IsTrue("SideStreet_CatapultActive"));
 			EngineHost.RunSeconds(2f);
 			Assert.Equal(Color.white, street.catapulte.color);
 			Assert.Equal("SideStreet", Application.loadedLevelName);
-			UseItemOn("Bullets", box);
+			UseItemOn(panel, "Bullets", box);
 			Assert.Equal(15, Save.CountOfBulletsToGarlicShootGame);
 			Assert.True(IsTrue("SideStreet_PassControlToPubIsWorked"));
 			Assert.Equal("Pub_MG_GarlicShoot", Loaded());
@@ -371,10 +239,10 @@ namespace Tests
 			SideStreetScript street = SideStreet();
 			EngineHost.RunFrames(2);
 			street.SendMessage("PipeDropped");		// the pipe was released on its place in the pipes window
-			Assert.Equal(TriggerManager.TriggerState.TrueState, TM.GetLevelTriggerState("SideStreet", "PipeDropped"));
+			Assert.Equal(TriggerManager.TriggerState.TrueState, Triggers.GetLevelTriggerState("SideStreet", "PipeDropped"));
 			Assert.Equal("SideStreet_MG_WaterPipes", Loaded());
 
-			TM.SetTriggerTrue("SideStreet_MG_WaterPipesPassed");
+			Triggers.SetTriggerTrue("SideStreet_MG_WaterPipesPassed");
 			street = SideStreet();
 			EngineHost.RunFrames(2);
 			Assert.True(street.key.activeSelf);
@@ -413,10 +281,10 @@ namespace Tests
 			EngineHost.RunFrames(2);
 
 			Click(cam, handle);
-			Assert.Equal(TriggerManager.TriggerState.TrueState, TM.GetLevelTriggerState("Parking", "CarHoodOpened"));
+			Assert.Equal(TriggerManager.TriggerState.TrueState, Triggers.GetLevelTriggerState("Parking", "CarHoodOpened"));
 			Assert.True(hood.car.animation.IsPlaying("CarHood"));
 
-			TM.SetTriggerTrue("Parking_MG_TubesUnderHoodPassed");	// back from the tubes game: the scene starts again
+			Triggers.SetTriggerTrue("Parking_MG_TubesUnderHoodPassed");	// back from the tubes game: the scene starts again
 			hood.SendMessage("Start");
 			Assert.True(hood.car.animation.IsPlaying("CarHoodOpened"));
 			EngineHost.RunSeconds(3f);
@@ -426,7 +294,7 @@ namespace Tests
 			EngineHost.RunSeconds(3f);
 			Click(window.GetComponentInChildren<Camera>(), window.transform.Find("Root/Done").gameObject);
 			Assert.True(EngineHost.RunUntil(() => !window, 5f));
-			Assert.Equal(TriggerManager.TriggerState.TrueState, TM.GetLevelTriggerState("Parking", "CarDriveStarted"));
+			Assert.Equal(TriggerManager.TriggerState.TrueState, Triggers.GetLevelTriggerState("Parking", "CarDriveStarted"));
 			Assert.True(hood.car.animation.IsPlaying("C4D Animation Take"));
 			Assert.False(handle.collider.enabled);
 			Assert.Equal("TheLake", Loaded());

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Xunit;
+using static Tests.Scenes;
 
 namespace Tests
 {
@@ -11,20 +12,6 @@ namespace Tests
 			GamePrefabs.Register();
 			SittingRoomLevel.instance = null;
 			SittingRoomButtonsController.instance = null;
-		}
-
-		static TriggerManager TM { get { return GlobalsBridge.Instance.TriggerManager; } }
-
-		static SaveGame Save { get { return GlobalsBridge.Instance.PlayersManager.Players.CurrentPlayer.save; } }
-
-		static Camera SceneCamera()
-		{
-			Camera cam = new GameObject("Main Camera").AddComponent<Camera>();
-			cam.tag = "MainCamera";
-			cam.orthographic = true;
-			cam.orthographicSize = 320f;
-			cam.transform.position = new Vector3(0f, 0f, -100f);
-			return cam;
 		}
 
 		static GameObject Obj(string name, float x, Transform parent = null, params System.Type[] components)
@@ -49,72 +36,13 @@ namespace Tests
 			return anim;
 		}
 
-		static void Click(Camera cam, GameObject target)
-		{
-			Input.SetMousePosition(cam.WorldToScreenPoint(target.transform.position));
-			EngineHost.Step();
-			Input.SetMouseButton(0, true);
-			EngineHost.Step();
-			Input.SetMouseButton(0, false);
-			EngineHost.Step();
-		}
-
-		static GameObject Child(GameObject parent, string name, params System.Type[] components)
-		{
-			GameObject go = new GameObject(name, components);
-			go.transform.parent = parent.transform;
-			go.transform.localPosition = Vector3.zero;
-			return go;
-		}
-
-		// the inventory panel of the game interface (as tests/InventoryDialogAudioTests builds it), holding the given items
+		// the inventory panel of the game interface holding the given items
 		static InventoryPanel Panel(params string[] items)
 		{
-			foreach (string item in items)
-				Save.InventoryObjects.Add(item, new InventoryPanel.InternalInventoryInfo(Save.Inventory[item], 1));
-			InventoryFromPanelObject.InventoryTemplateObject = null;	// the game caches the cell prefab and the items' art
-			tk2dSpriteCollectionData.Register(new tk2dSpriteCollectionData("InventoryItems") { isPlaceholder = true });
-			GameInterfaceManager.LoadInterface();
-			GameObject group = GameInterfaceManager.Instance.GetObjectsOfState(GameInterfaceManager.InterfaceState.Inventory).objectsGroup;
-			GameObject desk = Child(group, "InventoryPanel", typeof(tk2dSprite));
-			desk.transform.localPosition = new Vector3(0f, -85f, 0f);
-			InventoryPanel panel = desk.AddComponent<InventoryPanel>();
-			panel.InventoryTapButton = Child(desk, "TapButton", typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput), typeof(SpriteButton));
-			panel.UpArrow = Child(desk, "UpArrow", typeof(tk2dSprite));
-			panel.DownArrow = Child(desk, "DownArrow", typeof(tk2dSprite));
-			panel.InventoryPreCuttingCamera = GameInterfaceManager.Instance.mainInterfaceCamera;
-			InventorySlider slider = Child(desk, "Slider").AddComponent<InventorySlider>();
-			slider.SubstrateVisual = Child(slider.gameObject, "Substrate", typeof(BoxCollider), typeof(DeviceInput));
-			slider.SubstrateContainer = Child(slider.gameObject, "Container");
-			slider.leftButton = Child(slider.gameObject, "Left", typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput), typeof(SpriteInventoryButton)).AddComponent<InventoryButtonSenderMessage>();
-			slider.rightButton = Child(slider.gameObject, "Right", typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput), typeof(SpriteInventoryButton)).AddComponent<InventoryButtonSenderMessage>();
-			slider.pageIndicator = Child(slider.gameObject, "Page", typeof(tk2dSprite));
-			slider.subBlocker = Child(slider.gameObject, "Blocker");
-			panel.Slider = slider;
-			Child(Child(desk, "ToolTip", typeof(tk2dSlicedSprite)), "Text", typeof(tk2dTextMesh)).transform.parent.gameObject.AddComponent<ToolTip>();
-			GameInterfaceManager.CurrentState = GameInterfaceManager.InterfaceState.Inventory;
+			Items(false, items);
+			InventoryPanel panel = Scenes.Panel(false, false, "");
 			EngineHost.RunFrames(2);
 			return panel;
-		}
-
-		// a pop-up window as its prefab holds it: Root with the window's camera; inactive until its contents are built
-		static Window PopupWindow(string name, float x)
-		{
-			GameObject go = new GameObject(name);
-			go.SetActive(false);
-			go.transform.position = new Vector3(x, 0f, 0f);
-			GameObject root = Obj("Root", x, go.transform);
-			Camera cam = Obj("Camera", x, root.transform, typeof(Camera)).camera;
-			cam.transform.localPosition = new Vector3(0f, 0f, -100f);
-			cam.orthographic = true;
-			cam.orthographicSize = 320f;
-			Window wnd = go.AddComponent<Window>();
-			wnd.preloaded = true;
-			wnd.visible = false;
-			WindowAppearance appearance = go.AddComponent<WindowAppearance>();
-			appearance.DefaultBackground = string.Empty;
-			appearance.moveCamera = cam;
-			return wnd;
 		}
 
 		#region Sitting room
@@ -122,7 +50,7 @@ namespace Tests
 		[Fact]
 		public void CodeLockOpensOnlyWithTheNotesFourDigitsAndBringsOutTheCabinet()
 		{
-			Camera cam = SceneCamera();
+			Camera cam = SceneCamera(320f, -100f);
 			Save.SittingRoomSecretCode = "1357";
 			InventoryPanel panel = Panel("NoteWithSittingRoomCode");
 			SittingRoomLevel level = new GameObject("SittingRoom").AddComponent<SittingRoomLevel>();
@@ -134,7 +62,7 @@ namespace Tests
 			level.Picture = Obj("Picture", 0f);
 			GameObject passToLock = Obj("PassControlToLock", 0f);
 
-			Window window = PopupWindow("CodeLockWindow", 2000f);
+			Window window = PopupWindow("CodeLockWindow", x: 2000f, z: -100f, size: 320f, animated: true);
 			GameObject lockObj = Obj("Lock", 2000f, window.transform.Find("Root"));
 			tk2dSprite[] buttons = new tk2dSprite[10];
 			for (int i = 0; i < 10; i++)
@@ -155,18 +83,18 @@ namespace Tests
 			foreach (int digit in new[] { 1, 3, 5, 8 })
 				Click(wndCam, buttons[digit].gameObject);
 			Assert.All(buttons, b => Assert.False(b.GetComponent<SittingRoomButton>().state));
-			Assert.NotEqual(TriggerManager.TriggerState.TrueState, TM.GetLevelTriggerState("SittingRoom", "CodeLockOpen"));
+			Assert.NotEqual(TriggerManager.TriggerState.TrueState, Triggers.GetLevelTriggerState("SittingRoom", "CodeLockOpen"));
 
 			foreach (int digit in new[] { 7, 3, 1 })
 				Click(wndCam, buttons[digit].gameObject);
 			Assert.Equal("CodeButtons/15", buttons[7].GetSpriteTextureName());
 			Click(wndCam, buttons[5].gameObject);
-			Assert.Equal(TriggerManager.TriggerState.TrueState, TM.GetLevelTriggerState("SittingRoom", "CodeLockOpen"));
+			Assert.Equal(TriggerManager.TriggerState.TrueState, Triggers.GetLevelTriggerState("SittingRoom", "CodeLockOpen"));
 			Assert.True(EngineHost.RunUntil(() => !panel.InventoryObjects.ContainsKey("NoteWithSittingRoomCode"), 1f));
 			EngineHost.RunSeconds(1.5f);
 			Assert.False(passToLock.activeSelf);
 			Assert.True(level.Cabinet3D.animation.isPlaying);
-			Assert.Equal(TriggerManager.TriggerState.TrueState, TM.GetLevelTriggerState("SittingRoom", "CabinetAppereance"));
+			Assert.Equal(TriggerManager.TriggerState.TrueState, Triggers.GetLevelTriggerState("SittingRoom", "CabinetAppereance"));
 			EngineHost.RunSeconds(5f);
 			Assert.False(window);
 			Assert.False(level.Cabinet3D);
@@ -178,7 +106,7 @@ namespace Tests
 		[Fact]
 		public void ClickOnThePillowOpensItAndFreesThePieceOfHelmet()
 		{
-			Camera cam = SceneCamera();
+			Camera cam = SceneCamera(320f, -100f);
 			SittingRoom_Pillow pillow = Obj("Pillow", 0f, null, typeof(BoxCollider)).AddComponent<SittingRoom_Pillow>();
 			pillow.PillowOpen = Sprite("PillowOpen", 0f).gameObject;
 			pillow.PillowOpen.SetActive(false);
@@ -191,7 +119,7 @@ namespace Tests
 			Click(cam, pillow.gameObject);
 			Assert.True(pillow.PillowOpen.activeSelf);
 			Assert.True(pillow.PieceOfHelmet.collider.enabled);
-			Assert.Equal(TriggerManager.TriggerState.TrueState, TM.GetLevelTriggerState("SittingRoom", "PillowOpen"));
+			Assert.Equal(TriggerManager.TriggerState.TrueState, Triggers.GetLevelTriggerState("SittingRoom", "PillowOpen"));
 			EngineHost.RunSeconds(1.5f);
 			Assert.False(pillow.PillowClose);
 			Assert.Equal(1f, pillow.PillowOpen.GetComponent<tk2dSprite>().color.a, 2);
@@ -201,7 +129,7 @@ namespace Tests
 		[Fact]
 		public void PicturePassedInTheStonesGameFallsAndOpensTheWayToTheLock()
 		{
-			TM.SetTriggerTrue("SittingRoom_MG_PictureStonesPassed");
+			Triggers.SetTriggerTrue("SittingRoom_MG_PictureStonesPassed");
 			GameObject wall = Obj("PictureWall", 0f);
 			wall.SetActive(false);
 			SittingRoomPicture picture = wall.AddComponent<SittingRoomPicture>();
@@ -218,7 +146,7 @@ namespace Tests
 			Assert.False(picture.picture.collider.enabled);
 
 			EngineHost.RunSeconds(1.5f);
-			Assert.Equal(TriggerManager.TriggerState.TrueState, TM.GetLevelTriggerState("SittingRoom", "PictureTookAFall"));
+			Assert.Equal(TriggerManager.TriggerState.TrueState, Triggers.GetLevelTriggerState("SittingRoom", "PictureTookAFall"));
 			Assert.True(picture.internalAnim.isPlaying);
 			Assert.False(sparkles);
 			Assert.Equal(ObjectPassType.PassType.None, pass.Type);
@@ -228,7 +156,7 @@ namespace Tests
 		[Fact]
 		public void NoteShowsTheSavedCodeAndReadingItAtTheOpenLockPinsItThere()
 		{
-			SceneCamera();
+			SceneCamera(320f, -100f);
 			Save.SittingRoomSecretCode = "2468";
 			InventoryPanel panel = Panel("NoteWithSittingRoomCode");
 			GameObject lockObj = Obj("Lock", 0f);
@@ -240,7 +168,7 @@ namespace Tests
 			EngineHost.Step();
 			Assert.Equal(0f, controller.Note.GetComponent<tk2dSprite>().color.a, 2);
 
-			Window window = PopupWindow("NoteWindow", 0f);
+			Window window = PopupWindow("NoteWindow", z: -100f, size: 320f, animated: true);
 			NoteWithSittingRoomCode note = Obj("Note", 0f, window.transform.Find("Root")).AddComponent<NoteWithSittingRoomCode>();
 			note.window = window;
 			tk2dSprite[] digits = new tk2dSprite[4];
@@ -252,7 +180,7 @@ namespace Tests
 
 			GlobalsBridge.Instance.WindowsManager.ShowWindow(window);
 			EngineHost.RunSeconds(2f);
-			Assert.Equal(TriggerManager.TriggerState.TrueState, TM.GetTriggerState("SittingRoomSecretCode"));
+			Assert.Equal(TriggerManager.TriggerState.TrueState, Triggers.GetTriggerState("SittingRoomSecretCode"));
 			Assert.False(panel.InventoryObjects.ContainsKey("NoteWithSittingRoomCode"));
 			Assert.Equal(1f, controller.Note.GetComponent<tk2dSprite>().color.a, 2);
 			Assert.False(window.visible);
@@ -262,7 +190,7 @@ namespace Tests
 		[Fact]
 		public void HiddenObjectBoxOpensOnAClickToFreeItsItemAndClosesOnTheNext()
 		{
-			Camera cam = SceneCamera();
+			Camera cam = SceneCamera(320f, -100f);
 			GameObject box = Sprite("Drawer", 0f).gameObject;
 			box.GetComponent<BoxCollider>().size = new Vector3(100f, 100f, 1f);
 			ObjectPassType pass = box.AddComponent<ObjectPassType>();
@@ -304,8 +232,8 @@ namespace Tests
 		[Fact]
 		public void AxeBreaksBothGlassesOfTheFireTableAndFreesTheGaff()
 		{
-			TM.SetLevelTriggerTrue("TheLake", "GlassIsBreakBegin");
-			Window window = PopupWindow("FireTableWindow", 0f);
+			Triggers.SetLevelTriggerTrue("TheLake", "GlassIsBreakBegin");
+			Window window = PopupWindow("FireTableWindow", z: -100f, size: 320f, animated: true);
 			TheLakeFireTable table = Obj("FireTable", 0f, window.transform.Find("Root")).AddComponent<TheLakeFireTable>();
 			table.LeftGlass = Sprite("LeftGlass", -100f, table.transform);
 			table.LeftGlassBroken = Sprite("LeftGlassBroken", -100f, table.transform);
@@ -323,7 +251,7 @@ namespace Tests
 			GlobalsBridge.Instance.WindowsManager.ShowWindow(window);
 			EngineHost.Step();
 			Assert.True(table.AxeAnimation.isPlaying);
-			Assert.Equal(TriggerManager.TriggerState.TrueState, TM.GetLevelTriggerState("TheLake", "GlassIsBroken"));
+			Assert.Equal(TriggerManager.TriggerState.TrueState, Triggers.GetLevelTriggerState("TheLake", "GlassIsBroken"));
 			EngineHost.RunSeconds(3f);
 			Assert.False(table.RightGlass.gameObject.activeSelf);
 			Assert.Equal(1f, table.RightGlassBroken.color.a, 2);
@@ -340,17 +268,17 @@ namespace Tests
 		public void AfterTheFishingRodGameTheLakeShowsTheOpenedDoorOnce()
 		{
 			Save.gameSettings.wasRated = true;
-			TM.SetTriggerTrue("TheLake_FishingRodGameFirstEntrance");
-			TM.SetTriggerTrue("TheLake_MG_FishingRodPassed");
+			Triggers.SetTriggerTrue("TheLake_FishingRodGameFirstEntrance");
+			Triggers.SetTriggerTrue("TheLake_MG_FishingRodPassed");
 			InventoryPanel panel = Panel("FishingRod");
-			Window doorWindow = PopupWindow("DoorWindow", 0f);
+			Window doorWindow = PopupWindow("DoorWindow", z: -100f, size: 320f, animated: true);
 			TheLakeScript lake = new GameObject("TheLake").AddComponent<TheLakeScript>();
 			lake.OpenDoor = Sprite("OpenDoor", 0f, doorWindow.transform.Find("Root")).gameObject;
 			doorWindow.gameObject.SetActive(true);
 			EngineHost.Step();
 			Assert.True(doorWindow.visible);
 			Assert.True(lake.OpenDoor.activeSelf);
-			Assert.Equal(TriggerManager.TriggerState.TrueState, TM.GetTriggerState("TheLake_DoorWindowIsShowAfterFishingRodGame"));
+			Assert.Equal(TriggerManager.TriggerState.TrueState, Triggers.GetTriggerState("TheLake_DoorWindowIsShowAfterFishingRodGame"));
 			Assert.Equal("TheLake", Save.hintCurrentStage);
 			Assert.True(EngineHost.RunUntil(() => !panel.InventoryObjects.ContainsKey("FishingRod"), 2f));
 			EngineHost.RunSeconds(3.5f);
@@ -371,14 +299,14 @@ namespace Tests
 			new GameObject("Tunnel").AddComponent<TunnelScript>();
 			EngineHost.Step();
 			Assert.Equal(TutorialMessage.Phases.GoDown + 1, Save.tutorialCurPhase);
-			Assert.Equal(TriggerManager.TriggerState.TrueState, TM.GetTriggerState("Tutorial_Phase_" + Save.tutorialCurPhase.ToString()));
+			Assert.Equal(TriggerManager.TriggerState.TrueState, Triggers.GetTriggerState("Tutorial_Phase_" + Save.tutorialCurPhase.ToString()));
 			Assert.Empty(EngineHost.Exceptions);
 		}
 
 		[Fact]
 		public void BarnDoorCutByTheAxeGoesIntoTheInventoryAndTheAxeComesBack()
 		{
-			Camera cam = SceneCamera();
+			Camera cam = SceneCamera(320f, -100f);
 			InventoryPanel panel = Panel("Axe");
 			GameObject barn = Obj("BarnDoorWindow", 0f);
 			barn.SetActive(false);
@@ -394,12 +322,12 @@ namespace Tests
 
 			panel.ActivateObjectFromPanel("Axe");
 			barn.BroadcastMessage("StartAnimation");	// the axe used on the door starts the cutting animation
-			Assert.Equal(TriggerManager.TriggerState.TrueState, TM.GetLevelTriggerState("TheLakeBarn", "DoorOpening"));
+			Assert.Equal(TriggerManager.TriggerState.TrueState, Triggers.GetLevelTriggerState("TheLakeBarn", "DoorOpening"));
 			Assert.Null(panel.ActiveObject);
 			barn.SendMessage("StopDoorAnimation");	// the animation's end event
 			Assert.True(EngineHost.RunUntil(() => panel.InventoryObjects.ContainsKey("Door"), 3f));
 			Assert.True(panel.InventoryObjects.ContainsKey("Axe"));
-			Assert.True(EngineHost.RunUntil(() => TM.GetLevelTriggerState("TheLakeBarn", "DoorWasInstalled") == TriggerManager.TriggerState.TrueState, 3f));
+			Assert.True(EngineHost.RunUntil(() => Triggers.GetLevelTriggerState("TheLakeBarn", "DoorWasInstalled") == TriggerManager.TriggerState.TrueState, 3f));
 			Assert.Empty(EngineHost.Exceptions);
 		}
 
@@ -435,9 +363,9 @@ namespace Tests
 		[Fact]
 		public void RaspUsedOnTheUncompletedSawSwapsItForTheHacksawAndClosingHidesTheDesk()
 		{
-			SceneCamera();
+			SceneCamera(320f, -100f);
 			InventoryPanel panel = Panel("Hacksaw_uncompleted", "Rasp");
-			Window window = PopupWindow("Hacksaw_uncompleted", 0f);
+			Window window = PopupWindow("Hacksaw_uncompleted", z: -100f, size: 320f, animated: true);
 			Camera wndCam = window.transform.Find("Root/Camera").camera;
 			GameObject saw = Obj("Saw", 0f, window.transform.Find("Root"), typeof(WindowClosingSignaller));
 			SwapItems swap = saw.AddComponent<SwapItems>();

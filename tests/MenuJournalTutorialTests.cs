@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using static Tests.Scenes;
 
 namespace Tests
 {
@@ -26,18 +27,6 @@ namespace Tests
 		}
 
 		static PlayersManager Players { get { return GlobalsBridge.Instance.PlayersManager; } }
-		static TriggerManager Triggers { get { return GlobalsBridge.Instance.TriggerManager; } }
-
-		static Camera SceneCamera()
-		{
-			GameObject go = new GameObject("Camera", typeof(Camera));
-			go.tag = "MainCamera";
-			go.transform.position = new Vector3(0, 0, -10);
-			go.camera.orthographic = true;
-			GlobalsBridge.Instance.WindowsManager.RefreshSceneCameras();
-			return go.camera;
-		}
-
 		static void Touch(TouchPhase phase, Vector2 at)
 		{
 			Input.SetTouches(new Touch { fingerId = 0, position = at, phase = phase });
@@ -49,29 +38,6 @@ namespace Tests
 		{
 			Touch(TouchPhase.Began, at);
 			Touch(TouchPhase.Ended, at);
-		}
-
-		// a preloaded pop-up window as the menu scene holds it, built inactive: Window, and under Root its camera; objects go under Root
-		static GameObject PopupWindow(string name, bool animated = false)
-		{
-			GameObject go = new GameObject(name);
-			go.SetActive(false);
-			GameObject root = new GameObject("Root");
-			root.transform.parent = go.transform;
-			Camera cam = new GameObject("Camera", typeof(Camera)).camera;
-			cam.transform.parent = root.transform;
-			cam.transform.localPosition = new Vector3(0, 0, -10);
-			cam.orthographic = true;
-			Window wnd = go.AddComponent<Window>();
-			wnd.preloaded = true;
-			wnd.visible = false;
-			if (animated)
-			{
-				WindowAppearance appearance = go.AddComponent<WindowAppearance>();
-				appearance.DefaultBackground = string.Empty;
-				appearance.moveCamera = cam;
-			}
-			return go;
 		}
 
 		static GameObject Child(GameObject parent, string name, Vector3 local, params System.Type[] components)
@@ -90,8 +56,8 @@ namespace Tests
 		{
 			GameObject menu = new GameObject("MainMenuNode");
 			menu.SetActive(false);
-			GameObject enterWnd = PopupWindow("EnterNewPlayerWindow", true);
-			GameObject deleteWnd = PopupWindow("AreYouSureDeleteWindow", true);
+			GameObject enterWnd = PopupWindow("EnterNewPlayerWindow", animated: true).gameObject;
+			GameObject deleteWnd = PopupWindow("AreYouSureDeleteWindow", animated: true).gameObject;
 			enter = enterWnd.GetComponent<Window>();
 			delete = deleteWnd.GetComponent<Window>();
 
@@ -153,7 +119,7 @@ namespace Tests
 		[Fact]
 		public void PlayersAreCreatedChosenAndDeletedFromTheMainMenu()
 		{
-			SceneCamera();
+			RefreshedCamera();
 			MainMenuChoosePlayerController menu = MainMenu(out Window enter, out Window delete);
 			EngineHost.RunFrames(2);
 			string first = Players.Players.CurrentPlayer.name;
@@ -226,13 +192,13 @@ namespace Tests
 		[Fact]
 		public void OptionsSlidersStoreTheVolumesInThePlayersSaveAndApplyThem()
 		{
-			SceneCamera();
+			RefreshedCamera();
 			AudioManager audio = GlobalsBridge.Instance.AudioManager;
 			AudioManager.SoundGroup music = new AudioManager.SoundGroup("Music");
 			music.AddSound(new AudioManager.Sound("Theme", AudioManager.SoundType.Music) { path = "Audio/Music/Theme", loop = true });
 			audio.soundGroups = new[] { music };
 			AudioSource theme = audio.PlaySoundInGroup("Music", "Theme").audio;
-			GameObject options = PopupWindow("OptionsWindow");
+			GameObject options = PopupWindow("OptionsWindow").gameObject;
 			Slider musicSlider = OptionsSlider<MainMenuMusicSliderBarReceiver>(options, "MusicSlider", 1);
 			Slider soundSlider = OptionsSlider<MainMenuSoundFXSliderBarReciever>(options, "SoundSlider", -1);
 			options.SetActive(true);
@@ -298,7 +264,7 @@ namespace Tests
 		[Fact]
 		public void TutorialAdvancesItsPhasesAsThePlayerDoesTheSteps()
 		{
-			SceneCamera();
+			RefreshedCamera();
 			GameObject door = new GameObject("Door", typeof(BoxCollider), typeof(DeviceInput), typeof(MiniGame), typeof(ControlMiniGameObject));
 			door.GetComponent<ControlMiniGameObject>().enableFromUp = true;
 			// the door's scene action: clicking it finishes the step and shows the next phase

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using static Tests.Scenes;
 
 namespace Tests
 {
@@ -12,8 +13,6 @@ namespace Tests
 			GlobalsBridge.Instance = null;
 			GamePrefabs.Register();
 		}
-
-		static TriggerManager Triggers { get { return GlobalsBridge.Instance.TriggerManager; } }
 
 		static Action Act(string strategy, string operation, params string[] parameters)
 		{
@@ -77,11 +76,7 @@ namespace Tests
 			MiniGame mg = Scene("HOGameMix", When(Act("TriggerSystem", "SetTriggerTrue", "VaultOpened"), completed));
 			MGMainHandler handler = mg.gameObject.AddComponent<MGMainHandler>();
 			// the interface's mini-game hint, which the handler resets and charges
-			MGHint mgHint = new GameObject("MGHint", typeof(BoxCollider), typeof(MGHint)).GetComponent<MGHint>();
-			mgHint.Substrate = new GameObject("Substrate").AddComponent<tk2dSlicedSprite>();
-			mgHint.Ellipse = new GameObject("Ellipse");
-			mgHint.Ellipse.transform.parent = new GameObject("Lens").transform;
-			mgHint.OnEnableInterface();
+			MiniGameHint();
 			EngineHost.RunFrames(2);
 			handler.OnGameCompleted(0.5f);
 			Assert.NotEqual(TriggerManager.TriggerState.TrueState, Triggers.GetTriggerState("VaultOpened"));

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using static Tests.Scenes;
 
 namespace Tests
 {
@@ -26,10 +27,7 @@ namespace Tests
 		{
 			Application.LoadLevel(level);
 			EngineHost.Step();
-			MGHint hint = Make("MGHint", null, new Vector3(0, 0, 5000), typeof(BoxCollider)).AddComponent<MGHint>();
-			hint.Substrate = Make("Substrate", null, Vector3.zero).AddComponent<tk2dSlicedSprite>();
-			hint.Ellipse = Make("Ellipse", Make("Lens", null, Vector3.zero).transform, Vector3.zero);
-			hint.OnEnableInterface();
+			MiniGameHint(at: new Vector3(0, 0, 5000));
 		}
 
 		static MiniGame ExitBy(GameObject handler, string way)

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Xunit;
+using static Tests.Scenes;
 
 namespace Tests
 {
@@ -29,17 +30,8 @@ namespace Tests
 		{
 			EngineHost.RegisterScene(level, () =>
 			{
-				GameObject cam = new GameObject("Main Camera", typeof(Camera));
-				cam.tag = "MainCamera";
-				cam.camera.orthographic = true;
-				cam.camera.orthographicSize = 320; // 1 unit a pixel for the game's pixel positions
-				cam.transform.position = new Vector3(0, 0, -100);
-				MGHint hint = new GameObject("MGHint", typeof(BoxCollider)).AddComponent<MGHint>();
-				hint.transform.position = new Vector3(480, 350, 0);
-				hint.Substrate = new GameObject("Substrate").AddComponent<tk2dSlicedSprite>();
-				hint.Ellipse = new GameObject("Ellipse");
-				hint.Ellipse.transform.parent = new GameObject("Lens").transform;
-				hint.OnEnableInterface();
+				SceneCamera(320, -100); // 1 unit a pixel for the game's pixel positions
+				MiniGameHint(at: new Vector3(480, 350, 0));
 				build();
 			});
 			Application.LoadLevel(level);
@@ -58,13 +50,6 @@ namespace Tests
 		static Vector3 Screen(Vector3 world)
 		{
 			return Camera.main.WorldToScreenPoint(world);
-		}
-
-		static void Mouse(Vector3 screen, bool down)
-		{
-			Input.SetMousePosition(screen);
-			Input.SetMouseButton(0, down);
-			EngineHost.Step();
 		}
 
 		static void Click(GameObject go)

@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Tests.Scenes;
 
 namespace Tests
 {
@@ -23,17 +24,8 @@ namespace Tests
 		{
 			Application.LoadLevel(level);
 			EngineHost.Step();
-			MGHint mgHint = new GameObject("MGHint", typeof(BoxCollider), typeof(MGHint)).GetComponent<MGHint>();
-			mgHint.Substrate = new GameObject("Substrate").AddComponent<tk2dSlicedSprite>();
-			mgHint.Ellipse = new GameObject("Ellipse");
-			mgHint.Ellipse.transform.parent = new GameObject("Lens").transform;
-			mgHint.OnEnableInterface();
-			Camera cam = new GameObject("Camera").AddComponent<Camera>();
-			cam.tag = "MainCamera";
-			cam.orthographic = true;
-			cam.orthographicSize = cameraSize;
-			cam.transform.position = new Vector3(0f, 0f, -500f);
-			return cam;
+			MiniGameHint();
+			return SceneCamera(cameraSize, -500f, "Camera");
 		}
 
 		static GameObject Box(string name, Vector3 position, float size, params System.Type[] components)

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using static Tests.Scenes;
 
 namespace Tests
 {
@@ -14,24 +15,13 @@ namespace Tests
 			GamePrefabs.Register();
 		}
 
-		static TriggerManager Triggers { get { return GlobalsBridge.Instance.TriggerManager; } }
-
 		// The mini-game's level as its scene holds it: the level loaded, the camera (one unit a pixel) and the interface's hint.
 		static Camera Level(string level)
 		{
 			Application.LoadLevel(level);
 			EngineHost.Step();
-			Camera cam = new GameObject("Main Camera", typeof(Camera)).camera;
-			cam.tag = "MainCamera";
-			cam.orthographic = true;
-			cam.orthographicSize = Screen.height / 2f;
-			cam.transform.position = new Vector3(0, 0, -100);
-			MGHint hint = new GameObject("Hint", typeof(BoxCollider)).AddComponent<MGHint>();
-			hint.transform.position = new Vector3(480, 360, 0);
-			hint.Substrate = new GameObject("Substrate").AddComponent<tk2dSlicedSprite>();
-			hint.Ellipse = new GameObject("Ellipse");
-			hint.Ellipse.transform.parent = new GameObject("Fill").transform;
-			hint.OnEnableInterface();
+			Camera cam = SceneCamera(Screen.height / 2f, -100);
+			MiniGameHint("Hint", new Vector3(480, 360, 0), "Fill");
 			return cam;
 		}
 
@@ -44,13 +34,6 @@ namespace Tests
 			foreach (System.Type t in components)
 				go.AddComponent(t);
 			return go;
-		}
-
-		static void Mouse(Camera cam, Vector3 world, bool down)
-		{
-			Input.SetMousePosition(cam.WorldToScreenPoint(world));
-			Input.SetMouseButton(0, down);
-			EngineHost.Step();
 		}
 
 		static void AssertManuallyCompleted(MGMainHandler handler, string level)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using static Tests.Scenes;
 
 namespace Tests
 {
@@ -30,18 +31,8 @@ namespace Tests
 		{
 			Application.LoadLevel(level);
 			EngineHost.Step();
-			GameObject camObj = new GameObject("Main Camera", typeof(Camera));
-			camObj.tag = "MainCamera";
-			cam = camObj.camera;
-			cam.orthographic = true;
-			cam.orthographicSize = 320; // the game's pixel camera: a unit is a pixel of its 640-high screen
-			cam.transform.position = new Vector3(0, 0, -100);
-			MGHint hint = new GameObject("Hint", typeof(BoxCollider)).AddComponent<MGHint>();
-			hint.Substrate = new GameObject("Substrate").AddComponent<tk2dSlicedSprite>();
-			hint.MaxSubstrateDimension = hint.Substrate.dimensions = new Vector2(40, 80);
-			hint.Ellipse = new GameObject("Ellipse");
-			hint.Ellipse.transform.parent = new GameObject("Fill").transform;
-			hint.gameObject.SendMessage("OnEnableInterface");
+			cam = SceneCamera(320, -100); // the game's pixel camera: a unit is a pixel of its 640-high screen
+			MiniGameHint("Hint", lens: "Fill", substrate: new Vector2(40, 80));
 		}
 
 		// A sprite of the given pixel size with its collider.

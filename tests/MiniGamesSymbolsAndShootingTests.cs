@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Tests.Scenes;
 using Object = UnityEngine.Object;
 using Random = UnityEngine.Random;
 
@@ -29,17 +30,8 @@ namespace Tests
 		{
 			Application.LoadLevel(level);
 			EngineHost.Step();
-			Camera cam = new GameObject("Main Camera", typeof(Camera)).camera;
-			cam.tag = "MainCamera";
-			cam.orthographic = true;
-			cam.orthographicSize = size;
-			cam.transform.position = new Vector3(0, 0, -100);
-			MGHint hint = new GameObject("MGHint", typeof(BoxCollider), typeof(MGHint)).GetComponent<MGHint>();
-			hint.transform.position = new Vector3(0, 0, 5000);
-			hint.Substrate = new GameObject("Substrate").AddComponent<tk2dSlicedSprite>();
-			hint.Ellipse = new GameObject("Ellipse");
-			hint.Ellipse.transform.parent = new GameObject("Lens").transform;
-			hint.OnEnableInterface();
+			Camera cam = SceneCamera(size, -100);
+			MiniGameHint(at: new Vector3(0, 0, 5000));
 			new GameObject("TutorialHand").AddComponent<TutorialHandHandler>().TutorialFinished();
 			return cam;
 		}
@@ -58,13 +50,6 @@ namespace Tests
 		static tk2dSpriteCollectionData Sprites(string name, int pixels, params string[] sprites)
 		{
 			return new tk2dSpriteCollectionData(name, sprites.Select(n => new tk2dSpriteDefinition(n, pixels, pixels, tk2dSpriteDefinition.DefaultTexel)).ToArray());
-		}
-
-		static void Mouse(Camera cam, Vector3 world, bool down)
-		{
-			Input.SetMousePosition(cam.WorldToScreenPoint(world));
-			Input.SetMouseButton(0, down);
-			EngineHost.Step();
 		}
 
 		static void Click(Camera cam, Vector3 world)

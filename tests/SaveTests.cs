@@ -4,6 +4,7 @@ using System.IO;
 using Serialization;
 using UnityEngine;
 using Xunit;
+using static Tests.Scenes;
 
 namespace Tests
 {
@@ -145,16 +146,8 @@ namespace Tests
 		// The puzzle as its scene holds it: camera, hint button, the handler and two pieces with start and target (pixels).
 		static void BuildPuzzle()
 		{
-			GameObject cam = new GameObject("Main Camera", typeof(Camera));
-			cam.tag = "MainCamera";
-			cam.camera.orthographic = true;
-			cam.transform.position = new Vector3(0, 0, -100);
-			MGHint hint = new GameObject("Hint", typeof(BoxCollider)).AddComponent<MGHint>();
-			hint.Substrate = new GameObject("Substrate").AddComponent<tk2dSlicedSprite>();
-			hint.MaxSubstrateDimension = hint.Substrate.dimensions = new Vector2(40, 80);
-			hint.Ellipse = new GameObject("Ellipse");
-			hint.Ellipse.transform.parent = new GameObject("Fill").transform;
-			hint.gameObject.SendMessage("OnEnableInterface");
+			SceneCamera(z: -100);
+			MiniGameHint("Hint", lens: "Fill", substrate: new Vector2(40, 80));
 			GameObject handler = new GameObject("MGHandler");
 			for (int i = 0; i < 2; i++)
 			{

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using static Tests.Scenes;
 
 namespace Tests
 {
@@ -17,29 +18,9 @@ namespace Tests
 			GamePrefabs.Register();
 		}
 
-		static TriggerManager TM { get { return GlobalsBridge.Instance.TriggerManager; } }
-
 		static bool IsTrue(string trigger)
 		{
-			return TM.GetLevelTriggerState("CenterStreet", trigger) == TriggerManager.TriggerState.TrueState;
-		}
-
-		static GameObject Child(GameObject parent, string name, params System.Type[] components)
-		{
-			GameObject go = new GameObject(name, components);
-			go.transform.parent = parent != null ? parent.transform : null;
-			go.transform.localPosition = Vector3.zero;
-			return go;
-		}
-
-		static void Click(Camera camera, GameObject target)
-		{
-			Input.SetMousePosition(camera.WorldToScreenPoint(target.transform.position));
-			EngineHost.Step();
-			Input.SetMouseButton(0, true);
-			EngineHost.Step();
-			Input.SetMouseButton(0, false);
-			EngineHost.Step();
+			return Triggers.GetLevelTriggerState("CenterStreet", trigger) == TriggerManager.TriggerState.TrueState;
 		}
 
 		// the street with its camera and the game interface's inventory panel holding the coin and the phone note
@@ -47,49 +28,9 @@ namespace Tests
 		{
 			Application.LoadLevel("CenterStreet");
 			EngineHost.Step();
-			cam = Child(null, "Main Camera", typeof(Camera)).GetComponent<Camera>();
-			cam.tag = "MainCamera";
-			cam.orthographic = true;
-			cam.orthographicSize = 5f;
-			cam.transform.position = new Vector3(0f, 0f, -10f);
-			SaveGame save = GlobalsBridge.Instance.PlayersManager.Players.CurrentPlayer.save;
-			List<tk2dSpriteDefinition> art = new List<tk2dSpriteDefinition>();
-			foreach (string item in items)
-			{
-				save.InventoryObjects.Add(item, new InventoryPanel.InternalInventoryInfo(save.Inventory[item], 1));
-				tk2dSpriteDefinition small = new tk2dSpriteDefinition(item + "_small", 64, 64, tk2dSpriteDefinition.DefaultTexel);
-				small.colliderType = tk2dSpriteDefinition.ColliderType.Box;
-				art.Add(small);
-				art.Add(new tk2dSpriteDefinition(item, 96, 96, tk2dSpriteDefinition.DefaultTexel));
-			}
-			tk2dSpriteCollectionData.Register(new tk2dSpriteCollectionData("InventoryItems", art.ToArray()));
-			InventoryFromPanelObject.InventoryTemplateObject = null;
-			GameInterfaceManager.LoadInterface();
-			GameObject group = GameInterfaceManager.Instance.GetObjectsOfState(GameInterfaceManager.InterfaceState.Inventory).objectsGroup;
-			GameObject desk = Child(group, "InventoryPanel", typeof(tk2dSprite));
-			desk.transform.localPosition = new Vector3(0f, -85f, 0f);
-			panel = desk.AddComponent<InventoryPanel>();
-			panel.InventoryTapButton = Child(desk, "TapButton", typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput), typeof(SpriteButton));
-			panel.UpArrow = Child(desk, "UpArrow", typeof(tk2dSprite));
-			panel.DownArrow = Child(desk, "DownArrow", typeof(tk2dSprite));
-			panel.InventoryPreCuttingCamera = GameInterfaceManager.Instance.mainInterfaceCamera;
-			InventorySlider slider = Child(desk, "Slider").AddComponent<InventorySlider>();
-			slider.SubstrateVisual = Child(slider.gameObject, "Substrate", typeof(BoxCollider), typeof(DeviceInput));
-			slider.SubstrateVisual.GetComponent<BoxCollider>().size = new Vector3(120f, 20f, 1f);
-			slider.SubstrateVisual.transform.localPosition = new Vector3(0f, 0f, 1f);
-			slider.SubstrateContainer = Child(slider.gameObject, "Container");
-			foreach (string side in new[] { "Left", "Right" })
-			{
-				GameObject button = Child(slider.gameObject, side + "Button", typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput), typeof(SpriteInventoryButton));
-				button.transform.localPosition = new Vector3(side == "Left" ? -70f : 70f, 0f, 0f);
-				if (side == "Left") slider.leftButton = button.AddComponent<InventoryButtonSenderMessage>();
-				else slider.rightButton = button.AddComponent<InventoryButtonSenderMessage>();
-			}
-			slider.pageIndicator = Child(slider.gameObject, "Page", typeof(tk2dSprite));
-			slider.subBlocker = Child(slider.gameObject, "Blocker");
-			panel.Slider = slider;
-			Child(Child(desk, "ToolTip", typeof(tk2dSlicedSprite)), "Text", typeof(tk2dTextMesh)).transform.parent.gameObject.AddComponent<ToolTip>();
-			GameInterfaceManager.CurrentState = GameInterfaceManager.InterfaceState.Inventory;
+			cam = SceneCamera();
+			Items(true, items);
+			panel = Panel();
 		}
 
 		static Action Use(string item, string method)

@@ -1,0 +1,275 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Tests
+{
+	/// The scene-building helpers the test files share: the objects a job needs, built as the game's scenes and prefabs hold them.
+	static class Scenes
+	{
+		public static TriggerManager Triggers { get { return GlobalsBridge.Instance.TriggerManager; } }
+
+		public static SaveGame Save { get { return GlobalsBridge.Instance.PlayersManager.Players.CurrentPlayer.save; } }
+
+		public static bool IsTrue(string trigger) { return Triggers.GetTriggerState(trigger) == TriggerManager.TriggerState.TrueState; }
+
+		// a child at its parent's origin (a root object when PARENT is null)
+		public static GameObject Child(GameObject parent, string name, params System.Type[] components)
+		{
+			GameObject go = new GameObject(name, components);
+			go.transform.parent = parent != null ? parent.transform : null;
+			go.transform.localPosition = Vector3.zero;
+			return go;
+		}
+
+		// a press and release of the mouse on the object as the camera shows it
+		public static void Click(Camera camera, GameObject target)
+		{
+			Input.SetMousePosition(camera.WorldToScreenPoint(target.transform.position));
+			EngineHost.Step();
+			Input.SetMouseButton(0, true);
+			EngineHost.Step();
+			Input.SetMouseButton(0, false);
+			EngineHost.Step();
+		}
+
+		// the mouse at a screen point, its left button down or up, for a frame
+		public static void Mouse(Vector3 screen, bool down)
+		{
+			Input.SetMousePosition(screen);
+			Input.SetMouseButton(0, down);
+			EngineHost.Step();
+		}
+
+		public static void Mouse(Camera cam, Vector3 world, bool down) { Mouse(cam.WorldToScreenPoint(world), down); }
+
+		// the scene's main camera, orthographic, looking down +z from (0, 0, Z)
+		public static Camera SceneCamera(float size = 5f, float z = -10f, string name = "Main Camera")
+		{
+			Camera cam = new GameObject(name).AddComponent<Camera>();
+			cam.tag = "MainCamera";
+			cam.orthographic = true;
+			cam.orthographicSize = size;
+			cam.transform.position = new Vector3(0f, 0f, z);
+			return cam;
+		}
+
+		// the scene camera as the windows manager knows it (after a refresh of its scene cameras)
+		public static Camera RefreshedCamera()
+		{
+			Camera cam = SceneCamera(name: "Camera");
+			GlobalsBridge.Instance.WindowsManager.RefreshSceneCameras();
+			return cam;
+		}
+
+		// the interface's mini-game hint (SUBSTRATE: its substrate's size, which also bounds it), enabled with the interface
+		public static MGHint MiniGameHint(string name = "MGHint", Vector3 at = default, string lens = "Lens", Vector2 substrate = default)
+		{
+			MGHint hint = new GameObject(name, typeof(BoxCollider)).AddComponent<MGHint>();
+			hint.transform.position = at;
+			hint.Substrate = new GameObject("Substrate").AddComponent<tk2dSlicedSprite>();
+			if (substrate != default)
+				hint.MaxSubstrateDimension = hint.Substrate.dimensions = substrate;
+			hint.Ellipse = new GameObject("Ellipse");
+			hint.Ellipse.transform.parent = new GameObject(lens).transform;
+			hint.OnEnableInterface();
+			return hint;
+		}
+
+		// the saved inventory holding the items (count 0: only the item's art, for an item to pick up), with the items' art
+		// (or, without ART, a placeholder art collection); the game's cached cell prefab is dropped
+		public static void Items(bool art, params (string name, int count)[] items)
+		{
+			List<tk2dSpriteDefinition> sprites = new List<tk2dSpriteDefinition>();
+			foreach ((string item, int count) in items)
+			{
+				if (count > 0)
+					Save.InventoryObjects.Add(item, new InventoryPanel.InternalInventoryInfo(Save.Inventory[item], count));
+				if (!art)
+					continue;
+				tk2dSpriteDefinition small = new tk2dSpriteDefinition(item + "_small", 64, 64, tk2dSpriteDefinition.DefaultTexel);
+				small.colliderType = tk2dSpriteDefinition.ColliderType.Box;
+				sprites.Add(small);
+				sprites.Add(new tk2dSpriteDefinition(item, 96, 96, tk2dSpriteDefinition.DefaultTexel));
+			}
+			tk2dSpriteCollectionData.Register(art ? new tk2dSpriteCollectionData("InventoryItems", sprites.ToArray())
+				: new tk2dSpriteCollectionData("InventoryItems") { isPlaceholder = true });
+			InventoryFromPanelObject.InventoryTemplateObject = null;
+		}
+
+		public static void Items(bool art, params string[] items)
+		{
+			Items(art, System.Array.ConvertAll(items, item => (item, 1)));
+		}
+
+		// the inventory panel of the game interface as its prefab holds it: the desk (placed low, with its tooltip), its tap
+		// button and arrows, and the slider with its substrate, item container and page buttons (named side + PAGEBUTTON);
+		// the interface is left in its inventory state when INVENTORYSTATE
+		public static InventoryPanel Panel(bool pageButtonsPlaced = true, bool substrateSized = true, string pageButton = "Button",
+			bool deskPlacedWithTip = true, bool inventoryState = true)
+		{
+			GameInterfaceManager.LoadInterface();
+			GameObject group = GameInterfaceManager.Instance.GetObjectsOfState(GameInterfaceManager.InterfaceState.Inventory).objectsGroup;
+			GameObject desk = Child(group, "InventoryPanel", typeof(tk2dSprite));
+			if (deskPlacedWithTip)
+				desk.transform.localPosition = new Vector3(0f, -85f, 0f);
+			InventoryPanel panel = desk.AddComponent<InventoryPanel>();
+			panel.InventoryTapButton = Child(desk, "TapButton", typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput), typeof(SpriteButton));
+			panel.UpArrow = Child(desk, "UpArrow", typeof(tk2dSprite));
+			panel.DownArrow = Child(desk, "DownArrow", typeof(tk2dSprite));
+			panel.InventoryPreCuttingCamera = GameInterfaceManager.Instance.mainInterfaceCamera;
+			InventorySlider slider = Child(desk, "Slider").AddComponent<InventorySlider>();
+			slider.SubstrateVisual = Child(slider.gameObject, "Substrate", typeof(BoxCollider), typeof(DeviceInput));
+			if (substrateSized)
+			{
+				slider.SubstrateVisual.GetComponent<BoxCollider>().size = new Vector3(120f, 20f, 1f);
+				slider.SubstrateVisual.transform.localPosition = new Vector3(0f, 0f, 1f);
+			}
+			slider.SubstrateContainer = Child(slider.gameObject, "Container");
+			foreach (string side in new[] { "Left", "Right" })
+			{
+				GameObject button = Child(slider.gameObject, side + pageButton, typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput), typeof(SpriteInventoryButton));
+				if (pageButtonsPlaced)
+					button.transform.localPosition = new Vector3(side == "Left" ? -70f : 70f, 0f, 0f);
+				if (side == "Left") slider.leftButton = button.AddComponent<InventoryButtonSenderMessage>();
+				else slider.rightButton = button.AddComponent<InventoryButtonSenderMessage>();
+			}
+			slider.pageIndicator = Child(slider.gameObject, "Page", typeof(tk2dSprite));
+			slider.subBlocker = Child(slider.gameObject, "Blocker");
+			panel.Slider = slider;
+			if (deskPlacedWithTip)
+				Child(Child(desk, "ToolTip", typeof(tk2dSlicedSprite)), "Text", typeof(tk2dTextMesh)).transform.parent.gameObject.AddComponent<ToolTip>();
+			if (inventoryState)
+				GameInterfaceManager.CurrentState = GameInterfaceManager.InterfaceState.Inventory;
+			return panel;
+		}
+
+		// the player takes the item from the panel and releases it on the target
+		public static void UseItemOn(InventoryPanel panel, string item, GameObject target)
+		{
+			EngineHost.RunSeconds(1f);
+			Click(GameInterfaceManager.Instance.mainInterfaceCamera, panel.Slider.GetSubstrateItem(item).transform.Find("Picture").gameObject);
+			Xunit.Assert.Equal(item, panel.ActiveObject.name);
+			EngineHost.RunSeconds(1f);
+			Click(ViewCamera(target), target);
+		}
+
+		public static Condition When(string strategy, string operation, params string[] values)
+		{
+			Condition condition = new Condition();
+			condition.helper = new ConditionHelper(strategy, operation) { valueValues = values };
+			return condition;
+		}
+
+		// a scene object whose action list, on a release on it (with ITEM active, if given), calls METHOD on the object named
+		// RECEIVER (MethodCaller's CallMethodGlobal) or, with no receiver, on its own scripts (CallMethod); USE also uses
+		// the active item up
+		public static GameObject Target(GameObject parent, string name, Vector3 at, string receiver, string method, string item = null, bool use = false)
+		{
+			GameObject go = Child(parent, name, typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput), typeof(MiniGame));
+			go.transform.position = at;
+			go.GetComponent<tk2dSprite>().viewCamera = ViewCamera(go);
+			go.AddComponent<ControlMiniGameObject>().enableFromUp = true;
+			Action action = new Action();
+			action.helper = receiver == null ? new ActionHelper("MethodCaller", "CallMethod") { paramValues = new[] { string.Empty, method } }
+				: new ActionHelper("MethodCaller", "CallMethodGlobal") { paramValues = new[] { receiver, method } };
+			action.Conditions.Add(When("ControlEvent", "ControlUpEvent"));
+			if (item != null)
+			{
+				go.AddComponent<ObjectPassType>().worksWithObject = item;
+				action.ConditionSigns.Add(SIGN_LOGIC.AND);
+				action.Conditions.Add(When("Inventory", "GetActiveObject", item));
+			}
+			go.GetComponent<MiniGame>().Actions = new List<Action> { action };
+			if (use)
+			{
+				Action useItem = new Action();
+				useItem.helper = new ActionHelper("Inventory", "UseActiveObject");
+				useItem.Conditions.Add(When("ControlEvent", "ControlUpEvent"));
+				go.GetComponent<MiniGame>().Actions.Add(useItem);
+			}
+			return go;
+		}
+
+		// the camera that shows a scene object: its popup window's camera or the scene camera
+		public static Camera ViewCamera(GameObject go)
+		{
+			Window window = go.transform.root.GetComponent<Window>();
+			return window != null ? window.GetComponentInChildren<Camera>() : Camera.main;
+		}
+
+		// a popup window of the scene (preloaded, its objects under Root/Objects)
+		public static Window Popup(string name, out GameObject objects)
+		{
+			Window window = Child(null, name, typeof(Window)).GetComponent<Window>();
+			window.preloaded = true;
+			GameObject root = Child(window.gameObject, "Root");
+			Camera view = Child(root, "Camera", typeof(Camera)).GetComponent<Camera>();
+			view.orthographic = true;
+			view.orthographicSize = 5f;
+			view.transform.localPosition = new Vector3(0f, 0f, -10f);
+			objects = Child(root, "Objects");
+			return window;
+		}
+
+		// a preloaded pop-up window as its prefab holds it, at (X, 0, 0): Window, and under Root its camera (at local z Z);
+		// built inactive unless ACTIVE (then it loads its Root and hides itself at once); ANIMATED adds its appearance
+		public static Window PopupWindow(string name, bool active = false, float x = 0f, float z = -10f, float size = 5f, bool animated = false)
+		{
+			GameObject go = new GameObject(name);
+			if (!active)
+				go.SetActive(false);
+			go.transform.position = new Vector3(x, 0f, 0f);
+			GameObject root = new GameObject("Root");
+			root.transform.parent = go.transform;
+			root.transform.position = new Vector3(x, 0f, 0f);
+			Camera cam = new GameObject("Camera", typeof(Camera)).camera;
+			cam.transform.parent = root.transform;
+			cam.transform.localPosition = new Vector3(0f, 0f, z);
+			cam.orthographic = true;
+			cam.orthographicSize = size;
+			Window wnd = go.AddComponent<Window>();
+			wnd.preloaded = true;
+			if (!active)
+				wnd.visible = false;
+			if (animated)
+			{
+				WindowAppearance appearance = go.AddComponent<WindowAppearance>();
+				appearance.DefaultBackground = string.Empty;
+				appearance.moveCamera = cam;
+			}
+			return wnd;
+		}
+
+		// an animation of one-second clips with these names, the first its default, not played until asked
+		public static Animation Clips(GameObject go, params string[] names)
+		{
+			Animation animation = go.AddComponent<Animation>();
+			animation.playAutomatically = false;
+			foreach (string clip in names)
+				animation.AddClip(new AnimationClip { name = clip, length = 1f }, clip);
+			animation.clip = animation[names[0]].clip;
+			return animation;
+		}
+
+		// the heroes that speak in dialogs (Jess and Lawrence) and the dialogs with these names (one Lawrence replica each)
+		public static DialogsManager Dialogs(params string[] names)
+		{
+			DialogsManager dialogs = GlobalsBridge.Instance.DialogsManager;
+			foreach (string hero in new[] { "Jess", "Lawrence" })
+			{
+				string path = "Prefabs/Dialogs/Heroes/" + hero;
+				EngineHost.RegisterPrefab(path, () => new GameObject(hero, typeof(tk2dSprite), typeof(BoxCollider), typeof(HeroController)));
+				dialogs.Heroes.Add(new DialogsManager.Hero(hero, null, hero == "Jess") { visualRepresentationPath = path });
+			}
+			foreach (string name in names)
+			{
+				DialogsManager.Dialog dialog = new DialogsManager.Dialog(name);
+				dialog.Replicas.Add(new DialogsManager.Replica("Lawrence", "I_Key", 1f));
+				dialogs.Dialogs.Add(dialog);
+			}
+			return dialogs;
+		}
+
+		public static float Alpha(GameObject go) { return go.GetComponent<tk2dSprite>().color.a; }
+	}
+}
