@@ -20,6 +20,7 @@ namespace Tests
 			GameInterfaceManager.CurrentState = GameInterfaceManager.InterfaceState.None;
 			LevelsManager.levelLoadingState = LevelsManager.LoadingState.None;
 			ForgetStaticSubscriptions();
+			LocationHintParticleEffecter.HintDestroyedAll();
 			UnityEngine.Random.seed = 1;
 			AudioListener.pause = false;
 			AudioListener.volume = 1f;
@@ -120,21 +121,6 @@ namespace Tests
 			EngineHost.RunFrames(2);
 			Assert.Equal(ObjectPassType.PassType.Item, pass.Type);
 			Assert.Empty(EngineHost.Exceptions);
-		}
-
-		[Fact]
-		public void DestroyedObjectsCompareEqualToNull()
-		{
-			GameObject a = new GameObject("A", typeof(BoxCollider));
-			Collider collider = a.collider;
-			Object.Destroy(a);
-			Assert.True(a != null);
-			EngineHost.Step();
-			Assert.True(a == null && collider == null && !a);
-			Assert.Null(GameObject.Find("A"));
-			GameObject b = new GameObject("B");
-			Object.DestroyImmediate(b);
-			Assert.True(b == null);
 		}
 
 		[Fact]

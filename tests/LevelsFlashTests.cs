@@ -1,0 +1,332 @@
+using pumpkin.movieclips;
+using pumpkin.swf;
+using UnityEngine;
+using Xunit;
+using static Tests.Scenes;
+
+namespace Tests
+{
+	/// Level scripts driven by uniSWF clips: the map marker of Jess's room, the blood ampula of the ring, Zack in the sitting
+	/// room and Zack's room, the crossbow's ammo counter.
+	public class LevelsFlashTests : EngineTest
+	{
+		InventoryPanel panel;
+
+		public LevelsFlashTests()
+		{
+			GamePrefabs.Register();
+			BloodRing.instance = null;
+			BloodRingFire.instance = null;
+		}
+
+		// the location loaded, its camera and the inventory panel holding the items
+		void Location(string level, params (string, int)[] items)
+		{
+			Application.LoadLevel(level);
+			EngineHost.Step();
+			SceneCamera();
+			Items(true, items);
+			panel = Panel();
+			EngineHost.RunFrames(2);
+		}
+
+		// a clip object playing the registered symbol
+		static MovieClipBehaviour Clip(GameObject parent, string symbol, int frames, params FrameLabel[] labels)
+		{
+			MovieClipLibrary.Register(symbol, frames, labels);
+			return Child(parent, symbol, typeof(BoxCollider)).AddComponent<MovieClipBehaviour>();
+		}
+
+		// the player reads the dialog's replica and closes it
+		static void CloseDialog()
+		{
+			EngineHost.RunSeconds(3f);
+			Window window = GlobalsBridge.Instance.WindowsManager.GetWindow("DialogWindow");
+			Click(window.GetComponentInChildren<Camera>(), window.transform.Find("Root/Done").gameObject);
+			EngineHost.RunSeconds(2f);
+		}
+
+		[Fact]
+		public void MapWindowInJessRoomPlaysTheMarkerToItsEndThenTheMapIsUsedAndTheDialogClosesTheWindow()
+		{
+			Location("JessRoom", ("Map", 1));
+			DialogsManager dialogs = Dialogs("JessRoom_Tod_Const_3");
+			Triggers.SetTriggerTrue("JessRoom_KonstantineDialogMapShowCoplete");
+			Window window = Popup("MapWindow", out GameObject objects);
+			MapMarker marker = Child(objects, "Map").AddComponent<MapMarker>();
+			marker.window = window;
+			marker.mcb = Clip(objects, "MapMarker", 40, new FrameLabel("start", 1), new FrameLabel("end", 40));
+			EngineHost.Step();
+			Assert.False(marker.mcb.gameObject.activeSelf);
+
+			GlobalsBridge.Instance.WindowsManager.ShowWindow(window);
+			EngineHost.Step();
+			Assert.Equal("JessRoom_Tod_Const_3", dialogs.CurrentDialog.Name);
+			EngineHost.RunSeconds(1.6f);
+			Assert.True(marker.mcb.gameObject.activeSelf);
+			Assert.True(EngineHost.RunUntil(() => IsTrue("JessRoom_MapIsShowed"), 2f));
+			Assert.Equal("end", marker.mcb.movieClip.currentLabel);
+			Assert.False(panel.InventoryObjects.ContainsKey("Map"));
+			Assert.Null(panel.ActiveObject);
+
+			CloseDialog();
+			Assert.True(IsTrue("JessRoom_SpiritismDialogIsFinished"));
+			Assert.Null(GlobalsBridge.Instance.WindowsManager.GetWindow("MapWindow"));
+			Assert.Empty(EngineHost.Exceptions);
+		}
+
+		// the blood ring on the inventory panel (its sprite per lit stone, its sparkles) and its flash clip (a label per stone)
+		BloodRing Ring()
+		{
+			tk2dSpriteCollectionData art = new tk2dSpriteCollectionData("Ring", System.Array.ConvertAll(new[] { 0, 1, 2, 3, 4, 5 },
+				i => new tk2dSpriteDefinition("BloodRing_" + i, 64, 64, tk2dSpriteDefinition.DefaultTexel)));
+			GameObject go = Child(panel.gameObject, "SpriteRing", typeof(BoxCollider));
+			go.transform.localPosition = new Vector3(-80f, 0f, 0f);
+			tk2dSprite.AddComponent(go, art, 0);
+			Child(go, "Sparkles", typeof(ParticleSystem));
+			BloodRing ring = go.AddComponent<BloodRing>();
+			MovieClipLibrary.Register("FlashRing", 70, new FrameLabel("Start_0", 1), new FrameLabel("Start_1", 10), new FrameLabel("Start_2", 20),
+				new FrameLabel("Start_3", 30), new FrameLabel("Start_4", 40), new FrameLabel("Start_5", 50), new FrameLabel("End", 60));
+			EngineHost.RegisterPrefab(ring.BloodRingWindowPath, () =>
+			{
+				Window window = PopupWindow("BloodRingWindow", true, 3000f);
+				Child(window.transform.Find("Root").gameObject, "FlashRing", typeof(BoxCollider), typeof(MovieClipBehaviour));
+				return window.gameObject;
+			});
+			Child(GameInterfaceManager.Instance.GetObjectsOfState(GameInterfaceManager.InterfaceState.Inventory).objectsGroup, "JournalButton",
+				typeof(tk2dSprite), typeof(BoxCollider), typeof(JournalButton));
+			MiniGameHint();
+			return ring;
+		}
+
+		[Fact]
+		public void DrinkingTheAmpulaLightsThePendingStoneOfTheBloodRing()
+		{
+			Location("Bridge", ("Ampula_uncompleted", 1));
+			Triggers.SetTriggerTrue("BloodRing_Found");
+			Triggers.SetTriggerTrue("BloodRing_0");
+			BloodRing ring = Ring();
+			EngineHost.RunFrames(2);
+			Triggers.SetTriggerFalse("BloodRing_1");	// the stone the picked ampula brings, not lit yet
+
+			Window window = PopupWindow("Ampula_uncompleted", x: 3000f, animated: true);
+			Ampula ampula = Child(window.transform.Find("Root").gameObject, "Ampula").AddComponent<Ampula>();
+			ampula.ampulaWindow = window;
+			ampula.MCB = Clip(ampula.gameObject, "AmpulaDrink", 40, new FrameLabel("Start", 1), new FrameLabel("End", 30));
+			window.gameObject.SetActive(true);
+			EngineHost.Step();
+			GlobalsBridge.Instance.WindowsManager.ShowWindow(window);
+			Assert.True(EngineHost.RunUntil(() => ampula.MCB.movieClip.currentLabel == "End", 3f));
+			EngineHost.Step();
+			Assert.True(IsTrue("BloodRing_1_DrinkAmpula"));
+			Assert.False(panel.InventoryObjects.ContainsKey("Ampula_uncompleted"));
+			Assert.False(JournalButton.instance.collider.enabled);
+
+			// the flash ring flies to the window and lights stone 1, stopping at the next stone's label
+			Assert.True(EngineHost.RunUntil(() => IsTrue("BloodRing_1"), 4f));
+			Assert.Equal("BloodRing_1", ring.GetComponent<tk2dSprite>().CurrentSprite.name);
+			EngineHost.RunSeconds(1f);
+			Assert.Equal("Start_2", ring.FlashRing.movieClip.currentLabel);
+			Assert.NotEqual(TriggerManager.TriggerState.TrueState, Triggers.GetTriggerState("BloodRing_2"));
+			Assert.Empty(EngineHost.Exceptions);
+		}
+
+		[Fact]
+		public void ZackInTheSittingRoomTalksRisesAndHoversThenVanishesWhenTheDialogEnds()
+		{
+			Location("SittingRoom");
+			DialogsManager dialogs = Dialogs("SittingRoom_Zack_Tod");
+			GameObject zack = Child(null, "Zack");
+			SittingRoomZack script = zack.AddComponent<SittingRoomZack>();
+			script.IMCB = Clip(zack, "SittingRoomZack", 140, new FrameLabel("Sit", 1), new FrameLabel("Fly", 60), new FrameLabel("Disapear", 100));
+			script.SpriteHelmet = Child(null, "Helmet", typeof(tk2dSprite)).GetComponent<tk2dSprite>();
+			EngineHost.RunSeconds(0.5f);
+			Assert.Equal("SittingRoom_Zack_Tod", dialogs.CurrentDialog.Name);
+			Assert.Equal(TriggerManager.TriggerState.TrueState, Triggers.GetLevelTriggerState("SittingRoom", "ZackDialogComplete"));
+
+			// while the dialog lasts Zack rises and hovers at the flight's first frame
+			EngineHost.RunSeconds(5f);
+			Assert.Equal("Fly", script.IMCB.movieClip.currentLabel);
+			Assert.Equal(60, script.IMCB.movieClip.getCurrentFrame());
+			CloseDialog();
+			Assert.Equal("Disapear", script.IMCB.movieClip.currentLabel);
+			Assert.True(EngineHost.RunUntil(() => !zack, 1f));
+			Assert.Equal(0.01f, script.SpriteHelmet.color.a, 3);
+			Assert.Empty(EngineHost.Exceptions);
+		}
+
+		// Zack's room as its scene holds it (Zack, Lawrence, the handcuffs, the beams) and the ring's fire on the interface
+		static ZackRoomSitting ZackRoom()
+		{
+			GameObject fire = Child(null, "BloodRingFire");
+			fire.SetActive(false);
+			BloodRingFire ringFire = fire.AddComponent<BloodRingFire>();
+			ringFire.Fire = Child(fire, "Fire", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+			ringFire.Ring1Sprite = Child(fire, "Ring1", typeof(tk2dSprite));
+			ringFire.Ring2Sprite = Child(fire, "Ring2", typeof(tk2dSprite));
+			ringFire.Levels = new[] { "ZackRoom" };
+			fire.SetActive(true);
+
+			GameObject room = Child(null, "ZackRoom");
+			room.SetActive(false);
+			ZackRoomSitting zack = room.AddComponent<ZackRoomSitting>();
+			System.Func<string, GameObject> sprite = name => Child(room, name, typeof(tk2dSprite), typeof(BoxCollider));
+			zack.ZackBody = sprite("ZackBody");
+			zack.ZackHead1 = sprite("ZackHead1");
+			zack.ZackHead2 = sprite("ZackHead2");
+			zack.SicklyZack = sprite("SicklyZack");
+			zack.LawHoldZack = sprite("LawHoldZack");
+			zack.CloseHandCuff = sprite("CloseHandCuff");
+			zack.OpenHandCuff = sprite("OpenHandCuff");
+			zack.Door1 = sprite("Door1");
+			zack.Blocker = sprite("Blocker");
+			zack.Beams = Child(room, "Beams");
+			zack.UpperBeam = Clips(Child(room, "UpperBeam"), "UpperBeamFall");
+			zack.Dust = Child(room, "Dust", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+			room.SetActive(true);
+			return zack;
+		}
+
+		[Fact]
+		public void ZackRoomFirstDialogThenWithTheRingsStonesDoneTheFireBurnsAndTheFinalBattleStarts()
+		{
+			Location("ZackRoom");
+			foreach (string stone in new[] { "BloodRing_Found", "BloodRing_0", "BloodRing_1", "BloodRing_2", "BloodRing_3", "BloodRing_4", "BloodRing_5" })
+				Triggers.SetTriggerTrue(stone);
+			Ring();
+			DialogsManager dialogs = Dialogs("ZackRoom_FristDialog");
+			EngineHost.RunFrames(2);
+			Assert.True(IsTrue("BloodRingStonesWasDone"));
+			ZackRoomSitting zack = ZackRoom();
+			EngineHost.RunFrames(2);
+			Assert.False(zack.Blocker.activeSelf);
+			Assert.False(zack.LawHoldZack.activeSelf);
+			Assert.Equal(1f, Alpha(zack.ZackHead1));
+			Assert.Equal(0f, Alpha(zack.SicklyZack));
+
+			EngineHost.RunSeconds(0.5f);
+			Assert.Equal("ZackRoom_FristDialog", dialogs.CurrentDialog.Name);
+			Assert.True(IsTrue("ZackRoom_FirstDialogIsCompleted"));
+			EngineHost.RunSeconds(3.5f);
+			Assert.Equal(0f, Alpha(zack.ZackHead1), 2);
+			Assert.Equal(1f, Alpha(zack.ZackHead2), 2);
+			Assert.True(BloodRingFire.instance.Fire.isPlaying);
+			CloseDialog();
+			Assert.True(EngineHost.RunUntil(() => IsTrue("ZackRoom_BattleBegin"), 2f));
+			Assert.True(EngineHost.RunUntil(() => GlobalsBridge.Instance.LevelsManager.CurLevel.GetName() == "ZackRoom_MG_FinalBattle", 5f));
+			Assert.Empty(EngineHost.Exceptions);
+		}
+
+		[Fact]
+		public void ZackRoomAfterTheBattleTheBeamFallsLawrenceHoldsZackAndTheSecondDialogLocksHim()
+		{
+			Location("ZackRoom");
+			Triggers.SetTriggerTrue("ZackRoom_FirstDialogIsCompleted");
+			Triggers.SetTriggerTrue("ZackRoom_MG_FinalBattlePassed");
+			DialogsManager dialogs = Dialogs("ZackRoom_SecondDialog");
+			ZackRoomSitting zack = ZackRoom();
+			GameObject[] falls = { Child(null, "LawFallSitted", typeof(tk2dSprite)), Child(null, "LawFallJumping", typeof(tk2dSprite)) };
+			foreach (GameObject fall in falls)
+				fall.AddComponent<iTweenEvent>().values = iTween.Hash("y", -100f, "time", 0.5f);
+			zack.LawFallSitted = falls[0];
+			zack.LawFallJumping = falls[1];
+			EngineHost.RunFrames(2);
+			Assert.True(IsTrue("ZackRoom_FirstEntranceAfterBattle"));
+			Assert.True(IsTrue("ZackRoom_ZackSicked"));
+			Assert.Equal(1f, Alpha(zack.SicklyZack));
+			Assert.False(zack.LawHoldZack.activeSelf);
+
+			EngineHost.RunSeconds(1.2f);
+			Assert.True(zack.UpperBeam.isPlaying);
+			EngineHost.RunSeconds(7f);
+			Assert.Equal(-100f, falls[1].transform.position.y, 1);
+			Assert.Equal(0f, Alpha(zack.Door1), 2);
+			Assert.True(zack.LawHoldZack.activeSelf);
+			Assert.Equal(1f, Alpha(zack.LawHoldZack), 2);
+			Assert.Equal(0f, Alpha(zack.SicklyZack), 2);
+			Assert.Equal("ZackRoom_SecondDialog", dialogs.CurrentDialog.Name);
+			Assert.False(IsTrue("ZackRoom_ZackLock"));
+			CloseDialog();
+			Assert.True(EngineHost.RunUntil(() => IsTrue("ZackRoom_ZackLock"), 2f));
+			Assert.Empty(EngineHost.Exceptions);
+		}
+
+		[Fact]
+		public void ZackRoomTheWireOpensJesssHandcuffAndSheGoesOnTheHand()
+		{
+			Location("ZackRoom", ("Wire", 1));
+			foreach (string done in new[] { "ZackRoom_FirstDialogIsCompleted", "ZackRoom_MG_FinalBattlePassed", "ZackRoom_FirstEntranceAfterBattle" })
+				Triggers.SetTriggerTrue(done);
+			EngineHost.RegisterPrefab("Prefabs/Interface/MainInterfaceJessWindow", () =>
+			{
+				Window jessWindow = PopupWindow("MainInterfaceJessWindow", true, 5000f);
+				JessicaWnd jess = Child(jessWindow.transform.Find("Root").gameObject, "Jess").AddComponent<JessicaWnd>();
+				jess.window = jessWindow;
+				jess.JessCamera = jessWindow.GetComponentInChildren<Camera>();
+				jess.Sprite = Child(jess.gameObject, "Sprite", typeof(tk2dSprite));
+				return jessWindow.gameObject;
+			});
+			Child(null, "JessicaOnTheHand").AddComponent<JessicaOnTheHand>().Levels = new[] { "ZackRoom" };
+			ZackRoomSitting zack = ZackRoom();
+			Window window = Popup("JessWindow", out GameObject objects);
+			zack.JessWindow = window;
+			zack.WireAnimation = Clips(Child(objects, "Wire"), "WireOpening");
+			GameObject handcuff = Target(objects, "HandCuff", Vector3.zero, "ZackRoom", "RunWireAnimation", "Wire");
+			EngineHost.RunFrames(2);
+			Assert.True(IsTrue("ZackRoom_ZackLock"));
+			Assert.False(zack.UpperBeam);
+
+			GlobalsBridge.Instance.WindowsManager.ShowWindow(window);
+			UseItemOn(panel, "Wire", handcuff);
+			Assert.True(IsTrue("ZackRoom_HandCuffHasBeenOpened"));
+			Assert.True(IsTrue("JessOnTheHand"));
+			Assert.True(zack.WireAnimation.isPlaying);
+			Assert.False(window.activated);
+			Assert.True(zack.Blocker.activeSelf);
+			Assert.False(panel.InventoryObjects.ContainsKey("Wire"));
+
+			EngineHost.RunSeconds(3f);
+			Assert.False(zack.Blocker.activeSelf);
+			EngineHost.RunSeconds(1.5f);
+			Assert.Equal(0f, Alpha(zack.CloseHandCuff), 2);
+			Assert.Equal(1f, Alpha(zack.OpenHandCuff), 2);
+			EngineHost.RunSeconds(1f);
+			Assert.False(window.visible);
+			Assert.True(window.activated);
+			Assert.True(JessicaOnTheHand.instance.Window.visible);
+			Assert.Empty(EngineHost.Exceptions);
+		}
+
+		[Fact]
+		public void CrossbowWindowCountsTheLoadedAmmoInTheLocalizedStyleAndTheLoadedCrossbowKeepsTheCount()
+		{
+			Location("Bridge", ("Arbalet_uncompleted", 1), ("Ammo", 5));
+			Save.Inventory.Add("Arbalet", new InventoryPanel.InventoryInfo("Arbalet", "I_Crossbow", 1));	// the loaded crossbow: not in the shipped item list
+			Window window = Popup("Arbalet_uncompleted", out GameObject objects);
+			GameObject crossbow = Target(objects, "Crossbow", Vector3.zero, null, "StartAnimation", "Ammo");
+			ArbaletReloading reloading = crossbow.AddComponent<ArbaletReloading>();	// before the swap: it counts the ammo the swap uses up
+			SwapItems swap = crossbow.AddComponent<SwapItems>();
+			swap.uncompletedItem = crossbow.GetComponent<tk2dSprite>();
+			swap.completedItem = Child(objects, "LoadedCrossbow", typeof(tk2dSprite), typeof(BoxCollider)).GetComponent<tk2dSprite>();
+			swap.completedItem.viewCamera = ViewCamera(crossbow);
+			swap.completedItem.gameObject.AddComponent<InventoryToPanelObject>().info = new InventoryPanel.InventoryInfo("Arbalet", 1);
+			reloading.closeButton = Child(Child(objects, "Close"), "Button", typeof(tk2dSprite)).GetComponent<tk2dSprite>();
+			reloading.closeButton.transform.parent.localPosition = new Vector3(0f, 3f, 0f);
+			EngineHost.Step();
+			tk2dTextMesh counter = crossbow.GetComponentInChildren<tk2dTextMesh>();
+			Assert.Equal("Ammo: 0.", counter.text);
+			Assert.Equal("Georgia24", counter.font.name);
+			Assert.True(counter.transform.localPosition.y > 3f);
+
+			GlobalsBridge.Instance.WindowsManager.ShowWindow(window);
+			UseItemOn(panel, "Ammo", crossbow);
+			Assert.Equal("Ammo: 5.", counter.text);
+			Assert.Equal(5, swap.completedItem.GetComponent<InventoryToPanelObject>().info.count);
+			Assert.False(window.activated);
+			Assert.True(EngineHost.RunUntil(() => !panel.InventoryObjects.ContainsKey("Arbalet_uncompleted"), 2f));
+			Assert.False(panel.InventoryObjects.ContainsKey("Ammo"));
+			Assert.Equal(5, panel.InventoryObjects["Arbalet"].count);
+			Assert.Empty(EngineHost.Exceptions);
+		}
+	}
+}
