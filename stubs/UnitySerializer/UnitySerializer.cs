@@ -31,11 +31,6 @@ namespace Serialization
 			return Deserialize<T>(JsonNode.Parse(input));
 		}
 
-		public static T JSONDeserialize<T>(string json)
-		{
-			return Deserialize<T>(JsonNode.Parse(json));
-		}
-
 		static T Deserialize<T>(JsonNode node)
 		{
 			JsonGraph graph = new JsonGraph();

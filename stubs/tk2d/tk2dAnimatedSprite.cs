@@ -76,11 +76,6 @@ public class tk2dAnimatedSprite : tk2dSprite
 		paused = false;
 	}
 
-	public bool IsPlaying(string name)
-	{
-		return currentClip != null && currentClip.name == name;
-	}
-
 	public void SetFrame(int frame)
 	{
 		tk2dSpriteAnimationClip clip = currentClip;

@@ -79,6 +79,4 @@ public class tk2dSpriteAnimationFrame
 	public int spriteId;
 	public bool triggerEvent;
 	public string eventInfo = "";
-	public int eventInt;
-	public float eventFloat;
 }

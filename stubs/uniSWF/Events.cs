@@ -51,13 +51,6 @@ namespace pumpkin.events
 				list.Add(listener);
 		}
 
-		public void removeEventListener(string type, EventListener listener)
-		{
-			List<EventListener> list;
-			if (listeners.TryGetValue(type, out list))
-				list.Remove(listener);
-		}
-
 		// Returns true when at least one listener received the event.
 		public virtual bool dispatchEvent(CEvent e)
 		{

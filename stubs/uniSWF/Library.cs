@@ -54,10 +54,5 @@ namespace pumpkin.swf
 			def.symbolName = symbolName;
 			return def;
 		}
-
-		public static void Clear()
-		{
-			symbols.Clear();
-		}
 	}
 }

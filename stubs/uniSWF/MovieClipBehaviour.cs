@@ -8,7 +8,6 @@ using pumpkin.swf.events;
 
 public class MovieClipBehaviour : MonoBehaviour
 {
-	public string swf = string.Empty;
 	public string symbolName = string.Empty;	// library symbol; the object's name when empty
 	public bool listenToLabels;
 	public Color colorTransform = Color.white;

@@ -18,8 +18,6 @@ namespace UnityEngine
 
 		public bool isDone { get; internal set; }
 		public float progress { get; internal set; }
-		public int priority { get; set; }
-		public bool allowSceneActivation { get; set; } = true;
 	}
 
 	public static class Application
@@ -36,23 +34,12 @@ namespace UnityEngine
 		public static int loadedLevel { get; private set; } = -1;
 		public static string loadedLevelName { get; private set; } = "";
 		public static int targetFrameRate { get; set; } = -1;
-		public static bool runInBackground { get; set; }
 		public static bool isQuitting { get; private set; }
 		/// URLs the game asked to open, in order.
 		public static readonly List<string> OpenedUrls = new List<string>();
 
-		public static int levelCount
-		{
-			get { return EngineHost.SceneCount; }
-		}
-
 		/// The game's data folder (the host may point it elsewhere).
 		public static string dataPath { get; set; } = Path.Combine(Directory.GetCurrentDirectory(), "Data");
-
-		public static string streamingAssetsPath
-		{
-			get { return Path.Combine(dataPath, "StreamingAssets"); }
-		}
 
 		/// Where the game keeps its saves and PlayerPrefs; the host sets it.
 		public static string persistentDataPath
@@ -71,19 +58,9 @@ namespace UnityEngine
 			}
 		}
 
-		public static string temporaryCachePath
-		{
-			get { return Path.Combine(persistentDataPath, "cache"); }
-		}
-
 		public static void LoadLevel(string name)
 		{
 			EngineHost.RequestLoad(name, false);
-		}
-
-		public static void LoadLevel(int index)
-		{
-			LoadLevel(EngineHost.SceneName(index));
 		}
 
 		public static void LoadLevelAdditive(string name)
@@ -96,16 +73,10 @@ namespace UnityEngine
 			return EngineHost.RequestLoad(name, false);
 		}
 
-		public static AsyncOperation LoadLevelAdditiveAsync(string name)
-		{
-			return EngineHost.RequestLoad(name, true);
-		}
-
 		internal static void SetLoaded(string name)
 		{
 			loadedLevelName = name;
 			loadedLevel = EngineHost.SceneIndex(name);
-			Time.levelLoadTime = Time.time;
 		}
 
 		public static void OpenURL(string url)

@@ -10,8 +10,6 @@ namespace UnityEngine
 		/// Where log lines go; the host may replace it (null: nowhere).
 		public static Action<string, LogType> Output = (text, type) => Console.WriteLine((type == LogType.Log ? "" : type + ": ") + text);
 
-		public static bool isDebugBuild { get { return true; } }
-
 		static void Write(object message, LogType type, string stack = "")
 		{
 			string text = message == null ? "Null" : message.ToString();
@@ -20,21 +18,14 @@ namespace UnityEngine
 		}
 
 		public static void Log(object message) { Write(message, LogType.Log); }
-		public static void Log(object message, Object context) { Write(message, LogType.Log); }
 		public static void LogWarning(object message) { Write(message, LogType.Warning); }
-		public static void LogWarning(object message, Object context) { Write(message, LogType.Warning); }
 		public static void LogError(object message) { Write(message, LogType.Error); }
-		public static void LogError(object message, Object context) { Write(message, LogType.Error); }
 
 		public static void LogException(Exception exception)
 		{
 			Write(exception.GetType().Name + ": " + exception.Message + (Environment.GetEnvironmentVariable("STANDIN_TRACE") != null ? "\n" + exception.StackTrace : ""), LogType.Exception, exception.StackTrace);
 		}
 
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void Break() { }
 	}
 }

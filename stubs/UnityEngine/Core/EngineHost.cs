@@ -40,26 +40,9 @@ namespace UnityEngine
 				sceneList.Add(name);
 		}
 
-		/// The build's scene list, for LoadLevel by index and loadedLevel.
-		public static void SetSceneList(params string[] names)
-		{
-			sceneList.Clear();
-			sceneList.AddRange(names);
-		}
-
 		internal static int SceneIndex(string name)
 		{
 			return sceneList.IndexOf(name);
-		}
-
-		internal static string SceneName(int index)
-		{
-			return index >= 0 && index < sceneList.Count ? sceneList[index] : null;
-		}
-
-		internal static int SceneCount
-		{
-			get { return sceneList.Count; }
 		}
 
 		/// Registers a factory that builds the prefab Resources.Load returns for a path.
@@ -517,31 +500,6 @@ namespace UnityEngine
 			for (int i = 0; i < list.Count; i++)
 				array.SetValue(list[i], i);
 			return (Object[])array;
-		}
-
-		static Dictionary<string, Type> typesByName;
-
-		internal static Type FindType(string name)
-		{
-			if (typesByName == null)
-			{
-				typesByName = new Dictionary<string, Type>();
-				foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-				{
-					Type[] types;
-					try { types = a.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
-					foreach (Type t in types)
-						if (typeof(Component).IsAssignableFrom(t) && !typesByName.ContainsKey(t.Name))
-							typesByName[t.Name] = t;
-				}
-			}
-			typesByName.TryGetValue(name, out Type found);
-			return found;
-		}
-
-		public static void ForgetTypes()
-		{
-			typesByName = null;
 		}
 	}
 }

@@ -17,7 +17,6 @@ namespace UnityEngine
 
 		public int layer { get; set; }
 		public string tag { get; set; } = "Untagged";
-		public bool isStatic { get; set; }
 
 		public GameObject() : this("New Game Object")
 		{
@@ -68,12 +67,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool active
-		{
-			get { return activeInHierarchy; }
-			set { SetActive(value); }
-		}
-
 		public void SetActive(bool value)
 		{
 			if (activeSelfFlag == value)
@@ -83,12 +76,6 @@ namespace UnityEngine
 			bool after = activeInHierarchy;
 			if (before != after)
 				EngineHost.HierarchyActivationChanged(this, after);
-		}
-
-		public void SetActiveRecursively(bool state)
-		{
-			foreach (Transform t in ownTransform.SelfAndDescendants().ToList())
-				t.gameObject.SetActive(state);
 		}
 
 		public bool CompareTag(string tag)
@@ -107,12 +94,6 @@ namespace UnityEngine
 			Attach(c);
 			EngineHost.ComponentAdded(c);
 			return c;
-		}
-
-		public Component AddComponent(string className)
-		{
-			Type t = EngineHost.FindType(className);
-			return t == null ? null : AddComponent(t);
 		}
 
 		internal void Attach(Component c)
@@ -261,11 +242,6 @@ namespace UnityEngine
 					return t.gameObject;
 			}
 			return null;
-		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			return FindGameObjectWithTag(tag);
 		}
 
 		public static GameObject FindGameObjectWithTag(string tag)

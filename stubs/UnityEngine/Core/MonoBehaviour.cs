@@ -46,13 +46,6 @@ namespace UnityEngine
 		internal readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal readonly List<EngineHost.InvokeEntry> invokes = new List<EngineHost.InvokeEntry>();
 
-		public bool useGUILayout { get; set; } = true;
-
-		public static void print(object message)
-		{
-			Debug.Log(message);
-		}
-
 		public void Invoke(string methodName, float time)
 		{
 			invokes.Add(new EngineHost.InvokeEntry { method = methodName, due = Time.time + time, repeat = -1f });
@@ -114,35 +107,11 @@ namespace UnityEngine
 			return c;
 		}
 
-		public Coroutine StartCoroutine_Auto(IEnumerator routine)
-		{
-			return StartCoroutine(routine);
-		}
-
 		public void StopCoroutine(string methodName)
 		{
 			foreach (Coroutine c in coroutines.ToArray())
 				if (c.methodName == methodName)
 					EngineHost.FinishCoroutine(c);
-		}
-
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (Coroutine c in coroutines.ToArray())
-				if (c.stack.Contains(routine))
-					EngineHost.FinishCoroutine(c);
-		}
-
-		public void StopCoroutine(Coroutine routine)
-		{
-			if (routine != null)
-				EngineHost.FinishCoroutine(routine);
-		}
-
-		public void StopAllCoroutines()
-		{
-			foreach (Coroutine c in coroutines.ToArray())
-				EngineHost.FinishCoroutine(c);
 		}
 	}
 }

@@ -83,11 +83,6 @@ namespace UnityEngine
 			return Load(path, typeof(Object));
 		}
 
-		public static T Load<T>(string path) where T : Object
-		{
-			return Load(path, typeof(T)) as T;
-		}
-
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			if (path == null)
@@ -158,11 +153,6 @@ namespace UnityEngine
 			return blank;
 		}
 
-		public static Object[] LoadAll(string path)
-		{
-			return LoadAll(path, typeof(Object));
-		}
-
 		public static Object[] LoadAll(string path, Type systemTypeInstance)
 		{
 			List<Object> result = new List<Object>();
@@ -192,10 +182,6 @@ namespace UnityEngine
 		}
 
 		public static void UnloadUnusedAssets()
-		{
-		}
-
-		public static void UnloadAsset(Object assetToUnload)
 		{
 		}
 	}

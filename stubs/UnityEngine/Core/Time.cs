@@ -12,19 +12,12 @@ namespace UnityEngine
 		public static float unscaledDeltaTime { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
 		public static int frameCount { get; private set; }
-		public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float maximumDeltaTime { get; set; } = 0.3333333f;
-		internal static float levelLoadTime;
 
 		public static float deltaTime
 		{
 			get { return inFixedStep ? fixedDeltaTime : frameDelta; }
-		}
-
-		public static float smoothDeltaTime
-		{
-			get { return frameDelta; }
 		}
 
 		public static float timeScale
@@ -46,7 +39,7 @@ namespace UnityEngine
 		internal static void ResetClock()
 		{
 			scale = 1f;
-			time = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = frameDelta = levelLoadTime = 0f;
+			time = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = frameDelta = 0f;
 			frameCount = 0;
 			fixedDeltaTime = 0.02f;
 		}

@@ -120,11 +120,6 @@ namespace UnityEngine
 			set { fixedAspect = value; }
 		}
 
-		public void ResetAspect()
-		{
-			fixedAspect = -1f;
-		}
-
 		// Camera space: rotation and position of the transform (scale ignored); +z looks forward.
 		Vector3 ToLocal(Vector3 world)
 		{

@@ -18,8 +18,6 @@ namespace UnityEngine
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
-		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
@@ -36,12 +34,9 @@ namespace UnityEngine
 		static Touch[] current = new Touch[0];
 		static GameObject hovered, pressed;
 
-		public static bool multiTouchEnabled { get; set; } = true;
-
 		public static Vector3 mousePosition { get { return mouse; } }
 		public static string inputString { get { return typed; } }
 		public static int touchCount { get { return current.Length; } }
-		public static Touch[] touches { get { return (Touch[])current.Clone(); } }
 
 		public static Touch GetTouch(int index)
 		{
@@ -73,26 +68,6 @@ namespace UnityEngine
 		{
 			int m = MouseIndex(key);
 			return m >= 0 ? GetMouseButtonUp(m) : keysUp.Contains(key);
-		}
-
-		public static bool anyKey
-		{
-			get
-			{
-				if (keys.Count > 0) return true;
-				foreach (bool b in buttons) if (b) return true;
-				return false;
-			}
-		}
-
-		public static bool anyKeyDown
-		{
-			get
-			{
-				if (keysDown.Count > 0) return true;
-				foreach (bool b in buttonsDown) if (b) return true;
-				return false;
-			}
 		}
 
 		// ---- host side ----

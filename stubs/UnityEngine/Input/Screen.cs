@@ -22,25 +22,12 @@ namespace UnityEngine
 		// The host sets these (default 1024x768).
 		public static int width { get; set; } = 1024;
 		public static int height { get; set; } = 768;
-		public static float dpi { get; set; } = 96f;
 		public static bool fullScreen { get; set; }
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
 
 		public static Resolution currentResolution
 		{
 			get { return new Resolution { width = width, height = height, refreshRate = 60 }; }
-		}
-
-		public static Resolution[] resolutions
-		{
-			get { return new Resolution[] { currentResolution }; }
-		}
-
-		public static void SetResolution(int w, int h, bool full)
-		{
-			width = w;
-			height = h;
-			fullScreen = full;
 		}
 	}
 }

@@ -32,7 +32,6 @@ namespace UnityEngine
 
 		public string text { get; set; }
 		public TouchScreenKeyboardType type { get; private set; }
-		public bool wasCanceled { get; set; }
 
 		public bool active
 		{

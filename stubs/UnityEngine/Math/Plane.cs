@@ -14,12 +14,6 @@ namespace UnityEngine
 			m_Distance = -Vector3.Dot(m_Normal, inPoint);
 		}
 
-		public Plane(Vector3 inNormal, float d)
-		{
-			m_Normal = inNormal.normalized;
-			m_Distance = d;
-		}
-
 		public Plane(Vector3 a, Vector3 b, Vector3 c)
 		{
 			m_Normal = Vector3.Cross(b - a, c - a).normalized;
@@ -27,17 +21,6 @@ namespace UnityEngine
 		}
 
 		public Vector3 normal { get { return m_Normal; } set { m_Normal = value; } }
-		public float distance { get { return m_Distance; } set { m_Distance = value; } }
-
-		public void SetNormalAndPosition(Vector3 inNormal, Vector3 inPoint)
-		{
-			this = new Plane(inNormal, inPoint);
-		}
-
-		public void Set3Points(Vector3 a, Vector3 b, Vector3 c)
-		{
-			this = new Plane(a, b, c);
-		}
 
 		public float GetDistanceToPoint(Vector3 inPt)
 		{
@@ -47,30 +30,6 @@ namespace UnityEngine
 		public bool GetSide(Vector3 inPt)
 		{
 			return GetDistanceToPoint(inPt) > 0f;
-		}
-
-		public bool SameSide(Vector3 inPt0, Vector3 inPt1)
-		{
-			return GetSide(inPt0) == GetSide(inPt1);
-		}
-
-		public Vector3 ClosestPointOnPlane(Vector3 point)
-		{
-			return point - m_Normal * GetDistanceToPoint(point);
-		}
-
-		// True when the ray hits the plane in front of its origin; enter is the distance along the ray.
-		public bool Raycast(Ray ray, out float enter)
-		{
-			float vdot = Vector3.Dot(ray.direction, m_Normal);
-			float ndot = -Vector3.Dot(ray.origin, m_Normal) - m_Distance;
-			if (Math.Abs(vdot) < Mathf.Epsilon)
-			{
-				enter = 0f;
-				return false;
-			}
-			enter = ndot / vdot;
-			return enter > 0f;
 		}
 
 		public override string ToString()

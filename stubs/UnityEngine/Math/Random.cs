@@ -42,16 +42,6 @@ namespace UnityEngine
 			return (int)(min - (long)(s_Rng.NextDouble() * ((long)min - max)));
 		}
 
-		public static Vector2 insideUnitCircle
-		{
-			get
-			{
-				double angle = s_Rng.NextDouble() * 2.0 * Math.PI;
-				double r = Math.Sqrt(s_Rng.NextDouble());
-				return new Vector2((float)(Math.Cos(angle) * r), (float)(Math.Sin(angle) * r));
-			}
-		}
-
 		public static Vector3 onUnitSphere
 		{
 			get
@@ -61,16 +51,6 @@ namespace UnityEngine
 				double r = Math.Sqrt(1.0 - z * z);
 				return new Vector3((float)(Math.Cos(angle) * r), (float)(Math.Sin(angle) * r), (float)z);
 			}
-		}
-
-		public static Vector3 insideUnitSphere
-		{
-			get { return onUnitSphere * (float)Math.Pow(s_Rng.NextDouble(), 1.0 / 3.0); }
-		}
-
-		public static Quaternion rotation
-		{
-			get { return Quaternion.AngleAxis(value * 360f, onUnitSphere); }
 		}
 	}
 }

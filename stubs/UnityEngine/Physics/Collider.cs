@@ -71,13 +71,6 @@ namespace UnityEngine
 			return new Bounds(transform.TransformPoint(localCenter), ext * 2f);
 		}
 
-		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
-		{
-			hitInfo = new RaycastHit();
-			if (!IsLive) return false;
-			return Physics.CastAgainst(this, ray.origin, ray.direction.normalized, 0f, maxDistance, out hitInfo);
-		}
-
 		// Local bounds of the object's mesh (collider mesh, then MeshFilter), if any.
 		internal bool MeshLocalBounds(Mesh mesh, out Bounds b)
 		{
@@ -153,7 +146,6 @@ namespace UnityEngine
 	public class MeshCollider : Collider
 	{
 		public Mesh sharedMesh;
-		public bool convex;
 
 		internal override void OnEngineAdded()
 		{

@@ -43,20 +43,11 @@ namespace UnityEngine
 
 		public int value { get; set; }
 
-		public static implicit operator int(LayerMask mask) { return mask.value; }
-		public static implicit operator LayerMask(int v) { LayerMask m = new LayerMask(); m.value = v; return m; }
-
 		public static int NameToLayer(string layerName)
 		{
 			for (int i = 0; i < names.Length; i++)
 				if (names[i] != null && names[i] == layerName) return i;
 			return -1;
-		}
-
-		public static string LayerToName(int layer)
-		{
-			if (layer < 0 || layer >= names.Length) return string.Empty;
-			return names[layer] ?? string.Empty;
 		}
 
 		// Host: name a user layer (8..31) as the game's project settings did.
@@ -200,21 +191,9 @@ namespace UnityEngine
 			return hits.Length > 0;
 		}
 
-		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-		{
-			RaycastHit hit;
-			return CastFirst(origin, direction, 0f, maxDistance, layerMask, out hit);
-		}
-
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
 		{
 			return CastFirst(origin, direction, 0f, maxDistance, layerMask, out hitInfo);
-		}
-
-		public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-		{
-			RaycastHit hit;
-			return CastFirst(ray.origin, ray.direction, 0f, maxDistance, layerMask, out hit);
 		}
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)

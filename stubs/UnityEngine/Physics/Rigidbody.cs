@@ -87,22 +87,6 @@ namespace UnityEngine
 			set { frozen = value; sleeping = false; }
 		}
 
-		public Vector3 position
-		{
-			get { return transform.position; }
-			set { transform.position = value; }
-		}
-
-		public bool freezeRotation
-		{
-			get { return (constraints & RigidbodyConstraints.FreezeRotation) == RigidbodyConstraints.FreezeRotation; }
-			set
-			{
-				if (value) constraints |= RigidbodyConstraints.FreezeRotation;
-				else constraints &= ~RigidbodyConstraints.FreezeRotation;
-			}
-		}
-
 		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
 		{
 			float m = mass > 0f ? mass : 1f;
@@ -119,11 +103,6 @@ namespace UnityEngine
 		public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force)
 		{
 			AddForce(new Vector3(x, y, z), mode);
-		}
-
-		public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force)
-		{
-			AddForce(transform.rotation * force, mode);
 		}
 
 		// Torque: the inertia is taken as the mass.
@@ -145,21 +124,11 @@ namespace UnityEngine
 			AddTorque(new Vector3(x, y, z), mode);
 		}
 
-		public void MovePosition(Vector3 target)
-		{
-			transform.position = target;
-		}
-
 		public void Sleep()
 		{
 			sleeping = true;
 			linear = Vector3.zero;
 			angular = Vector3.zero;
-		}
-
-		public void WakeUp()
-		{
-			sleeping = false;
 		}
 
 		public bool IsSleeping()
@@ -289,7 +258,5 @@ namespace UnityEngine
 		}
 
 		public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
-		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 	}
 }

@@ -19,7 +19,6 @@ namespace UnityEngine
 	{
 		// Unity computes the length from the curves; here whoever builds the clip sets it.
 		public float length { get; set; }
-		public float frameRate { get; set; } = 30f;
 		public WrapMode wrapMode { get; set; }
 	}
 
@@ -47,12 +46,6 @@ namespace UnityEngine
 		public float length
 		{
 			get { return clip != null ? clip.length : 0f; }
-		}
-
-		public bool enabled
-		{
-			get { owner.Sync(); return playing; }
-			set { owner.Sync(); playing = value; }
 		}
 
 		public float speed
@@ -174,12 +167,6 @@ namespace UnityEngine
 			return s != null ? s.clip : null;
 		}
 
-		public int GetClipCount()
-		{
-			Adopt();
-			return states.Count;
-		}
-
 		public bool isPlaying
 		{
 			get
@@ -285,14 +272,6 @@ namespace UnityEngine
 		{
 			Sync();
 			foreach (AnimationState s in states)
-				s.t = 0f;
-		}
-
-		public void Rewind(string name)
-		{
-			Sync();
-			AnimationState s = Find(name);
-			if (s != null)
 				s.t = 0f;
 		}
 

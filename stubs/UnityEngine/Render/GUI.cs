@@ -63,10 +63,6 @@ namespace UnityEngine
 		public int button;
 		public int clickCount;
 		public bool shift;
-		public bool control;
-		public bool alt;
-		public KeyCode keyCode;
-		public char character;
 
 		public static Event current
 		{
@@ -82,15 +78,8 @@ namespace UnityEngine
 
 	public class Font : Object
 	{
-		public Material material;
-
 		public Font()
 		{
-		}
-
-		public Font(string name)
-		{
-			this.name = name;
 		}
 	}
 
@@ -98,7 +87,6 @@ namespace UnityEngine
 	{
 		public string text = "";
 		public Texture image;
-		public string tooltip = "";
 
 		public GUIContent()
 		{
@@ -108,37 +96,16 @@ namespace UnityEngine
 		{
 			this.text = text ?? "";
 		}
-
-		public GUIContent(string text, Texture image)
-		{
-			this.text = text ?? "";
-			this.image = image;
-		}
-
-		public GUIContent(Texture image)
-		{
-			this.image = image;
-		}
 	}
 
 	public class GUIStyleState
 	{
-		public Color textColor = Color.black;
-		public Texture2D background;
 	}
 
 	public class GUIStyle
 	{
 		public string name = "";
-		public GUIStyleState normal = new GUIStyleState();
-		public GUIStyleState hover = new GUIStyleState();
-		public GUIStyleState active = new GUIStyleState();
-		public GUIStyleState focused = new GUIStyleState();
-		public Font font;
 		public int fontSize;
-		public FontStyle fontStyle;
-		public TextAnchor alignment;
-		public bool wordWrap;
 		public float fixedWidth;
 		public float fixedHeight;
 
@@ -182,8 +149,6 @@ namespace UnityEngine
 	public class GUISkin : Object
 	{
 		readonly Dictionary<string, GUIStyle> styles = new Dictionary<string, GUIStyle>();
-
-		public Font font;
 
 		public GUIStyle FindStyle(string styleName)
 		{
@@ -260,18 +225,11 @@ namespace UnityEngine
 		public Font font;
 		public int fontSize;
 		public FontStyle fontStyle;
-		public TextAnchor anchor;
-		public TextAlignment alignment;
-		public Material material;
-		public Vector2 pixelOffset;
-		public Color color = Color.white;
 	}
 
 	// Immediate drawing: only the matrix stack is kept.
 	public static class GL
 	{
-		public const int TRIANGLES = 4;
-		public const int QUADS = 7;
 		public const int LINES = 1;
 
 		static readonly Stack<Matrix4x4> stack = new Stack<Matrix4x4>();
@@ -317,8 +275,6 @@ namespace UnityEngine
 
 	public static class Gizmos
 	{
-		public static Color color = Color.white;
-
 		public static void DrawLine(Vector3 from, Vector3 to)
 		{
 		}

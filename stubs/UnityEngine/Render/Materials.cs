@@ -19,13 +19,6 @@ namespace UnityEngine
 		BGRA32 = 14
 	}
 
-	public enum FilterMode
-	{
-		Point = 0,
-		Bilinear = 1,
-		Trilinear = 2
-	}
-
 	public enum TextureWrapMode
 	{
 		Repeat = 0,
@@ -59,7 +52,6 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
-		readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 		readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
 		readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
 		readonly Dictionary<string, Vector2> scales = new Dictionary<string, Vector2>();
@@ -101,7 +93,6 @@ namespace UnityEngine
 			if (mat == null)
 				return;
 			Copy(mat.colors, colors);
-			Copy(mat.floats, floats);
 			Copy(mat.textures, textures);
 			Copy(mat.offsets, offsets);
 			Copy(mat.scales, scales);
@@ -126,23 +117,6 @@ namespace UnityEngine
 			set { SetTexture("_MainTex", value); }
 		}
 
-		public Vector2 mainTextureOffset
-		{
-			get { return GetTextureOffset("_MainTex"); }
-			set { SetTextureOffset("_MainTex", value); }
-		}
-
-		public Vector2 mainTextureScale
-		{
-			get { return GetTextureScale("_MainTex"); }
-			set { SetTextureScale("_MainTex", value); }
-		}
-
-		public bool HasProperty(string propertyName)
-		{
-			return colors.ContainsKey(propertyName) || floats.ContainsKey(propertyName) || textures.ContainsKey(propertyName);
-		}
-
 		// A colour never set reads as white (the usual default of colour properties).
 		public Color GetColor(string propertyName)
 		{
@@ -153,17 +127,6 @@ namespace UnityEngine
 		public void SetColor(string propertyName, Color color)
 		{
 			colors[propertyName] = color;
-		}
-
-		public float GetFloat(string propertyName)
-		{
-			float f;
-			return floats.TryGetValue(propertyName, out f) ? f : 0f;
-		}
-
-		public void SetFloat(string propertyName, float value)
-		{
-			floats[propertyName] = value;
 		}
 
 		public Texture GetTexture(string propertyName)
@@ -218,7 +181,6 @@ namespace UnityEngine
 			get { return 0; }
 		}
 
-		public FilterMode filterMode = FilterMode.Bilinear;
 		public TextureWrapMode wrapMode = TextureWrapMode.Repeat;
 	}
 
@@ -318,12 +280,6 @@ namespace UnityEngine
 		// Pixels live in one buffer here; there is no separate GPU copy to upload to.
 		public void Apply()
 		{
-		}
-
-		public bool Resize(int width, int height)
-		{
-			Allocate(width, height, format, mipmapCount > 1);
-			return true;
 		}
 
 		public bool Resize(int width, int height, TextureFormat format, bool hasMipMap)

@@ -66,17 +66,9 @@ namespace UnityEngine
 		bool emission = true;
 		float rate = 10f;
 		public float startLifetime = 5f;
-		public float startSpeed = 5f;
-		public float startSize = 1f;
 		public Color startColor = Color.white;
 		public float playbackSpeed = 1f;
 		public int maxParticles = 1000;
-
-		public bool enableEmission
-		{
-			get { return emission; }
-			set { Sync(); emission = value; }
-		}
 
 		public float emissionRate
 		{
@@ -126,32 +118,6 @@ namespace UnityEngine
 				if (playing && !loop && cycle >= duration && pool.Alive(clock) == 0)
 					playing = false;
 				return playing && !paused;
-			}
-		}
-
-		public bool isPaused
-		{
-			get { return paused; }
-		}
-
-		public bool isStopped
-		{
-			get { return !isPlaying && !paused; }
-		}
-
-		public float time
-		{
-			get
-			{
-				Sync();
-				if (!playing && !paused)
-					return 0f;
-				return loop && duration > 0f ? cycle % duration : Math.Min(cycle, duration);
-			}
-			set
-			{
-				Sync();
-				cycle = Math.Max(0f, value);
 			}
 		}
 
@@ -210,11 +176,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void Pause()
-		{
-			Pause(true);
-		}
-
 		public void Pause(bool withChildren)
 		{
 			foreach (ParticleSystem ps in Targets(withChildren))
@@ -238,21 +199,10 @@ namespace UnityEngine
 			}
 		}
 
-		public void Emit(int count)
-		{
-			Sync();
-			pool.Burst(count, clock, startLifetime, maxParticles);
-		}
-
 		// Fast-forwards by t seconds and leaves the system paused there.
 		public void Simulate(float t)
 		{
 			Simulate(t, true, true);
-		}
-
-		public void Simulate(float t, bool withChildren)
-		{
-			Simulate(t, withChildren, true);
 		}
 
 		public void Simulate(float t, bool withChildren, bool restart)
@@ -324,20 +274,6 @@ namespace UnityEngine
 			if (enabled && emitting && now > lastSync)
 				pool.Stream((minRate + maxRate) * 0.5f, lastSync, now, Energy, 16000);
 			lastSync = now;
-		}
-
-		public int particleCount
-		{
-			get
-			{
-				Sync();
-				return pool.Alive(Time.time);
-			}
-		}
-
-		public void Emit()
-		{
-			Emit((int)Mathf.Round(Random.Range(minEmission, maxEmission)));
 		}
 
 		public void Emit(int count)

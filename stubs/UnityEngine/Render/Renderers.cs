@@ -11,11 +11,6 @@ namespace UnityEngine
 
 		public bool enabled = true;
 
-		public bool isVisible
-		{
-			get { return enabled && gameObject != null && gameObject.activeInHierarchy; }
-		}
-
 		public Material sharedMaterial
 		{
 			get { return shared.Length > 0 ? shared[0] : null; }
@@ -42,24 +37,6 @@ namespace UnityEngine
 				sharedMaterial = value;
 				if (value != null)
 					value.instanceOf = this;
-			}
-		}
-
-		public Material[] materials
-		{
-			get
-			{
-				Material[] result = new Material[shared.Length];
-				for (int i = 0; i < shared.Length; i++)
-					result[i] = Own(i);
-				return result;
-			}
-			set
-			{
-				sharedMaterials = value;
-				foreach (Material m in shared)
-					if (m != null)
-						m.instanceOf = this;
 			}
 		}
 
@@ -176,11 +153,6 @@ namespace UnityEngine
 			bounds = source.bounds;
 		}
 
-		public int vertexCount
-		{
-			get { return verts.Length; }
-		}
-
 		// Like Unity: setting vertices recalculates the bounds.
 		public Vector3[] vertices
 		{
@@ -189,41 +161,6 @@ namespace UnityEngine
 			{
 				verts = value != null ? (Vector3[])value.Clone() : new Vector3[0];
 				RecalculateBounds();
-			}
-		}
-
-		public Vector3[] normals
-		{
-			get { return (Vector3[])norms.Clone(); }
-			set { norms = value != null ? (Vector3[])value.Clone() : new Vector3[0]; }
-		}
-
-		public Vector2[] uv
-		{
-			get { return (Vector2[])uvs.Clone(); }
-			set { uvs = value != null ? (Vector2[])value.Clone() : new Vector2[0]; }
-		}
-
-		public Color[] colors
-		{
-			get { return (Color[])cols.Clone(); }
-			set { cols = value != null ? (Color[])value.Clone() : new Color[0]; }
-		}
-
-		public Color32[] colors32
-		{
-			get
-			{
-				Color32[] result = new Color32[cols.Length];
-				for (int i = 0; i < cols.Length; i++)
-					result[i] = cols[i];
-				return result;
-			}
-			set
-			{
-				cols = new Color[value != null ? value.Length : 0];
-				for (int i = 0; i < cols.Length; i++)
-					cols[i] = value[i];
 			}
 		}
 
@@ -255,28 +192,6 @@ namespace UnityEngine
 			}
 		}
 
-		public int[] GetTriangles(int submesh)
-		{
-			return (int[])subMeshes[submesh].Clone();
-		}
-
-		public void SetTriangles(int[] triangles, int submesh)
-		{
-			if (submesh >= subMeshes.Count)
-				subMeshCount = submesh + 1;
-			subMeshes[submesh] = triangles != null ? (int[])triangles.Clone() : new int[0];
-		}
-
-		public void Clear()
-		{
-			verts = new Vector3[0];
-			norms = new Vector3[0];
-			uvs = new Vector2[0];
-			cols = new Color[0];
-			subMeshes = new List<int[]> { new int[0] };
-			bounds = new Bounds(Vector3.zero, Vector3.zero);
-		}
-
 		public void RecalculateBounds()
 		{
 			if (verts.Length == 0)
@@ -289,22 +204,6 @@ namespace UnityEngine
 				b.Encapsulate(verts[i]);
 			bounds = b;
 		}
-
-		public void RecalculateNormals()
-		{
-			Vector3[] sum = new Vector3[verts.Length];
-			foreach (int[] tris in subMeshes)
-				for (int i = 0; i + 2 < tris.Length; i += 3)
-				{
-					Vector3 n = Vector3.Cross(verts[tris[i + 1]] - verts[tris[i]], verts[tris[i + 2]] - verts[tris[i]]);
-					sum[tris[i]] += n;
-					sum[tris[i + 1]] += n;
-					sum[tris[i + 2]] += n;
-				}
-			for (int i = 0; i < sum.Length; i++)
-				sum[i] = sum[i].normalized;
-			norms = sum;
-		}
 	}
 
 	public class LineRenderer : Renderer
@@ -316,11 +215,6 @@ namespace UnityEngine
 		public Color endColor = Color.white;
 		public float startWidth = 1f;
 		public float endWidth = 1f;
-
-		public int positionCount
-		{
-			get { return positions.Length; }
-		}
 
 		public void SetVertexCount(int count)
 		{
@@ -345,12 +239,6 @@ namespace UnityEngine
 			endColor = end;
 		}
 
-		public void SetWidth(float start, float end)
-		{
-			startWidth = start;
-			endWidth = end;
-		}
-
 		internal override Bounds WorldBounds()
 		{
 			if (positions.Length == 0)
@@ -365,16 +253,10 @@ namespace UnityEngine
 	public class TrailRenderer : Renderer
 	{
 		public float time = 5f;
-		public float startWidth = 1f;
-		public float endWidth = 1f;
-		public bool autodestruct;
 	}
 
 	public class Light : Behaviour
 	{
-		public Color color = Color.white;
-		public float intensity = 1f;
-		public float range = 10f;
 		public float spotAngle = 30f;
 	}
 }
