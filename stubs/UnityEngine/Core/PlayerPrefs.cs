@@ -35,21 +35,6 @@ namespace UnityEngine
 			values = null;
 		}
 
-		public static int GetInt(string key, int defaultValue)
-		{
-			return Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number && e.TryGetInt32(out int v) ? v : defaultValue;
-		}
-
-		public static float GetFloat(string key, float defaultValue)
-		{
-			return Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number ? e.GetSingle() : defaultValue;
-		}
-
-		public static string GetString(string key, string defaultValue)
-		{
-			return Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.String ? e.GetString() : defaultValue;
-		}
-
 		public static bool HasKey(string key)
 		{
 			return Values.ContainsKey(key);

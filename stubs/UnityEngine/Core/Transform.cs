@@ -137,22 +137,6 @@ namespace UnityEngine
 			position += relativeTo == null ? translation : relativeTo.TransformDirection(translation);
 		}
 
-		public void Rotate(Vector3 eulerAngles, Space relativeTo)
-		{
-			Quaternion q = Quaternion.Euler(eulerAngles);
-			if (relativeTo == Space.Self)
-				localRotation = localRotation * q;
-			else
-				rotation = q * rotation;
-		}
-
-		public void LookAt(Vector3 worldPosition)
-		{
-			Vector3 dir = worldPosition - position;
-			if (dir != Vector3.zero)
-				rotation = Quaternion.LookRotation(dir);
-		}
-
 		public Transform root
 		{
 			get

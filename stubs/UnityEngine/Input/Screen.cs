@@ -8,7 +8,6 @@ namespace UnityEngine
 	{
 		public int width { get; set; }
 		public int height { get; set; }
-		public int refreshRate { get; set; }
 	}
 
 	public static class SleepTimeout
@@ -22,12 +21,6 @@ namespace UnityEngine
 		// The host sets these (default 1024x768).
 		public static int width { get; set; } = 1024;
 		public static int height { get; set; } = 768;
-		public static bool fullScreen { get; set; }
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-
-		public static Resolution currentResolution
-		{
-			get { return new Resolution { width = width, height = height, refreshRate = 60 }; }
-		}
 	}
 }

@@ -43,11 +43,6 @@ namespace UnityEngine
 			return point.x >= a0.x && point.x <= a1.x && point.y >= a0.y && point.y <= a1.y && point.z >= a0.z && point.z <= a1.z;
 		}
 
-		public Vector3 ClosestPoint(Vector3 point)
-		{
-			return Vector3.Max(min, Vector3.Min(max, point));
-		}
-
 		public bool IntersectRay(Ray ray)
 		{
 			float distance;

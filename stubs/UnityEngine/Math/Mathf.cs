@@ -67,12 +67,6 @@ namespace UnityEngine
 
 		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
 
-		public static float MoveTowards(float current, float target, float maxDelta)
-		{
-			if (Math.Abs(target - current) <= maxDelta)
-				return target;
-			return current + Sign(target - current) * maxDelta;
-		}
 		public static float DeltaAngle(float current, float target)
 		{
 			float d = Repeat(target - current, 360f);
@@ -90,28 +84,6 @@ namespace UnityEngine
 		{
 			float scale = Max(Abs(a), Abs(b));
 			return Abs(b - a) < Max(1E-06f * scale, 1.1754944E-38f * 8f);
-		}
-
-		// Critically damped spring toward target; velocity is carried between calls.
-		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
-		{
-			smoothTime = Max(0.0001f, smoothTime);
-			float omega = 2f / smoothTime;
-			float x = omega * deltaTime;
-			float decay = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
-			float originalTarget = target;
-			float maxChange = maxSpeed * smoothTime;
-			float change = Clamp(current - target, -maxChange, maxChange);
-			target = current - change;
-			float temp = (currentVelocity + omega * change) * deltaTime;
-			currentVelocity = (currentVelocity - omega * temp) * decay;
-			float result = target + (change + temp) * decay;
-			if (originalTarget - current > 0f == result > originalTarget)
-			{
-				result = originalTarget;
-				currentVelocity = 0f;
-			}
-			return result;
 		}
 	}
 }

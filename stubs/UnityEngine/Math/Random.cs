@@ -41,16 +41,5 @@ namespace UnityEngine
 				return (int)(min + (long)(s_Rng.NextDouble() * ((long)max - min)));
 			return (int)(min - (long)(s_Rng.NextDouble() * ((long)min - max)));
 		}
-
-		public static Vector3 onUnitSphere
-		{
-			get
-			{
-				double z = s_Rng.NextDouble() * 2.0 - 1.0;
-				double angle = s_Rng.NextDouble() * 2.0 * Math.PI;
-				double r = Math.Sqrt(1.0 - z * z);
-				return new Vector3((float)(Math.Cos(angle) * r), (float)(Math.Sin(angle) * r), (float)z);
-			}
-		}
 	}
 }

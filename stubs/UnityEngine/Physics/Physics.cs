@@ -41,8 +41,6 @@ namespace UnityEngine
 			names[5] = "UI";
 		}
 
-		public int value { get; set; }
-
 		public static int NameToLayer(string layerName)
 		{
 			for (int i = 0; i < names.Length; i++)

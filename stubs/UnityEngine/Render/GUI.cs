@@ -25,13 +25,6 @@ namespace UnityEngine
 		LowerRight = 8
 	}
 
-	public enum TextAlignment
-	{
-		Left = 0,
-		Center = 1,
-		Right = 2
-	}
-
 	public enum EventType
 	{
 		MouseDown = 0,
@@ -96,10 +89,6 @@ namespace UnityEngine
 		{
 			this.text = text ?? "";
 		}
-	}
-
-	public class GUIStyleState
-	{
 	}
 
 	public class GUIStyle

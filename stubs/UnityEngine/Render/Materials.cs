@@ -140,26 +140,9 @@ namespace UnityEngine
 			textures[propertyName] = texture;
 		}
 
-		public Vector2 GetTextureOffset(string propertyName)
-		{
-			Vector2 v;
-			return offsets.TryGetValue(propertyName, out v) ? v : Vector2.zero;
-		}
-
 		public void SetTextureOffset(string propertyName, Vector2 offset)
 		{
 			offsets[propertyName] = offset;
-		}
-
-		public Vector2 GetTextureScale(string propertyName)
-		{
-			Vector2 v;
-			return scales.TryGetValue(propertyName, out v) ? v : Vector2.one;
-		}
-
-		public void SetTextureScale(string propertyName, Vector2 scale)
-		{
-			scales[propertyName] = scale;
 		}
 
 		// Nothing is drawn; the pass exists when the material has a shader.

@@ -28,12 +28,6 @@ namespace UnityEngine
 			return deaths.Count;
 		}
 
-		public void Burst(int count, float now, float lifetime, int max)
-		{
-			for (int i = 0; i < count && deaths.Count < max; i++)
-				deaths.Add(now + lifetime);
-		}
-
 		// Emits rate per second over [from, to), births spread evenly.
 		public void Stream(float rate, float from, float to, float lifetime, int max)
 		{
@@ -176,15 +170,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void Pause(bool withChildren)
-		{
-			foreach (ParticleSystem ps in Targets(withChildren))
-			{
-				ps.Sync();
-				ps.paused = true;
-			}
-		}
-
 		public void Clear()
 		{
 			Clear(true);
@@ -274,12 +259,6 @@ namespace UnityEngine
 			if (enabled && emitting && now > lastSync)
 				pool.Stream((minRate + maxRate) * 0.5f, lastSync, now, Energy, 16000);
 			lastSync = now;
-		}
-
-		public void Emit(int count)
-		{
-			Sync();
-			pool.Burst(count, Time.time, Energy, 16000);
 		}
 
 		public void ClearParticles()

@@ -22,12 +22,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Material[] sharedMaterials
-		{
-			get { return (Material[])shared.Clone(); }
-			set { shared = value != null ? (Material[])value.Clone() : new Material[0]; }
-		}
-
 		// Reading material gives this renderer its own copy of the shared one (made once).
 		public Material material
 		{
@@ -180,18 +174,6 @@ namespace UnityEngine
 			}
 		}
 
-		public int subMeshCount
-		{
-			get { return subMeshes.Count; }
-			set
-			{
-				while (subMeshes.Count < value)
-					subMeshes.Add(new int[0]);
-				if (value >= 1 && subMeshes.Count > value)
-					subMeshes.RemoveRange(value, subMeshes.Count - value);
-			}
-		}
-
 		public void RecalculateBounds()
 		{
 			if (verts.Length == 0)
@@ -213,8 +195,6 @@ namespace UnityEngine
 		public bool useWorldSpace = true;
 		public Color startColor = Color.white;
 		public Color endColor = Color.white;
-		public float startWidth = 1f;
-		public float endWidth = 1f;
 
 		public void SetVertexCount(int count)
 		{
