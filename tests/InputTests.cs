@@ -7,7 +7,6 @@ namespace Tests
 	/// Input reaching the game: clicks and touches to DeviceInput, pinch and drag to a scene camera, the tutorial hand.
 	public class InputTests : EngineTest
 	{
-		static readonly Vector2 Center = new Vector2(512, 384);
 
 		public InputTests()
 		{
@@ -17,25 +16,6 @@ namespace Tests
 			Input.SetMouseButton(0, false);
 			Input.SetMousePosition(new Vector3(0, 0, 0));
 			GlobalsBridge.CreateGlobals();
-		}
-
-		static void Touch(TouchPhase phase, params Vector2[] fingers)
-		{
-			Touch[] touches = new Touch[fingers.Length];
-			for (int i = 0; i < fingers.Length; i++)
-				touches[i] = new Touch { fingerId = i, position = fingers[i], phase = phase };
-			Input.SetTouches(touches);
-			EngineHost.Step();
-			Input.SetTouches();
-		}
-
-		// two fingers spreading from 100 to 900 pixels apart
-		static void Pinch()
-		{
-			Touch(TouchPhase.Began, Center - new Vector2(50, 0), Center + new Vector2(50, 0));
-			for (int i = 1; i <= 40; i++)
-				Touch(TouchPhase.Moved, Center - new Vector2(50 + 10 * i, 0), Center + new Vector2(50 + 10 * i, 0));
-			Touch(TouchPhase.Ended, Center - new Vector2(450, 0), Center + new Vector2(450, 0));
 		}
 
 		static Action SetTriggerWhen(string trigger, string controlEvent)

@@ -9,7 +9,6 @@ namespace Tests
 	/// dark forest's flashlight and crow, the prison's first visit, the rasp on the saw and the sitting room's HO window.
 	public class LevelsMoreBranchesTests : EngineTest
 	{
-		static readonly Vector2 Center = new Vector2(512, 384);
 		Camera cam;
 		InventoryPanel panel;
 
@@ -44,25 +43,6 @@ namespace Tests
 		}
 
 		static DialogsManager.Replica Replica(string name) { return GlobalsBridge.Instance.DialogsManager.GetDialog(name).Replicas[0]; }
-
-		static void Touch(TouchPhase phase, params Vector2[] fingers)
-		{
-			Touch[] touches = new Touch[fingers.Length];
-			for (int i = 0; i < fingers.Length; i++)
-				touches[i] = new Touch { fingerId = i, position = fingers[i], phase = phase };
-			Input.SetTouches(touches);
-			EngineHost.Step();
-			Input.SetTouches();
-		}
-
-		// two fingers spreading apart on the scene
-		static void Pinch()
-		{
-			Touch(TouchPhase.Began, Center - new Vector2(50, 0), Center + new Vector2(50, 0));
-			for (int i = 1; i <= 40; i++)
-				Touch(TouchPhase.Moved, Center - new Vector2(50 + 10 * i, 0), Center + new Vector2(50 + 10 * i, 0));
-			Touch(TouchPhase.Ended, Center - new Vector2(450, 0), Center + new Vector2(450, 0));
-		}
 
 		static string Loaded(float seconds = 3f)
 		{

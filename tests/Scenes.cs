@@ -54,6 +54,28 @@ namespace Tests
 		}
 
 		// the scene camera as the windows manager knows it (after a refresh of its scene cameras)
+		public static readonly Vector2 Center = new Vector2(512, 384);
+
+		// one frame of touches at these positions
+		public static void Touch(TouchPhase phase, params Vector2[] fingers)
+		{
+			Touch[] touches = new Touch[fingers.Length];
+			for (int i = 0; i < fingers.Length; i++)
+				touches[i] = new Touch { fingerId = i, position = fingers[i], phase = phase };
+			Input.SetTouches(touches);
+			EngineHost.Step();
+			Input.SetTouches();
+		}
+
+		// two fingers spreading from 100 to 900 pixels apart around the screen's center
+		public static void Pinch()
+		{
+			Touch(TouchPhase.Began, Center - new Vector2(50, 0), Center + new Vector2(50, 0));
+			for (int i = 1; i <= 40; i++)
+				Touch(TouchPhase.Moved, Center - new Vector2(50 + 10 * i, 0), Center + new Vector2(50 + 10 * i, 0));
+			Touch(TouchPhase.Ended, Center - new Vector2(450, 0), Center + new Vector2(450, 0));
+		}
+
 		public static Camera RefreshedCamera()
 		{
 			Camera cam = SceneCamera(name: "Camera");
