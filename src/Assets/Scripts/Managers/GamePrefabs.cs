@@ -6,7 +6,7 @@ using UnityEngine;
 /// The prefabs that the start of the game loads from Resources, in their plainest working form:
 /// each one is the game's component with the children and fields its code reads. Art stays blank.
 /// </summary>
-public static class GamePrefabs
+public static partial class GamePrefabs
 {
 	public static void Register()
 	{
@@ -35,7 +35,15 @@ public static class GamePrefabs
 		foreach (string particles in new string[] { "Inventory/InventoryObjectHint", "Inventory/InventoryObjectHint1", "Inventory/InventoryTail",
 			"Inventory/InventoryBum", "Inventory/InventoryShowNewObject", "Inventory/InventoryObjectSelection", "Scene/InteractiveObject", "MiniGames/MagicFlames" })
 			EngineHost.RegisterPrefab("Prefabs/Particles/" + particles, Particles);
+		RegisterInterface();
+		RegisterWindows();
+		RegisterStory();
 	}
+
+	// each in its own file: the game interface, the windows and effects, the story's data
+	static partial void RegisterInterface();
+	static partial void RegisterWindows();
+	static partial void RegisterStory();
 
 	// a short burst of particles; the art of the effect is not here
 	static GameObject Particles()
