@@ -108,7 +108,10 @@ namespace UnityEngine
 				if (type == typeof(TextAsset))
 					return null;
 			}
-			return Placeholder(path, type == typeof(Object) ? typeof(GameObject) : type);
+			// a prefab that nothing registers is missing, as in Unity
+			if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+				return null;
+			return Placeholder(path, type);
 		}
 
 		static TextAsset LoadText(string path)
@@ -138,17 +141,10 @@ namespace UnityEngine
 			string key = path + "|" + type.FullName;
 			if (loaded.TryGetValue(key, out Object cached) && cached)
 				return cached;
-			Object blank;
-			if (typeof(Component).IsAssignableFrom(type))
-				blank = EngineHost.BuildAsset(() => new GameObject(Path.GetFileName(path)).AddComponent(type));
-			else if (type == typeof(GameObject))
-				blank = EngineHost.BuildAsset(() => new GameObject(Path.GetFileName(path)));
-			else if (typeof(Object).IsAssignableFrom(type) && !type.IsAbstract)
-				blank = (Object)Activator.CreateInstance(type, true);
-			else
+			if (!typeof(Object).IsAssignableFrom(type) || type.IsAbstract)
 				return null;
-			if (!(blank is Component))
-				blank.name = Path.GetFileName(path);
+			Object blank = (Object)Activator.CreateInstance(type, true);
+			blank.name = Path.GetFileName(path);
 			loaded[key] = blank;
 			return blank;
 		}

@@ -25,8 +25,6 @@ public static partial class GamePrefabs
 		Manager<LocatorManager>();
 		EngineHost.RegisterPrefab("Globals/AudioManager", AudioManagerPrefab);
 		EngineHost.RegisterPrefab("Prefabs/Interface/LoadingScreen", LoadingScreen);
-		EngineHost.RegisterPrefab("Prefabs/Interface/FPS", () => new GameObject("FPS", typeof(tk2dTextMesh)));
-		EngineHost.RegisterPrefab("Prefabs/Interface/PauseMenuWindow", PauseMenuWindow);
 		EngineHost.RegisterPrefab("Prefabs/Inventory/InventoryObject", InventoryObject);
 		EngineHost.RegisterPrefab("Prefabs/Dialogs/DialogWindow", DialogWindow);
 		EngineHost.RegisterPrefab("Prefabs/Effects/LocationHint/LocationHint", () => new GameObject("LocationHint", typeof(LocationHintParticleEffecter)));
@@ -96,13 +94,6 @@ public static partial class GamePrefabs
 		go.transform.localPosition = new Vector3(x, -60f, 4f);
 		go.GetComponent<BoxCollider>().size = new Vector3(40f, 10f, 1f);
 		return go.GetComponent<TextButton>();
-	}
-
-	static GameObject PauseMenuWindow()
-	{
-		GameObject go = new GameObject("PauseMenuWindow", typeof(Window));
-		Child(go, "PauseMenu", typeof(PauseMenu));
-		return go;
 	}
 
 	static void Manager<T>() where T : GlobalManager

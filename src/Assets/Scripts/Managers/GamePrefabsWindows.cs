@@ -1,0 +1,221 @@
+using pumpkin.movieclips;
+using pumpkin.swf;
+using UnityEngine;
+
+/// <summary>
+/// The pop-up windows and effects the code loads by path: the pause and skip dialogs, the rate-it dialog, Jess on the hand,
+/// the blood ring's flash, the windows of the unfinished inventory items, the windows' dark background and the FPS text.
+/// Each is the game's window script with the objects and fields its code reads; art stays blank.
+/// </summary>
+public static partial class GamePrefabs
+{
+	// the items whose window swaps them for a finished item (SwapItems): item, the item applied to it, the finished item
+	static readonly string[] SwapItemWindows = {
+		"FlashLight_uncompleted Battaries FlashLight",
+		"FishingRod_uncompleted Reel FishingRodReel_uncompleted",
+		"FishingRodReel_uncompleted Hook FishingRod",
+		"TorchStick_uncompleted Scarf Torch",
+		"Monocle_uncompleted Prism Monocle",
+		"Branch Garrot Catapult",
+		"Spear ScoopOfShovel Shovel",
+	};
+
+	static partial void RegisterWindows()
+	{
+		EngineHost.RegisterPrefab("Prefabs/Interface/FPS", () => new GameObject("FPS", typeof(tk2dTextMesh), typeof(FPS)));
+		EngineHost.RegisterPrefab("Prefabs/Interface/PauseMenuWindow", PauseMenuWindow);
+		EngineHost.RegisterPrefab("Prefabs/Interface/PauseMenuSkipMiniGame", SkipMiniGameWindow);
+		EngineHost.RegisterPrefab("Prefabs/Interface/RateItDialog", RateItDialogWindow);
+		EngineHost.RegisterPrefab("Prefabs/Interface/MainInterfaceJessWindow", JessWindow);
+		EngineHost.RegisterPrefab("Prefabs/Interface/BloodRingWindow", BloodRingWindow);
+		EngineHost.RegisterPrefab("Prefabs/Effects/Shadow/BlackBackgoundSimple", () => new GameObject("BlackBackgoundSimple", typeof(tk2dSprite)));
+		MovieClipLibrary.Register("FlashRing", 70, new FrameLabel("Start_0", 1), new FrameLabel("Start_1", 10), new FrameLabel("Start_2", 20),
+			new FrameLabel("Start_3", 30), new FrameLabel("Start_4", 40), new FrameLabel("Start_5", 50), new FrameLabel("End", 60));
+		MovieClipLibrary.Register("AmpulaDrink", 40, new FrameLabel("Start", 1), new FrameLabel("End", 30));
+		MovieClipLibrary.Register("MapMarker", 40, new FrameLabel("start", 1), new FrameLabel("end", 40));
+		ItemWindow("NoteWithSittingRoomCode", NoteWindow);
+		ItemWindow("Hacksaw_uncompleted", HacksawWindow);
+		ItemWindow("Ampula_uncompleted", AmpulaWindow);
+		ItemWindow("Map", MapWindow);
+		foreach (string line in SwapItemWindows)
+		{
+			string[] names = line.Split(' ');
+			ItemWindow(names[0], wnd => SwapWindow(wnd, names[1], names[2]));
+		}
+	}
+
+	// a preloaded window of the style, its camera on Root (its objects go 5 units in front of it); hidden until shown
+	static Camera WindowWithCamera(GameObject go, Window.WindowStyle style)
+	{
+		Window wnd = go.AddComponent<Window>();
+		wnd.style = style;
+		wnd.preloaded = true;
+		Camera cam = Child(go, "Root", typeof(Camera)).GetComponent<Camera>();
+		cam.isOrthoGraphic = true;
+		cam.orthographicSize = 100f;
+		cam.farClipPlane = 10f;
+		cam.clearFlags = CameraClearFlags.Depth;
+		return cam;
+	}
+
+	// the window appears and hides animated, moving from and to the object it was opened from, over its dark background
+	static void Appearance(GameObject go, Camera cam)
+	{
+		go.AddComponent<WindowAppearance>().moveCamera = cam;
+	}
+
+	// the pause: game time stops while it is shown (its PauseMenu hears of the showing before the appearance starts),
+	// Resume closes it, the other button leaves for the main menu
+	static GameObject PauseMenuWindow()
+	{
+		GameObject go = new GameObject("PauseMenuWindow");
+		Camera cam = WindowWithCamera(go, Window.WindowStyle.TopMost);
+		go.AddComponent<PauseMenu>();
+		Appearance(go, cam);
+		DialogButton(cam.gameObject, "Resume", 0f).gameObject.AddComponent<CloseButton>();
+		DialogButton(cam.gameObject, "ExitToMainMenu", 60f).gameObject.AddComponent<ExitToMainMenu>();
+		return go;
+	}
+
+	// the mini-game's hint asks whether to skip the game: Skip solves it, Cancel gives the hint back
+	static GameObject SkipMiniGameWindow()
+	{
+		GameObject go = new GameObject("PauseMenuSkipMiniGame");
+		Camera cam = WindowWithCamera(go, Window.WindowStyle.TopMost);
+		go.AddComponent<PauseMenu>();
+		DialogButton(cam.gameObject, "Skip", -60f).gameObject.AddComponent<SkipMGButton>();
+		DialogButton(cam.gameObject, "Cancel", 60f).gameObject.AddComponent<SkipMGButton>().cancel = true;
+		return go;
+	}
+
+	// the rate-it dialog: its title, the rate button (the dialog itself) and the later button
+	static GameObject RateItDialogWindow()
+	{
+		GameObject go = new GameObject("RateItDialog");
+		Camera cam = WindowWithCamera(go, Window.WindowStyle.Normal);
+		Appearance(go, cam);
+		RateItDialog dialog = DialogButton(cam.gameObject, "Rate", -60f).gameObject.AddComponent<RateItDialog>();
+		dialog.titleText = Child(cam.gameObject, "Title", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>();
+		dialog.titleText.transform.localPosition = new Vector3(0f, 40f, 5f);
+		dialog.laterButton = DialogButton(cam.gameObject, "Later", 60f).gameObject;
+		return go;
+	}
+
+	// Jess on the hand: a window of the interface with her sprite, which fades in when it is shown
+	static GameObject JessWindow()
+	{
+		GameObject go = new GameObject("MainInterfaceJessWindow");
+		Camera cam = WindowWithCamera(go, Window.WindowStyle.Interface);
+		JessicaWnd jess = Child(cam.gameObject, "Jess").AddComponent<JessicaWnd>();
+		jess.window = go.GetComponent<Window>();
+		jess.JessCamera = cam;
+		jess.Sprite = Child(jess.gameObject, "Sprite", typeof(tk2dSprite));
+		jess.transform.localPosition = new Vector3(-80f, -40f, 5f);
+		return go;
+	}
+
+	// the blood ring's window: the ring's flash clip, a label per stone
+	static GameObject BloodRingWindow()
+	{
+		GameObject go = new GameObject("BloodRingWindow");
+		Camera cam = WindowWithCamera(go, Window.WindowStyle.Normal);
+		Child(cam.gameObject, "FlashRing", typeof(BoxCollider), typeof(MovieClipBehaviour)).transform.localPosition = new Vector3(0f, 0f, 5f);
+		return go;
+	}
+
+	// the window an unfinished inventory item opens, named after the item: its objects under Root, the part that takes an
+	// item named "Item"
+	static void ItemWindow(string item, System.Action<GameObject> objects)
+	{
+		EngineHost.RegisterPrefab("Prefabs/Inventory/ItemsWindows/" + item, () =>
+		{
+			GameObject go = new GameObject(item);
+			Camera cam = WindowWithCamera(go, Window.WindowStyle.Normal);
+			Appearance(go, cam);
+			objects(cam.gameObject);
+			return go;
+		});
+	}
+
+	static GameObject Sprite(GameObject root, string name, params System.Type[] components)
+	{
+		GameObject go = Child(root, name, components);
+		go.AddComponent<tk2dSprite>().Collection = tk2dSpriteCollectionData.Get("ItemsWindows");
+		go.transform.localPosition = new Vector3(0f, 0f, 5f);
+		return go;
+	}
+
+	// the note with the sitting room's code: its four digits
+	static void NoteWindow(GameObject root)
+	{
+		GameObject note = Sprite(root, "Note");
+		for (int i = 0; i < 4; i++)
+			Sprite(note, "Digit" + i).transform.localPosition = new Vector3(-30f + 20f * i, 0f, 0f);
+		note.AddComponent<NoteWithSittingRoomCode>().window = root.transform.parent.GetComponent<Window>();
+	}
+
+	// the unfinished item: released on it, the item it takes (the one the inventory names) starts the window's script
+	static GameObject Item(GameObject root, string takes)
+	{
+		GameObject go = Sprite(root, "Item", typeof(BoxCollider), typeof(DeviceInput), typeof(MiniGame));
+		go.GetComponent<BoxCollider>().size = new Vector3(60f, 60f, 1f);
+		go.AddComponent<ControlMiniGameObject>().enableFromUp = true;
+		go.AddComponent<ObjectPassType>().worksWithObject = takes;
+		Action action = new Action();
+		action.helper = new ActionHelper("MethodCaller", "CallMethod") { paramValues = new[] { string.Empty, "StartAnimation" } };
+		action.Conditions.Add(new Condition { helper = new ConditionHelper("ControlEvent", "ControlUpEvent") });
+		action.ConditionSigns.Add(SIGN_LOGIC.AND);
+		action.Conditions.Add(new Condition { helper = new ConditionHelper("Inventory", "GetActiveObject") { valueValues = new[] { takes } } });
+		go.GetComponent<MiniGame>().Actions = new System.Collections.Generic.List<Action> { action };
+		return go;
+	}
+
+	// the finished item, hidden until the swap, which then flies to the inventory
+	static tk2dSprite Finished(GameObject item, string name)
+	{
+		GameObject go = Sprite(item, name, typeof(BoxCollider));
+		go.transform.localPosition = Vector3.zero;
+		tk2dSprite sprite = go.GetComponent<tk2dSprite>();
+		sprite.color = new Color(1f, 1f, 1f, 0f);
+		sprite.viewCamera = item.transform.parent.GetComponent<Camera>();
+		go.AddComponent<InventoryToPanelObject>().info = new InventoryPanel.InventoryInfo(name, 1);
+		return sprite;
+	}
+
+	static void SwapWindow(GameObject root, string takes, string finished)
+	{
+		GameObject item = Item(root, takes);
+		SwapItems swap = item.AddComponent<SwapItems>();
+		swap.uncompletedItem = item.GetComponent<tk2dSprite>();
+		swap.completedItem = Finished(item, finished);
+	}
+
+	// the saw and the rasp: Tod's remark when it opens, the rasping (two seconds) swaps it for the hacksaw
+	static void HacksawWindow(GameObject root)
+	{
+		GameObject item = Item(root, "Rasp");
+		Animation rasping = item.AddComponent<Animation>();
+		rasping.playAutomatically = false;
+		rasping.AddClip(new AnimationClip { name = "Rasping", length = 2f }, "Rasping");
+		rasping.clip = rasping["Rasping"].clip;
+		RaspAnimation rasp = item.AddComponent<RaspAnimation>();
+		rasp.uncompleted = item.GetComponent<tk2dSprite>();
+		rasp.completed = Finished(item, "Hacksaw");
+	}
+
+	// the ampula of blood, which the ring drinks
+	static void AmpulaWindow(GameObject root)
+	{
+		Ampula ampula = Sprite(root, "Ampula").AddComponent<Ampula>();
+		ampula.ampulaWindow = root.transform.parent.GetComponent<Window>();
+		ampula.MCB = Child(ampula.gameObject, "AmpulaDrink", typeof(BoxCollider), typeof(MovieClipBehaviour)).GetComponent<MovieClipBehaviour>();
+	}
+
+	// the map, with the marker Konstantine draws on it
+	static void MapWindow(GameObject root)
+	{
+		MapMarker marker = Sprite(root, "Map").AddComponent<MapMarker>();
+		marker.window = root.transform.parent.GetComponent<Window>();
+		marker.mcb = Child(marker.gameObject, "MapMarker", typeof(MovieClipBehaviour)).GetComponent<MovieClipBehaviour>();
+	}
+}

@@ -1,0 +1,208 @@
+using UnityEngine;
+using Xunit;
+using static Tests.Scenes;
+
+namespace Tests
+{
+	/// The windows and effects the code loads by path, as the program ships them: run from the start program's boot, the
+	/// level's scene objects built by the level's scene.
+	public class WindowsTests : BootedGameTest
+	{
+		static WindowsManager Windows { get { return GlobalsBridge.Instance.WindowsManager; } }
+
+		// the level loaded through the levels manager (its scene: a camera and these objects) and its loading screen gone
+		static void GoTo(string level, System.Action scene = null)
+		{
+			EngineHost.RegisterScene(level, () => { SceneCamera(); scene?.Invoke(); });
+			Assert.True(GlobalsBridge.Instance.LevelsManager.GoTo(level));
+			Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == level && !Loading.Instance.gameObject.activeSelf, 10));
+		}
+
+		// the window's button clicked through the window's camera
+		static void Press(Window window, string button)
+		{
+			Click(window.GetComponentInChildren<Camera>(), System.Array.Find(window.GetComponentsInChildren<AButton>(), b => b.name == button).gameObject);
+		}
+
+		// the item clicked on the interface's inventory panel: the window named after it, which shows at the frame's end
+		static Window OpenItem(InventoryPanel panel, string item)
+		{
+			EngineHost.RunSeconds(1f);
+			Click(GameInterfaceManager.Instance.mainInterfaceCamera, panel.Slider.GetSubstrateItem(item).transform.Find("Picture").gameObject);
+			return Windows.GetWindow(item);
+		}
+
+		[Fact]
+		public void WithJessOnTheHandLawrenceRoomLoadsAndShowsHerWindow()
+		{
+			JessicaOnTheHand.SetJessicaOnHandTrigger(true);
+			GoTo("LawrenceRoom", () => Child(null, "JessicaOnTheHand").AddComponent<JessicaOnTheHand>().Levels = new[] { "LawrenceRoom" });
+			Window jess = JessicaOnTheHand.instance.Window;
+			Assert.True(jess.visible);
+			Assert.Same(jess.GetComponentInChildren<JessicaWnd>().JessCamera, LocationHint.HintFXCamera);
+			Assert.Empty(EngineHost.Exceptions);
+		}
+
+		[Fact]
+		public void TheNoteShowsTheCodesDigitsAndAtTheOpenLockPinsItThere()
+		{
+			Save.SittingRoomSecretCode = "2468";
+			Window lockWindow = null;
+			GoTo("SittingRoom", () =>
+			{
+				lockWindow = PopupWindow("CodeLockWindow");
+				GameObject lockObj = Child(lockWindow.transform.Find("Root").gameObject, "Lock");
+				lockObj.AddComponent<SittingRoomButtonsController>().Note = Child(lockObj, "Note", typeof(tk2dSprite));
+				lockWindow.gameObject.SetActive(true);
+			});
+			Items(false, "NoteWithSittingRoomCode");
+			InventoryPanel panel = Panel();
+			Windows.ShowWindow(lockWindow);
+
+			Window note = OpenItem(panel, "NoteWithSittingRoomCode");
+			Assert.Equal("NoteDigits/2 NoteDigits/4 NoteDigits/6 NoteDigits/8", string.Join(" ",
+				System.Array.ConvertAll(note.GetComponentInChildren<NoteWithSittingRoomCode>().GetComponentsInChildren<tk2dSprite>()[1..], d => d.GetSpriteTextureName())));
+			EngineHost.RunSeconds(1f);
+			Assert.True(IsTrue("SittingRoomSecretCode"));
+			Assert.False(panel.InventoryObjects.ContainsKey("NoteWithSittingRoomCode"));
+			Assert.Equal(1f, Alpha(SittingRoomButtonsController.instance.Note), 2);
+			Assert.False(note);
+			Assert.Empty(EngineHost.Exceptions);
+		}
+
+		[Fact]
+		public void TheRaspReleasedOnTheUncompletedSawInItsWindowFilesItIntoTheHacksaw()
+		{
+			GoTo("OutDoors");
+			Items(true, ("Hacksaw_uncompleted", 1), ("Rasp", 1), ("Hacksaw", 0));
+			InventoryPanel panel = Panel();
+			Window window = OpenItem(panel, "Hacksaw_uncompleted");
+			RaspAnimation rasp = window.GetComponentInChildren<RaspAnimation>();
+			EngineHost.RunSeconds(1f);
+			Assert.True(window.visible);
+
+			UseItemOn(panel, "Rasp", rasp.uncompleted.gameObject);
+			Assert.False(window.activated);
+			EngineHost.RunSeconds(2.5f);
+			Assert.False(panel.InventoryObjects.ContainsKey("Hacksaw_uncompleted"));
+			Assert.False(panel.InventoryObjects.ContainsKey("Rasp"));
+			Assert.Equal(0f, rasp.uncompleted.color.a, 2);
+			Assert.Equal(1f, rasp.completed.color.a, 2);
+			Assert.Empty(EngineHost.Exceptions);
+		}
+
+		[Fact]
+		public void DrinkingTheAmpulaFromTheInventoryLightsTheRingsNextStone()
+		{
+			GoTo("Bridge");
+			Items(true, ("Ampula_uncompleted", 1));
+			InventoryPanel panel = Panel();
+			foreach (string trigger in new[] { "BloodRing_Found", "BloodRing_0" })
+				Triggers.SetTriggerTrue(trigger);
+			// the interface's ring (a sprite per lit stone), journal button and hint
+			GameObject go = Child(panel.gameObject, "SpriteRing", typeof(BoxCollider));
+			go.transform.localPosition = new Vector3(-80f, 0f, 0f);
+			tk2dSprite.AddComponent(go, tk2dSpriteCollectionData.Get("Ring"), 0);
+			Child(go, "Sparkles", typeof(ParticleSystem));
+			BloodRing ring = go.AddComponent<BloodRing>();
+			Child(panel.gameObject, "JournalButton", typeof(tk2dSprite), typeof(BoxCollider), typeof(JournalButton));
+			MiniGameHint();
+			EngineHost.RunFrames(2);
+			Triggers.SetTriggerFalse("BloodRing_1");	// the stone the ampula brings, not lit yet
+
+			OpenItem(panel, "Ampula_uncompleted");
+			Assert.True(EngineHost.RunUntil(() => IsTrue("BloodRing_1"), 6f));
+			Assert.Equal("BloodRing_1", ring.GetComponent<tk2dSprite>().CurrentSprite.name);
+			Assert.True(IsTrue("BloodRing_1_DrinkAmpula"));
+			Assert.False(panel.InventoryObjects.ContainsKey("Ampula_uncompleted"));
+			EngineHost.RunSeconds(1f);
+			Assert.Equal("Start_2", ring.FlashRing.movieClip.currentLabel);
+			Assert.Empty(EngineHost.Exceptions);
+		}
+
+		[Fact]
+		public void TheMapInJessRoomShowsKonstantinesMarkerAndIsUsedUp()
+		{
+			GoTo("JessRoom");
+			Triggers.SetTriggerTrue("JessRoom_KonstantineDialogMapShowCoplete");
+			Items(true, ("Map", 1));
+			InventoryPanel panel = Panel();
+
+			Window window = OpenItem(panel, "Map");
+			EngineHost.Step();
+			Assert.Equal("JessRoom_Tod_Const_3", GlobalsBridge.Instance.DialogsManager.CurrentDialog.Name);
+			Assert.True(EngineHost.RunUntil(() => IsTrue("JessRoom_MapIsShowed"), 4f));
+			Assert.Equal("end", window.GetComponentInChildren<MapMarker>().mcb.movieClip.currentLabel);
+			Assert.False(panel.InventoryObjects.ContainsKey("Map"));
+			Assert.Empty(EngineHost.Exceptions);
+		}
+
+		[Theory]
+		[InlineData("Later")]
+		[InlineData("Rate")]
+		public void TheRateItDialogComesUpInLawrenceHouseAndItsButtonsAnswer(string button)
+		{
+			GoTo("LawrenceHouse", () => Child(null, "FlowersWindow").AddComponent<FlowersWindow>());
+			EngineHost.RunSeconds(1f);
+			Window dialog = Windows.GetWindow("RateItDialog");
+			Assert.True(dialog.visible);
+
+			Press(dialog, button);
+			Assert.Equal(button == "Later", Save.rateItDialogLaterPressed[3]);
+			Assert.Equal(button == "Rate", GlobalsBridge.Instance.Settings.wasRated);
+			Assert.Equal(button == "Rate" ? 1 : 0, Application.OpenedUrls.Count);
+			Assert.True(EngineHost.RunUntil(() => !dialog.visible, 2f));
+			Assert.Empty(EngineHost.Exceptions);
+		}
+
+		[Fact]
+		public void TheMiniGamesHintAsksToSkipAndSkipSolvesTheGame()
+		{
+			MGMainHandler handler = null;
+			GoTo("Vault_MG_Puzzle", () =>
+			{
+				MiniGameHint();
+				handler = Child(null, "MGHandler").AddComponent<MGMainHandler>();
+			});
+			AHint hint = AHint.instance;
+			Assert.True(EngineHost.RunUntil(() => hint.IsInit && !hint.IsProcess, 30f));
+			Click(Camera.main, hint.gameObject);
+			EngineHost.RunFrames(2);
+			Window skip = Windows.GetWindow("PauseMenuSkipMiniGame");
+			Assert.True(skip.visible);
+			Assert.Equal(0f, Time.timeScale);
+
+			Press(skip, "Skip");
+			Assert.Equal(1f, Time.timeScale);
+			Assert.True(handler.isSolved);
+			Assert.True(EngineHost.RunUntil(() => handler.isCompleted && !skip.visible, 2f));
+			Assert.Empty(EngineHost.Exceptions);
+		}
+
+		[Fact]
+		public void ThePauseWindowStopsTimeAndResumeStartsItAgain()
+		{
+			GoTo("Vault");
+			// as the interface's pause button opens it
+			Window pause = StrategyVampiresWindowsMgrType.ShowWindowFromPrefab("PauseMenuWindow", "Prefabs/Interface/PauseMenuWindow");
+			EngineHost.RunSeconds(1f);
+			Assert.True(pause.visible);
+			Assert.Equal(0f, Time.timeScale);
+
+			Press(pause, "Resume");
+			Assert.True(EngineHost.RunUntil(() => !pause.visible, 2f));
+			Assert.Equal(1f, Time.timeScale);
+			Assert.Empty(EngineHost.Exceptions);
+		}
+
+		[Fact]
+		public void TheFpsTextShowsForTheDevelopersPlayer()
+		{
+			EngineHost.RunSeconds(1f);
+			tk2dTextMesh fps = Object.FindObjectOfType<FPS>().GetComponent<tk2dTextMesh>();
+			Assert.Same(Windows.guiCamera.transform, fps.transform.parent);
+			Assert.Contains(" FPS\n1024x768", fps.text);
+			Assert.Empty(EngineHost.Exceptions);
+		}
+	}
+}
