@@ -37,6 +37,7 @@ public static partial class GamePrefabs
 		ItemWindow("Hacksaw_uncompleted", HacksawWindow);
 		ItemWindow("Ampula_uncompleted", AmpulaWindow);
 		ItemWindow("Map", MapWindow);
+		ItemWindow("Monocle", root => ItemWindowSprite(root, "Prism").AddComponent<Prism>());
 		foreach (string line in SwapItemWindows)
 		{
 			string[] names = line.Split(' ');
@@ -45,7 +46,7 @@ public static partial class GamePrefabs
 	}
 
 	// a preloaded window of the style, its camera on Root (its objects go 5 units in front of it); hidden until shown
-	static Camera WindowWithCamera(GameObject go, Window.WindowStyle style)
+	static Camera PopupWindowRoot(GameObject go, Window.WindowStyle style)
 	{
 		Window wnd = go.AddComponent<Window>();
 		wnd.style = style;
@@ -59,7 +60,7 @@ public static partial class GamePrefabs
 	}
 
 	// the window appears and hides animated, moving from and to the object it was opened from, over its dark background
-	static void Appearance(GameObject go, Camera cam)
+	static void PopupAppearance(GameObject go, Camera cam)
 	{
 		go.AddComponent<WindowAppearance>().moveCamera = cam;
 	}
@@ -69,9 +70,9 @@ public static partial class GamePrefabs
 	static GameObject PauseMenuWindow()
 	{
 		GameObject go = new GameObject("PauseMenuWindow");
-		Camera cam = WindowWithCamera(go, Window.WindowStyle.TopMost);
+		Camera cam = PopupWindowRoot(go, Window.WindowStyle.TopMost);
 		go.AddComponent<PauseMenu>();
-		Appearance(go, cam);
+		PopupAppearance(go, cam);
 		DialogButton(cam.gameObject, "Resume", 0f).gameObject.AddComponent<CloseButton>();
 		DialogButton(cam.gameObject, "ExitToMainMenu", 60f).gameObject.AddComponent<ExitToMainMenu>();
 		return go;
@@ -81,7 +82,7 @@ public static partial class GamePrefabs
 	static GameObject SkipMiniGameWindow()
 	{
 		GameObject go = new GameObject("PauseMenuSkipMiniGame");
-		Camera cam = WindowWithCamera(go, Window.WindowStyle.TopMost);
+		Camera cam = PopupWindowRoot(go, Window.WindowStyle.TopMost);
 		go.AddComponent<PauseMenu>();
 		DialogButton(cam.gameObject, "Skip", -60f).gameObject.AddComponent<SkipMGButton>();
 		DialogButton(cam.gameObject, "Cancel", 60f).gameObject.AddComponent<SkipMGButton>().cancel = true;
@@ -92,8 +93,8 @@ public static partial class GamePrefabs
 	static GameObject RateItDialogWindow()
 	{
 		GameObject go = new GameObject("RateItDialog");
-		Camera cam = WindowWithCamera(go, Window.WindowStyle.Normal);
-		Appearance(go, cam);
+		Camera cam = PopupWindowRoot(go, Window.WindowStyle.Normal);
+		PopupAppearance(go, cam);
 		RateItDialog dialog = DialogButton(cam.gameObject, "Rate", -60f).gameObject.AddComponent<RateItDialog>();
 		dialog.titleText = Child(cam.gameObject, "Title", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>();
 		dialog.titleText.transform.localPosition = new Vector3(0f, 40f, 5f);
@@ -105,7 +106,7 @@ public static partial class GamePrefabs
 	static GameObject JessWindow()
 	{
 		GameObject go = new GameObject("MainInterfaceJessWindow");
-		Camera cam = WindowWithCamera(go, Window.WindowStyle.Interface);
+		Camera cam = PopupWindowRoot(go, Window.WindowStyle.Interface);
 		JessicaWnd jess = Child(cam.gameObject, "Jess").AddComponent<JessicaWnd>();
 		jess.window = go.GetComponent<Window>();
 		jess.JessCamera = cam;
@@ -118,7 +119,7 @@ public static partial class GamePrefabs
 	static GameObject BloodRingWindow()
 	{
 		GameObject go = new GameObject("BloodRingWindow");
-		Camera cam = WindowWithCamera(go, Window.WindowStyle.Normal);
+		Camera cam = PopupWindowRoot(go, Window.WindowStyle.Normal);
 		Child(cam.gameObject, "FlashRing", typeof(BoxCollider), typeof(MovieClipBehaviour)).transform.localPosition = new Vector3(0f, 0f, 5f);
 		return go;
 	}
@@ -130,14 +131,15 @@ public static partial class GamePrefabs
 		EngineHost.RegisterPrefab("Prefabs/Inventory/ItemsWindows/" + item, () =>
 		{
 			GameObject go = new GameObject(item);
-			Camera cam = WindowWithCamera(go, Window.WindowStyle.Normal);
-			Appearance(go, cam);
+			Camera cam = PopupWindowRoot(go, Window.WindowStyle.Normal);
+			PopupAppearance(go, cam);
 			objects(cam.gameObject);
 			return go;
 		});
 	}
 
-	static GameObject Sprite(GameObject root, string name, params System.Type[] components)
+	// a blank sprite among the window's objects, in front of its camera
+	static GameObject ItemWindowSprite(GameObject root, string name, params System.Type[] components)
 	{
 		GameObject go = Child(root, name, components);
 		go.AddComponent<tk2dSprite>().Collection = tk2dSpriteCollectionData.Get("ItemsWindows");
@@ -148,16 +150,16 @@ public static partial class GamePrefabs
 	// the note with the sitting room's code: its four digits
 	static void NoteWindow(GameObject root)
 	{
-		GameObject note = Sprite(root, "Note");
+		GameObject note = ItemWindowSprite(root, "Note");
 		for (int i = 0; i < 4; i++)
-			Sprite(note, "Digit" + i).transform.localPosition = new Vector3(-30f + 20f * i, 0f, 0f);
+			ItemWindowSprite(note, "Digit" + i).transform.localPosition = new Vector3(-30f + 20f * i, 0f, 0f);
 		note.AddComponent<NoteWithSittingRoomCode>().window = root.transform.parent.GetComponent<Window>();
 	}
 
 	// the unfinished item: released on it, the item it takes (the one the inventory names) starts the window's script
-	static GameObject Item(GameObject root, string takes)
+	static GameObject ItemWindowTarget(GameObject root, string takes)
 	{
-		GameObject go = Sprite(root, "Item", typeof(BoxCollider), typeof(DeviceInput), typeof(MiniGame));
+		GameObject go = ItemWindowSprite(root, "Item", typeof(BoxCollider), typeof(DeviceInput), typeof(MiniGame));
 		go.GetComponent<BoxCollider>().size = new Vector3(60f, 60f, 1f);
 		go.AddComponent<ControlMiniGameObject>().enableFromUp = true;
 		go.AddComponent<ObjectPassType>().worksWithObject = takes;
@@ -171,9 +173,9 @@ public static partial class GamePrefabs
 	}
 
 	// the finished item, hidden until the swap, which then flies to the inventory
-	static tk2dSprite Finished(GameObject item, string name)
+	static tk2dSprite FinishedItem(GameObject item, string name)
 	{
-		GameObject go = Sprite(item, name, typeof(BoxCollider));
+		GameObject go = ItemWindowSprite(item, name, typeof(BoxCollider));
 		go.transform.localPosition = Vector3.zero;
 		tk2dSprite sprite = go.GetComponent<tk2dSprite>();
 		sprite.color = new Color(1f, 1f, 1f, 0f);
@@ -184,29 +186,29 @@ public static partial class GamePrefabs
 
 	static void SwapWindow(GameObject root, string takes, string finished)
 	{
-		GameObject item = Item(root, takes);
+		GameObject item = ItemWindowTarget(root, takes);
 		SwapItems swap = item.AddComponent<SwapItems>();
 		swap.uncompletedItem = item.GetComponent<tk2dSprite>();
-		swap.completedItem = Finished(item, finished);
+		swap.completedItem = FinishedItem(item, finished);
 	}
 
 	// the saw and the rasp: Tod's remark when it opens, the rasping (two seconds) swaps it for the hacksaw
 	static void HacksawWindow(GameObject root)
 	{
-		GameObject item = Item(root, "Rasp");
+		GameObject item = ItemWindowTarget(root, "Rasp");
 		Animation rasping = item.AddComponent<Animation>();
 		rasping.playAutomatically = false;
 		rasping.AddClip(new AnimationClip { name = "Rasping", length = 2f }, "Rasping");
 		rasping.clip = rasping["Rasping"].clip;
 		RaspAnimation rasp = item.AddComponent<RaspAnimation>();
 		rasp.uncompleted = item.GetComponent<tk2dSprite>();
-		rasp.completed = Finished(item, "Hacksaw");
+		rasp.completed = FinishedItem(item, "Hacksaw");
 	}
 
 	// the ampula of blood, which the ring drinks
 	static void AmpulaWindow(GameObject root)
 	{
-		Ampula ampula = Sprite(root, "Ampula").AddComponent<Ampula>();
+		Ampula ampula = ItemWindowSprite(root, "Ampula").AddComponent<Ampula>();
 		ampula.ampulaWindow = root.transform.parent.GetComponent<Window>();
 		ampula.MCB = Child(ampula.gameObject, "AmpulaDrink", typeof(BoxCollider), typeof(MovieClipBehaviour)).GetComponent<MovieClipBehaviour>();
 	}
@@ -214,7 +216,7 @@ public static partial class GamePrefabs
 	// the map, with the marker Konstantine draws on it
 	static void MapWindow(GameObject root)
 	{
-		MapMarker marker = Sprite(root, "Map").AddComponent<MapMarker>();
+		MapMarker marker = ItemWindowSprite(root, "Map").AddComponent<MapMarker>();
 		marker.window = root.transform.parent.GetComponent<Window>();
 		marker.mcb = Child(marker.gameObject, "MapMarker", typeof(MovieClipBehaviour)).GetComponent<MovieClipBehaviour>();
 	}
