@@ -111,17 +111,17 @@ public static partial class GamePrefabs
 	}
 
 	// the sound groups and sounds that the code plays by name ("*": the code keeps it playing until it stops it); the music
-	// group holds the accent track of the "Emotional" playlist. Each sound is a blank clip: 1 s, the music 10 s.
+	// group holds the track of each playlist the code names ("Emotional", "Intro"). Each sound is a blank clip: 1 s, the music 10 s.
 	static readonly string[] SoundGroups = {
-		"Music: Emotional",
-		"Sounds: CircleOnMap Click Enter HintClicked hoCompleted hos_anticlick ItemFound ItemWasInstalled JournalTurnPage minigameCompleted QuickReplicaHide QuickReplicaShown RingDrinkBlood RingFlashStone RingToWindow ScrollInventory Walk WindowOpened WrongAppliance",
+		"Music: Emotional Intro",
+		"Sounds: CircleOnMap Click Enter HintClicked hoCompleted hos_anticlick ItemFound ItemsToInventory ItemWasInstalled JournalTurnPage minigameCompleted QuickReplicaHide QuickReplicaShown RingDrinkBlood RingFlashStone RingToWindow ScrollInventory Walk WindowOpened WrongAppliance",
 		"AntiquaryShop: ClawAccomplished ClawFail ClawFallingDown ClawMoving ClawStopped ClawTakingUp ClawToyFallen",
 		"Bog: BatCatched LoadAmmo Shoot WoodDrop WorkSaw",
 		"Bridge: HeartBeat",
 		"Cemetery: FlyingCrow PlateHacking PlateThrowing ShovelDigging SkullOpen",
 		"CenterStreet: AttachNote BreakingGlass BrickFlying BrickOnPhone DialDown DialUp DropCoin GlassMoving KeyInserted KeyTurnEven KeyTurnOdd LongBeep* OldManNewsPaperDown RightBallPosition SetCorkscrew SetSpoke ShortBeep*",
 		"Corridor: CloseFinger ConfuseSpiders MatchSpiders OilWork OpenChest OpenFinger SelectSpider TakeSpear UnselectSpider",
-		"JessHouse: AmuletFalling MacheteAction MonocleActive MonocleDeactivated ScoopDigging StickApplied SymbolInstalled",
+		"JessHouse: AmuletFalling HiddenSymbolPicked MacheteAction MonocleActive MonocleDeactivated ScoopDigging StickApplied SymbolInstalled",
 		"JessRoom: BallInstalled BallLighting BoardInstalled Circle_on_map CurtainsOff CuttingSeat FeedingSwine Fur HungrySwine MovingPaper Swine",
 		"Laboratory: Discilation GazLoop* Generator Pounder Powder SocketPlug TorchBurning TurnOnLights WaterLoop*",
 		"LawrenceHouse: BreakingRocks",
@@ -156,9 +156,14 @@ public static partial class GamePrefabs
 			}
 			groups.Add(group);
 		}
-		PlaylistContainer.Playlist emotional = new PlaylistContainer.Playlist { Name = "Emotional" };
-		emotional.Tracks.Add(new PlaylistContainer.Sound { Name = "Emotional", Group = "Music" });
-		go.GetComponent<PlaylistContainer>().PlaylistsData = new List<PlaylistContainer.Playlist> { emotional };
+		List<PlaylistContainer.Playlist> playlists = new List<PlaylistContainer.Playlist>();
+		foreach (string name in new[] { "Emotional", "Intro" })
+		{
+			PlaylistContainer.Playlist playlist = new PlaylistContainer.Playlist { Name = name };
+			playlist.Tracks.Add(new PlaylistContainer.Sound { Name = name, Group = "Music" });
+			playlists.Add(playlist);
+		}
+		go.GetComponent<PlaylistContainer>().PlaylistsData = playlists;
 		go.GetComponent<SceneToPlaylistLinker>().links = new SceneToPlaylistLinker.MusicLink[0];
 		go.AddComponent<AudioManager>().soundGroups = groups.ToArray();
 		return go;

@@ -144,7 +144,10 @@ public class TutorialMessage : MonoBehaviour, TriggerManager.ITriggerListener
 
     private void OnZoomedOut()
     {
+        if (CameraZoomer.instance != null)
+            CameraZoomer.instance.ZoomOutFinishedFunction -= OnZoomedOut;
         CameraZoomer.StopZoom(gameObject);
+        BroadcastMessage("TutorialWasShown", SendMessageOptions.DontRequireReceiver);
     }
 	
 	IEnumerator ShowCoroutine()
@@ -202,6 +205,7 @@ public class TutorialMessage : MonoBehaviour, TriggerManager.ITriggerListener
 	{
 		if (!visible)
 			return;
+		BroadcastMessage("TutorialWasHidden", SendMessageOptions.DontRequireReceiver);
 		iTween.ColorTo(gameObject, 
 			iTween.Hash(
 				"a", 0f,

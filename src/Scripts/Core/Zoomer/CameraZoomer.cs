@@ -96,8 +96,9 @@ public abstract class CameraZoomer : MonoBehaviour {
         return instance != null && instance.IsZoom;
     }
 
+    // an owner that listens to the zoom (a tutorial message asking for a pinch) does not stop it
     public static void StopZoom(GameObject owner) {
-        if (owner == null) {
+        if (owner == null || owner.GetComponentInChildren<ZoomListener>() != null) {
             return;
         }
         zoomStoppers.Add(owner);

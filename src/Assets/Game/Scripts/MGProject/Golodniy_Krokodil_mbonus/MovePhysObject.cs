@@ -63,6 +63,13 @@ public class MovePhysObject : MonoBehaviour
 		}
 		
 		rotationMarkerTemplate = GameObject.Find("RotationMarkerTemplate");
+		
+		DeviceInput inputComponent = GetComponent<DeviceInput>();
+		if (inputComponent == null)
+			inputComponent = gameObject.AddComponent<DeviceInput>();
+		inputComponent.OnDown += OnDown;
+		inputComponent.OnDrag += OnDrag;
+		inputComponent.OnUpOutside += OnUp;
 	}
 	
 	void OnDown(GameObject sender)
