@@ -22,7 +22,7 @@ public static partial class GamePrefabs
 			EngineHost.RegisterPrefab("Prefabs/Dialogs/Heroes/" + hero, () => new GameObject(hero, typeof(tk2dSprite), typeof(BoxCollider), typeof(HeroController)));
 		}
 		Manager<JournalManager>();
-		Manager<LocatorManager>();
+		EngineHost.RegisterPrefab("Globals/LocatorManager", LocatorManagerPrefab);
 		EngineHost.RegisterPrefab("Globals/AudioManager", AudioManagerPrefab);
 		EngineHost.RegisterPrefab("Prefabs/Interface/LoadingScreen", LoadingScreen);
 		EngineHost.RegisterPrefab("Prefabs/Interface/FPS", () => new GameObject("FPS", typeof(tk2dTextMesh)));

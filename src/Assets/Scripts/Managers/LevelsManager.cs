@@ -309,6 +309,9 @@ public class LevelsManager : GlobalManager
 		Loading loading = Loading.Instance;
 		loading.LoadingProgress = 0;
 
+		// the level being loaded is current once its scene's scripts wake
+		PrevLevel = CurLevel;
+		CurLevel = target;
 		AsyncOperation operation = Application.LoadLevelAsync(target.GetName());
 		while(operation != null && !operation.isDone)
 		{
@@ -317,8 +320,6 @@ public class LevelsManager : GlobalManager
 		}
 		loading.LoadingProgress = 100;
 
-		PrevLevel = CurLevel;
-		CurLevel = target;
 		levelToLoad = null;
 		levelLoadingState = LoadingState.None;
 		SaveCurLevelID();
