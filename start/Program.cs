@@ -26,7 +26,7 @@ namespace Start
 			GlobalsBridge.Instance = null;
 			Directory.CreateDirectory(persistentData);
 			Application.persistentDataPath = persistentData;
-			Application.platform = RuntimePlatform.WindowsPlayer;
+			Application.platform = RuntimePlatform.LinuxPlayer;
 			GamePrefabs.Register();
 			EngineHost.RegisterScene("MainScene", BuildFirstScene);
 			Application.LoadLevel("MainScene");

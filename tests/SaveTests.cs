@@ -26,6 +26,12 @@ namespace Tests
 		{
 			Start.Program.Boot(data);
 			Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == "MainMenu" && !Loading.Instance.gameObject.activeSelf, 15));
+			// a first run's player, as the main menu's name window makes it
+			if (GlobalsBridge.Instance.PlayersManager.Players.CurrentPlayer == null)
+			{
+				(GlobalsBridge.Instance.PlayersManager.Players.CurrentPlayer = GlobalsBridge.Instance.PlayersManager.Players.AddPlayer("Player")).Load();
+				GlobalsBridge.Instance.TriggerManager.UpdateTriggersToCurrentPlayer();
+			}
 		}
 
 		// The game ends as on quitting, and starts again from the same data folder.
@@ -75,7 +81,7 @@ namespace Tests
 
 			Restart();
 
-			Assert.Equal(new[] { Settings.cheatName, "Anna" }, Players.Players.Players.ConvertAll(p => p.name));
+			Assert.Equal(new[] { "Player", "Anna" }, Players.Players.Players.ConvertAll(p => p.name));
 			Assert.Equal(3u, Players.Players.curMaxID);
 			Assert.Equal("Anna", Players.Players.CurrentPlayer.name);
 			SaveGame back = Players.Players.CurrentPlayer.save;
