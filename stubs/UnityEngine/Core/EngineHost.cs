@@ -178,7 +178,9 @@ namespace UnityEngine
 				if (mb.started || mb.isDestroyed || !mb.enabled || !mb.gameObject.activeInHierarchy)
 					continue;
 				mb.started = true;
-				Messages.Call(mb, "Start", null);
+				// an IEnumerator Start runs as a coroutine
+				if (Messages.Call(mb, "Start", null) is IEnumerator routine)
+					mb.StartCoroutine(routine);
 			}
 		}
 

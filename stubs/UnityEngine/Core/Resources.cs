@@ -173,10 +173,20 @@ namespace UnityEngine
 			{
 				if (!o)
 					continue;
-				if (type.IsInstanceOfType(o))
-					result.Add(o);
-				if (o is GameObject go)
-					result.AddRange(go.GetComponentsInChildren(type, true));
+				if (!(o is GameObject go))
+				{
+					if (type.IsInstanceOfType(o))
+						result.Add(o);
+					continue;
+				}
+				// a loaded prefab: its objects and their components
+				foreach (Transform t in go.transform.SelfAndDescendants())
+				{
+					if (type.IsInstanceOfType(t.gameObject))
+						result.Add(t.gameObject);
+					if (typeof(Component).IsAssignableFrom(type))
+						result.AddRange(t.gameObject.GetComponents(type));
+				}
 			}
 			return EngineHost.Typed(result, type);
 		}

@@ -33,6 +33,7 @@ namespace UnityEngine
 		static string typed = string.Empty;
 		static Touch[] current = new Touch[0];
 		static GameObject hovered, pressed;
+		static bool touchHeld;
 
 		public static Vector3 mousePosition { get { return mouse; } }
 		public static string inputString { get { return typed; } }
@@ -92,6 +93,7 @@ namespace UnityEngine
 			if (down)
 			{
 				if (keys.Add(key)) keysDown.Add(key);
+				TouchScreenKeyboard.EngineKey(key);
 			}
 			else if (keys.Remove(key)) keysUp.Add(key);
 		}
@@ -99,11 +101,19 @@ namespace UnityEngine
 		public static void AddInputString(string text)
 		{
 			typed += text;
+			TouchScreenKeyboard.EngineType(text);
 		}
 
+		// As on a device, the first touch drives the mouse: its position, and the left button held while it lasts.
 		public static void SetTouches(params Touch[] list)
 		{
 			current = list != null ? (Touch[])list.Clone() : new Touch[0];
+			bool held = current.Length > 0 && current[0].phase != TouchPhase.Ended && current[0].phase != TouchPhase.Canceled;
+			if (current.Length > 0)
+				mouse = current[0].position;
+			if (held || touchHeld)
+				SetMouseButton(0, held);
+			touchHeld = held;
 		}
 
 		// ---- engine side ----
@@ -116,6 +126,7 @@ namespace UnityEngine
 			keys.Clear();
 			current = new Touch[0];
 			hovered = pressed = null;
+			touchHeld = false;
 			EngineEndFrame();
 		}
 

@@ -54,6 +54,19 @@ namespace UnityEngine
 			}
 		}
 
+		// Engine: while the keyboard is open, typed text and Backspace edit its text.
+		internal static void EngineType(string typed)
+		{
+			if (visible)
+				lastOpened.text += typed;
+		}
+
+		internal static void EngineKey(KeyCode key)
+		{
+			if (visible && key == KeyCode.Backspace && lastOpened.text.Length > 0)
+				lastOpened.text = lastOpened.text.Substring(0, lastOpened.text.Length - 1);
+		}
+
 		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType = TouchScreenKeyboardType.Default, bool autocorrection = true)
 		{
 			TouchScreenKeyboard kb = new TouchScreenKeyboard();

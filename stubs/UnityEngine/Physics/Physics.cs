@@ -67,6 +67,7 @@ namespace UnityEngine
 		public static float sleepAngularVelocity = 0.14f;
 
 		static readonly HashSet<long> ignored = new HashSet<long>();
+		static readonly HashSet<int> ignoredLayers = new HashSet<int>();
 		static Dictionary<long, Contact> touching = new Dictionary<long, Contact>();
 
 		class Contact
@@ -88,6 +89,14 @@ namespace UnityEngine
 			long key = PairKey(collider1, collider2);
 			if (ignore) ignored.Add(key);
 			else ignored.Remove(key);
+		}
+
+		// The layer collision matrix (the project's settings): layers that neither collide nor trigger.
+		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+		{
+			foreach (int key in new[] { layer1 * 32 + layer2, layer2 * 32 + layer1 })
+				if (ignore) ignoredLayers.Add(key);
+				else ignoredLayers.Remove(key);
 		}
 
 		// ---- queries ----
@@ -288,8 +297,12 @@ namespace UnityEngine
 					// Collisions need a non-kinematic body, triggers any body (as Unity).
 					if (!trigger && (ra == null || ra.isKinematic) && (rb == null || rb.isKinematic)) continue;
 					long key = PairKey(a, b);
-					if (ignored.Contains(key)) continue;
+					if (ignored.Contains(key) || ignoredLayers.Contains(a.gameObject.layer * 32 + b.gameObject.layer)) continue;
 					if (!Overlap(bounds[i], bounds[j])) continue;
+					if (!trigger && ra != null && !ra.isKinematic && (rb == null || rb.isKinematic))
+						PushOut(ra, bounds[i], bounds[j]);
+					else if (!trigger && rb != null && !rb.isKinematic && (ra == null || ra.isKinematic))
+						PushOut(rb, bounds[j], bounds[i]);
 					Contact c = new Contact();
 					c.a = a;
 					c.b = b;
@@ -313,6 +326,30 @@ namespace UnityEngine
 				if (kv.Value.trigger) Notify(kv.Value, stay ? "OnTriggerStay" : "OnTriggerEnter", true);
 				else Notify(kv.Value, stay ? "OnCollisionStay" : "OnCollisionEnter", true);
 			}
+		}
+
+		// A non-kinematic body in a static or kinematic collider is pushed out along the axis of least penetration (never
+		// along a frozen axis) and its velocity into it is cancelled. No spin and no joints from contacts.
+		static void PushOut(Rigidbody body, Bounds self, Bounds other)
+		{
+			int axis = -1;
+			float best = float.PositiveInfinity, move = 0f;
+			for (int i = 0; i < 3; i++)
+			{
+				if ((body.constraints & (RigidbodyConstraints)(2 << i)) != 0) continue;
+				float back = Axis(self.max, i) - Axis(other.min, i), forth = Axis(other.max, i) - Axis(self.min, i);
+				if (Mathf.Min(back, forth) < best)
+				{
+					best = Mathf.Min(back, forth);
+					axis = i;
+					move = back < forth ? -back : forth;
+				}
+			}
+			if (axis < 0 || best <= 0f) return;
+			body.transform.position += AxisVector(axis, move);
+			float inward = Axis(body.velocity, axis);
+			if (inward * move < 0f)
+				body.velocity -= AxisVector(axis, inward);
 		}
 
 		static void Notify(Contact c, string message, bool withContacts)
