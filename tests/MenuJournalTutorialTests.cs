@@ -52,7 +52,7 @@ namespace Tests
 
 		// The main menu as its scene holds it: the list of three player notes, the welcome line, and the pop-up windows to
 		// enter a new name and to confirm deleting.
-		static MainMenuChoosePlayerController MainMenu(out Window enter, out Window delete)
+		internal static MainMenuChoosePlayerController MainMenu(out Window enter, out Window delete)
 		{
 			GameObject menu = new GameObject("MainMenuNode");
 			menu.SetActive(false);

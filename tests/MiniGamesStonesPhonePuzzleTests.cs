@@ -32,7 +32,7 @@ namespace Tests
 			Application.LoadLevel(level);
 			EngineHost.Step();
 			cam = SceneCamera(320, -100); // the game's pixel camera: a unit is a pixel of its 640-high screen
-			MiniGameHint("Hint", lens: "Fill", substrate: new Vector2(40, 80));
+			MiniGameHint("Hint", new Vector3(400, 280, 0), lens: "Fill", substrate: new Vector2(40, 80)); // in the screen's corner
 		}
 
 		// A sprite of the given pixel size with its collider.
