@@ -219,7 +219,6 @@ namespace Tests
 		{
 			Level("Parking_MG_GearEngine", 10f).transform.position = new Vector3(5f, 0f, -10f);
 			GlobalsBridge.Instance.PlayersManager.Players.CurrentPlayer.save.gameModeType = HintSettings.TYPE_OF_GAME.ADVANCE;
-			LayerMask.SetLayerName(9, "MGPhysics2");
 			GearEngineHandler handler = new GameObject("__MG_Handler").AddComponent<GearEngineHandler>();
 			// the rack sits over the free axis; the driven gear turns it only through a gear on that axis
 			GameObject rack = Box("RackAndCog", new Vector3(14f, 4.5f, 0f), new Vector3(24f, 0.4f, 0.4f), typeof(RackGearObject));

@@ -10,6 +10,7 @@ public static partial class GamePrefabs
 {
 	public static void Register()
 	{
+		ProjectSettings.Apply();
 		CursorPrefabs.RegisterAll();
 		Manager<WindowsManager>();
 		Manager<LevelsManager>();
