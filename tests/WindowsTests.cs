@@ -198,6 +198,7 @@ namespace Tests
 		[Fact]
 		public void TheFpsTextShowsForTheDevelopersPlayer()
 		{
+			GlobalsBridge.Instance.PlayersManager.Players.CurrentPlayer.name = Settings.cheatName;
 			EngineHost.RunSeconds(1f);
 			tk2dTextMesh fps = Object.FindObjectOfType<FPS>().GetComponent<tk2dTextMesh>();
 			Assert.Same(Windows.guiCamera.transform, fps.transform.parent);
