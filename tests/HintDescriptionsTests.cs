@@ -9,7 +9,7 @@ namespace Tests
 	public class HintDescriptionsTests : BootedGameTest
 	{
 		// the player goes to LEVEL, whose scene holds these objects (a path: parent/child)
-		static void GoTo(string level, params string[] objects)
+		internal static void GoTo(string level, params string[] objects)
 		{
 			EngineHost.RegisterScene(level, () =>
 			{

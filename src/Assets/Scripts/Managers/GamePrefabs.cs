@@ -21,7 +21,6 @@ public static partial class GamePrefabs
 			string hero = line.Split(' ')[0].TrimEnd('*');
 			EngineHost.RegisterPrefab("Prefabs/Dialogs/Heroes/" + hero, () => new GameObject(hero, typeof(tk2dSprite), typeof(BoxCollider), typeof(HeroController)));
 		}
-		Manager<JournalManager>();
 		Manager<LocatorManager>();
 		EngineHost.RegisterPrefab("Globals/AudioManager", AudioManagerPrefab);
 		EngineHost.RegisterPrefab("Prefabs/Interface/LoadingScreen", LoadingScreen);

@@ -1,0 +1,31 @@
+using UnityEngine;
+using Xunit;
+using static Tests.Scenes;
+
+namespace Tests
+{
+	/// The journal's shipped notes (the JournalManager prefab): the game booted, in a location, with the interface's journal count.
+	public class JournalNotesTests : BootedGameTest
+	{
+		[Fact]
+		public void AStorySteppsTriggerAddsItsNoteToTheJournalsCountAndEveryNoteHasItsText()
+		{
+			Triggers.SetTriggerTrue("Tutorial_Was_Choosed");
+			HintDescriptionsTests.GoTo("Prison", "Door");
+			GameInterfaceManager.LoadInterface();
+			GameObject group = GameInterfaceManager.Instance.GetObjectsOfState(GameInterfaceManager.InterfaceState.Inventory).objectsGroup;
+			GameObject bubble = Child(group, "Bubble", typeof(tk2dSprite));
+			JournalNumericInInventoryPanel count = bubble.AddComponent<JournalNumericInInventoryPanel>();
+			count.numericText = Child(bubble, "Number", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>();
+			GameInterfaceManager.CurrentState = GameInterfaceManager.InterfaceState.Inventory;
+			EngineHost.Step();
+
+			// the step the Prison's door sets, named as the level script names it
+			Triggers.SetLevelTriggerTrue("Prison", "ZackDialog");
+			EngineHost.RunSeconds(3.5f);
+			Assert.Equal("1", count.numericText.text);
+			Assert.All(GlobalsBridge.Instance.JournalManager.Notes, note => Assert.NotEqual(string.Empty, note.Content[0].Text.Text));
+			Assert.Empty(EngineHost.Exceptions);
+		}
+	}
+}
