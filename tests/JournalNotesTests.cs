@@ -8,7 +8,7 @@ namespace Tests
 	public class JournalNotesTests : BootedGameTest
 	{
 		[Fact]
-		public void AStorySteppsTriggerAddsItsNoteToTheJournalsCountAndEveryNoteHasItsText()
+		public void AStoryStepsTriggerAddsItsNoteToTheJournalsCountAndEveryNoteHasItsText()
 		{
 			Triggers.SetTriggerTrue("Tutorial_Was_Choosed");
 			HintDescriptionsTests.GoTo("Prison", "Door");
