@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -97,48 +96,44 @@ namespace Tests
 		}
 
 		[Fact]
-		public void InventoryCursorReplacesTheArrowAndFiresOnCursorChanged()
+		public void APassageShowsItsCursorWhichFollowsThePointerAndTheArrowOffIt()
 		{
+			UICamera();
+			GameObject door = new GameObject("Door", typeof(BoxCollider));
+			door.transform.localScale = new Vector3(100f, 50f, 1f);
+			door.AddComponent<ObjectPassType>().Type = ObjectPassType.PassType.LevelForward;
 			CursorManager cursors = GlobalsBridge.Instance.CursorManager;
-			List<(Cursor before, Cursor now)> changes = new List<(Cursor, Cursor)>();
-			cursors.OnCursorChanged += (before, now) => changes.Add((before, now));
-
-			Assert.True(cursors.SetCursor("Arrow"));
-			EngineHost.Step();
-			Cursor arrow = cursors.CurrentCursor;
-			Assert.True(cursors.SetCursor("Inventory"));
-			EngineHost.Step();
-
-			Assert.IsType<InventoryCursor>(cursors.CurrentCursor);
-			Assert.False(arrow);
-			Assert.Equal(2, changes.Count);
-			Assert.Same(arrow, changes[1].before);
-			Assert.Same(cursors.CurrentCursor, changes[1].now);
-			Assert.Same(GlobalsBridge.Instance.WindowsManager.guiCamera.transform, cursors.CurrentCursor.transform.parent);
+			Mouse(-20f, 0f, false);
+			Mouse(-20f, 0f, false);
+			Assert.Equal("DirectTop", cursors.CurrentCursor.name);
+			float x = cursors.CurrentCursor.transform.position.x;
+			Mouse(20f, 0f, false);
+			Mouse(20f, 0f, false);
+			Assert.True(cursors.CurrentCursor.transform.position.x > x);
+			Mouse(300f, 300f, false);
+			Assert.Equal("Arrow", cursors.CurrentCursor.name);
 			Assert.Empty(EngineHost.Exceptions);
 		}
 
 		[Fact]
-		public void SetCursorKeepsTheSameOneRefusesAnUnknownOneAndTheCursorFollowsThePointer()
+		public void ASwitchSwapsTheLampForTheBrokenOne()
 		{
-			CursorManager cursors = GlobalsBridge.Instance.CursorManager;
-			int changes = 0;
-			cursors.OnCursorChanged += (before, now) => changes++;
-			Assert.True(cursors.SetCursor("Hand"));
-			Cursor hand = cursors.CurrentCursor;
-			Assert.True(cursors.SetCursor("Hand"));
-			Assert.False(cursors.SetCursor("NoSuchCursor"));
-			Assert.Same(hand, cursors.CurrentCursor);
-			Assert.Equal(1, changes);
-
-			hand.renderOffsetInPixel = new Vector2(10f, -20f);
-			hand.InitCursor();
-			Input.SetMousePosition(new Vector3(100f, 200f, 0f));
-			EngineHost.RunFrames(2);
-			Camera gui = GlobalsBridge.Instance.WindowsManager.guiCamera;
-			Vector3 expected = gui.ScreenToWorldPoint(new Vector3(100f + 10f * Platformer.CurRetinaScale, 200f - 20f * Platformer.CurRetinaScale, gui.farClipPlane / 2f));
-			Assert.Equal(expected.x, hand.transform.position.x, 3);
-			Assert.Equal(expected.y, hand.transform.position.y, 3);
+			UICamera();
+			GameObject lamp = new GameObject("Lamp", typeof(tk2dSprite), typeof(BoxCollider));
+			lamp.transform.position = new Vector3(300f, 0f, 0f);
+			GameObject broken = new GameObject("BrokenLamp", typeof(tk2dSprite));
+			broken.GetComponent<tk2dSprite>().color = new Color(1f, 1f, 1f, 0f);
+			SwapSprites swap = new GameObject("Switch", typeof(BoxCollider)).AddComponent<SwapSprites>();
+			swap.transform.localScale = new Vector3(100f, 50f, 1f);
+			swap.firstItem = lamp;
+			swap.secondItem = broken;
+			Mouse(0f, 0f, false);
+			Mouse(0f, 0f, true);
+			Mouse(0f, 0f, false);
+			Assert.False(lamp.collider.enabled);
+			EngineHost.RunSeconds(1.1f);
+			Assert.Equal(0f, lamp.GetComponent<tk2dSprite>().color.a, 3);
+			Assert.Equal(Color.white, broken.GetComponent<tk2dSprite>().color);
 			Assert.Empty(EngineHost.Exceptions);
 		}
 

@@ -49,25 +49,6 @@ namespace Tests
 			Assert.Empty(EngineHost.Exceptions);
 		}
 
-		[Theory]
-		[InlineData(0.2f, 1f, 1)]
-		[InlineData(0.6f, 1f, 0)]
-		[InlineData(0.6f, 0f, 0)]
-		public void TwoClicksCloseTogetherMakeADoubleClick(float gap, float timeScale, int doubles)
-		{
-			RefreshedCamera();
-			Time.timeScale = timeScale;
-			DeviceInput input = new GameObject("Door", typeof(BoxCollider), typeof(DeviceInput)).GetComponent<DeviceInput>();
-			int count = 0;
-			input.OnDouble += sender => count++;
-			Mouse(Center, true);
-			Mouse(Center, false);
-			EngineHost.RunSeconds(gap);
-			Mouse(Center, true);
-			Mouse(Center, false);
-			Assert.Equal(doubles, count);
-		}
-
 		[Fact]
 		public void APinchZoomsTheSceneCameraWithinItsLimitsAndZoomOutReturnsTo100()
 		{

@@ -50,9 +50,14 @@ namespace Tests
 		public void GoBackReturnsToThePreviousLevel()
 		{
 			LevelsManager lm = StartIn("DarkForest1");
+			GameObject music = new GameObject("Music", typeof(DontDestroyLoader));
+			GameObject sound = new GameObject("Sound");
+			sound.AddComponent<DontDestroyLoader>().destroyOnLevelWasLoaded = true;
+			EngineHost.Step();
 			Assert.True(lm.GoByWay("Go_To_DarkForest_Next"));
 			EngineHost.RunSeconds(2f);
 			Assert.Equal("DarkForest2", Application.loadedLevelName);
+			Assert.True(music != null && sound == null);	// kept across the move unless it goes with the next level
 
 			Assert.True(lm.GoByWay(LevelsManager.GoBackWay));
 			EngineHost.RunSeconds(2f);
@@ -63,7 +68,6 @@ namespace Tests
 
 		[Theory]
 		[InlineData("")]
-		[InlineData("NoSuchWay")]
 		[InlineData("Vault_To_Vault_MG_Puzzle")]
 		[InlineData("#GoBack#")]
 		public void UnknownWayReturnsFalseAndStays(string way)

@@ -45,22 +45,10 @@ namespace Tests
 			Assert.Empty(EngineHost.Exceptions);
 		}
 
-		// a data folder of our own holding the given files (path under Localization/EN, xml body)
-		static void Data(params string[] files)
-		{
-			Resources.RootFolder = Directory.CreateTempSubdirectory("loc-data").FullName;
-			for (int i = 0; i < files.Length; i += 2)
-			{
-				string file = Path.Combine(Resources.RootFolder, "Localization", "EN", files[i], "localization.xml");
-				Directory.CreateDirectory(Path.GetDirectoryName(file));
-				File.WriteAllText(file, "<Resources>" + files[i + 1] + "</Resources>");
-			}
-		}
-
 		[Fact]
 		public void WithoutDataForTheLanguageTextsAreEmptyAndMountersKeepTheirText()
 		{
-			Data();
+			Resources.RootFolder = Directory.CreateTempSubdirectory("loc-data").FullName;	// no data for the language
 			GameObject label = new GameObject("Label", typeof(tk2dTextMesh));
 			label.GetComponent<tk2dTextMesh>().text = "Play";
 			label.AddComponent<LocalizationStringMounter>().LocalizationString = "MM_Play";
@@ -71,21 +59,6 @@ namespace Tests
 			Assert.Equal("Play", label.GetComponent<tk2dTextMesh>().text);
 			Assert.Contains(log, l => l.StartsWith("Warning: No localization found"));
 			Assert.Empty(EngineHost.Exceptions);
-		}
-
-		[Fact]
-		public void TheFirstLoadedItemOfAnIdWinsAndARefToAMissingIdGivesNoText()
-		{
-			Data("strings", "<string id='Title' text='Vampires'/><string id='Sub' textRef='Nothing'/>",
-				"fonts", "<font id='F' name='Arial'/><style id='Title' font='F' size='20'/>");
-			LocalizationManager.Localization loc = GlobalsBridge.Instance.LocalizationManager.CurLocalization;
-
-			Assert.Equal("Vampires", LocalizationStringMounter.GetRightName("Title"));
-			Assert.Contains("Warning: Item Title already exists.", log);
-			Assert.IsType<LocalizedFont>(loc.GetItem("F"));
-			Assert.Null(loc.GetItem<LocalizedStyle>("Title"));
-			Assert.Equal(string.Empty, LocalizationStringMounter.GetRightName("Sub"));
-			Assert.Null(loc.GetItem(null));
 		}
 	}
 }

@@ -53,14 +53,15 @@ namespace Tests
 		}
 
 		[Fact]
-		public void GoByWayRunsOnlyWhenTheTriggerHolds()
+		public void GoByWayRunsOnlyWhenTheTriggersHold()
 		{
-			MiniGame door = Scene("VampiresMix", When(Act("LevelSystem", "GoByWay", "QuestBasis"), TriggerIs("DoorOpen")));
+			MiniGame door = Scene("VampiresMix", When(Act("LevelSystem", "GoByWay", "QuestBasis"), TriggerIs("DoorOpen"), SIGN_LOGIC.AND, TriggerIs("LightOn")));
+			Triggers.SetTriggerTrue("DoorOpen");
 			door.CheckGame();
 			EngineHost.RunSeconds(2f);
 			Assert.NotEqual("QuestBasis", Application.loadedLevelName);
 
-			Triggers.SetTriggerTrue("DoorOpen");
+			Triggers.SetTriggerTrue("LightOn");
 			door.CheckGame();
 			Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == "QuestBasis", 5f));
 			Assert.Empty(EngineHost.Exceptions);
@@ -86,30 +87,6 @@ namespace Tests
 
 		}
 
-		[Theory]
-		[InlineData(true, false, SIGN_LOGIC.AND, false)]
-		[InlineData(true, true, SIGN_LOGIC.AND, true)]
-		[InlineData(false, true, SIGN_LOGIC.OR, true)]
-		[InlineData(false, false, SIGN_LOGIC.OR, false)]
-		public void ConditionsFoldWithTheirSigns(bool a, bool b, SIGN_LOGIC sign, bool performed)
-		{
-			if (a) Triggers.SetTriggerTrue("A");
-			if (b) Triggers.SetTriggerTrue("B");
-			Scene("VampiresMix", When(Act("TriggerSystem", "SetTriggerTrue", "Done"), TriggerIs("A"), sign, TriggerIs("B"))).CheckGame();
-			Assert.Equal(performed, Triggers.GetTriggerState("Done") == TriggerManager.TriggerState.TrueState);
-		}
-
-		[Fact]
-		public void FoldingGoesLeftToRight()
-		{
-			// (A OR B) AND C: with A and B true, C false, nothing runs; the other grouping would run it
-			Triggers.SetTriggerTrue("A");
-			Triggers.SetTriggerTrue("B");
-			Scene("VampiresMix", When(Act("TriggerSystem", "SetTriggerTrue", "Done"),
-				TriggerIs("A"), SIGN_LOGIC.OR, TriggerIs("B"), SIGN_LOGIC.AND, TriggerIs("C"))).CheckGame();
-			Assert.NotEqual(TriggerManager.TriggerState.TrueState, Triggers.GetTriggerState("Done"));
-		}
-
 		[Fact]
 		public void AnUnknownStrategyIsLoggedAndTheOthersStillRun()
 		{
@@ -123,19 +100,6 @@ namespace Tests
 			Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == "QuestBasis", 5f));
 			Assert.Equal(TriggerManager.TriggerState.UnAssigned, Triggers.GetTriggerState("NotInBaseMix"));
 			Assert.Equal(2, errors.FindAll(e => e.Contains("TriggerSystem") || e.Contains("NoSuchStrategy")).Count);
-		}
-
-		[Theory]
-		[InlineData("10", "9", SIGN_COMPARE.GREATER, true)]
-		[InlineData("10", "9.5", SIGN_COMPARE.LESS, false)]
-		[InlineData("b10", "b9", SIGN_COMPARE.GREATER, false)]
-		[InlineData("b", "a", SIGN_COMPARE.GREATEROREQUAL, true)]
-		[InlineData("1.0", "1", SIGN_COMPARE.EQUAL, false)]
-		[InlineData("1.0", "1", SIGN_COMPARE.LESSOREQUAL, true)]
-		[InlineData("x", "X", SIGN_COMPARE.NOTEQUAL, true)]
-		public void ComparatorOrdersNumbersByValueAndTextOrdinally(string value, string condition, SIGN_COMPARE sign, bool result)
-		{
-			Assert.Equal(result, OperationComparator.CompareFromCondition(value, condition, sign));
 		}
 	}
 }

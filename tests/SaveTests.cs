@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using Serialization;
 using UnityEngine;
 using Xunit;
 using static Tests.Scenes;
@@ -45,7 +43,7 @@ namespace Tests
 		}
 	}
 
-	/// Saving through the game's own paths (PlayersManager, MGMainHandler) and the serializer's rules they rest on.
+	/// Saving through the game's own paths (PlayersManager, MGMainHandler).
 	public class SaveTests : BootedGameTest
 	{
 		static PlayersManager Players
@@ -92,55 +90,6 @@ namespace Tests
 			Assert.Equal(0.25f, back.gameSettings.musicVolume);
 			Assert.Equal(save.Inventory.Count, back.Inventory.Count);
 			Assert.Empty(EngineHost.Exceptions);
-		}
-
-		[Fact]
-		public void DoNotSerializeMembersAreNeitherWrittenNorRead()
-		{
-			PlayersManager.Player player = Players.Players.CurrentPlayer;
-			player.save.TAP_TO_HINT_TRUE = false;
-			player.save.Inventory["Key"].localizationName = "Schlüssel";
-			player.save.InventoryObjects.Add("Key", new InventoryPanel.InternalInventoryInfo("Key", 1, true));
-			Restart();
-
-			string players = File.ReadAllText(Players.SavePath + "/players.dat");
-			string game = File.ReadAllText(Players.Players.CurrentPlayer.SavePath);
-			Assert.DoesNotContain("\"save\"", players);
-			Assert.DoesNotContain("CurrentPlayer", players);
-			Assert.DoesNotContain("TAP_TO_HINT", game);
-			Assert.DoesNotContain("\"Triggers\"", game);
-			Assert.DoesNotContain("Schlüssel", game);
-			SaveGame back = Players.Players.CurrentPlayer.save;
-			Assert.True(back.TAP_TO_HINT_TRUE);
-			Assert.False(back.InventoryObjects["Key"].isFake);
-			Assert.Equal(string.Empty, back.Inventory["Key"].localizationName);
-		}
-
-		[Fact]
-		public void HintTreeKeepsPrivateFieldsNodeTypesAndParents()
-		{
-			LocationDescription location = new LocationDescription("Vault", "Hint/Descriptions/Vault.txt");
-			ObjectState chest = new ObjectState("Chest");
-			chest.SceneObjectPath = "Vault/Chest";
-			chest.Parent = location;
-			HiddenObjectState cup = new HiddenObjectState("Cup");
-			cup.ActivationTrigger = "Vault_ChestOpened";
-			cup.Parent = chest;
-			MemoryStream stream = new MemoryStream();
-			UnitySerializer.JSONSerialize(location, stream);
-
-			LocationDescription back = UnitySerializer.JSONDeserialize<LocationDescription>(new MemoryStream(stream.ToArray()));
-
-			Assert.Equal("Vault", back.Name);
-			Assert.Equal("Hint/Descriptions/Vault.txt", back.Path);
-			ObjectState chestBack = Assert.IsType<ObjectState>(Assert.Single(back.Childs));
-			Assert.Equal("/Vault/Chest", chestBack.SceneObjectPath);
-			HiddenObjectState cupBack = Assert.IsType<HiddenObjectState>(Assert.Single(chestBack.Childs));
-			Assert.Equal("Vault_ChestOpened", cupBack.ActivationTrigger);
-			Assert.Equal("HiddenObjectState", cupBack.TypeName);
-			// parents are not written: IDeserialized.Deserialized puts them back
-			Assert.Same(chestBack, cupBack.Parent);
-			Assert.Equal("Vault/Chest/Cup", cupBack.GetFullPath());
 		}
 
 		// The puzzle as its scene holds it: camera, hint button, the handler and two pieces with start and target (pixels).

@@ -8,20 +8,16 @@ namespace Tests
 		const float Texel = tk2dSpriteDefinition.DefaultTexel;
 
 		[Fact]
-		public void ALocalizedSpriteShowsItsNamedSpriteWithItsSizeAndCollider()
+		public void ASpriteMounterShowsTheShippedLocalizedSprite()
 		{
-			tk2dSpriteCollectionData.Register(new tk2dSpriteCollectionData("Buttons_EN",
-				new tk2dSpriteDefinition("Play", 200, 100, Texel), new tk2dSpriteDefinition("Quit", 160, 80, Texel)));
-			GameObject button = new GameObject("QuitButton", typeof(BoxCollider));
-			button.transform.position = new Vector3(1f, 1f, 0f);
-			tk2dSprite sprite = new Localizedtk2dSprite("Menu_Quit", "Buttons_EN", "Quit", "Localization/EN").AddSpriteToObject(button);
-			Assert.Equal(1, sprite.spriteId);
-			Assert.Equal("Quit", sprite.CurrentSprite.name);
-			Assert.Equal(new Vector3(0.5f, 0.25f, 0f), sprite.GetBounds().size);
-			Bounds box = button.collider.bounds;
-			Assert.Equal(new Vector2(0.75f, 0.875f), new Vector2(box.min.x, box.min.y));
-			sprite.scale = new Vector3(2f, 2f, 1f);
-			Assert.Equal(1f, button.collider.bounds.size.x, 4);
+			GamePrefabs.Register();
+			GlobalsBridge.Instance = null;
+			LocalizationSpriteMounter logo = new GameObject("Logo").AddComponent<LocalizationSpriteMounter>();
+			logo.LocalizationSpriteCollection = "MainMenu";
+			logo.LocalizationSpriteName = "Title";
+			EngineHost.Step();
+			Assert.Equal("Title", logo.GetComponent<tk2dSprite>().CurrentSprite.name);
+			Assert.Empty(EngineHost.Exceptions);
 		}
 
 		[Fact]
