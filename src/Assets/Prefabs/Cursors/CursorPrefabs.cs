@@ -31,11 +31,12 @@ public static class CursorPrefabs
 	/// </summary>
 	public static void RegisterAll()
 	{
+		string folder = CursorManager.CursorsPath;
 		foreach (string cursorName in plainCursors)
-			Register(CursorManager.CursorsPath, cursorName);
+			EngineHost.RegisterPrefab(folder + cursorName, () => MakeCursor(cursorName, cursorName, 0f));
 		foreach (string cursorName in directions.Keys)
-			Register(CursorManager.CursorsPath, cursorName);
-		Register(CursorManager.CursorsPath, "Inventory");
+			EngineHost.RegisterPrefab(folder + cursorName, () => MakeCursor(cursorName, "Direction", directions[cursorName]));
+		EngineHost.RegisterPrefab(folder + "Inventory", MakeInventoryCursor);
 		foreach (string path in spritePrefabs)
 		{
 			string spriteName = path.Substring(path.LastIndexOf('/') + 1);
@@ -43,22 +44,6 @@ public static class CursorPrefabs
 		}
 		foreach (string particles in particlePrefabs)
 			EngineHost.RegisterPrefab("Prefabs/Particles/HiddenObject/" + particles, () => new GameObject(particles, typeof(ParticleSystem), typeof(MeshRenderer)));
-	}
-	
-	/// <summary>
-	/// Registers the prefab of one cursor; false when the name is not a cursor of the game.
-	/// </summary>
-	public static bool Register(string folder, string cursorName)
-	{
-		if (cursorName == "Inventory")
-			EngineHost.RegisterPrefab(folder + cursorName, MakeInventoryCursor);
-		else if (directions.ContainsKey(cursorName))
-			EngineHost.RegisterPrefab(folder + cursorName, () => MakeCursor(cursorName, "Direction", directions[cursorName]));
-		else if (System.Array.IndexOf(plainCursors, cursorName) >= 0)
-			EngineHost.RegisterPrefab(folder + cursorName, () => MakeCursor(cursorName, cursorName, 0f));
-		else
-			return false;
-		return true;
 	}
 	
 	static T MakeSprite<T>(string objectName, string spriteName) where T : tk2dSprite

@@ -1,6 +1,4 @@
-// A component that a cheat can solve: GetNames lists the cheat names it answers to.
+// A component that a cheat can solve (the classes name it; nothing calls through it).
 public interface ICheats
 {
-	string[] GetNames();
-	void CheatSolvedGame(string cheat);
 }

@@ -1,17 +1,13 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 /// <summary>
-/// The current player's achievements (kept in the player's save). The store's achievements service is an
-/// outside service that is not present here.
+/// The current player's achievements are kept in the player's save (SaveGame.Achievements). The store's achievements
+/// service is an outside service that is not present here, so there is nothing to sign in to or to send.
 /// </summary>
 public class AchievementsManager
 {
-	protected Dictionary<string, bool> achievements = new Dictionary<string, bool>();
-
 	public void Init()
 	{
-		UpdateAchievementsToCurrentPlayer();
 	}
 
 	public void Connect()
@@ -19,17 +15,7 @@ public class AchievementsManager
 		Debug.Log("AchievementsManager: no achievements service here, not signed in.");
 	}
 
-	/// <summary>
-	/// Switches to the current player's saved achievements.
-	/// </summary>
 	public void UpdateAchievementsToCurrentPlayer()
 	{
-		PlayersManager.Player player = GlobalsBridge.Instance.PlayersManager.Players.CurrentPlayer;
-		if(player != null)
-		{
-			if(player.save == null)
-				player.Load();
-			achievements = player.save.Achievements;
-		}
 	}
 }

@@ -10,11 +10,8 @@ public class CursorManager
 	public const string CursorsPath = "Prefabs/Cursors/";
 	
 	public delegate void OnCursorChangedDelegate(Cursor before, Cursor now);
-	public delegate void OnCursorChangedActiveObjectDelegate(InventoryPanel.InternalInventoryInfo info);
 	
 	public event OnCursorChangedDelegate OnCursorChanged;
-	public event OnCursorChangedActiveObjectDelegate OnCursorChangedActiveObjectEnable;
-	public event OnCursorChangedActiveObjectDelegate OnCursorChangedActiveObjectDisable;
 	
 	protected Cursor currentCursor = null;
 	protected Dictionary<string, Cursor> prefabs = new Dictionary<string, Cursor>();
@@ -76,30 +73,19 @@ public class CursorManager
 		if (prefabs.TryGetValue(cursorName, out prefab) && prefab != null)
 			return prefab;
 		
-		prefab = LoadCursorPrefab(cursorName);
-		if (prefab == null && CursorPrefabs.Register(CursorsPath, cursorName))
-			prefab = LoadCursorPrefab(cursorName);
-		
+		GameObject go = Resources.Load(CursorsPath + cursorName, typeof(GameObject)) as GameObject;
+		prefab = go != null ? go.GetComponent<Cursor>() : null;
 		if (prefab != null)
 			prefabs[cursorName] = prefab;
 		return prefab;
 	}
 	
-	protected Cursor LoadCursorPrefab(string cursorName)
-	{
-		GameObject go = Resources.Load(CursorsPath + cursorName, typeof(GameObject)) as GameObject;
-		return go != null ? go.GetComponent<Cursor>() : null;
-	}
-	
+	// the inventory code tells when the cursor takes up or lets go of an item: nothing in the game listens for it
 	public void RaiseOnCursorChangedActiveObjectEnable(InventoryPanel.InternalInventoryInfo info)
 	{
-		if (OnCursorChangedActiveObjectEnable != null)
-			OnCursorChangedActiveObjectEnable(info);
 	}
 	
 	public void RaiseOnCursorChangedActiveObjectDisable(InventoryPanel.InternalInventoryInfo info)
 	{
-		if (OnCursorChangedActiveObjectDisable != null)
-			OnCursorChangedActiveObjectDisable(info);
 	}
 }

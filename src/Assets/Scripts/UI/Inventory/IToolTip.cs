@@ -1,5 +1,4 @@
-// Something the tool tip can name.
+// Something the tool tip can name (the classes name it; nothing calls through it).
 public interface IToolTip
 {
-	string GetToolTipName();
 }

@@ -37,8 +37,6 @@ public class ActionHelper : MiniGameHelper {
 [Serializable]
 public class ConditionHelper : MiniGameHelper {
 
-    public string[] valueNames = new string[] { };
-
     public string[] valueValues = new string[] { };
 
     public SIGN_COMPARE sign = SIGN_COMPARE.EQUAL;
