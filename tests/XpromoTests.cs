@@ -40,7 +40,7 @@ namespace Tests
 			Assert.NotNull(page);
 			Assert.True(XpromoDemo.Initialized);
 			Assert.True(page.IsShow());
-			Assert.False(AndroidNativeAPI.ProgressCircleShown);
+			Assert.False(GlobalsBridge.Instance.InputManager.BlockInputManager);
 
 			Input.SetMousePosition(new Vector3(100, 100, 0));
 			Input.SetMouseButton(0, true);

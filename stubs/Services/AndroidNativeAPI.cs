@@ -1,4 +1,4 @@
-// Stand-in for the game's Android native bridge (device id, bundle id, screen timeout, progress circle): answers from settings the host can set.
+// Stand-in for the game's Android native bridge (device id, bundle id, screen timeout, progress circle): answers from settings the host can set; no circle is shown.
 using System;
 using System.Security.Cryptography;
 using System.Text;
@@ -9,7 +9,6 @@ public static class AndroidNativeAPI
 	public static string UDID = DeviceId();
 	public static string BundleID = "com.norralia.toddandjessicastory.android.full";
 	public static int ScreenOffTimeout = 60 * 1000;	// milliseconds, as Android's setting
-	public static bool ProgressCircleShown { get; private set; }
 
 	public static string getUDID()
 	{
@@ -28,12 +27,10 @@ public static class AndroidNativeAPI
 
 	public static void showProgressCircle()
 	{
-		ProgressCircleShown = true;
 	}
 
 	public static void hideProgressCircle()
 	{
-		ProgressCircleShown = false;
 	}
 
 	// Stable for this machine and user, like a device id.

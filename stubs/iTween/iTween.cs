@@ -12,15 +12,12 @@ public partial class iTween : MonoBehaviour
 	{
 		easeInQuad, easeOutQuad, easeInOutQuad,
 		easeInCubic, easeOutCubic, easeInOutCubic,
-		easeInQuart, easeOutQuart, easeInOutQuart,
-		easeInQuint, easeOutQuint, easeInOutQuint,
-		easeInSine, easeOutSine, easeInOutSine,
-		easeInExpo, easeOutExpo, easeInOutExpo,
-		easeInCirc, easeOutCirc, easeInOutCirc,
-		linear, spring,
-		easeInBounce, easeOutBounce, easeInOutBounce,
-		easeInBack, easeOutBack, easeInOutBack,
-		easeInElastic, easeOutElastic, easeInOutElastic
+		easeOutQuart, easeInOutQuart,
+		easeInOutSine,
+		easeOutExpo, easeInOutExpo,
+		easeInBack, easeOutBack,
+		easeOutElastic,
+		linear, spring
 	}
 
 	public enum LoopType { none, loop, pingPong }
@@ -203,33 +200,18 @@ public partial class iTween : MonoBehaviour
 			case "Quad": easeIn = t => t * t; break;
 			case "Cubic": easeIn = t => t * t * t; break;
 			case "Quart": easeIn = t => t * t * t * t; break;
-			case "Quint": easeIn = t => t * t * t * t * t; break;
 			case "Sine": easeIn = t => 1f - (float)Math.Cos(t * Math.PI / 2.0); break;
 			case "Expo": easeIn = t => t <= 0f ? 0f : (float)Math.Pow(2.0, 10.0 * t - 10.0); break;
-			case "Circ": easeIn = t => 1f - (float)Math.Sqrt(Math.Max(0.0, 1.0 - t * t)); break;
 			case "Back": easeIn = t => 2.70158f * t * t * t - 1.70158f * t * t; break;
-			case "Elastic":
+			default:	// Elastic
 				easeIn = t => t <= 0f ? 0f : t >= 1f ? 1f
 					: (float)(-Math.Pow(2.0, 10.0 * t - 10.0) * Math.Sin((10.0 * t - 10.75) * 2.0 * Math.PI / 3.0));
 				break;
-			default: easeIn = t => 1f - BounceOut(1f - t); break;
 		}
 		if (name.StartsWith("easeInOut"))
 			return t => t < 0.5f ? easeIn(2f * t) / 2f : 1f - easeIn(2f - 2f * t) / 2f;
 		if (name.StartsWith("easeOut"))
 			return t => 1f - easeIn(1f - t);
 		return easeIn;
-	}
-
-	static float BounceOut(float t)
-	{
-		const float n = 7.5625f, d = 2.75f;
-		if (t < 1f / d)
-			return n * t * t;
-		if (t < 2f / d)
-			return n * (t -= 1.5f / d) * t + 0.75f;
-		if (t < 2.5f / d)
-			return n * (t -= 2.25f / d) * t + 0.9375f;
-		return n * (t -= 2.625f / d) * t + 0.984375f;
 	}
 }

@@ -13,16 +13,6 @@ namespace pumpkin.display
 	{
 		public string name;
 		public float alpha = 1f;
-		public DisplayObjectContainer parent;
-
-		// Bubbling events go on to the parents after this object's listeners.
-		public override bool dispatchEvent(CEvent e)
-		{
-			bool received = base.dispatchEvent(e);
-			if (e.bubbles && parent != null)
-				received |= parent.dispatchEvent(e);
-			return received;
-		}
 	}
 
 	public class DisplayObjectContainer : DisplayObject
@@ -41,9 +31,6 @@ namespace pumpkin.display
 
 		public DisplayObject addChild(DisplayObject child)
 		{
-			if (child.parent != null)
-				child.parent.children.Remove(child);
-			child.parent = this;
 			children.Add(child);
 			return child;
 		}

@@ -1,5 +1,4 @@
-// Stand-in for uniSWF's pumpkin.events / pumpkin.swf.events: event objects and listener lists.
-using System;
+// Stand-in for uniSWF's pumpkin.events / pumpkin.swf.events: the label event of a clip and its listener list.
 using System.Collections.Generic;
 
 namespace pumpkin.events
@@ -9,32 +8,10 @@ namespace pumpkin.events
 	public class CEvent
 	{
 		public string type;
-		public bool bubbles;
-		public object target;
-		public object currentTarget;
 
-		public CEvent(string type, bool bubbles = false)
+		public CEvent(string type)
 		{
 			this.type = type;
-			this.bubbles = bubbles;
-		}
-	}
-
-	public class MouseEvent : CEvent
-	{
-		public const string CLICK = "click";
-		public const string MOUSE_DOWN = "mouseDown";
-		public const string MOUSE_UP = "mouseUp";
-		public const string MOUSE_OVER = "mouseOver";
-		public const string MOUSE_OUT = "mouseOut";
-
-		public float stageX;
-		public float stageY;
-
-		public MouseEvent(string type, float stageX, float stageY) : base(type, true)
-		{
-			this.stageX = stageX;
-			this.stageY = stageY;
 		}
 	}
 
@@ -51,18 +28,12 @@ namespace pumpkin.events
 				list.Add(listener);
 		}
 
-		// Returns true when at least one listener received the event.
-		public virtual bool dispatchEvent(CEvent e)
+		public void dispatchEvent(CEvent e)
 		{
-			if (e.target == null)
-				e.target = this;
-			e.currentTarget = this;
 			List<EventListener> list;
-			if (!listeners.TryGetValue(e.type, out list) || list.Count == 0)
-				return false;
-			foreach (EventListener l in list.ToArray())
-				l(e);
-			return true;
+			if (listeners.TryGetValue(e.type, out list))
+				foreach (EventListener l in list.ToArray())
+					l(e);
 		}
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for uniSWF's MovieClipBehaviour: the component that holds a clip, plays it one frame per engine frame and passes on labels and clicks.
+// Stand-in for uniSWF's MovieClipBehaviour: the component that holds a clip, plays it one frame per engine frame and passes on its labels.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -17,8 +17,6 @@ public class MovieClipBehaviour : MonoBehaviour
 
 	[NonSerialized]
 	MovieClip clip;
-	[NonSerialized]
-	bool pressed;
 
 	public MovieClip movieClip
 	{
@@ -59,35 +57,5 @@ public class MovieClipBehaviour : MonoBehaviour
 	void Update()
 	{
 		movieClip.advance();
-	}
-
-	void OnMouseDown()
-	{
-		pressed = true;
-		Dispatch(MouseEvent.MOUSE_DOWN);
-	}
-
-	void OnMouseUp()
-	{
-		Dispatch(MouseEvent.MOUSE_UP);
-		if (pressed)
-			Dispatch(MouseEvent.CLICK);
-		pressed = false;
-	}
-
-	void OnMouseEnter()
-	{
-		Dispatch(MouseEvent.MOUSE_OVER);
-	}
-
-	void OnMouseExit()
-	{
-		Dispatch(MouseEvent.MOUSE_OUT);
-	}
-
-	void Dispatch(string type)
-	{
-		Vector3 pos = Input.mousePosition;
-		movieClip.dispatchEvent(new MouseEvent(type, pos.x, pos.y));
 	}
 }

@@ -5,25 +5,22 @@
 #define MAX_UI 64
 
 enum { MINIMIZED = 0, INDETERMINATE = 50, MAXIMIZED = 100 };
-enum { MORE_GAMES = 1, LANDING_PAGE, UPSELL_SCREEN };
 enum { KEY_ANDROID_BACK = 4, KEY_ESCAPE = 27 };
 
 typedef struct
 {
-	int used, kind, state, pressed, renders, x, y;
-	char path[256];
+	int used, state, pressed;
 } UI;
 
 static UI uis[MAX_UI + 1];
-static int initialized, suspended, allowNPOT, reports;
-static char clientID[256];
+static int initialized, suspended;
 
 static UI* find(int handle)
 {
 	return handle > 0 && handle <= MAX_UI && uis[handle].used ? &uis[handle] : 0;
 }
 
-static int create(int kind, int state, const char* path)
+static int create(int state)
 {
 	int i;
 	if (!initialized)
@@ -34,9 +31,7 @@ static int create(int kind, int state, const char* path)
 		{
 			memset(&uis[i], 0, sizeof(UI));
 			uis[i].used = 1;
-			uis[i].kind = kind;
 			uis[i].state = state;
-			strncpy(uis[i].path, path ? path : "", sizeof(uis[i].path) - 1);
 			return i;
 		}
 	}
@@ -47,7 +42,6 @@ EXPORT int xpromoInitialize(const char* id, const char* xpromoArchive, const cha
 {
 	if (!id || !*id)
 		return 0;
-	strncpy(clientID, id, sizeof(clientID) - 1);
 	initialized = 1;
 	suspended = 0;
 	return 1;
@@ -62,31 +56,23 @@ EXPORT void xpromoShutdown(void)
 EXPORT void xpromoSuspend(void) { suspended = 1; }
 EXPORT void xpromoResume(void) { suspended = 0; }
 
-EXPORT void xpromoReport(const char* text)
-{
-	if (initialized && text)
-		reports++;
-}
-
-/* These open the SDK's own screens, which this stand-in does not have. */
+/* Reports go to the publisher's servers and these open the SDK's own screens: this stand-in has neither. */
+EXPORT void xpromoReport(const char* text) {}
 EXPORT void xpromoTellAFriend(void) {}
 EXPORT void xpromoSignUp(void) {}
 
 /* The more-games button starts minimized; landing pages and upsell screens open maximized. */
-EXPORT int xpromoCreateMoreGamesUI(void) { return create(MORE_GAMES, MINIMIZED, 0); }
-EXPORT int xpromoCreateLandingPageUI(void) { return create(LANDING_PAGE, MAXIMIZED, 0); }
+EXPORT int xpromoCreateMoreGamesUI(void) { return create(MINIMIZED); }
+EXPORT int xpromoCreateLandingPageUI(void) { return create(MAXIMIZED); }
 
 EXPORT int xpromoCreateUpsellScreenUI(const char* path)
 {
-	return path && *path ? create(UPSELL_SCREEN, MAXIMIZED, path) : 0;
+	return path && *path ? create(MAXIMIZED) : 0;
 }
 
-EXPORT void xpromoRenderUI(int handle)
-{
-	UI* ui = find(handle);
-	if (ui && !suspended)
-		ui->renders++;
-}
+/* Nothing is drawn and the pointer's moves change nothing but a press and release. */
+EXPORT void xpromoRenderUI(int handle) {}
+EXPORT void xpromoOnPointerMoved(int handle, int x, int y) {}
 
 EXPORT int xpromoGetUIState(int handle)
 {
@@ -130,16 +116,6 @@ EXPORT void xpromoOnPointerReleased(int handle, int x, int y)
 		ui->pressed = 0;
 }
 
-EXPORT void xpromoOnPointerMoved(int handle, int x, int y)
-{
-	UI* ui = find(handle);
-	if (ui)
-	{
-		ui->x = x;
-		ui->y = y;
-	}
-}
-
 /* A maximized screen takes the keys; back/escape closes it. */
 EXPORT int xpromoOnKeyPressed(int handle, int keyCode)
 {
@@ -157,7 +133,6 @@ EXPORT int xpromoOnKeyReleased(int handle, int keyCode)
 	return 1;
 }
 
-/* No image is ever created by this stand-in, so there is no pixel data to hand over. */
+/* No image is ever created by this stand-in, so there is no pixel data to hand over nor a texture size to allow. */
 EXPORT void xpromoFillTextureData(void* data) {}
-
-EXPORT void xpromoAllowNPOT(int allow) { allowNPOT = allow; }
+EXPORT void xpromoAllowNPOT(int allow) {}

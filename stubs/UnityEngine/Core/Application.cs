@@ -1,14 +1,11 @@
 // Stand-in for Unity's UnityEngine: Application (levels, platform, data folders, quit, log callback).
-using System.Collections.Generic;
 using System.IO;
 
 namespace UnityEngine
 {
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, OSXWebPlayer = 3, OSXDashboardPlayer = 4, WindowsWebPlayer = 5,
-		WindowsEditor = 7, IPhonePlayer = 8, XBOX360 = 10, PS3 = 9, Android = 11, NaCl = 12, LinuxPlayer = 13, FlashPlayer = 15,
-		WP8Player = 18, MetroPlayerX86 = 19, MetroPlayerX64 = 20, MetroPlayerARM = 21, BB10Player = 22
+		OSXEditor, OSXPlayer, WindowsPlayer, OSXWebPlayer, OSXDashboardPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer
 	}
 
 	public sealed class AsyncOperation : YieldInstruction
@@ -35,8 +32,6 @@ namespace UnityEngine
 		public static string loadedLevelName { get; private set; } = "";
 		public static int targetFrameRate { get; set; } = -1;
 		public static bool isQuitting { get; private set; }
-		/// URLs the game asked to open, in order.
-		public static readonly List<string> OpenedUrls = new List<string>();
 
 		/// The game's data folder (the host may point it elsewhere).
 		public static string dataPath { get; set; } = Path.Combine(Directory.GetCurrentDirectory(), "Data");
@@ -81,7 +76,7 @@ namespace UnityEngine
 
 		public static void OpenURL(string url)
 		{
-			OpenedUrls.Add(url);
+			Debug.Log("OpenURL " + url);	// no browser here: the run shows it
 		}
 
 		public static void Quit()
@@ -112,7 +107,6 @@ namespace UnityEngine
 			loadedLevel = -1;
 			loadedLevelName = "";
 			logCallback = null;
-			OpenedUrls.Clear();
 		}
 	}
 }

@@ -145,7 +145,7 @@ namespace UnityEngine
 		{
 			// A constant force pushes every step, so it keeps its body awake.
 			ConstantForce cf = GetComponent<ConstantForce>();
-			bool pushed = cf != null && cf.enabled && (cf.force != Vector3.zero || cf.relativeForce != Vector3.zero || cf.torque != Vector3.zero || cf.relativeTorque != Vector3.zero);
+			bool pushed = cf != null && cf.enabled && (cf.force != Vector3.zero || cf.torque != Vector3.zero);
 			if (pushed)
 				sleeping = false;
 			if (isKinematic || sleeping)
@@ -159,8 +159,8 @@ namespace UnityEngine
 			if (cf != null && cf.enabled)
 			{
 				float m = mass > 0f ? mass : 1f;
-				accel += (cf.force + transform.rotation * cf.relativeForce) / m;
-				angAccel += (cf.torque + transform.rotation * cf.relativeTorque) / m;
+				accel += cf.force / m;
+				angAccel += cf.torque / m;
 			}
 			linear += pendingVelocity + accel * dt;
 			angular += pendingAngVelocity + angAccel * dt;
@@ -184,23 +184,15 @@ namespace UnityEngine
 	public class ConstantForce : Behaviour
 	{
 		public Vector3 force = Vector3.zero;
-		public Vector3 relativeForce = Vector3.zero;
 		public Vector3 torque = Vector3.zero;
-		public Vector3 relativeTorque = Vector3.zero;
 	}
 
-	// A spring pulling the body's anchor toward the connected body's anchor (or a world point) beyond maxDistance / inside minDistance.
+	// A spring pulling the body toward its connected anchor, the world origin when nothing is connected (the game sets only its strength).
 	public class SpringJoint : Component
 	{
 		internal static readonly List<SpringJoint> all = new List<SpringJoint>();
 
-		public Rigidbody connectedBody;
-		public Vector3 anchor = Vector3.zero;
-		public Vector3 connectedAnchor = Vector3.zero;
 		public float spring = 2f;
-		public float damper = 0.2f;
-		public float minDistance;
-		public float maxDistance;
 
 		internal override void OnEngineAdded()
 		{
@@ -222,19 +214,14 @@ namespace UnityEngine
 		{
 			Rigidbody body = GetComponent<Rigidbody>();
 			if (body == null) return;
-			Vector3 from = transform.TransformPoint(anchor);
-			Vector3 to = connectedBody != null ? connectedBody.transform.TransformPoint(connectedAnchor) : connectedAnchor;
-			Vector3 d = to - from;
+			Vector3 d = -transform.position;
 			float len = d.magnitude;
 			if (len < 1e-6f) return;
 			Vector3 dir = d / len;
-			float stretch = len > maxDistance ? len - maxDistance : (len < minDistance ? len - minDistance : 0f);
-			Vector3 other = connectedBody != null ? connectedBody.velocity : Vector3.zero;
-			float closing = Vector3.Dot(body.velocity - other, dir);
-			Vector3 f = dir * (spring * stretch - damper * closing);
+			// pulled by its stretch, damped (Unity's default damper, 0.2) by its closing speed
+			Vector3 f = dir * (spring * len - 0.2f * Vector3.Dot(body.velocity, dir));
 			if (f.sqrMagnitude == 0f) return;
 			body.AddForce(f);
-			if (connectedBody != null) connectedBody.AddForce(-f);
 		}
 	}
 
