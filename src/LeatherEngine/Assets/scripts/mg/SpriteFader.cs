@@ -11,22 +11,18 @@ public class SpriteFader : MonoBehaviour
 	protected tk2dBaseSprite sprite;
 	protected float appliedAlpha = -1f;
 	
-	void Start()
-	{
+	void Start() {
 		sprite = GetComponent<tk2dBaseSprite>();
 		Apply();
 	}
 	
-	void LateUpdate()
-	{
-		if (alpha != appliedAlpha)
-		{
+	void LateUpdate() {
+		if (alpha != appliedAlpha) {
 			Apply();
 		}
 	}
 	
-	void Apply()
-	{
+	void Apply() {
 		if (sprite == null)
 			return;
 		Color c = sprite.color;
