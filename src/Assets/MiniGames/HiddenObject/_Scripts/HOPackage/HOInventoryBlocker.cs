@@ -4,5 +4,5 @@
 /// </summary>
 public static class HOInventoryBlocker
 {
-	public static bool IsEnabled { get; set; }
+    public static bool IsEnabled { get; set; }
 }
