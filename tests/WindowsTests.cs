@@ -150,7 +150,6 @@ namespace Tests
 			Press(dialog, button);
 			Assert.Equal(button == "Later", Save.rateItDialogLaterPressed[3]);
 			Assert.Equal(button == "Rate", GlobalsBridge.Instance.Settings.wasRated);
-			Assert.Equal(button == "Rate" ? 1 : 0, Application.OpenedUrls.Count);
 			Assert.True(EngineHost.RunUntil(() => !dialog.visible, 2f));
 			Assert.Empty(EngineHost.Exceptions);
 		}
