@@ -33,22 +33,12 @@ namespace Tests
 			EngineHost.Step();
 		}
 
-		// the desk in the hidden-object group of the game's interface, with its sheet indicator and anti-click guard
+		// the desk of the game's interface (in its hidden-object group) and the scene's anti-click guard
 		static DeskObject Desk()
 		{
 			GameInterfaceManager.LoadInterface();
-			GameObject group = GameInterfaceManager.Instance.GetObjectsOfState(GameInterfaceManager.InterfaceState.HiddenObject).objectsGroup;
-			GameObject desk = new GameObject("Desk");
-			desk.transform.parent = group.transform;
-			desk.transform.localPosition = new Vector3(0f, -80f, 0f);
-			GameObject indicator = new GameObject("SheetIndicator");
-			indicator.transform.parent = desk.transform;
-			DeskObjectSheetIndicator sheets = indicator.AddComponent<DeskObjectSheetIndicator>();
-			sheets.templateEmptyIndicator = new GameObject("Empty", typeof(tk2dSprite));
-			sheets.templateFullIndicator = new GameObject("Full", typeof(tk2dSprite));
-			sheets.templateFullIndicator.transform.parent = indicator.transform;
-			group.AddComponent<HOAntiClick>();
-			return desk.AddComponent<DeskObject>();
+			new GameObject("AntiClick").AddComponent<HOAntiClick>();
+			return GameInterfaceManager.Instance.GetObjectsOfState(GameInterfaceManager.InterfaceState.HiddenObject).objectsGroup.GetComponentsInChildren<DeskObject>(true)[0];
 		}
 
 		HiddenObject Hidden(Transform scene, string name, string localName, float x)

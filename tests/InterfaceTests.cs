@@ -57,6 +57,7 @@ namespace Tests
 		[Fact]
 		public void StateSwitchShowsOneGroupAndFiresTheEvents()
 		{
+			Scenes.InLevel("Prison");
 			GameInterfaceManager.LoadInterface();
 			Assert.Equal(1, loaded);
 			InterfaceProbe inventory = Probe(GameInterfaceManager.InterfaceState.Inventory);

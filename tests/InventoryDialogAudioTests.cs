@@ -39,21 +39,12 @@ namespace Tests
 			return door;
 		}
 
-		// the items' art (the panel picture of an item is boxed for clicks) and the shown inventory panel
-		static InventoryPanel KeyArtAndPanel()
-		{
-			tk2dSpriteDefinition small = new tk2dSpriteDefinition("Key_small", 64, 64, tk2dSpriteDefinition.DefaultTexel);
-			small.colliderType = tk2dSpriteDefinition.ColliderType.Box;
-			tk2dSpriteCollectionData.Register(new tk2dSpriteCollectionData("InventoryItems", new tk2dSpriteDefinition("Key", 96, 96, tk2dSpriteDefinition.DefaultTexel), small));
-			InventoryFromPanelObject.InventoryTemplateObject = null;	// the game caches the cell prefab
-			return Panel();
-		}
-
 		[Fact]
 		public void APickedKeyFliesIntoThePanelAndIsUsedOnTheDoor()
 		{
+			InLevel("JessRoom");
 			Camera cam = SceneCamera();
-			InventoryPanel panel = KeyArtAndPanel();
+			InventoryPanel panel = Panel();
 
 			GameObject key = new GameObject("Key", typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput));
 			key.transform.position = new Vector3(2f, 0f, 0f);
@@ -86,11 +77,12 @@ namespace Tests
 		[Fact]
 		public void AWrongItemIsRefusedWithAQuickReplicaAndStaysInTheInventory()
 		{
+			InLevel("JessRoom");
 			// a saved game with the key in the inventory
 			SaveGame save = GlobalsBridge.Instance.PlayersManager.Players.CurrentPlayer.save;
 			save.InventoryObjects.Add("Key", new InventoryPanel.InternalInventoryInfo(save.Inventory["Key"], 1));
 			Camera cam = SceneCamera();
-			InventoryPanel panel = KeyArtAndPanel();
+			InventoryPanel panel = Panel();
 			DialogsManager dialogs = Dialogs();
 			for (int i = 0; i < 3; i++)
 			{
@@ -98,13 +90,7 @@ namespace Tests
 				wrong.Replicas.Add(new DialogsManager.Replica("Jess", "It does not fit " + i, 1f) { Localized = false });
 				dialogs.Dialogs.Insert(0, wrong);
 			}
-			// the quick replica strip at the top of the game interface
-			GameObject strip = Child(GameInterfaceManager.Instance.mainInterfaceCamera.gameObject, "QuickReplica", typeof(tk2dSlicedSprite));
-			QuickReplicaController quick = strip.AddComponent<QuickReplicaController>();
-			quick.viewCamera = GameInterfaceManager.Instance.mainInterfaceCamera;
-			quick.textArea = Child(strip, "TextArea", typeof(BoxCollider), typeof(DeviceInput)).collider;
-			quick.leftDecor = Child(strip, "LeftDecor", typeof(tk2dSprite));
-			quick.rightDecor = Child(strip, "RightDecor", typeof(tk2dSprite));
+			QuickReplicaController quick = Object.FindObjectOfType<QuickReplicaController>();
 			GameObject door = Door(cam, "Crowbar");
 			EngineHost.RunSeconds(1f);
 
@@ -127,8 +113,9 @@ namespace Tests
 		[Fact]
 		public void ADialogShowsItsLocalizedReplicasInOrderAndEnds()
 		{
+			InLevel("JessRoom");
 			SceneCamera();
-			Panel(inventoryState: false);
+			GameInterfaceManager.LoadInterface();
 			GameInterfaceManager.CurrentState = GameInterfaceManager.InterfaceState.Inventory;
 			DialogsManager.Dialog dialog = new DialogsManager.Dialog("JessRoom_Tod_Law_1");
 			dialog.Replicas.Add(new DialogsManager.Replica("Lawrence", "I_Key", 1f));

@@ -36,7 +36,7 @@ namespace Tests
 			return go;
 		}
 
-		// the inventory interface with its journal button and the bubble counting the notes not read yet
+		// the notes, and the game's interface in its inventory state: its journal button with the bubble counting the notes not read yet
 		static GameObject Interface()
 		{
 			JournalManager journal = GlobalsBridge.Instance.JournalManager;
@@ -49,14 +49,9 @@ namespace Tests
 			}
 			Triggers.SetTriggerTrue("Tutorial_Was_Choosed");
 			GameInterfaceManager.LoadInterface();
-			GameObject group = GameInterfaceManager.Instance.GetObjectsOfState(GameInterfaceManager.InterfaceState.Inventory).objectsGroup;
-			GameObject button = Child(group, "JournalButton", 80f, -80f, typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput), typeof(SpriteInventoryButton), typeof(JournalButton));
-			GameObject bubble = Child(button, "Bubble", 10f, 10f, typeof(tk2dSprite), typeof(Animation));
-			button.GetComponent<JournalButton>().Bubble = bubble;
-			bubble.AddComponent<JournalNumericInInventoryPanel>().numericText = Child(bubble, "Number", 0f, 0f, typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>();
 			GameInterfaceManager.CurrentState = GameInterfaceManager.InterfaceState.Inventory;
 			EngineHost.Step();
-			return button;
+			return JournalButton.instance.gameObject;
 		}
 
 		// the JournalAndMap scene: its window with the camera, the journal (two pages with their numbers and page buttons),

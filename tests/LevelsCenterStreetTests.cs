@@ -156,7 +156,7 @@ namespace Tests
 		public void TheBrickThrownAtTheLampBreaksItsGlassAndFreesTheLampToTake()
 		{
 			Camera cam = Location("CenterStreet");
-			Panel(false, false, deskPlacedWithTip: false);
+			Panel();
 			GameObject lamp = Sprite("Lamp", null, typeof(ObjectPassType), typeof(InventoryToPanelObject));
 			lamp.GetComponent<tk2dSprite>().viewCamera = cam;
 			GameObject glass = Sprite("Glass");
@@ -303,7 +303,7 @@ namespace Tests
 		{
 			AccentMusic();
 			Location("Bridge");
-			Panel(false, false, deskPlacedWithTip: false);
+			Panel();
 			Dialog("Bridge_TalkDialog");
 			Window arbaletWindow = PopupWindow("ArbaletWindow", active: true, z: 0f);
 			GameObject first = Sprite("Lowerence1");
@@ -331,7 +331,7 @@ namespace Tests
 		public void AfterTheBloodRingTheBridgeTalkRunsAndOpensThePassToCenterStreet()
 		{
 			Location("Bridge");
-			Panel(false, false, deskPlacedWithTip: false);
+			Panel();
 			Dialog("Bridge_TalkDialog_2");
 			Triggers.SetTriggerTrue("BloodRing_1_DrinkAmpula");
 			GameObject pass = Sprite("PassControlToCenterStreet");

@@ -25,7 +25,7 @@ namespace Tests
 			Application.LoadLevel(level);
 			EngineHost.Step();
 			SceneCamera();
-			Items(true, items);
+			Items(items);
 			panel = Panel();
 			EngineHost.RunFrames(2);
 		}
@@ -93,9 +93,6 @@ namespace Tests
 				Child(window.transform.Find("Root").gameObject, "FlashRing", typeof(BoxCollider), typeof(MovieClipBehaviour));
 				return window.gameObject;
 			});
-			Child(GameInterfaceManager.Instance.GetObjectsOfState(GameInterfaceManager.InterfaceState.Inventory).objectsGroup, "JournalButton",
-				typeof(tk2dSprite), typeof(BoxCollider), typeof(JournalButton));
-			MiniGameHint();
 			return ring;
 		}
 

@@ -28,8 +28,8 @@ namespace Tests
 			cam = SceneCamera();
 			if (again)
 				return;
-			Items(true, items);
-			panel = Panel(pageButtonsPlaced: false);
+			Items(items);
+			panel = Panel();
 		}
 
 		static void Clean()
@@ -262,8 +262,6 @@ namespace Tests
 		public void ParkingAfterTheTubesGameTheHoodClosesLawrenceTalksAndTheCarDrivesToTheLake()
 		{
 			Location("Parking");
-			GameObject group = GameInterfaceManager.Instance.GetObjectsOfState(GameInterfaceManager.InterfaceState.Inventory).objectsGroup;
-			Child(group, "JournalButton", typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput), typeof(SpriteInventoryButton), typeof(JournalButton)).transform.localPosition = new Vector3(80f, -80f, 0f);
 			DialogsManager dialogs = GlobalsBridge.Instance.DialogsManager;
 			EngineHost.RegisterPrefab("Prefabs/Dialogs/Heroes/Lawrence", () => new GameObject("Lawrence", typeof(tk2dSprite), typeof(BoxCollider), typeof(HeroController)));
 			dialogs.Heroes.Add(new DialogsManager.Hero("Lawrence", null, false) { visualRepresentationPath = "Prefabs/Dialogs/Heroes/Lawrence" });

@@ -25,21 +25,15 @@ namespace Tests
 			EngineHost.Step();
 			cam = RefreshedCamera();
 			cam.fieldOfView = 60f;
-			Items(true, items);
-			panel = Panel(pageButtonsPlaced: false);
+			Items(items);
+			panel = Panel();
 		}
 
-		// the interface's quick replica strip and the replicas with these names
+		// the interface's quick replica bar and the replicas with these names
 		static QuickReplicaController QuickReplicas(params string[] names)
 		{
 			Dialogs(names);
-			GameObject strip = Child(GameInterfaceManager.Instance.mainInterfaceCamera.gameObject, "QuickReplica", typeof(tk2dSlicedSprite));
-			QuickReplicaController quick = strip.AddComponent<QuickReplicaController>();
-			quick.viewCamera = GameInterfaceManager.Instance.mainInterfaceCamera;
-			quick.textArea = Child(strip, "TextArea", typeof(BoxCollider), typeof(DeviceInput)).collider;
-			quick.leftDecor = Child(strip, "LeftDecor", typeof(tk2dSprite));
-			quick.rightDecor = Child(strip, "RightDecor", typeof(tk2dSprite));
-			return quick;
+			return Object.FindObjectOfType<QuickReplicaController>();
 		}
 
 		static DialogsManager.Replica Replica(string name) { return GlobalsBridge.Instance.DialogsManager.GetDialog(name).Replicas[0]; }
@@ -57,16 +51,12 @@ namespace Tests
 
 		#region Side street
 
-		// the side street with its zoomer, the interface's hint, the ToD preview window and the objects the script is given
+		// the side street with its zoomer, the ToD preview window and the objects the script is given
 		SideStreetScript SideStreet(out Window tod, params (string name, int count)[] items)
 		{
 			Location("SideStreet", items);
 			cam.gameObject.AddComponent<OrthoCameraZoomer>();
 			LocationHintParticleEffecter.HintDestroyedAll();	// no hint effects left from an earlier run
-			LocationHint hint = Child(null, "Hint", typeof(BoxCollider)).AddComponent<LocationHint>();
-			hint.Substrate = Child(hint.gameObject, "Substrate", typeof(tk2dSlicedSprite)).GetComponent<tk2dSlicedSprite>();
-			hint.Ellipse = Child(hint.gameObject, "Ellipse", typeof(tk2dSprite));
-			hint.OnEnableInterface();
 			tod = Popup("MGTodPreviewWindow", out GameObject objects);
 			Child(objects, "Brush", typeof(tk2dSprite)).GetComponent<tk2dSprite>().color = new Color(1f, 1f, 1f, 0f);
 			Child(objects, "PuffBox", typeof(tk2dSprite)).GetComponent<tk2dSprite>().color = new Color(1f, 1f, 1f, 0f);
@@ -281,7 +271,7 @@ namespace Tests
 		[Fact]
 		public void TheRaspFilesTheUncompletedSawIntoTheHacksaw()
 		{
-			Location("Locomotive", ("Hacksaw_uncompleted", 1), ("Rasp", 1), ("Hacksaw", 0));
+			Location("OutDoors", ("Hacksaw_uncompleted", 1), ("Rasp", 1), ("Hacksaw", 0));
 			QuickReplicaController quick = QuickReplicas("InventorySaw");
 			Window window = Popup("Hacksaw_uncompleted", out GameObject objects);
 			Camera view = window.transform.Find("Root/Camera").camera;

@@ -22,7 +22,7 @@ namespace Tests
 		void SceneWithInventory(params string[] items)
 		{
 			cam = SceneCamera();
-			Items(true, items);
+			Items(items);
 			panel = Panel();
 		}
 
@@ -40,6 +40,7 @@ namespace Tests
 		{
 			Triggers.SetLevelTriggerTrue("Prison", "Eyes");
 			Triggers.SetTriggerTrue("Tutorial_Was_Choosed");
+			InLevel("Prison");
 			SceneWithInventory("Pliers");
 			GameObject grates = Child(null, "Grates");
 			GameObject closed = Child(grates, "GrateClose", typeof(tk2dSprite), typeof(BoxCollider));
@@ -102,6 +103,7 @@ namespace Tests
 		[Fact]
 		public void JessRoomMacheteCutsThePillowAndTheSphereGoesOnTheTableOnlyAfterTheBoard()
 		{
+			InLevel("JessRoom");
 			SceneWithInventory("Machete", "SpiritBoard", "SpiritSphere");
 			DialogsManager dialogs = Dialogs("JessRoom_Tod_Law_1");
 			Window window = Popup("PillowWindow", out GameObject objects);
@@ -165,6 +167,7 @@ namespace Tests
 		public void JessRoomSwineCombedThenFedGivesUpItsCoin()
 		{
 			pumpkin.swf.MovieClipLibrary.Register("SwineEating", 30, new pumpkin.movieclips.FrameLabel("start", 1), new pumpkin.movieclips.FrameLabel("end", 20));
+			InLevel("JessRoom");
 			SceneWithInventory("Comb", "Carrot");
 			Window window = Popup("SwineWindow", out GameObject objects);
 			GameObject scene = Child(objects, "SwineScene");
@@ -204,12 +207,6 @@ namespace Tests
 			Assert.Equal(1f, Alpha(swine.SwineGoOut), 2);
 			Assert.Empty(panel.InventoryObjects);
 			Assert.Empty(EngineHost.Exceptions);
-		}
-
-		static void InLevel(string level)
-		{
-			Application.LoadLevel(level);
-			EngineHost.Step();
 		}
 
 		[Fact]
@@ -279,6 +276,7 @@ namespace Tests
 		[Fact]
 		public void JessHouseMacheteClearsTheBushesPhaseByPhase()
 		{
+			InLevel("JessHouse");
 			SceneWithInventory("Machete");
 			GameObject bushes = Target(null, "Bushes", Vector3.zero, null, "StartAnimation", "Machete");
 			bushes.GetComponent<tk2dSprite>().viewCamera = cam;

@@ -39,8 +39,8 @@ namespace Tests
 		// the inventory panel of the game interface holding the given items
 		static InventoryPanel Panel(params string[] items)
 		{
-			Items(false, items);
-			InventoryPanel panel = Scenes.Panel(false, false, "");
+			Items(items);
+			InventoryPanel panel = Scenes.Panel();
 			EngineHost.RunFrames(2);
 			return panel;
 		}
@@ -50,6 +50,7 @@ namespace Tests
 		[Fact]
 		public void CodeLockOpensOnlyWithTheNotesFourDigitsAndBringsOutTheCabinet()
 		{
+			InLevel("SittingRoom");
 			Camera cam = SceneCamera(320f, -100f);
 			Save.SittingRoomSecretCode = "1357";
 			InventoryPanel panel = Panel("NoteWithSittingRoomCode");
@@ -156,6 +157,7 @@ namespace Tests
 		[Fact]
 		public void NoteShowsTheSavedCodeAndReadingItAtTheOpenLockPinsItThere()
 		{
+			InLevel("SittingRoom");
 			SceneCamera(320f, -100f);
 			Save.SittingRoomSecretCode = "2468";
 			InventoryPanel panel = Panel("NoteWithSittingRoomCode");
@@ -267,6 +269,7 @@ namespace Tests
 		[Fact]
 		public void AfterTheFishingRodGameTheLakeShowsTheOpenedDoorOnce()
 		{
+			InLevel("TheLake");
 			Save.gameSettings.wasRated = true;
 			Triggers.SetTriggerTrue("TheLake_FishingRodGameFirstEntrance");
 			Triggers.SetTriggerTrue("TheLake_MG_FishingRodPassed");
@@ -306,6 +309,7 @@ namespace Tests
 		[Fact]
 		public void BarnDoorCutByTheAxeGoesIntoTheInventoryAndTheAxeComesBack()
 		{
+			InLevel("TheLakeBarn");
 			Camera cam = SceneCamera(320f, -100f);
 			InventoryPanel panel = Panel("Axe");
 			GameObject barn = Obj("BarnDoorWindow", 0f);
@@ -363,6 +367,7 @@ namespace Tests
 		[Fact]
 		public void RaspUsedOnTheUncompletedSawSwapsItForTheHacksawAndClosingHidesTheDesk()
 		{
+			InLevel("OutDoors");
 			SceneCamera(320f, -100f);
 			InventoryPanel panel = Panel("Hacksaw_uncompleted", "Rasp");
 			Window window = PopupWindow("Hacksaw_uncompleted", z: -100f, size: 320f, animated: true);

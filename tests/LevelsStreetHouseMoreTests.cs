@@ -28,7 +28,7 @@ namespace Tests
 				EngineHost.Step();
 			}
 			cam = SceneCamera();
-			Items(true, items);
+			Items(items);
 			panel = Panel();
 		}
 
@@ -217,7 +217,7 @@ namespace Tests
 		{
 			if (holeOpened)
 				Triggers.SetLevelTriggerTrue("SideStreet", "HoleOpening");
-			Scene(null, ("Gaff", 1));
+			Scene("JessHouse", ("Gaff", 1));
 			GameObject place = Target(null, "AmuletPlace", Vector3.zero, null, "StartAnimation", "Gaff");
 			AmuletAnimation opening = place.AddComponent<AmuletAnimation>();
 			opening.amulet = Child(place, "Amulet", typeof(tk2dSprite), typeof(BoxCollider));
@@ -240,7 +240,7 @@ namespace Tests
 		public void JessHouseHiddenObjectsSceneRevisitedWithTheScoopDigsUpTheMonocle()
 		{
 			Triggers.SetTriggerTrue("JessHouse_HO_ScoopPicked");
-			Scene(null, ("Scoop", 1));
+			Scene("JessHouse", ("Scoop", 1));
 			GameInterfaceManager.CurrentState = GameInterfaceManager.InterfaceState.None;
 			CameraZoomer first = cam.gameObject.AddComponent<OrthoCameraZoomer>();
 			MovieClipLibrary.Register("ScoopDigging", 30, new FrameLabel("dig", 1), new FrameLabel("stop", 30));

@@ -76,7 +76,7 @@ namespace Tests
 			MiniGame mg = Scene("HOGameMix", When(Act("TriggerSystem", "SetTriggerTrue", "VaultOpened"), completed));
 			MGMainHandler handler = mg.gameObject.AddComponent<MGMainHandler>();
 			// the interface's mini-game hint, which the handler resets and charges
-			MiniGameHint();
+			MiniGameLevel();
 			EngineHost.RunFrames(2);
 			handler.OnGameCompleted(0.5f);
 			Assert.NotEqual(TriggerManager.TriggerState.TrueState, Triggers.GetTriggerState("VaultOpened"));

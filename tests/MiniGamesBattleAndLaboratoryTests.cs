@@ -27,7 +27,7 @@ namespace Tests
 		{
 			Application.LoadLevel(level);
 			EngineHost.Step();
-			MiniGameHint(at: new Vector3(0, 0, 5000));
+			MiniGameLevel();
 		}
 
 		static MiniGame ExitBy(GameObject handler, string way)
@@ -65,7 +65,7 @@ namespace Tests
 			Make("Explosion", null, new Vector3(-1000, 0, 0), typeof(ParticleSystem));
 			GameObject ball = Make("AccumulateBall", null, new Vector3(0, -3, 1), typeof(ParticleSystem));
 			Make("Shine", ball.transform, ball.transform.position, typeof(ParticleSystem));
-			GameObject gui = Make("GUICamera", null, new Vector3(500, 0, -10), typeof(Camera));
+			GameObject gui = Make("GUICamera", null, new Vector3(500, 0, -11), typeof(Camera)); // in front of the view: its pad takes the touches
 			gui.camera.orthographic = true;
 			gui.camera.depth = 1;
 			Make("FireController", null, new Vector3(500, 0, 0), typeof(BoxCollider), typeof(DeviceInput)).transform.localScale = new Vector3(20, 20, 1);

@@ -31,7 +31,7 @@ namespace Tests
 			EngineHost.RegisterScene(level, () =>
 			{
 				SceneCamera(320, -100); // 1 unit a pixel for the game's pixel positions
-				MiniGameHint(at: new Vector3(480, 350, 0));
+				MiniGameLevel();
 				build();
 			});
 			Application.LoadLevel(level);

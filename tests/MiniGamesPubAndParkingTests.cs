@@ -24,7 +24,7 @@ namespace Tests
 		{
 			Application.LoadLevel(level);
 			EngineHost.Step();
-			MiniGameHint();
+			MiniGameLevel();
 			return SceneCamera(cameraSize, -500f, "Camera");
 		}
 

@@ -21,7 +21,7 @@ namespace Tests
 			Application.LoadLevel(level);
 			EngineHost.Step();
 			Camera cam = SceneCamera(Screen.height / 2f, -100);
-			MiniGameHint("Hint", new Vector3(480, 360, 0), "Fill");
+			MiniGameLevel();
 			return cam;
 		}
 

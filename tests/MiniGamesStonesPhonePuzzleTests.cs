@@ -31,8 +31,8 @@ namespace Tests
 		{
 			Application.LoadLevel(level);
 			EngineHost.Step();
-			cam = SceneCamera(320, -100); // the game's pixel camera: a unit is a pixel of its 640-high screen
-			MiniGameHint("Hint", lens: "Fill", substrate: new Vector2(40, 80));
+			cam = SceneCamera(320, -10); // the game's pixel camera (in front of the windows): a unit is a pixel of its 640-high screen
+			MiniGameLevel();
 		}
 
 		// A sprite of the given pixel size with its collider.

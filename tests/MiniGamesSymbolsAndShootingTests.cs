@@ -31,7 +31,7 @@ namespace Tests
 			Application.LoadLevel(level);
 			EngineHost.Step();
 			Camera cam = SceneCamera(size, -100);
-			MiniGameHint(at: new Vector3(0, 0, 5000));
+			MiniGameLevel();
 			new GameObject("TutorialHand").AddComponent<TutorialHandHandler>().TutorialFinished();
 			return cam;
 		}

@@ -147,7 +147,7 @@ namespace Tests
 		static void BuildPuzzle()
 		{
 			SceneCamera(z: -100);
-			MiniGameHint("Hint", lens: "Fill", substrate: new Vector2(40, 80));
+			MiniGameLevel();
 			GameObject handler = new GameObject("MGHandler");
 			for (int i = 0; i < 2; i++)
 			{

@@ -83,86 +83,38 @@ namespace Tests
 			return cam;
 		}
 
-		// the interface's mini-game hint (SUBSTRATE: its substrate's size, which also bounds it), enabled with the interface
-		public static MGHint MiniGameHint(string name = "MGHint", Vector3 at = default, string lens = "Lens", Vector2 substrate = default)
+		// the mini-game level's own scene object: as the level starts it puts the game's interface in its mini-game state
+		public static MGLevel MiniGameLevel()
 		{
-			MGHint hint = new GameObject(name, typeof(BoxCollider)).AddComponent<MGHint>();
-			hint.transform.position = at;
-			hint.Substrate = new GameObject("Substrate").AddComponent<tk2dSlicedSprite>();
-			if (substrate != default)
-				hint.MaxSubstrateDimension = hint.Substrate.dimensions = substrate;
-			hint.Ellipse = new GameObject("Ellipse");
-			hint.Ellipse.transform.parent = new GameObject(lens).transform;
-			hint.OnEnableInterface();
-			return hint;
+			return Child(null, "MGLevel", typeof(MGLevel)).GetComponent<MGLevel>();
 		}
 
-		// the saved inventory holding the items (count 0: only the item's art, for an item to pick up), with the items' art
-		// (or, without ART, a placeholder art collection); the game's cached cell prefab is dropped
-		public static void Items(bool art, params (string name, int count)[] items)
+		// the level loaded (as the game loads it, with its scene empty)
+		public static void InLevel(string level)
 		{
-			List<tk2dSpriteDefinition> sprites = new List<tk2dSpriteDefinition>();
+			Application.LoadLevel(level);
+			EngineHost.Step();
+		}
+
+		// the saved inventory holding the items (count 0: none held)
+		public static void Items(params (string name, int count)[] items)
+		{
 			foreach ((string item, int count) in items)
-			{
 				if (count > 0)
 					Save.InventoryObjects.Add(item, new InventoryPanel.InternalInventoryInfo(Save.Inventory[item], count));
-				if (!art)
-					continue;
-				tk2dSpriteDefinition small = new tk2dSpriteDefinition(item + "_small", 64, 64, tk2dSpriteDefinition.DefaultTexel);
-				small.colliderType = tk2dSpriteDefinition.ColliderType.Box;
-				sprites.Add(small);
-				sprites.Add(new tk2dSpriteDefinition(item, 96, 96, tk2dSpriteDefinition.DefaultTexel));
-			}
-			tk2dSpriteCollectionData.Register(art ? new tk2dSpriteCollectionData("InventoryItems", sprites.ToArray())
-				: new tk2dSpriteCollectionData("InventoryItems") { isPlaceholder = true });
-			InventoryFromPanelObject.InventoryTemplateObject = null;
 		}
 
-		public static void Items(bool art, params string[] items)
+		public static void Items(params string[] items)
 		{
-			Items(art, System.Array.ConvertAll(items, item => (item, 1)));
+			Items(System.Array.ConvertAll(items, item => (item, 1)));
 		}
 
-		// the inventory panel of the game interface as its prefab holds it: the desk (placed low, with its tooltip), its tap
-		// button and arrows, and the slider with its substrate, item container and page buttons (named side + PAGEBUTTON);
-		// the interface is left in its inventory state when INVENTORYSTATE
-		public static InventoryPanel Panel(bool pageButtonsPlaced = true, bool substrateSized = true, string pageButton = "Button",
-			bool deskPlacedWithTip = true, bool inventoryState = true)
+		// the game's interface in its inventory state: its inventory panel
+		public static InventoryPanel Panel()
 		{
 			GameInterfaceManager.LoadInterface();
-			GameObject group = GameInterfaceManager.Instance.GetObjectsOfState(GameInterfaceManager.InterfaceState.Inventory).objectsGroup;
-			GameObject desk = Child(group, "InventoryPanel", typeof(tk2dSprite));
-			if (deskPlacedWithTip)
-				desk.transform.localPosition = new Vector3(0f, -85f, 0f);
-			InventoryPanel panel = desk.AddComponent<InventoryPanel>();
-			panel.InventoryTapButton = Child(desk, "TapButton", typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput), typeof(SpriteButton));
-			panel.UpArrow = Child(desk, "UpArrow", typeof(tk2dSprite));
-			panel.DownArrow = Child(desk, "DownArrow", typeof(tk2dSprite));
-			panel.InventoryPreCuttingCamera = GameInterfaceManager.Instance.mainInterfaceCamera;
-			InventorySlider slider = Child(desk, "Slider").AddComponent<InventorySlider>();
-			slider.SubstrateVisual = Child(slider.gameObject, "Substrate", typeof(BoxCollider), typeof(DeviceInput));
-			if (substrateSized)
-			{
-				slider.SubstrateVisual.GetComponent<BoxCollider>().size = new Vector3(120f, 20f, 1f);
-				slider.SubstrateVisual.transform.localPosition = new Vector3(0f, 0f, 1f);
-			}
-			slider.SubstrateContainer = Child(slider.gameObject, "Container");
-			foreach (string side in new[] { "Left", "Right" })
-			{
-				GameObject button = Child(slider.gameObject, side + pageButton, typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput), typeof(SpriteInventoryButton));
-				if (pageButtonsPlaced)
-					button.transform.localPosition = new Vector3(side == "Left" ? -70f : 70f, 0f, 0f);
-				if (side == "Left") slider.leftButton = button.AddComponent<InventoryButtonSenderMessage>();
-				else slider.rightButton = button.AddComponent<InventoryButtonSenderMessage>();
-			}
-			slider.pageIndicator = Child(slider.gameObject, "Page", typeof(tk2dSprite));
-			slider.subBlocker = Child(slider.gameObject, "Blocker");
-			panel.Slider = slider;
-			if (deskPlacedWithTip)
-				Child(Child(desk, "ToolTip", typeof(tk2dSlicedSprite)), "Text", typeof(tk2dTextMesh)).transform.parent.gameObject.AddComponent<ToolTip>();
-			if (inventoryState)
-				GameInterfaceManager.CurrentState = GameInterfaceManager.InterfaceState.Inventory;
-			return panel;
+			GameInterfaceManager.CurrentState = GameInterfaceManager.InterfaceState.Inventory;
+			return InventoryPanel.Instance;
 		}
 
 		// the player takes the item from the panel and releases it on the target

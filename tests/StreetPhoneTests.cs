@@ -29,7 +29,7 @@ namespace Tests
 			Application.LoadLevel("CenterStreet");
 			EngineHost.Step();
 			cam = SceneCamera();
-			Items(true, items);
+			Items(items);
 			panel = Panel();
 		}
 

@@ -61,7 +61,7 @@ public static partial class GamePrefabs
 	static GameObject InventoryObject()
 	{
 		GameObject go = new GameObject("InventoryObject", typeof(InventoryFromPanelObject));
-		Child(go, "Picture", typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput)).GetComponent<tk2dSprite>().Collection = tk2dSpriteCollectionData.Get("InventoryItems");
+		Child(go, "Picture", typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput)).GetComponent<tk2dSprite>().Collection = ItemArt();
 		Child(Child(go, "Bubble", typeof(tk2dSprite)), "Number", typeof(tk2dTextMesh));
 		Child(go, "Gear", typeof(tk2dSprite));
 		return go;

@@ -61,68 +61,24 @@ public class GameInterfaceManager : MonoBehaviour
 		if(Instance != null)
 			return;
 
-		GameObject go = null;
-		GameObject prefab = Resources.Load(PrefabPath, typeof(GameObject)) as GameObject;
-		if(prefab != null && prefab.GetComponentsInChildren<GameInterfaceManager>(true).Length > 0)
-		{
-			go = (GameObject)Instantiate(prefab);
-			go.name = go.name.Replace("(Clone)", string.Empty);
-		}
-		else
-		{
-			go = CreateInterface();
-		}
+		GameObject go = (GameObject)Instantiate(Resources.Load(PrefabPath, typeof(GameObject)));
+		go.name = go.name.Replace("(Clone)", string.Empty);
 		DontDestroyOnLoad(go);
 
 		Instance = go.GetComponentsInChildren<GameInterfaceManager>(true)[0];
 
 		Window wnd = go.GetComponent<Window>();
 		if(wnd != null)
+		{
 			GlobalsBridge.Instance.WindowsManager.ShowWindow(wnd, null);
+			// the interface stays shown over every level: it does not hold the scene's zoom as a popup does
+			CameraZoomer.RunZoom(go);
+		}
 
 		Instance.ApplyState();
 
 		if(OnMainInterfaceLoaded != null)
 			OnMainInterfaceLoaded();
-	}
-
-	// the interface built in code when no prefab holds it: a preloaded interface window with
-	// its camera and an empty group per state under Root
-	static GameObject CreateInterface()
-	{
-		GameObject go = new GameObject("GameInterface");
-		Window wnd = go.AddComponent<Window>();
-		wnd.style = Window.WindowStyle.Interface;
-		wnd.preloaded = true;
-		wnd.visible = true;
-
-		GameObject root = new GameObject("Root");
-		root.transform.parent = go.transform;
-		root.transform.localPosition = Vector3.zero;
-
-		Camera cam = root.AddComponent<Camera>();
-		cam.isOrthoGraphic = true;
-		cam.orthographicSize = 100.0f;
-		cam.clearFlags = CameraClearFlags.Depth;
-		cam.farClipPlane = 10.0f;
-
-		GameInterfaceManager gim = go.AddComponent<GameInterfaceManager>();
-		gim.mainInterfaceCamera = cam;
-		foreach(InterfaceState state in Enum.GetValues(typeof(InterfaceState)))
-		{
-			if(state == InterfaceState.None)
-				continue;
-			GameObject group = new GameObject(state.ToString());
-			group.transform.parent = root.transform;
-			group.transform.localPosition = new Vector3(0, 0, 5);
-			group.SetActive(false);
-
-			InterfaceStateObjects objects = new InterfaceStateObjects();
-			objects.state = state;
-			objects.objectsGroup = group;
-			gim.statesObjects.Add(objects);
-		}
-		return go;
 	}
 
 	public InterfaceStateObjects GetObjectsOfState(InterfaceState state)

@@ -1,0 +1,182 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The game interface (Prefabs/Interface/GameInterface) and the art of the inventory items.
+/// </summary>
+public static partial class GamePrefabs
+{
+	static partial void RegisterInterface()
+	{
+		EngineHost.RegisterPrefab(GameInterfaceManager.PrefabPath, GameInterface);
+	}
+
+	// the interface window kept across levels: its camera (200 units high) and under it a group per interface state,
+	// each holding the parts the game's code finds in it; the screen's edges are x = +-133, y = +-100
+	static GameObject GameInterface()
+	{
+		GameObject go = new GameObject("GameInterface");
+		Window wnd = go.AddComponent<Window>();
+		wnd.style = Window.WindowStyle.Interface;
+		wnd.preloaded = true;
+		wnd.visible = true;
+		Camera cam = At(go, "Root", 0f, 0f, 0f, typeof(Camera)).GetComponent<Camera>();
+		cam.isOrthoGraphic = true;
+		cam.orthographicSize = 100f;
+		cam.clearFlags = CameraClearFlags.Depth;
+		cam.farClipPlane = 10f;
+		GameInterfaceManager gim = go.AddComponent<GameInterfaceManager>();
+		gim.mainInterfaceCamera = cam;
+
+		GameObject inventory = Group(gim, GameInterfaceManager.InterfaceState.Inventory);
+		InventoryPanel(inventory, cam);
+		Tip(inventory);
+		QuickReplicas(inventory, cam);
+		Hint<LocationHint>(inventory);
+		Button(At(inventory, "WaysButton", 120f, -60f, 0f), typeof(SpriteButton), typeof(PassTipInventoryInterface));
+		GameObject journal = Button(At(inventory, "JournalButton", 120f, -85f, 0f), typeof(SpriteInventoryButton), typeof(JournalButton));
+		GameObject bubble = At(journal, "Bubble", 8f, 8f, -1f, typeof(tk2dSprite), typeof(Animation));
+		journal.GetComponent<JournalButton>().Bubble = bubble;
+		bubble.AddComponent<JournalNumericInInventoryPanel>().numericText = At(bubble, "Number", 0f, 0f, -1f, typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>();
+		Pause(inventory);
+
+		GameObject hiddenObject = Group(gim, GameInterfaceManager.InterfaceState.HiddenObject);
+		Desk(hiddenObject, cam);
+		Hint<MGHint>(hiddenObject);
+		Back<HOBackButton>(hiddenObject);
+		Pause(hiddenObject);
+
+		GameObject miniGame = Group(gim, GameInterfaceManager.InterfaceState.MiniGame);
+		Hint<MGHint>(miniGame);
+		MGDesk instructions = Button(At(miniGame, "Instructions", -160f, 0f, 0f), typeof(MGDesk)).GetComponent<MGDesk>();
+		instructions.arrowOpen = Button(At(instructions.gameObject, "ArrowOpen", 20f, 0f, -1f)).GetComponent<tk2dSprite>();
+		instructions.arrowClose = Button(At(instructions.gameObject, "ArrowClose", 20f, 0f, -1f)).GetComponent<tk2dSprite>();
+		Back<MGBackButton>(miniGame);
+		Pause(miniGame);
+		return go;
+	}
+
+	static GameObject Group(GameInterfaceManager gim, GameInterfaceManager.InterfaceState state)
+	{
+		GameObject group = At(gim.mainInterfaceCamera.gameObject, state.ToString(), 0f, 0f, 5f);
+		group.SetActive(false);
+		GameInterfaceManager.InterfaceStateObjects objects = new GameInterfaceManager.InterfaceStateObjects();
+		objects.state = state;
+		objects.objectsGroup = group;
+		gim.statesObjects.Add(objects);
+		return group;
+	}
+
+	// the inventory desk low on the screen: its tap button and arrows above it, the slider with its substrate (six cells
+	// of 20 units), the container of the cells, the page buttons at its ends, the page indicator and the blocker
+	static void InventoryPanel(GameObject group, Camera cam)
+	{
+		GameObject desk = At(group, "InventoryPanel", 0f, -85f, 0f, typeof(tk2dSprite));
+		InventoryPanel panel = desk.AddComponent<InventoryPanel>();
+		panel.InventoryPreCuttingCamera = cam;
+		panel.InventoryTapButton = Button(At(desk, "TapButton", 0f, 15f, 0f), typeof(SpriteButton));
+		panel.UpArrow = At(desk, "UpArrow", 0f, 15f, -1f, typeof(tk2dSprite));
+		panel.DownArrow = At(desk, "DownArrow", 0f, 15f, -1f, typeof(tk2dSprite));
+		InventorySlider slider = At(desk, "Slider", 0f, 0f, 0f).AddComponent<InventorySlider>();
+		slider.SubstrateVisual = At(slider.gameObject, "Substrate", 0f, 0f, 1f, typeof(BoxCollider), typeof(DeviceInput));
+		slider.SubstrateVisual.GetComponent<BoxCollider>().size = new Vector3(120f, 20f, 1f);
+		slider.SubstrateContainer = At(slider.gameObject, "Container", 0f, 0f, 0f);
+		slider.leftButton = Button(At(slider.gameObject, "LeftButton", -70f, 0f, 0f), typeof(SpriteInventoryButton), typeof(InventoryButtonSenderMessage)).GetComponent<InventoryButtonSenderMessage>();
+		slider.rightButton = Button(At(slider.gameObject, "RightButton", 70f, 0f, 0f), typeof(SpriteInventoryButton), typeof(InventoryButtonSenderMessage)).GetComponent<InventoryButtonSenderMessage>();
+		slider.pageIndicator = At(slider.gameObject, "Page", 0f, -12f, -1f, typeof(tk2dSprite));
+		slider.subBlocker = At(slider.gameObject, "Blocker", 0f, 0f, 0f);
+		panel.Slider = slider;
+	}
+
+	static void Tip(GameObject group)
+	{
+		GameObject tip = At(group, "ToolTip", 0f, 0f, 0f, typeof(tk2dSlicedSprite));
+		At(tip, "Text", 0f, 0f, -1f, typeof(tk2dTextMesh));
+		tip.AddComponent<ToolTip>();
+	}
+
+	// the quick replica bar, parked above the screen; shown, it comes down from the top with its hero at its left
+	static void QuickReplicas(GameObject group, Camera cam)
+	{
+		GameObject bar = At(group, "QuickReplica", 0f, 150f, 0f, typeof(tk2dSlicedSprite));
+		QuickReplicaController quick = bar.AddComponent<QuickReplicaController>();
+		quick.viewCamera = cam;
+		quick.textArea = At(bar, "TextArea", 0f, 0f, 0f, typeof(BoxCollider), typeof(DeviceInput)).collider;
+		quick.leftDecor = At(bar, "LeftDecor", 0f, 0f, -1f, typeof(tk2dSprite));
+		quick.rightDecor = At(bar, "RightDecor", 0f, 0f, -1f, typeof(tk2dSprite));
+	}
+
+	// the hint button low on the left: the substrate that fills as it charges and the ellipse on the Lens that rises with it
+	static void Hint<T>(GameObject group) where T : AHint
+	{
+		GameObject go = At(group, "Hint", -115f, -75f, 0f, typeof(BoxCollider));
+		go.GetComponent<BoxCollider>().size = new Vector3(30f, 40f, 1f);
+		AHint hint = go.AddComponent<T>();
+		hint.Substrate = At(go, "Substrate", 0f, 0f, 0f, typeof(tk2dSlicedSprite)).GetComponent<tk2dSlicedSprite>();
+		hint.MaxSubstrateDimension = hint.Substrate.dimensions = new Vector2(40f, 80f);
+		hint.Ellipse = At(At(go, "Lens", 0f, 0f, -1f), "Ellipse", 0f, 0f, 0f, typeof(tk2dSprite));
+	}
+
+	// the back buttons: the one that takes the scene's way back, and the second that its Start looks for
+	static void Back<T>(GameObject group) where T : MonoBehaviour
+	{
+		Button(At(group, "BackButton", -115f, 85f, 0f), typeof(ControlMiniGameObject), typeof(T)).GetComponent<ControlMiniGameObject>().enableFromUp = true;
+		At(group, "BackLink", -115f, 85f, 1f, typeof(T));
+	}
+
+	// the pause button at the top right and the blocker over the screen that it shows while the scene shakes
+	static void Pause(GameObject group)
+	{
+		PauseMenuButton pause = Button(At(group, "PauseMenuButton", 115f, 85f, 0f), typeof(SpriteButton), typeof(PauseMenuButton)).GetComponent<PauseMenuButton>();
+		pause.Blocker = At(group, "Blocker", 0f, 0f, -4f, typeof(BoxCollider));
+		pause.Blocker.GetComponent<BoxCollider>().size = new Vector3(270f, 200f, 1f);
+		pause.Blocker.SetActive(false);
+	}
+
+	// the hidden-object desk low on the screen: the sheets of names under RootOfSheet, the sheet indicator below them
+	static void Desk(GameObject group, Camera cam)
+	{
+		GameObject go = At(group, "Desk", 0f, -80f, 0f, typeof(tk2dSprite), typeof(BoxCollider));
+		DeskObject desk = go.AddComponent<DeskObject>();
+		go.GetComponent<BoxCollider>().size = new Vector3(desk.SheetSize.x, desk.SheetSize.y, 1f);
+		go.AddComponent<DeskObjectSheetTurning>();
+		desk.HOPreCuttingCamera = cam;
+		desk.RootOfSheet = At(go, "RootOfSheet", 0f, 0f, -1f);
+		DeskObjectSheetIndicator sheets = At(go, "SheetIndicator", 0f, -17f, -1f).AddComponent<DeskObjectSheetIndicator>();
+		sheets.templateEmptyIndicator = At(sheets.gameObject, "Empty", 0f, 0f, 0f, typeof(tk2dSprite));
+		sheets.templateFullIndicator = At(sheets.gameObject, "Full", 0f, 0f, -1f, typeof(tk2dSprite));
+	}
+
+	// a sprite button of the interface (20 units square) with its scripts
+	static GameObject Button(GameObject go, params Type[] scripts)
+	{
+		go.AddComponent<tk2dSprite>();
+		go.AddComponent<BoxCollider>().size = new Vector3(20f, 20f, 1f);
+		go.AddComponent<DeviceInput>();
+		foreach (Type script in scripts)
+			go.AddComponent(script);
+		return go;
+	}
+
+	static GameObject At(GameObject parent, string name, float x, float y, float z, params Type[] components)
+	{
+		GameObject go = Child(parent, name, components);
+		go.transform.localPosition = new Vector3(x, y, z);
+		return go;
+	}
+
+	// the items' art: a blank collection of each item's picture and its small picture on the panel, which takes clicks
+	static tk2dSpriteCollectionData ItemArt()
+	{
+		List<tk2dSpriteDefinition> sprites = new List<tk2dSpriteDefinition>();
+		foreach (string item in GlobalsBridge.Instance.PlayersManager.Players.CurrentPlayer.save.Inventory.Keys)
+		{
+			tk2dSpriteDefinition small = new tk2dSpriteDefinition(item + "_small", 64, 64, tk2dSpriteDefinition.DefaultTexel);
+			small.colliderType = tk2dSpriteDefinition.ColliderType.Box;
+			sprites.Add(small);
+			sprites.Add(new tk2dSpriteDefinition(item, 96, 96, tk2dSpriteDefinition.DefaultTexel));
+		}
+		return tk2dSpriteCollectionData.Register(new tk2dSpriteCollectionData("InventoryItems", sprites.ToArray()));
+	}
+}
