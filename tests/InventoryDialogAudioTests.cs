@@ -5,7 +5,7 @@ using static Tests.Scenes;
 
 namespace Tests
 {
-	/// The game's core systems: the inventory (scene item to panel, panel item onto its target), dialogs and audio.
+	/// The game's core systems: dialogs and audio (the inventory: GameInterfaceTests).
 	public class InventoryDialogAudioTests : EngineTest
 	{
 		public InventoryDialogAudioTests()
@@ -13,100 +13,6 @@ namespace Tests
 			GlobalsBridge.Instance = null;
 			GamePrefabs.Register();
 		}
-
-		#region Inventory
-
-		// an action run on a release on the object while the item is the active inventory item
-		static Action Do(string item, string strategy, string operation, params string[] parameters)
-		{
-			Action action = new Action();
-			action.helper = new ActionHelper(strategy, operation) { paramValues = parameters };
-			action.Conditions.Add(When("ControlEvent", "ControlUpEvent"));
-			action.ConditionSigns.Add(SIGN_LOGIC.AND);
-			action.Conditions.Add(When("Inventory", "GetActiveObject", item));
-			return action;
-		}
-
-		// the locked door: its scripting uses the item it works with when that item is released on it
-		static GameObject Door(Camera cam, string item)
-		{
-			GameObject door = new GameObject("Door", typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput), typeof(MiniGame));
-			door.transform.position = new Vector3(-2f, 0f, 0f);
-			door.GetComponent<tk2dSprite>().viewCamera = cam;
-			door.AddComponent<ControlMiniGameObject>().enableFromUp = true;
-			door.AddComponent<ObjectPassType>().worksWithObject = item;
-			door.GetComponent<MiniGame>().Actions = new List<Action> { Do(item, "Inventory", "UseActiveObject"), Do(item, "TriggerSystem", "SetTriggerTrue", "JessRoom_DoorOpened") };
-			return door;
-		}
-
-		[Fact]
-		public void APickedKeyFliesIntoThePanelAndIsUsedOnTheDoor()
-		{
-			InLevel("JessRoom");
-			Camera cam = SceneCamera();
-			InventoryPanel panel = Panel();
-
-			GameObject key = new GameObject("Key", typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput));
-			key.transform.position = new Vector3(2f, 0f, 0f);
-			key.GetComponent<tk2dSprite>().viewCamera = cam;
-			InventoryToPanelObject pick = key.AddComponent<InventoryToPanelObject>();
-			pick.info = new InventoryPanel.InventoryInfo("Key", 1);
-			pick.isPickedTrigger = "JessRoom_KeyPicked";
-
-			GameObject door = Door(cam, "Key");
-			EngineHost.RunFrames(3);
-
-			Click(cam, key);
-			Assert.True(EngineHost.RunUntil(() => !key, 5f));
-			Assert.Equal(TriggerManager.TriggerState.TrueState, Triggers.GetTriggerState("JessRoom_KeyPicked"));
-			Assert.Equal(1, panel.InventoryObjects["Key"].count);
-			InventoryFromPanelObject cell = panel.Slider.GetSubstrateItem("Key");
-			Assert.True(cell.isVisible);
-
-			Click(GameInterfaceManager.Instance.mainInterfaceCamera, cell.transform.Find("Picture").gameObject);
-			Assert.Equal("Key", panel.ActiveObject.name);
-			EngineHost.RunSeconds(1f);
-			Click(cam, door);
-			Assert.Equal(TriggerManager.TriggerState.TrueState, Triggers.GetTriggerState("JessRoom_DoorOpened"));
-			Assert.Null(panel.ActiveObject);
-			Assert.True(EngineHost.RunUntil(() => !panel.InventoryObjects.ContainsKey("Key"), 3f));
-			Assert.Null(panel.Slider.GetSubstrateItem("Key"));
-			Assert.Empty(EngineHost.Exceptions);
-		}
-
-		[Fact]
-		public void AWrongItemIsRefusedWithAQuickReplicaAndStaysInTheInventory()
-		{
-			InLevel("JessRoom");
-			// a saved game with the key in the inventory
-			SaveGame save = GlobalsBridge.Instance.PlayersManager.Players.CurrentPlayer.save;
-			save.InventoryObjects.Add("Key", new InventoryPanel.InternalInventoryInfo(save.Inventory["Key"], 1));
-			Camera cam = SceneCamera();
-			InventoryPanel panel = Panel();
-			DialogsManager dialogs = Dialogs();
-			for (int i = 0; i < 3; i++)
-			{
-				DialogsManager.Dialog wrong = new DialogsManager.Dialog("WrongAppliance_" + i);
-				wrong.Replicas.Add(new DialogsManager.Replica("Jess", "It does not fit " + i, 1f) { Localized = false });
-				dialogs.Dialogs.Insert(0, wrong);
-			}
-			QuickReplicaController quick = Object.FindObjectOfType<QuickReplicaController>();
-			GameObject door = Door(cam, "Crowbar");
-			EngineHost.RunSeconds(1f);
-
-			Click(GameInterfaceManager.Instance.mainInterfaceCamera, panel.Slider.GetSubstrateItem("Key").transform.Find("Picture").gameObject);
-			EngineHost.RunSeconds(1f);
-			Click(cam, door);
-			Assert.NotEqual(TriggerManager.TriggerState.TrueState, Triggers.GetTriggerState("JessRoom_DoorOpened"));
-			Assert.StartsWith("It does not fit", quick.curReplica.Text);
-			Assert.True(EngineHost.RunUntil(() => quick.curState == QuickReplicaController.ReplicaState.Showing, 3f));
-			Assert.True(EngineHost.RunUntil(() => quick.curState == QuickReplicaController.ReplicaState.Idle, 5f));
-			Assert.Equal("Key", panel.ActiveObject.name);
-			Assert.True(panel.InventoryObjects.ContainsKey("Key"));
-			Assert.Empty(EngineHost.Exceptions);
-		}
-
-		#endregion
 
 		#region Dialogs
 

@@ -19,7 +19,7 @@ public static partial class GamePrefabs
 		foreach (string line in HeroDialogs)
 		{
 			string hero = line.Split(' ')[0].TrimEnd('*');
-			EngineHost.RegisterPrefab("Prefabs/Dialogs/Heroes/" + hero, () => new GameObject(hero, typeof(tk2dSprite), typeof(BoxCollider), typeof(HeroController)));
+			EngineHost.RegisterPrefab("Prefabs/Dialogs/Heroes/" + hero, () => Hero(hero));
 		}
 		Manager<JournalManager>();
 		Manager<LocatorManager>();

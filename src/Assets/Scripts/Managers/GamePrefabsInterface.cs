@@ -100,6 +100,7 @@ public static partial class GamePrefabs
 	static void QuickReplicas(GameObject group, Camera cam)
 	{
 		GameObject bar = At(group, "QuickReplica", 0f, 150f, 0f, typeof(tk2dSlicedSprite));
+		bar.GetComponent<tk2dSlicedSprite>().viewCamera = cam;
 		QuickReplicaController quick = bar.AddComponent<QuickReplicaController>();
 		quick.viewCamera = cam;
 		quick.textArea = At(bar, "TextArea", 0f, 0f, 0f, typeof(BoxCollider), typeof(DeviceInput)).collider;
@@ -163,6 +164,17 @@ public static partial class GamePrefabs
 	{
 		GameObject go = Child(parent, name, components);
 		go.transform.localPosition = new Vector3(x, y, z);
+		return go;
+	}
+
+	// a hero who speaks: blank art of a head's size (96 pixels), pixel-perfect in the interface and dialog cameras (200 units
+	// high), as the quick replica bar measures it when it shows the hero
+	static GameObject Hero(string hero)
+	{
+		GameObject go = new GameObject(hero, typeof(BoxCollider), typeof(HeroController));
+		tk2dSprite sprite = go.AddComponent<tk2dSprite>();
+		sprite.SwitchCollectionAndSprite(tk2dSpriteCollectionData.Register(new tk2dSpriteCollectionData(hero, new tk2dSpriteDefinition(hero, 96, 96, tk2dSpriteDefinition.DefaultTexel))), 0);
+		sprite.scale = new Vector3(100f, 100f, 1f);
 		return go;
 	}
 

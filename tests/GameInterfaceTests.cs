@@ -1,0 +1,194 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+using static Tests.Scenes;
+
+namespace Tests
+{
+	/// The game interface the program ships (Prefabs/Interface/GameInterface), booted as the start program boots, with only
+	/// a level's scene objects built here: the mini-game hint, the inventory panel and its quick replicas, the location hint,
+	/// journal and pause buttons, the hidden-object desk and back button.
+	public class GameInterfaceTests : EngineTest
+	{
+		static Camera Interface { get { return GameInterfaceManager.Instance.mainInterfaceCamera; } }
+
+		// booted as the start program boots, in the main menu; then the way to LEVEL, whose scene holds what SCENE builds
+		static void Boot(string level, System.Action scene)
+		{
+			Start.Program.Boot(Application.persistentDataPath);
+			Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == "MainMenu" && LevelsManager.levelLoadingState == LevelsManager.LoadingState.None, 15f));
+			EngineHost.RegisterScene(level, () => scene());
+			Assert.True(GlobalsBridge.Instance.LevelsManager.GoTo(level));
+			Assert.True(EngineHost.RunUntil(() => GlobalsBridge.Instance.LevelsManager.CurLevel.GetName() == level && !Loading.Instance.gameObject.activeSelf, 10f));
+		}
+
+		// a location's scene object whose action puts the interface in its inventory state
+		static MiniGame InventoryLevel()
+		{
+			MiniGame level = Child(null, "Level").AddComponent<MiniGame>();
+			level.MixName = "VampiresMix";
+			level.myMix = null;
+			level.Init();
+			level.Actions.Add(new Action { helper = new ActionHelper("LevelSystem", "AddInventoryLevelToHOLevel") { paramValues = new string[0] } });
+			return level;
+		}
+
+		static GameObject Part(GameInterfaceManager.InterfaceState state, string name)
+		{
+			return GameInterfaceManager.Instance.GetObjectsOfState(state).objectsGroup.transform.Find(name).gameObject;
+		}
+
+		[Fact]
+		public void AMiniGameStartsWithTheInterfacesHintWhichChargesAndAnswers()
+		{
+			Boot("Vault_MG_Puzzle", () =>
+			{
+				SceneCamera();
+				Child(null, "MGLevel", typeof(MGLevel));
+				Child(null, "_MG_Handler", typeof(MiniGame), typeof(MGMainHandler));
+			});
+			EngineHost.RunFrames(2);
+			MGHint hint = Assert.IsType<MGHint>(AHint.instance);
+			Assert.Same(Part(GameInterfaceManager.InterfaceState.MiniGame, "Hint"), hint.gameObject);
+			Assert.True(hint.IsProcess);
+			Assert.True(EngineHost.RunUntil(() => !hint.IsProcess, 120f));
+			Assert.Empty(EngineHost.Exceptions);
+
+			Click(Interface, hint.gameObject);
+			Assert.True(IsTrue("HintWasUsed"));
+			Assert.True(hint.IsProcess);
+			// the skip window it asks for (Prefabs/Interface/PauseMenuSkipMiniGame) ships with the windows
+		}
+
+		// a door whose scripting uses the item it works with when that item is released on it
+		static GameObject Door(Camera cam, string name, float x, string item, string trigger)
+		{
+			GameObject door = new GameObject(name, typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput), typeof(MiniGame));
+			door.transform.position = new Vector3(x, 0f, 0f);
+			door.GetComponent<tk2dSprite>().viewCamera = cam;
+			door.AddComponent<ControlMiniGameObject>().enableFromUp = true;
+			door.AddComponent<ObjectPassType>().worksWithObject = item;
+			foreach (ActionHelper helper in new[] { new ActionHelper("Inventory", "UseActiveObject"), new ActionHelper("TriggerSystem", "SetTriggerTrue") { paramValues = new[] { trigger } } })
+			{
+				Action action = new Action { helper = helper };
+				action.Conditions.Add(When("ControlEvent", "ControlUpEvent"));
+				action.ConditionSigns.Add(SIGN_LOGIC.AND);
+				action.Conditions.Add(When("Inventory", "GetActiveObject", item));
+				door.GetComponent<MiniGame>().Actions.Add(action);
+			}
+			return door;
+		}
+
+		[Fact]
+		public void APickedKeyFliesToThePanelIsRefusedWithAQuickReplicaByTheWrongDoorAndOpensItsOwn()
+		{
+			Boot("JessRoom", () =>
+			{
+				Camera scene = SceneCamera();
+				InventoryLevel();
+				GameObject key = Child(null, "Key", typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput));
+				key.transform.position = new Vector3(4f, 0f, 0f);
+				key.GetComponent<tk2dSprite>().viewCamera = scene;
+				InventoryToPanelObject pick = key.AddComponent<InventoryToPanelObject>();
+				pick.info = new InventoryPanel.InventoryInfo("Key", 1);
+				pick.isPickedTrigger = "JessRoom_KeyPicked";
+				Door(scene, "Cupboard", 0f, "Crowbar", "JessRoom_CupboardOpened");
+				Door(scene, "Door", -4f, "Key", "JessRoom_DoorOpened");
+			});
+			GameObject.Find("Level").GetComponent<MiniGame>().CheckGame();
+			EngineHost.RunSeconds(1f);
+			Camera cam = Camera.main;
+			InventoryPanel panel = InventoryPanel.Instance;
+			GameObject key = GameObject.Find("Key");
+
+			Click(cam, key);
+			Assert.True(EngineHost.RunUntil(() => !key, 10f));
+			Assert.True(IsTrue("JessRoom_KeyPicked"));
+			InventoryFromPanelObject cell = panel.Slider.GetSubstrateItem("Key");
+			Assert.True(cell.isVisible);
+			EngineHost.RunSeconds(1f);
+
+			Click(Interface, cell.transform.Find("Picture").gameObject);
+			Assert.Equal("Key", panel.ActiveObject.name);
+			EngineHost.RunSeconds(1f);
+			Click(cam, GameObject.Find("Cupboard"));
+			QuickReplicaController quick = Object.FindObjectOfType<QuickReplicaController>();
+			Assert.StartsWith("WrongAppliance_", GlobalsBridge.Instance.DialogsManager.Dialogs.Find(d => d.Replicas.Contains(quick.curReplica)).Name);
+			Assert.True(EngineHost.RunUntil(() => quick.curState == QuickReplicaController.ReplicaState.Showing, 3f));
+			Assert.InRange(Interface.WorldToViewportPoint(quick.transform.position).y, 0f, 1f);
+			Assert.True(EngineHost.RunUntil(() => quick.curState == QuickReplicaController.ReplicaState.Idle, 5f));
+			// the hidden bar parks its hero above the screen
+			Assert.True(Interface.WorldToViewportPoint(quick.GetComponentInChildren<HeroController>().collider.bounds.min).y > 1f);
+			Assert.False(IsTrue("JessRoom_CupboardOpened"));
+			Assert.Equal("Key", panel.ActiveObject.name);
+
+			Click(cam, GameObject.Find("Door"));
+			Assert.True(IsTrue("JessRoom_DoorOpened"));
+			Assert.True(EngineHost.RunUntil(() => !panel.InventoryObjects.ContainsKey("Key"), 3f));
+			Assert.Empty(EngineHost.Exceptions);
+		}
+
+		[Fact]
+		public void TheLocationFindsTheHintAndJournalButtonAndThePauseButtonOpensThePauseWindow()
+		{
+			Boot("Prison", () => { SceneCamera(); InventoryLevel(); });
+			Triggers.SetTriggerTrue("Tutorial_Was_Choosed");
+			GameObject.Find("Level").GetComponent<MiniGame>().CheckGame();
+			EngineHost.RunSeconds(1f);
+			Assert.Same(Part(GameInterfaceManager.InterfaceState.Inventory, "Hint"), Assert.IsType<LocationHint>(AHint.instance).gameObject);
+			Assert.Same(Part(GameInterfaceManager.InterfaceState.Inventory, "JournalButton"), JournalButton.instance.gameObject);
+			Assert.True(JournalButton.instance.collider.enabled);
+
+			Click(Interface, AHint.instance.gameObject);
+			Assert.True(IsTrue("HintWasUsed"));
+			Click(Interface, Part(GameInterfaceManager.InterfaceState.Inventory, "PauseMenuButton"));
+			EngineHost.Step();
+			Assert.True(GlobalsBridge.Instance.WindowsManager.GetWindow("PauseMenuWindow").visible);
+			Assert.True(PauseMenu.Instance.GetPause());
+			Assert.Empty(EngineHost.Exceptions);
+		}
+
+		[Fact]
+		public void AHiddenObjectSceneListsItsObjectsOnTheDeskCrossesOutAFoundOneAndTheBackButtonTakesItsWay()
+		{
+			Boot("Prison_HO_Pliers", () =>
+			{
+				Camera cam = SceneCamera(Screen.height / 2f);
+				cam.gameObject.AddComponent<OrthoCameraZoomer>();
+				Child(null, "AntiClick", typeof(HOAntiClick));
+				GameObject scene = Child(null, "HOScene");
+				foreach ((string name, float x) in new[] { ("Axe_1", -100f), ("Apple_1", 100f) })
+				{
+					GameObject go = Child(scene, name, typeof(tk2dSprite), typeof(BoxCollider));
+					go.transform.position = new Vector3(x, 0f, 0f);
+					go.AddComponent<tk2dSpritePositioner>().RepresentCamera = cam;
+					go.AddComponent<HiddenObject>().LocalName = "I_" + name.Split('_')[0];
+				}
+				scene.AddComponent<HiddenObjectGame>().NumberOfObjects = 2;
+				// the way back: the passage under its scripting, which the interface's back button takes over
+				MiniGame back = Child(null, "BackCamera").AddComponent<MiniGame>();
+				Action action = new Action { helper = new ActionHelper("LevelSystem", "GoByWay") { paramValues = new[] { "Prison_HO_Pliers_To_Prison" } } };
+				action.Conditions.Add(When("ControlEvent", "ControlUpEvent"));
+				back.Actions.Add(action);
+				Child(back.gameObject, "Passage", typeof(BoxCollider)).AddComponent<ObjectPassType>().Type = ObjectPassType.PassType.LevelBackward;
+			});
+			EngineHost.RunFrames(2);
+			Assert.Equal(GameInterfaceManager.InterfaceState.HiddenObject, GameInterfaceManager.CurrentState);
+			DeskObject desk = DeskObject.Instance;
+			Assert.Same(Part(GameInterfaceManager.InterfaceState.HiddenObject, "Desk"), desk.gameObject);
+			List<string> names = desk.Sheets.Items().ConvertAll(item => item.Text.baseText.text);
+			names.Sort();
+			Assert.Equal(new[] { "Apple", "Axe" }, names);
+
+			HiddenObject axe = GameObject.Find("Axe_1").GetComponent<HiddenObject>();
+			Click(Camera.main, axe.gameObject);
+			Assert.True(desk.Sheets.ItemOf(axe).Crossed);
+			Assert.True(EngineHost.RunUntil(() => !axe, 5f));
+			Assert.Equal(1, HiddenObjectGame.instance.GetCurrentObjectsCountFromDesk());
+
+			Click(Interface, Part(GameInterfaceManager.InterfaceState.HiddenObject, "BackButton"));
+			Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == "Prison", 5f));
+			Assert.Empty(EngineHost.Exceptions);
+		}
+	}
+}
