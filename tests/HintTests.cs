@@ -36,24 +36,18 @@ namespace Tests
 			return menu;
 		}
 
-		// the location hint of the game interface: the substrate that fills and the ellipse on top of it
+		// the location hint of the game's interface, in a location
 		static LocationHint Hint()
 		{
-			GameObject go = new GameObject("Hint");
-			GameObject substrate = Child(go, "Substrate", typeof(tk2dSlicedSprite));
-			GameObject holder = Child(go, "EllipseHolder");
-			LocationHint hint = go.AddComponent<LocationHint>();
-			hint.Substrate = substrate.GetComponent<tk2dSlicedSprite>();
-			hint.Ellipse = Child(holder, "Ellipse", typeof(tk2dSprite));
-			hint.MaxSubstrateDimension = new Vector2(60f, 80f);
-			return hint;
+			Scenes.InLevel("Prison");
+			Scenes.Panel();
+			return (LocationHint)AHint.instance;
 		}
 
 		[Fact]
 		public void ExpertModeChosenInMenuIsSavedAndTheLocationHintRechargesWithTheExpertTime()
 		{
 			LocationHint hint = Hint();
-			hint.OnEnableInterface();
 			MainMenuGameMode menu = GameModeMenu();
 			EngineHost.Step();
 
@@ -70,7 +64,6 @@ namespace Tests
 			Assert.True(EngineHost.RunUntil(() => !hint.IsProcess, 20f));
 			Assert.InRange(Time.time, 60f, 63f);
 			Assert.Empty(EngineHost.Exceptions);
-			hint.OnDisableInterface();
 		}
 
 		static Camera OrthoCamera(string name, float z, float size)
@@ -117,6 +110,7 @@ namespace Tests
 		static LocationHintParticleEffecter ShowHintOnKey(out Vector3 target)
 		{
 			LocationHintParticleEffecter.HintDestroyedAll();
+			LocationHint hint = Hint();
 			Camera scene = OrthoCamera("Main Camera", -10f, 1f);
 			scene.tag = "MainCamera";
 			LocationHint.HintFXCamera = OrthoCamera("HintFX", -100f, 100f);
@@ -124,7 +118,6 @@ namespace Tests
 			GameObject key = new GameObject("Key", typeof(BoxCollider));
 			key.transform.position = new Vector3(0.5f, -0.25f, 0f);
 			key.GetComponent<BoxCollider>().size = new Vector3(0.2f, 0.2f, 0.2f);
-			LocationHint hint = Hint();
 			EngineHost.Step();
 
 			hint.ShowEffect(key, 0);
