@@ -19,7 +19,7 @@ namespace Tests
 		}
 
 		// the location loaded with its camera and the game interface's inventory panel holding the given items (name, count;
-		// count 0: only the item's art, for an item to pick up); loaded again, the interface stays as it was)
+		// count 0: an item to pick up, not held yet); loaded again, the interface stays as it was)
 		void Location(string level, params (string name, int count)[] items)
 		{
 			Application.LoadLevel(level);

@@ -18,7 +18,7 @@ namespace Tests
 			GamePrefabs.Register();
 		}
 
-		// the scene camera and the game interface's inventory panel (as its prefab holds it) with the saved items in it
+		// the scene camera and the game interface's inventory panel with the saved items in it
 		void SceneWithInventory(params string[] items)
 		{
 			cam = SceneCamera();

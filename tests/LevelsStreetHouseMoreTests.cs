@@ -19,7 +19,7 @@ namespace Tests
 			GamePrefabs.Register();
 		}
 
-		// the loaded location (if any), its camera and the interface's inventory panel holding the items (count 0: art only)
+		// the loaded location, its camera and the interface's inventory panel holding the items (count 0: not held yet)
 		void Scene(string level, params (string name, int count)[] items)
 		{
 			if (level != null)

@@ -75,7 +75,7 @@ namespace Tests
 			completed.helper = new ConditionHelper("StrategyMGType", "OnGameCompleted");
 			MiniGame mg = Scene("HOGameMix", When(Act("TriggerSystem", "SetTriggerTrue", "VaultOpened"), completed));
 			MGMainHandler handler = mg.gameObject.AddComponent<MGMainHandler>();
-			// the interface's mini-game hint, which the handler resets and charges
+			// the level's MGLevel: the interface in its mini-game state, whose hint the handler resets and charges
 			MiniGameLevel();
 			EngineHost.RunFrames(2);
 			handler.OnGameCompleted(0.5f);
