@@ -20,7 +20,6 @@ public static partial class GamePrefabs
 		Window wnd = go.AddComponent<Window>();
 		wnd.style = Window.WindowStyle.Interface;
 		wnd.preloaded = true;
-		wnd.visible = true;
 		Camera cam = At(go, "Root", 0f, 0f, 0f, typeof(Camera)).GetComponent<Camera>();
 		cam.isOrthoGraphic = true;
 		cam.orthographicSize = 100f;
@@ -34,6 +33,7 @@ public static partial class GamePrefabs
 		Tip(inventory);
 		QuickReplicas(inventory, cam);
 		Hint<LocationHint>(inventory);
+		// the ways button, whose tips show the passages, and the journal button with the bubble counting new notes
 		Button(At(inventory, "WaysButton", 120f, -60f, 0f), typeof(SpriteButton), typeof(PassTipInventoryInterface));
 		GameObject journal = Button(At(inventory, "JournalButton", 120f, -85f, 0f), typeof(SpriteInventoryButton), typeof(JournalButton));
 		GameObject bubble = At(journal, "Bubble", 8f, 8f, -1f, typeof(tk2dSprite), typeof(Animation));
@@ -49,6 +49,7 @@ public static partial class GamePrefabs
 
 		GameObject miniGame = Group(gim, GameInterfaceManager.InterfaceState.MiniGame);
 		Hint<MGHint>(miniGame);
+		// the instructions desk, off the left edge until a mini-game with instructions places it and its arrows
 		MGDesk instructions = Button(At(miniGame, "Instructions", -160f, 0f, 0f), typeof(MGDesk)).GetComponent<MGDesk>();
 		instructions.arrowOpen = Button(At(instructions.gameObject, "ArrowOpen", 20f, 0f, -1f)).GetComponent<tk2dSprite>();
 		instructions.arrowClose = Button(At(instructions.gameObject, "ArrowClose", 20f, 0f, -1f)).GetComponent<tk2dSprite>();
