@@ -149,7 +149,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void AHiddenObjectSceneListsItsObjectsOnTheDeskCrossesOutAFoundOneAndTheBackButtonTakesItsWay()
+		public void AHiddenObjectSceneListsItsObjectsOnTheDeskCrossesOutAFoundOneBlocksAfterTheAntiClickTapsAndTheBackButtonTakesItsWay()
 		{
 			Boot("Prison_HO_Pliers", () =>
 			{
@@ -185,6 +185,16 @@ namespace Tests
 			Assert.True(desk.Sheets.ItemOf(axe).Crossed);
 			Assert.True(EngineHost.RunUntil(() => !axe, 5f));
 			Assert.Equal(1, HiddenObjectGame.instance.GetCurrentObjectsCountFromDesk());
+			// taps on nothing: past five, the scene shakes and the interface's pause blocker holds the input until it stops
+			Vector2 nothing = new Vector2(512f, 500f);
+			Input.SetMousePosition(nothing);
+			for (int i = 0; i < 6; i++)
+			{
+				Touch(TouchPhase.Began, nothing);
+				Touch(TouchPhase.Ended, nothing);
+			}
+			Assert.True(Part(GameInterfaceManager.InterfaceState.HiddenObject, "Blocker").activeSelf);
+			Assert.True(EngineHost.RunUntil(() => !Part(GameInterfaceManager.InterfaceState.HiddenObject, "Blocker").activeSelf, 3f));
 
 			Click(Interface, Part(GameInterfaceManager.InterfaceState.HiddenObject, "BackButton"));
 			Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == "Prison", 5f));
