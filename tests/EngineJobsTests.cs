@@ -79,7 +79,7 @@ namespace Tests
 			Level("JessRoom", () =>
 			{
 				SceneCamera(320, -100);
-				MiniGameHint("Hint", new Vector3(400, 280, 0), lens: "Fill", substrate: new Vector2(40, 80));
+				MiniGameLevel();
 				Box("Table", new Vector3(0, 0, 10), new Vector3(640, 640, 10));
 				GameObject handler = new GameObject("MGHandler");
 				// the key lies on the table; the newspaper is dropped over it

@@ -83,7 +83,7 @@ namespace Tests
 		public void APickUpPlaysItsSoundWithNoFailureLogged()
 		{
 			Camera cam = SceneCamera();
-			Items(true, ("Key", 0));
+			Items(("Key", 0));
 			Panel();
 			GameObject key = new GameObject("Key", typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput));
 			key.GetComponent<tk2dSprite>().viewCamera = cam;

@@ -6,7 +6,7 @@ using static Tests.Scenes;
 
 namespace Tests
 {
-	/// Level scripts driven by uniSWF clips: the map marker of Jess's room, the blood ampula of the ring, Zack in the sitting
+	/// Level scripts driven by uniSWF clips: Zack in the sitting
 	/// room and Zack's room, the crossbow's ammo counter.
 	public class LevelsFlashTests : EngineTest
 	{
@@ -25,7 +25,7 @@ namespace Tests
 			Application.LoadLevel(level);
 			EngineHost.Step();
 			SceneCamera();
-			Items(true, items);
+			Items(items);
 			panel = Panel();
 			EngineHost.RunFrames(2);
 		}
@@ -44,91 +44,6 @@ namespace Tests
 			Window window = GlobalsBridge.Instance.WindowsManager.GetWindow("DialogWindow");
 			Click(window.GetComponentInChildren<Camera>(), window.transform.Find("Root/Done").gameObject);
 			EngineHost.RunSeconds(2f);
-		}
-
-		[Fact]
-		public void MapWindowInJessRoomPlaysTheMarkerToItsEndThenTheMapIsUsedAndTheDialogClosesTheWindow()
-		{
-			Location("JessRoom", ("Map", 1));
-			DialogsManager dialogs = Dialogs("JessRoom_Tod_Const_3");
-			Triggers.SetTriggerTrue("JessRoom_KonstantineDialogMapShowCoplete");
-			Window window = Popup("MapWindow", out GameObject objects);
-			MapMarker marker = Child(objects, "Map").AddComponent<MapMarker>();
-			marker.window = window;
-			marker.mcb = Clip(objects, "MapMarker", 40, new FrameLabel("start", 1), new FrameLabel("end", 40));
-			EngineHost.Step();
-			Assert.False(marker.mcb.gameObject.activeSelf);
-
-			GlobalsBridge.Instance.WindowsManager.ShowWindow(window);
-			EngineHost.Step();
-			Assert.Equal("JessRoom_Tod_Const_3", dialogs.CurrentDialog.Name);
-			EngineHost.RunSeconds(1.6f);
-			Assert.True(marker.mcb.gameObject.activeSelf);
-			Assert.True(EngineHost.RunUntil(() => IsTrue("JessRoom_MapIsShowed"), 2f));
-			Assert.Equal("end", marker.mcb.movieClip.currentLabel);
-			Assert.False(panel.InventoryObjects.ContainsKey("Map"));
-			Assert.Null(panel.ActiveObject);
-
-			CloseDialog();
-			Assert.True(IsTrue("JessRoom_SpiritismDialogIsFinished"));
-			Assert.Null(GlobalsBridge.Instance.WindowsManager.GetWindow("MapWindow"));
-			Assert.Empty(EngineHost.Exceptions);
-		}
-
-		// the blood ring on the inventory panel (its sprite per lit stone, its sparkles) and its flash clip (a label per stone)
-		BloodRing Ring()
-		{
-			tk2dSpriteCollectionData art = new tk2dSpriteCollectionData("Ring", System.Array.ConvertAll(new[] { 0, 1, 2, 3, 4, 5 },
-				i => new tk2dSpriteDefinition("BloodRing_" + i, 64, 64, tk2dSpriteDefinition.DefaultTexel)));
-			GameObject go = Child(panel.gameObject, "SpriteRing", typeof(BoxCollider));
-			go.transform.localPosition = new Vector3(-80f, 0f, 0f);
-			tk2dSprite.AddComponent(go, art, 0);
-			Child(go, "Sparkles", typeof(ParticleSystem));
-			BloodRing ring = go.AddComponent<BloodRing>();
-			MovieClipLibrary.Register("FlashRing", 70, new FrameLabel("Start_0", 1), new FrameLabel("Start_1", 10), new FrameLabel("Start_2", 20),
-				new FrameLabel("Start_3", 30), new FrameLabel("Start_4", 40), new FrameLabel("Start_5", 50), new FrameLabel("End", 60));
-			EngineHost.RegisterPrefab(ring.BloodRingWindowPath, () =>
-			{
-				Window window = PopupWindow("BloodRingWindow", true, 3000f);
-				Child(window.transform.Find("Root").gameObject, "FlashRing", typeof(BoxCollider), typeof(MovieClipBehaviour));
-				return window.gameObject;
-			});
-			Child(GameInterfaceManager.Instance.GetObjectsOfState(GameInterfaceManager.InterfaceState.Inventory).objectsGroup, "JournalButton",
-				typeof(tk2dSprite), typeof(BoxCollider), typeof(JournalButton));
-			MiniGameHint();
-			return ring;
-		}
-
-		[Fact]
-		public void DrinkingTheAmpulaLightsThePendingStoneOfTheBloodRing()
-		{
-			Location("Bridge", ("Ampula_uncompleted", 1));
-			Triggers.SetTriggerTrue("BloodRing_Found");
-			Triggers.SetTriggerTrue("BloodRing_0");
-			BloodRing ring = Ring();
-			EngineHost.RunFrames(2);
-			Triggers.SetTriggerFalse("BloodRing_1");	// the stone the picked ampula brings, not lit yet
-
-			Window window = PopupWindow("Ampula_uncompleted", x: 3000f, animated: true);
-			Ampula ampula = Child(window.transform.Find("Root").gameObject, "Ampula").AddComponent<Ampula>();
-			ampula.ampulaWindow = window;
-			ampula.MCB = Clip(ampula.gameObject, "AmpulaDrink", 40, new FrameLabel("Start", 1), new FrameLabel("End", 30));
-			window.gameObject.SetActive(true);
-			EngineHost.Step();
-			GlobalsBridge.Instance.WindowsManager.ShowWindow(window);
-			Assert.True(EngineHost.RunUntil(() => ampula.MCB.movieClip.currentLabel == "End", 3f));
-			EngineHost.Step();
-			Assert.True(IsTrue("BloodRing_1_DrinkAmpula"));
-			Assert.False(panel.InventoryObjects.ContainsKey("Ampula_uncompleted"));
-			Assert.False(JournalButton.instance.collider.enabled);
-
-			// the flash ring flies to the window and lights stone 1, stopping at the next stone's label
-			Assert.True(EngineHost.RunUntil(() => IsTrue("BloodRing_1"), 4f));
-			Assert.Equal("BloodRing_1", ring.GetComponent<tk2dSprite>().CurrentSprite.name);
-			EngineHost.RunSeconds(1f);
-			Assert.Equal("Start_2", ring.FlashRing.movieClip.currentLabel);
-			Assert.NotEqual(TriggerManager.TriggerState.TrueState, Triggers.GetTriggerState("BloodRing_2"));
-			Assert.Empty(EngineHost.Exceptions);
 		}
 
 		[Fact]
@@ -190,10 +105,9 @@ namespace Tests
 		[Fact]
 		public void ZackRoomFirstDialogThenWithTheRingsStonesDoneTheFireBurnsAndTheFinalBattleStarts()
 		{
-			Location("ZackRoom");
 			foreach (string stone in new[] { "BloodRing_Found", "BloodRing_0", "BloodRing_1", "BloodRing_2", "BloodRing_3", "BloodRing_4", "BloodRing_5" })
 				Triggers.SetTriggerTrue(stone);
-			Ring();
+			Location("ZackRoom");
 			DialogsManager dialogs = Dialogs("ZackRoom_FristDialog");
 			EngineHost.RunFrames(2);
 			Assert.True(IsTrue("BloodRingStonesWasDone"));
@@ -257,15 +171,6 @@ namespace Tests
 			Location("ZackRoom", ("Wire", 1));
 			foreach (string done in new[] { "ZackRoom_FirstDialogIsCompleted", "ZackRoom_MG_FinalBattlePassed", "ZackRoom_FirstEntranceAfterBattle" })
 				Triggers.SetTriggerTrue(done);
-			EngineHost.RegisterPrefab("Prefabs/Interface/MainInterfaceJessWindow", () =>
-			{
-				Window jessWindow = PopupWindow("MainInterfaceJessWindow", true, 5000f);
-				JessicaWnd jess = Child(jessWindow.transform.Find("Root").gameObject, "Jess").AddComponent<JessicaWnd>();
-				jess.window = jessWindow;
-				jess.JessCamera = jessWindow.GetComponentInChildren<Camera>();
-				jess.Sprite = Child(jess.gameObject, "Sprite", typeof(tk2dSprite));
-				return jessWindow.gameObject;
-			});
 			Child(null, "JessicaOnTheHand").AddComponent<JessicaOnTheHand>().Levels = new[] { "ZackRoom" };
 			ZackRoomSitting zack = ZackRoom();
 			Window window = Popup("JessWindow", out GameObject objects);

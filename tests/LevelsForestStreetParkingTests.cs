@@ -19,7 +19,7 @@ namespace Tests
 		}
 
 		// the location loaded with its camera and the game interface's inventory panel holding the given items (name, count;
-		// count 0: only the item's art, for an item to pick up); loaded again, the interface stays as it was)
+		// count 0: an item to pick up, not held yet); loaded again, the interface stays as it was)
 		void Location(string level, params (string name, int count)[] items)
 		{
 			Application.LoadLevel(level);
@@ -28,8 +28,8 @@ namespace Tests
 			cam = SceneCamera();
 			if (again)
 				return;
-			Items(true, items);
-			panel = Panel(pageButtonsPlaced: false);
+			Items(items);
+			panel = Panel();
 		}
 
 		static void Clean()
@@ -262,8 +262,6 @@ namespace Tests
 		public void ParkingAfterTheTubesGameTheHoodClosesLawrenceTalksAndTheCarDrivesToTheLake()
 		{
 			Location("Parking");
-			GameObject group = GameInterfaceManager.Instance.GetObjectsOfState(GameInterfaceManager.InterfaceState.Inventory).objectsGroup;
-			Child(group, "JournalButton", typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput), typeof(SpriteInventoryButton), typeof(JournalButton)).transform.localPosition = new Vector3(80f, -80f, 0f);
 			DialogsManager dialogs = GlobalsBridge.Instance.DialogsManager;
 			EngineHost.RegisterPrefab("Prefabs/Dialogs/Heroes/Lawrence", () => new GameObject("Lawrence", typeof(tk2dSprite), typeof(BoxCollider), typeof(HeroController)));
 			dialogs.Heroes.Add(new DialogsManager.Hero("Lawrence", null, false) { visualRepresentationPath = "Prefabs/Dialogs/Heroes/Lawrence" });

@@ -31,8 +31,8 @@ namespace Tests
 		{
 			Application.LoadLevel(level);
 			EngineHost.Step();
-			cam = SceneCamera(320, -100); // the game's pixel camera: a unit is a pixel of its 640-high screen
-			MiniGameHint("Hint", new Vector3(400, 280, 0), lens: "Fill", substrate: new Vector2(40, 80)); // in the screen's corner
+			cam = SceneCamera(320, -10); // the game's pixel camera (in front of the windows): a unit is a pixel of its 640-high screen
+			MiniGameLevel();
 		}
 
 		// A sprite of the given pixel size with its collider.

@@ -75,7 +75,7 @@ namespace Tests
 			EngineHost.RegisterScene("CenterStreet_MG_Thimblerig", () =>
 			{
 				SceneCamera();
-				MiniGameHint();
+				MiniGameLevel();
 				new GameObject("MGHandler").AddComponent<MGMainHandler>();
 			});
 			Reach(Levels.GoTo("CenterStreet"), "CenterStreet");

@@ -55,7 +55,7 @@ namespace Tests
 				lockObj.AddComponent<SittingRoomButtonsController>().Note = Child(lockObj, "Note", typeof(tk2dSprite));
 				lockWindow.gameObject.SetActive(true);
 			});
-			Items(false, "NoteWithSittingRoomCode");
+			Items("NoteWithSittingRoomCode");
 			InventoryPanel panel = Panel();
 			Windows.ShowWindow(lockWindow);
 
@@ -74,7 +74,7 @@ namespace Tests
 		public void TheRaspReleasedOnTheUncompletedSawInItsWindowFilesItIntoTheHacksaw()
 		{
 			GoTo("OutDoors");
-			Items(true, ("Hacksaw_uncompleted", 1), ("Rasp", 1), ("Hacksaw", 0));
+			Items(("Hacksaw_uncompleted", 1), ("Rasp", 1), ("Hacksaw", 0));
 			InventoryPanel panel = Panel();
 			Window window = OpenItem(panel, "Hacksaw_uncompleted");
 			RaspAnimation rasp = window.GetComponentInChildren<RaspAnimation>();
@@ -95,18 +95,11 @@ namespace Tests
 		public void DrinkingTheAmpulaFromTheInventoryLightsTheRingsNextStone()
 		{
 			GoTo("Bridge");
-			Items(true, ("Ampula_uncompleted", 1));
+			Items(("Ampula_uncompleted", 1));
 			InventoryPanel panel = Panel();
 			foreach (string trigger in new[] { "BloodRing_Found", "BloodRing_0" })
 				Triggers.SetTriggerTrue(trigger);
-			// the interface's ring (a sprite per lit stone), journal button and hint
-			GameObject go = Child(panel.gameObject, "SpriteRing", typeof(BoxCollider));
-			go.transform.localPosition = new Vector3(-80f, 0f, 0f);
-			tk2dSprite.AddComponent(go, tk2dSpriteCollectionData.Get("Ring"), 0);
-			Child(go, "Sparkles", typeof(ParticleSystem));
-			BloodRing ring = go.AddComponent<BloodRing>();
-			Child(panel.gameObject, "JournalButton", typeof(tk2dSprite), typeof(BoxCollider), typeof(JournalButton));
-			MiniGameHint();
+			BloodRing ring = panel.GetComponentInChildren<BloodRing>();
 			EngineHost.RunFrames(2);
 			Triggers.SetTriggerFalse("BloodRing_1");	// the stone the ampula brings, not lit yet
 
@@ -125,7 +118,7 @@ namespace Tests
 		{
 			GoTo("JessRoom");
 			Triggers.SetTriggerTrue("JessRoom_KonstantineDialogMapShowCoplete");
-			Items(true, ("Map", 1));
+			Items(("Map", 1));
 			InventoryPanel panel = Panel();
 
 			Window window = OpenItem(panel, "Map");
@@ -160,12 +153,12 @@ namespace Tests
 			MGMainHandler handler = null;
 			GoTo("Vault_MG_Puzzle", () =>
 			{
-				MiniGameHint();
+				MiniGameLevel();
 				handler = Child(null, "MGHandler").AddComponent<MGMainHandler>();
 			});
 			AHint hint = AHint.instance;
 			Assert.True(EngineHost.RunUntil(() => hint.IsInit && !hint.IsProcess, 30f));
-			Click(Camera.main, hint.gameObject);
+			Click(GameInterfaceManager.Instance.mainInterfaceCamera, hint.gameObject);
 			EngineHost.RunFrames(2);
 			Window skip = Windows.GetWindow("PauseMenuSkipMiniGame");
 			Assert.True(skip.visible);

@@ -20,7 +20,7 @@ public static partial class GamePrefabs
 		foreach (string line in HeroDialogs)
 		{
 			string hero = line.Split(' ')[0].TrimEnd('*');
-			EngineHost.RegisterPrefab("Prefabs/Dialogs/Heroes/" + hero, () => new GameObject(hero, typeof(tk2dSprite), typeof(BoxCollider), typeof(HeroController)));
+			EngineHost.RegisterPrefab("Prefabs/Dialogs/Heroes/" + hero, () => Hero(hero));
 		}
 		EngineHost.RegisterPrefab("Globals/LocatorManager", LocatorManagerPrefab);
 		EngineHost.RegisterPrefab("Globals/AudioManager", AudioManagerPrefab);
@@ -59,7 +59,7 @@ public static partial class GamePrefabs
 	static GameObject InventoryObject()
 	{
 		GameObject go = new GameObject("InventoryObject", typeof(InventoryFromPanelObject));
-		Child(go, "Picture", typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput)).GetComponent<tk2dSprite>().Collection = tk2dSpriteCollectionData.Get("InventoryItems");
+		Child(go, "Picture", typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput)).GetComponent<tk2dSprite>().Collection = ItemArt();
 		Child(Child(go, "Bubble", typeof(tk2dSprite)), "Number", typeof(tk2dTextMesh));
 		Child(go, "Gear", typeof(tk2dSprite));
 		return go;
