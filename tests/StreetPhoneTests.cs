@@ -51,8 +51,6 @@ namespace Tests
 		// with its dark background (the background filter); the phone takes the coin and the note, the disc beside it
 		PhoneController PhoneWindow(out Window window)
 		{
-			EngineHost.RegisterPrefab("Prefabs/Effects/Shadow/BlackBackgoundSimple",
-				() => new GameObject("BlackBackgoundSimple", typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput), typeof(BackgroundFilter)));
 			GameObject go = new GameObject("PhoneRoomWindow");
 			go.SetActive(false);
 			go.transform.position = new Vector3(50f, 0f, 0f);

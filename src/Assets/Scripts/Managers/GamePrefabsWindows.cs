@@ -28,7 +28,9 @@ public static partial class GamePrefabs
 		EngineHost.RegisterPrefab("Prefabs/Interface/RateItDialog", RateItDialogWindow);
 		EngineHost.RegisterPrefab("Prefabs/Interface/MainInterfaceJessWindow", JessWindow);
 		EngineHost.RegisterPrefab("Prefabs/Interface/BloodRingWindow", BloodRingWindow);
-		EngineHost.RegisterPrefab("Prefabs/Effects/Shadow/BlackBackgoundSimple", () => new GameObject("BlackBackgoundSimple", typeof(tk2dSprite)));
+		// the dark background behind a pop-up window: a tap on it (or the back button) closes the window
+		EngineHost.RegisterPrefab("Prefabs/Effects/Shadow/BlackBackgoundSimple",
+			() => new GameObject("BlackBackgoundSimple", typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput), typeof(BackgroundFilter)));
 		MovieClipLibrary.Register("FlashRing", 70, new FrameLabel("Start_0", 1), new FrameLabel("Start_1", 10), new FrameLabel("Start_2", 20),
 			new FrameLabel("Start_3", 30), new FrameLabel("Start_4", 40), new FrameLabel("Start_5", 50), new FrameLabel("End", 60));
 		MovieClipLibrary.Register("AmpulaDrink", 40, new FrameLabel("Start", 1), new FrameLabel("End", 30));
