@@ -55,7 +55,17 @@ namespace Tests
 			Click(Interface, hint.gameObject);
 			Assert.True(IsTrue("HintWasUsed"));
 			Assert.True(hint.IsProcess);
-			// the skip window it asks for (Prefabs/Interface/PauseMenuSkipMiniGame) ships with the windows
+			// the answer: the window that asks to skip the game, with time stopped; Skip solves the game
+			EngineHost.RunFrames(2);
+			Window skip = GlobalsBridge.Instance.WindowsManager.GetWindow("PauseMenuSkipMiniGame");
+			Assert.True(skip.visible);
+			Assert.Equal(0f, Time.timeScale);
+			Click(skip.GetComponentInChildren<Camera>(), System.Array.Find(skip.GetComponentsInChildren<AButton>(), b => b.name == "Skip").gameObject);
+			Assert.Equal(1f, Time.timeScale);
+			MGMainHandler handler = Object.FindObjectOfType<MGMainHandler>();
+			Assert.True(handler.isSolved);
+			Assert.True(EngineHost.RunUntil(() => handler.isCompleted && !skip.visible, 2f));
+			Assert.Empty(EngineHost.Exceptions);
 		}
 
 		// a door whose scripting uses the item it works with when that item is released on it

@@ -148,30 +148,6 @@ namespace Tests
 		}
 
 		[Fact]
-		public void TheMiniGamesHintAsksToSkipAndSkipSolvesTheGame()
-		{
-			MGMainHandler handler = null;
-			GoTo("Vault_MG_Puzzle", () =>
-			{
-				MiniGameLevel();
-				handler = Child(null, "MGHandler").AddComponent<MGMainHandler>();
-			});
-			AHint hint = AHint.instance;
-			Assert.True(EngineHost.RunUntil(() => hint.IsInit && !hint.IsProcess, 30f));
-			Click(GameInterfaceManager.Instance.mainInterfaceCamera, hint.gameObject);
-			EngineHost.RunFrames(2);
-			Window skip = Windows.GetWindow("PauseMenuSkipMiniGame");
-			Assert.True(skip.visible);
-			Assert.Equal(0f, Time.timeScale);
-
-			Press(skip, "Skip");
-			Assert.Equal(1f, Time.timeScale);
-			Assert.True(handler.isSolved);
-			Assert.True(EngineHost.RunUntil(() => handler.isCompleted && !skip.visible, 2f));
-			Assert.Empty(EngineHost.Exceptions);
-		}
-
-		[Fact]
 		public void ThePauseWindowStopsTimeAndResumeStartsItAgain()
 		{
 			GoTo("Vault");
