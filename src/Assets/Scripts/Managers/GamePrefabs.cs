@@ -69,14 +69,7 @@ public static partial class GamePrefabs
 	static GameObject DialogWindow()
 	{
 		GameObject go = new GameObject("DialogWindow");
-		Window wnd = go.AddComponent<Window>();
-		wnd.style = Window.WindowStyle.TopMost;
-		wnd.preloaded = true;
-		Camera cam = Child(go, "Root", typeof(Camera)).GetComponent<Camera>();
-		cam.isOrthoGraphic = true;
-		cam.orthographicSize = 100f;
-		cam.farClipPlane = 10f;
-		cam.clearFlags = CameraClearFlags.Depth;
+		Camera cam = PopupWindowRoot(go, Window.WindowStyle.TopMost);
 		GameObject panel = Child(cam.gameObject, "Panel", typeof(tk2dSprite));
 		panel.transform.localPosition = new Vector3(0f, 0f, 5f);
 		DialogController dialog = panel.AddComponent<DialogController>();
