@@ -12,12 +12,8 @@ namespace Tests
 		{
 			Triggers.SetTriggerTrue("Tutorial_Was_Choosed");
 			HintDescriptionsTests.GoTo("Prison", "Door");
-			GameInterfaceManager.LoadInterface();
-			GameObject group = GameInterfaceManager.Instance.GetObjectsOfState(GameInterfaceManager.InterfaceState.Inventory).objectsGroup;
-			GameObject bubble = Child(group, "Bubble", typeof(tk2dSprite));
-			JournalNumericInInventoryPanel count = bubble.AddComponent<JournalNumericInInventoryPanel>();
-			count.numericText = Child(bubble, "Number", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>();
-			GameInterfaceManager.CurrentState = GameInterfaceManager.InterfaceState.Inventory;
+			Panel();
+			JournalNumericInInventoryPanel count = JournalButton.instance.Bubble.GetComponent<JournalNumericInInventoryPanel>();
 			EngineHost.Step();
 
 			// the step the Prison's door sets, named as the level script names it
