@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 using static Tests.Scenes;
@@ -29,36 +28,6 @@ namespace Tests
 			foreach (System.Type t in more)
 				go.AddComponent(t);
 			return go;
-		}
-
-		// the audio manager prefab with the "Emotional" playlist of accent music
-		static void AccentMusic()
-		{
-			EngineHost.RegisterPrefab("Globals/AudioManager", () =>
-			{
-				GameObject go = new GameObject("AudioManager", typeof(PlaylistContainer), typeof(SceneToPlaylistLinker));
-				EngineHost.RegisterAsset("Music/Accent", AudioClip.Create("Accent", 44100, 2, 44100, false));
-				AudioManager.SoundGroup music = new AudioManager.SoundGroup("Music");
-				music.AddSound(new AudioManager.Sound("Accent", AudioManager.SoundType.Music) { path = "Music/Accent" });
-				PlaylistContainer.Playlist emotional = new PlaylistContainer.Playlist { Name = "Emotional" };
-				emotional.Tracks.Add(new PlaylistContainer.Sound { Name = "Accent", Group = "Music" });
-				go.GetComponent<PlaylistContainer>().PlaylistsData = new List<PlaylistContainer.Playlist> { emotional };
-				go.AddComponent<AudioManager>().soundGroups = new[] { music };
-				return go;
-			});
-		}
-
-		// a dialog of one replica said by Lawrence; closing it with Done finishes it
-		static void Dialog(string id)
-		{
-			DialogsManager dialogs = GlobalsBridge.Instance.DialogsManager;
-			string path = "Prefabs/Dialogs/Heroes/Lawrence";
-			EngineHost.RegisterPrefab(path, () => new GameObject("Lawrence", typeof(tk2dSprite), typeof(BoxCollider), typeof(HeroController)));
-			if (dialogs.Heroes.Find(h => h.Name == "Lawrence") == null)
-				dialogs.Heroes.Add(new DialogsManager.Hero("Lawrence", null, false) { visualRepresentationPath = path });
-			DialogsManager.Dialog dialog = new DialogsManager.Dialog(id);
-			dialog.Replicas.Add(new DialogsManager.Replica("Lawrence", id, 1f) { Localized = false });
-			dialogs.Dialogs.Add(dialog);
 		}
 
 		static void CloseDialog()
@@ -238,7 +207,6 @@ namespace Tests
 		[Fact]
 		public void TheShovelDigsTheGraveOpenAndShowsItsWindow()
 		{
-			AccentMusic();
 			Camera cam = Location("Cemetery");
 			Window graveWindow = PopupWindow("GraveWindow", active: true, z: 0f);
 			GameObject ground = Sprite("GraveGround");
@@ -301,10 +269,8 @@ namespace Tests
 		[Fact]
 		public void LawrencesFirstTalkEndsWithTheCrossbowWindow()
 		{
-			AccentMusic();
 			Location("Bridge");
 			Panel();
-			Dialog("Bridge_TalkDialog");
 			Window arbaletWindow = PopupWindow("ArbaletWindow", active: true, z: 0f);
 			GameObject first = Sprite("Lowerence1");
 			GameObject second = Sprite("Lowerence2");
@@ -332,7 +298,6 @@ namespace Tests
 		{
 			Location("Bridge");
 			Panel();
-			Dialog("Bridge_TalkDialog_2");
 			Triggers.SetTriggerTrue("BloodRing_1_DrinkAmpula");
 			GameObject pass = Sprite("PassControlToCenterStreet");
 			GameObject heart = Sprite("BloodHeart");

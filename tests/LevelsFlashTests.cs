@@ -50,7 +50,7 @@ namespace Tests
 		public void ZackInTheSittingRoomTalksRisesAndHoversThenVanishesWhenTheDialogEnds()
 		{
 			Location("SittingRoom");
-			DialogsManager dialogs = Dialogs("SittingRoom_Zack_Tod");
+			DialogsManager dialogs = GlobalsBridge.Instance.DialogsManager;
 			GameObject zack = Child(null, "Zack");
 			SittingRoomZack script = zack.AddComponent<SittingRoomZack>();
 			script.IMCB = Clip(zack, "SittingRoomZack", 140, new FrameLabel("Sit", 1), new FrameLabel("Fly", 60), new FrameLabel("Disapear", 100));
@@ -108,7 +108,7 @@ namespace Tests
 			foreach (string stone in new[] { "BloodRing_Found", "BloodRing_0", "BloodRing_1", "BloodRing_2", "BloodRing_3", "BloodRing_4", "BloodRing_5" })
 				Triggers.SetTriggerTrue(stone);
 			Location("ZackRoom");
-			DialogsManager dialogs = Dialogs("ZackRoom_FristDialog");
+			DialogsManager dialogs = GlobalsBridge.Instance.DialogsManager;
 			EngineHost.RunFrames(2);
 			Assert.True(IsTrue("BloodRingStonesWasDone"));
 			ZackRoomSitting zack = ZackRoom();
@@ -137,7 +137,7 @@ namespace Tests
 			Location("ZackRoom");
 			Triggers.SetTriggerTrue("ZackRoom_FirstDialogIsCompleted");
 			Triggers.SetTriggerTrue("ZackRoom_MG_FinalBattlePassed");
-			DialogsManager dialogs = Dialogs("ZackRoom_SecondDialog");
+			DialogsManager dialogs = GlobalsBridge.Instance.DialogsManager;
 			ZackRoomSitting zack = ZackRoom();
 			GameObject[] falls = { Child(null, "LawFallSitted", typeof(tk2dSprite)), Child(null, "LawFallJumping", typeof(tk2dSprite)) };
 			foreach (GameObject fall in falls)

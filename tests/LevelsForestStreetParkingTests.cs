@@ -262,12 +262,6 @@ namespace Tests
 		public void ParkingAfterTheTubesGameTheHoodClosesLawrenceTalksAndTheCarDrivesToTheLake()
 		{
 			Location("Parking");
-			DialogsManager dialogs = GlobalsBridge.Instance.DialogsManager;
-			EngineHost.RegisterPrefab("Prefabs/Dialogs/Heroes/Lawrence", () => new GameObject("Lawrence", typeof(tk2dSprite), typeof(BoxCollider), typeof(HeroController)));
-			dialogs.Heroes.Add(new DialogsManager.Hero("Lawrence", null, false) { visualRepresentationPath = "Prefabs/Dialogs/Heroes/Lawrence" });
-			DialogsManager.Dialog dialog = new DialogsManager.Dialog("Parking_Tod_Law_1");
-			dialog.Replicas.Add(new DialogsManager.Replica("Lawrence", "I_Key", 1f));
-			dialogs.Dialogs.Add(dialog);
 			CarHoodAnimation hood = Child(null, "CarScript").AddComponent<CarHoodAnimation>();
 			hood.car = Child(null, "Car", typeof(tk2dSprite));
 			Clips(hood.car, "CarHood", "CarHoodOpened", "CarHoodClosing", "C4D Animation Take");

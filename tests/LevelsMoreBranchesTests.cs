@@ -29,12 +29,8 @@ namespace Tests
 			panel = Panel();
 		}
 
-		// the interface's quick replica bar and the replicas with these names
-		static QuickReplicaController QuickReplicas(params string[] names)
-		{
-			Dialogs(names);
-			return Object.FindObjectOfType<QuickReplicaController>();
-		}
+		// the interface's quick replica bar
+		static QuickReplicaController QuickReplicas() { return Object.FindObjectOfType<QuickReplicaController>(); }
 
 		static DialogsManager.Replica Replica(string name) { return GlobalsBridge.Instance.DialogsManager.GetDialog(name).Replicas[0]; }
 
@@ -77,7 +73,7 @@ namespace Tests
 		public void SideStreetBeforeTheTodGameTheSunBurnsJessBackAndHerPowderThingsStartTheGame()
 		{
 			SideStreetScript street = SideStreet(out Window tod, ("PuffBrush", 1), ("PuffBox", 1));
-			QuickReplicaController quick = QuickReplicas("SideStreet_SunBurn");
+			QuickReplicaController quick = QuickReplicas();
 			GameObject way = Target(null, "WayToJessHouse", new Vector3(0f, 3f, 0f), "SideStreet", "TryGoToJessHouse");
 			GameObject todFace = Target(tod.transform.Find("Root/Objects").gameObject, "Tod", Vector3.zero, "SideStreet", "GetWifeStuffFromInventory");
 			todFace.AddComponent<ObjectPassType>().worksWithObject = "PuffBrush";
@@ -182,7 +178,7 @@ namespace Tests
 		public void DarkForestTheFlashlightEndsTheDarkAndTheLitCrowFliesOffAlongTheRightWay()
 		{
 			Location("DarkForest1", ("FlashLight", 1));
-			QuickReplicaController quick = QuickReplicas("DarkForest_SoDark");
+			QuickReplicaController quick = QuickReplicas();
 			OrthoCameraZoomer zoomer = cam.gameObject.AddComponent<OrthoCameraZoomer>();
 			GameObject crow = Child(null, "Crow", typeof(tk2dSprite), typeof(BoxCollider));
 			crow.transform.position = new Vector3(0f, 0.5f, 0f);
@@ -272,7 +268,7 @@ namespace Tests
 		public void TheRaspFilesTheUncompletedSawIntoTheHacksaw()
 		{
 			Location("OutDoors", ("Hacksaw_uncompleted", 1), ("Rasp", 1), ("Hacksaw", 0));
-			QuickReplicaController quick = QuickReplicas("InventorySaw");
+			QuickReplicaController quick = QuickReplicas();
 			Window window = Popup("Hacksaw_uncompleted", out GameObject objects);
 			Camera view = window.transform.Find("Root/Camera").camera;
 			GameObject saw = Target(objects, "SawUncompleted", Vector3.zero, "Rasping", "StartAnimation", "Rasp");

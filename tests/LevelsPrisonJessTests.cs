@@ -105,7 +105,7 @@ namespace Tests
 		{
 			InLevel("JessRoom");
 			SceneWithInventory("Machete", "SpiritBoard", "SpiritSphere");
-			DialogsManager dialogs = Dialogs("JessRoom_Tod_Law_1");
+			DialogsManager dialogs = GlobalsBridge.Instance.DialogsManager;
 			Window window = Popup("PillowWindow", out GameObject objects);
 			Target(objects, "Pillow", Vector3.zero, "Main Camera", "StartMacheteAnimation", "Machete");
 			GameObject machete = Child(objects, "Machete", typeof(tk2dSprite));
@@ -253,7 +253,7 @@ namespace Tests
 		{
 			InLevel("JessHouse");
 			SceneWithInventory();
-			DialogsManager dialogs = Dialogs("JessHouse_Tod_Law_1", "JessHouse_Tod_Law_4");
+			DialogsManager dialogs = GlobalsBridge.Instance.DialogsManager;
 			Triggers.SetLevelTriggerTrue("CenterStreet", "PhoneNumberWasDialed");
 			Child(null, "LawrenceDialog").AddComponent<LawrenceDialogStarter>();
 			GameObject lawrence = Target(null, "Lawrence", new Vector3(1f, 0f, 0f), null, "StartDialog");

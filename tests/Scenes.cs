@@ -225,25 +225,6 @@ namespace Tests
 			return animation;
 		}
 
-		// the heroes that speak in dialogs (Jess and Lawrence) and the dialogs with these names (one Lawrence replica each)
-		public static DialogsManager Dialogs(params string[] names)
-		{
-			DialogsManager dialogs = GlobalsBridge.Instance.DialogsManager;
-			foreach (string hero in new[] { "Jess", "Lawrence" })
-			{
-				string path = "Prefabs/Dialogs/Heroes/" + hero;
-				EngineHost.RegisterPrefab(path, () => new GameObject(hero, typeof(tk2dSprite), typeof(BoxCollider), typeof(HeroController)));
-				dialogs.Heroes.Add(new DialogsManager.Hero(hero, null, hero == "Jess") { visualRepresentationPath = path });
-			}
-			foreach (string name in names)
-			{
-				DialogsManager.Dialog dialog = new DialogsManager.Dialog(name);
-				dialog.Replicas.Add(new DialogsManager.Replica("Lawrence", "I_Key", 1f));
-				dialogs.Dialogs.Add(dialog);
-			}
-			return dialogs;
-		}
-
 		public static float Alpha(GameObject go) { return go.GetComponent<tk2dSprite>().color.a; }
 	}
 }
