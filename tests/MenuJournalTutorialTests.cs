@@ -193,11 +193,7 @@ namespace Tests
 		public void OptionsSlidersStoreTheVolumesInThePlayersSaveAndApplyThem()
 		{
 			RefreshedCamera();
-			AudioManager audio = GlobalsBridge.Instance.AudioManager;
-			AudioManager.SoundGroup music = new AudioManager.SoundGroup("Music");
-			music.AddSound(new AudioManager.Sound("Theme", AudioManager.SoundType.Music) { path = "Audio/Music/Theme", loop = true });
-			audio.soundGroups = new[] { music };
-			AudioSource theme = audio.PlaySoundInGroup("Music", "Theme").audio;
+			AudioSource theme = GlobalsBridge.Instance.AudioManager.PlaySoundInGroup("Music", "Intro").audio;
 			GameObject options = PopupWindow("OptionsWindow").gameObject;
 			Slider musicSlider = OptionsSlider<MainMenuMusicSliderBarReceiver>(options, "MusicSlider", 1);
 			Slider soundSlider = OptionsSlider<MainMenuSoundFXSliderBarReciever>(options, "SoundSlider", -1);
