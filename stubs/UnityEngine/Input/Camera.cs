@@ -39,7 +39,7 @@ namespace UnityEngine
 
 		internal override void OnEngineAdded()
 		{
-			if (!registered.Contains(this)) registered.Add(this);
+			if (!gameObject.isAsset && !registered.Contains(this)) registered.Add(this);
 		}
 
 		internal override void OnEngineRemoved()

@@ -48,7 +48,7 @@ namespace UnityEngine
 
 		internal override void OnEngineAdded()
 		{
-			if (!all.Contains(this)) all.Add(this);
+			if (!gameObject.isAsset && !all.Contains(this)) all.Add(this);
 		}
 
 		internal override void OnEngineRemoved()
@@ -196,7 +196,7 @@ namespace UnityEngine
 
 		internal override void OnEngineAdded()
 		{
-			if (!all.Contains(this)) all.Add(this);
+			if (!gameObject.isAsset && !all.Contains(this)) all.Add(this);
 		}
 
 		internal override void OnEngineRemoved()
