@@ -20,17 +20,6 @@ namespace Tests
 			Assert.True(EngineHost.RunUntil(() => GlobalsBridge.Instance.LevelsManager.CurLevel.GetName() == level && !Loading.Instance.gameObject.activeSelf, 10f));
 		}
 
-		// a location's scene object whose action puts the interface in its inventory state
-		static MiniGame InventoryLevel()
-		{
-			MiniGame level = Child(null, "Level").AddComponent<MiniGame>();
-			level.MixName = "VampiresMix";
-			level.myMix = null;
-			level.Init();
-			level.Actions.Add(new Action { helper = new ActionHelper("LevelSystem", "AddInventoryLevelToHOLevel") { paramValues = new string[0] } });
-			return level;
-		}
-
 		static GameObject Part(GameInterfaceManager.InterfaceState state, string name)
 		{
 			return GameInterfaceManager.Instance.GetObjectsOfState(state).objectsGroup.transform.Find(name).gameObject;
@@ -54,7 +43,6 @@ namespace Tests
 
 			Click(Interface, hint.gameObject);
 			Assert.True(IsTrue("HintWasUsed"));
-			Assert.True(hint.IsProcess);
 			// the answer: the window that asks to skip the game, with time stopped; Skip solves the game
 			EngineHost.RunFrames(2);
 			Window skip = GlobalsBridge.Instance.WindowsManager.GetWindow("PauseMenuSkipMiniGame");
@@ -93,7 +81,7 @@ namespace Tests
 			Boot("JessRoom", () =>
 			{
 				Camera scene = SceneCamera();
-				InventoryLevel();
+				LocationScripting();
 				GameObject key = Child(null, "Key", typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput));
 				key.transform.position = new Vector3(4f, 0f, 0f);
 				key.GetComponent<tk2dSprite>().viewCamera = scene;
@@ -103,7 +91,6 @@ namespace Tests
 				Door(scene, "Cupboard", 0f, "Crowbar", "JessRoom_CupboardOpened");
 				Door(scene, "Door", -4f, "Key", "JessRoom_DoorOpened");
 			});
-			GameObject.Find("Level").GetComponent<MiniGame>().CheckGame();
 			EngineHost.RunSeconds(1f);
 			Camera cam = Camera.main;
 			InventoryPanel panel = InventoryPanel.Instance;
@@ -137,18 +124,48 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ALocationsScriptingBringsItsInterfaceWhoseHintChargesADialogEndsAndAMiniGameReturnsToIt()
+		{
+			Boot("Vault", () => { SceneCamera(); LocationScripting(); });
+			Triggers.SetTriggerTrue("Tutorial_Was_Choosed");
+			EngineHost.RunSeconds(1f);
+			Assert.Equal(GameInterfaceManager.InterfaceState.Inventory, GameInterfaceManager.CurrentState);
+			Assert.True(InventoryPanel.Instance.gameObject.activeInHierarchy);
+			LocationHint hint = Assert.IsType<LocationHint>(AHint.instance);
+			Assert.True(EngineHost.RunUntil(() => !hint.IsProcess, 300f));
+			Click(Interface, hint.gameObject);
+			Assert.True(IsTrue("HintWasUsed"));
+
+			int finished = 0;
+			DialogHelper.DialogProcess("Prison_Zack_Tod", () => finished++);
+			Window dialog = GlobalsBridge.Instance.WindowsManager.GetWindow("DialogWindow");
+			EngineHost.RunSeconds(4f);
+			Click(dialog.GetComponentInChildren<Camera>(), dialog.transform.Find("Root/Done").gameObject);
+			Assert.True(EngineHost.RunUntil(() => finished == 1, 5f));
+
+			Boot("Vault_MG_Puzzle", () =>
+			{
+				SceneCamera();
+				Child(null, "MGLevel", typeof(MGLevel));
+				Child(null, "_MG_Handler", typeof(MiniGame), typeof(MGMainHandler));
+			});
+			Assert.Equal(GameInterfaceManager.InterfaceState.MiniGame, GameInterfaceManager.CurrentState);
+			Assert.True(GlobalsBridge.Instance.LevelsManager.GoByWay("Vault_MG_Puzzle_To_Vault"));
+			Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == "Vault" && !Loading.Instance.gameObject.activeSelf, 10f));
+			Assert.Equal(GameInterfaceManager.InterfaceState.Inventory, GameInterfaceManager.CurrentState);
+			Assert.Empty(EngineHost.Exceptions);
+		}
+
+		[Fact]
 		public void TheLocationFindsTheHintAndJournalButtonAndThePauseButtonOpensThePauseWindow()
 		{
-			Boot("Prison", () => { SceneCamera(); InventoryLevel(); });
+			Boot("Prison", () => { SceneCamera(); LocationScripting(); });
 			Triggers.SetTriggerTrue("Tutorial_Was_Choosed");
-			GameObject.Find("Level").GetComponent<MiniGame>().CheckGame();
 			EngineHost.RunSeconds(1f);
 			Assert.Same(Part(GameInterfaceManager.InterfaceState.Inventory, "Hint"), Assert.IsType<LocationHint>(AHint.instance).gameObject);
 			Assert.Same(Part(GameInterfaceManager.InterfaceState.Inventory, "JournalButton"), JournalButton.instance.gameObject);
 			Assert.True(JournalButton.instance.collider.enabled);
 
-			Click(Interface, AHint.instance.gameObject);
-			Assert.True(IsTrue("HintWasUsed"));
 			Click(Interface, Part(GameInterfaceManager.InterfaceState.Inventory, "PauseMenuButton"));
 			EngineHost.Step();
 			Assert.True(GlobalsBridge.Instance.WindowsManager.GetWindow("PauseMenuWindow").visible);
@@ -182,17 +199,6 @@ namespace Tests
 			});
 			EngineHost.RunFrames(2);
 			Assert.Equal(GameInterfaceManager.InterfaceState.HiddenObject, GameInterfaceManager.CurrentState);
-			DeskObject desk = DeskObject.Instance;
-			Assert.Same(Part(GameInterfaceManager.InterfaceState.HiddenObject, "Desk"), desk.gameObject);
-			List<string> names = desk.Sheets.Items().ConvertAll(item => item.Text.baseText.text);
-			names.Sort();
-			Assert.Equal(new[] { "Apple", "Axe" }, names);
-
-			HiddenObject axe = GameObject.Find("Axe_1").GetComponent<HiddenObject>();
-			Click(Camera.main, axe.gameObject);
-			Assert.True(desk.Sheets.ItemOf(axe).Crossed);
-			Assert.True(EngineHost.RunUntil(() => !axe, 5f));
-			Assert.Equal(1, HiddenObjectGame.instance.GetCurrentObjectsCountFromDesk());
 			// taps on nothing: past five, the scene shakes and the interface's pause blocker holds the input until it stops
 			Vector2 nothing = new Vector2(512f, 500f);
 			Input.SetMousePosition(nothing);

@@ -33,11 +33,9 @@ namespace Tests
 			EngineHost.Step();
 		}
 
-		// the desk of the game's interface (in its hidden-object group) and the scene's anti-click guard
+		// the desk of the game's interface (in its hidden-object group), which the started scene brought in
 		static DeskObject Desk()
 		{
-			GameInterfaceManager.LoadInterface();
-			new GameObject("AntiClick").AddComponent<HOAntiClick>();
 			return GameInterfaceManager.Instance.GetObjectsOfState(GameInterfaceManager.InterfaceState.HiddenObject).objectsGroup.GetComponentsInChildren<DeskObject>(true)[0];
 		}
 
@@ -74,6 +72,7 @@ namespace Tests
 		// a hidden-object scene of the given objects (name, localization key), started; the game ends by setting HO_Done
 		HiddenObjectGame Scene(params string[] objects)
 		{
+			new GameObject("AntiClick").AddComponent<HOAntiClick>();
 			GameObject scene = new GameObject("HOScene");
 			for (int i = 0; i < objects.Length; i += 2)
 				Hidden(scene.transform, objects[i], objects[i + 1], -300f + 60f * i);
@@ -92,8 +91,8 @@ namespace Tests
 		[Fact]
 		public void DeskListsTheObjectsCrossesOutAFoundOneAndEndsAtZero()
 		{
-			DeskObject desk = Desk();
 			HiddenObjectGame game = Scene("Apple_1", "I_Apple", "Axe_1", "I_Axe");
+			DeskObject desk = Desk();
 			HiddenObject apple = Find("Apple_1"), axe = Find("Axe_1");
 
 			List<string> names = new List<string>();
@@ -122,13 +121,13 @@ namespace Tests
 		[Fact]
 		public void DuplicatedObjectIsOneNameCountedDownAndCrossedWhenAllAreFound()
 		{
-			DeskObject desk = Desk();
 			GameObject scene = new GameObject("Keys");
 			HiddenObject key1 = Hidden(scene.transform, "Key_1", "I_Key", -100f);
 			HiddenObject key2 = Hidden(scene.transform, "Key_2", "I_Key", 100f);
 			key1.Duplicate = key2.Duplicate = true;
 			scene.AddComponent<HiddenObjectGame>().NumberOfObjects = 1;
 			EngineHost.Step();
+			DeskObject desk = Desk();
 
 			DeskObject.DeskItem item = Assert.Single(desk.Sheets.Items());
 			Assert.Equal("Key (2)", item.Text.baseText.text);
@@ -143,11 +142,11 @@ namespace Tests
 		[Fact]
 		public void SheetsPageToTheNextSheetWithNamesLeft()
 		{
-			DeskObject desk = Desk();
 			List<string> objects = new List<string>();
 			foreach (string name in new[] { "Apple", "Axe", "Bat", "Book", "Brick", "Button", "Carrot" })
 				objects.AddRange(new[] { name + "_1", "I_" + name });
 			Scene(objects.ToArray());
+			DeskObject desk = Desk();
 			Assert.Equal(2, desk.Sheets.Sheets().Count);
 			Assert.Equal(0, desk.CurrentSheet);
 

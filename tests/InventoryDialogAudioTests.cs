@@ -20,8 +20,7 @@ namespace Tests
 		{
 			InLevel("JessRoom");
 			SceneCamera();
-			GameInterfaceManager.LoadInterface();
-			GameInterfaceManager.CurrentState = GameInterfaceManager.InterfaceState.Inventory;
+			Panel();
 			int finished = 0;
 
 			// the shipped dialog: one replica said by Lawrence, its text the EN string D_JessRoom_Tod_Law_1

@@ -48,9 +48,7 @@ namespace Tests
 				journal.AddItem(note);
 			}
 			Triggers.SetTriggerTrue("Tutorial_Was_Choosed");
-			GameInterfaceManager.LoadInterface();
-			GameInterfaceManager.CurrentState = GameInterfaceManager.InterfaceState.Inventory;
-			EngineHost.Step();
+			Panel();
 			return JournalButton.instance.gameObject;
 		}
 

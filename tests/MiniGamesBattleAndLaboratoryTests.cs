@@ -155,6 +155,7 @@ namespace Tests
 			Sprite("Sprite2", go.transform, go.transform.position);
 			Action call = new Action();
 			call.helper = new ActionHelper("MethodCaller", "CallMethodGlobal") { paramValues = new[] { "_MG_Handler", method } };
+			call.Conditions.Add(Scenes.When("ControlEvent", "ControlUpEvent"));
 			MiniGame mg = go.AddComponent<MiniGame>();
 			mg.MixName = "VampiresMix";
 			mg.Actions = new List<Action> { call };

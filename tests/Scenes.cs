@@ -109,11 +109,20 @@ namespace Tests
 			Items(System.Array.ConvertAll(items, item => (item, 1)));
 		}
 
-		// the game's interface in its inventory state: its inventory panel
+		// a location's scripting object, as its scene holds it: as the level starts, its action brings in the game's interface
+		// in its inventory state
+		public static MiniGame LocationScripting()
+		{
+			MiniGame level = Child(null, "Level").AddComponent<MiniGame>();
+			level.Actions.Add(new Action { helper = new ActionHelper("LevelSystem", "AddInventoryLevelToHOLevel") { paramValues = new string[0] } });
+			return level;
+		}
+
+		// the location's scripting started: the game's interface in its inventory state, its inventory panel
 		public static InventoryPanel Panel()
 		{
-			GameInterfaceManager.LoadInterface();
-			GameInterfaceManager.CurrentState = GameInterfaceManager.InterfaceState.Inventory;
+			LocationScripting();
+			EngineHost.Step();
 			return InventoryPanel.Instance;
 		}
 

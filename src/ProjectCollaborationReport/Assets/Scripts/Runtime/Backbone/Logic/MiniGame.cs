@@ -34,6 +34,15 @@ public class MiniGame : MonoBehaviour {
         Init();
     }
 
+    // a scene's plain scripting object runs its actions once as it starts; input, a mini-game's end or a hidden-object
+    // scene runs the others
+    void Start() {
+        if (GetComponentInChildren<ControlMiniGameObject>() == null && GetComponentInChildren<MGMainHandler>() == null
+            && GetComponentInChildren<HiddenObjectGame>() == null) {
+            CheckGame();
+        }
+    }
+
     /// <summary>
     /// Takes the mix from the registry by its name unless one is set already; runs nothing
     /// </summary>
