@@ -143,17 +143,36 @@ namespace Tests
 			Click(dialog.GetComponentInChildren<Camera>(), dialog.transform.Find("Root/Done").gameObject);
 			Assert.True(EngineHost.RunUntil(() => finished == 1, 5f));
 
-			Boot("Vault_MG_Puzzle", () =>
+			// two mini-games in a row, each left by a tap on the interface's back button, which takes over its own scene's way
+			// back (the interface of the level before, destroyed, hears no taps)
+			foreach (string game in new[] { "Vault_MG_Puzzle", "Vault_MG_TwistStones" })
 			{
-				SceneCamera();
-				Child(null, "MGLevel", typeof(MGLevel));
-				Child(null, "_MG_Handler", typeof(MiniGame), typeof(MGMainHandler));
-			});
-			Assert.Equal(GameInterfaceManager.InterfaceState.MiniGame, GameInterfaceManager.CurrentState);
-			Assert.True(GlobalsBridge.Instance.LevelsManager.GoByWay("Vault_MG_Puzzle_To_Vault"));
-			Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == "Vault" && !Loading.Instance.gameObject.activeSelf, 10f));
-			Assert.Equal(GameInterfaceManager.InterfaceState.Inventory, GameInterfaceManager.CurrentState);
+				Boot(game, () =>
+				{
+					SceneCamera();
+					Child(null, "MGLevel", typeof(MGLevel));
+					Child(null, "_MG_Handler", typeof(MiniGame), typeof(MGMainHandler));
+					BackWay("PassControlBack", game + "_To_Vault");
+				});
+				Assert.Equal(GameInterfaceManager.InterfaceState.MiniGame, GameInterfaceManager.CurrentState);
+				Vector2 back = Interface.WorldToScreenPoint(Part(GameInterfaceManager.InterfaceState.MiniGame, "BackButton").transform.position);
+				Touch(TouchPhase.Began, back);
+				Touch(TouchPhase.Ended, back);
+				Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == "Vault" && !Loading.Instance.gameObject.activeSelf, 10f));
+				Assert.Equal(GameInterfaceManager.InterfaceState.Inventory, GameInterfaceManager.CurrentState);
+			}
+
 			Assert.Empty(EngineHost.Exceptions);
+		}
+
+		// the scene's way back: a passage under its scripting object, which the interface's back button takes over
+		static void BackWay(string name, string way)
+		{
+			MiniGame back = Child(null, name).AddComponent<MiniGame>();
+			Action action = new Action { helper = new ActionHelper("LevelSystem", "GoByWay") { paramValues = new[] { way } } };
+			action.Conditions.Add(When("ControlEvent", "ControlUpEvent"));
+			back.Actions.Add(action);
+			Child(back.gameObject, "Passage", typeof(BoxCollider)).AddComponent<ObjectPassType>().Type = ObjectPassType.PassType.LevelBackward;
 		}
 
 		[Fact]
@@ -190,12 +209,7 @@ namespace Tests
 					go.AddComponent<HiddenObject>().LocalName = "I_" + name.Split('_')[0];
 				}
 				scene.AddComponent<HiddenObjectGame>().NumberOfObjects = 2;
-				// the way back: the passage under its scripting, which the interface's back button takes over
-				MiniGame back = Child(null, "BackCamera").AddComponent<MiniGame>();
-				Action action = new Action { helper = new ActionHelper("LevelSystem", "GoByWay") { paramValues = new[] { "Prison_HO_Pliers_To_Prison" } } };
-				action.Conditions.Add(When("ControlEvent", "ControlUpEvent"));
-				back.Actions.Add(action);
-				Child(back.gameObject, "Passage", typeof(BoxCollider)).AddComponent<ObjectPassType>().Type = ObjectPassType.PassType.LevelBackward;
+				BackWay("BackCamera", "Prison_HO_Pliers_To_Prison");
 			});
 			EngineHost.RunFrames(2);
 			Assert.Equal(GameInterfaceManager.InterfaceState.HiddenObject, GameInterfaceManager.CurrentState);

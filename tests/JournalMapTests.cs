@@ -166,11 +166,12 @@ namespace Tests
 		[Fact]
 		public void TheMapTakesThePlayerToAVisitedLocationOnly()
 		{
-			GameObject button = Interface();
+			Interface();
 			LevelsManager lm = GlobalsBridge.Instance.LevelsManager;
+			EngineHost.RegisterScene("Tunnel", () => LocationScripting());
 			Assert.True(lm.GoTo("Tunnel"));
 			EngineHost.RunSeconds(2f);
-			Click(GameInterfaceManager.Instance.mainInterfaceCamera, button);
+			Click(GameInterfaceManager.Instance.mainInterfaceCamera, JournalButton.instance.gameObject);
 			EngineHost.RunSeconds(2f);
 			Assert.Equal("JournalAndMap", Application.loadedLevelName);
 

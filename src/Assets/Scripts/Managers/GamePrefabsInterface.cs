@@ -12,7 +12,7 @@ public static partial class GamePrefabs
 		EngineHost.RegisterPrefab(GameInterfaceManager.PrefabPath, GameInterface);
 	}
 
-	// the interface window kept across levels: its camera (200 units high) and under it a group per interface state,
+	// the interface window a level loads: its camera (200 units high) and under it a group per interface state,
 	// each holding the parts the game's code finds in it; the screen's edges are x = +-133, y = +-100
 	static GameObject GameInterface()
 	{

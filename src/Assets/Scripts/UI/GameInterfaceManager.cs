@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// The in-game interface window kept across levels: one object group per interface state
+/// The in-game interface window of a level (destroyed as the level ends): one object group per interface state
 /// (inventory panel, hidden-object desk, mini-game desk), of which at most one is shown.
 /// </summary>
 public class GameInterfaceManager : MonoBehaviour
@@ -127,6 +127,8 @@ public class GameInterfaceManager : MonoBehaviour
 
 	public void DestroyAllGameInterface()
 	{
+		// the shown group lets go first, as a switch of state does
+		CurrentState = InterfaceState.None;
 		GameObject root = transform.root.gameObject;
 		root.BroadcastMessage("OnGameInterfaceDestroy", SendMessageOptions.DontRequireReceiver);
 
