@@ -176,6 +176,25 @@ namespace Tests
 		}
 
 		[Fact]
+		public void NineItemsPageByThePageButtonsAndNoCellOutsideTheViewTakesAClick()
+		{
+			Items("Amber", "Ammo", "Amulet", "Apple", "Axe", "Bat", "Battaries", "Book", "Brick");
+			Boot("Prison", () => { SceneCamera(); LocationScripting(); });
+			InventoryPanel panel = InventoryPanel.Instance;
+			InventorySlider slider = panel.Slider;
+			EngineHost.RunSeconds(1f);
+			Click(Interface, slider.rightButton.gameObject);
+			Assert.True(EngineHost.RunUntil(() => !slider.IsMove, 10f));
+			Assert.Equal(6, slider.CurrentPosition);
+			EngineHost.RunSeconds(1f);
+			Click(Interface, slider.leftButton.gameObject);
+			Assert.True(EngineHost.RunUntil(() => !slider.IsMove, 10f));
+			Assert.Equal(0, slider.CurrentPosition);
+			Assert.Null(panel.ActiveObject);
+			Assert.Empty(EngineHost.Exceptions);
+		}
+
+		[Fact]
 		public void TheLocationFindsTheHintAndJournalButtonAndThePauseButtonOpensThePauseWindow()
 		{
 			Boot("Prison", () => { SceneCamera(); LocationScripting(); });
@@ -193,7 +212,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void AHiddenObjectSceneListsItsObjectsOnTheDeskCrossesOutAFoundOneBlocksAfterTheAntiClickTapsAndTheBackButtonTakesItsWay()
+		public void AHiddenObjectScenesHintLightsAnObjectNotFoundTheSceneBlocksAfterTheAntiClickTapsAndTheBackButtonTakesItsWay()
 		{
 			Boot("Prison_HO_Pliers", () =>
 			{
@@ -208,11 +227,30 @@ namespace Tests
 					go.AddComponent<tk2dSpritePositioner>().RepresentCamera = cam;
 					go.AddComponent<HiddenObject>().LocalName = "I_" + name.Split('_')[0];
 				}
-				scene.AddComponent<HiddenObjectGame>().NumberOfObjects = 2;
+				HiddenObjectGame game = scene.AddComponent<HiddenObjectGame>();
+				game.NumberOfObjects = 2;
+				// the item the scene yields once every object is found
+				GameObject item = Child(null, "Pliers", typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput));
+				item.GetComponent<tk2dSprite>().viewCamera = cam;
+				InventoryToPanelObject pliers = item.AddComponent<InventoryToPanelObject>();
+				pliers.isPickedTrigger = "Prison_HO_PliersPicked";
+				game.TargetsObjectsList.Add(new HiddenObjectGame.TargetObjectData { inventObject = pliers, name = "Pliers", trigger = pliers.isPickedTrigger });
 				BackWay("BackCamera", "Prison_HO_Pliers_To_Prison");
 			});
 			EngineHost.RunFrames(2);
 			Assert.Equal(GameInterfaceManager.InterfaceState.HiddenObject, GameInterfaceManager.CurrentState);
+			// the hint charges; used after the axe is found, it lights the apple, the scene's no-hint award is lost, and it charges again
+			MGHint hint = Assert.IsType<MGHint>(AHint.instance);
+			Assert.Same(Part(GameInterfaceManager.InterfaceState.HiddenObject, "Hint"), hint.gameObject);
+			Assert.True(hint.IsProcess);
+			GameObject axe = GameObject.Find("Axe_1"), apple = GameObject.Find("Apple_1");
+			Click(Camera.main, axe);
+			Assert.True(EngineHost.RunUntil(() => !axe && !hint.IsProcess, 60f));
+			Click(Interface, hint.gameObject);
+			Assert.True(Save.AchievementsHO["Prison_HO_PliersPicked"]);
+			Assert.Contains(Object.FindObjectsOfType<ParticleSystem>(), p => p.name == "HOHintParticalTemplate(Clone)" && p.transform.parent.position.x == apple.transform.position.x);
+			Assert.True(hint.IsProcess);
+			Assert.True(EngineHost.RunUntil(() => !hint.IsProcess, 60f));
 			// taps on nothing: past five, the scene shakes and the interface's pause blocker holds the input until it stops
 			Vector2 nothing = new Vector2(512f, 500f);
 			Input.SetMousePosition(nothing);

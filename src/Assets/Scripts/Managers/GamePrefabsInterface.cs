@@ -75,7 +75,7 @@ public static partial class GamePrefabs
 	{
 		GameObject desk = At(group, "InventoryPanel", 0f, -85f, 0f, typeof(tk2dSprite));
 		InventoryPanel panel = desk.AddComponent<InventoryPanel>();
-		panel.InventoryPreCuttingCamera = cam;
+		panel.InventoryPreCuttingCamera = PreCuttingCamera(cam, -85f);
 		panel.InventoryTapButton = Button(At(desk, "TapButton", 0f, 15f, 0f), typeof(SpriteButton));
 		panel.UpArrow = At(desk, "UpArrow", 0f, 15f, -1f, typeof(tk2dSprite));
 		panel.DownArrow = At(desk, "DownArrow", 0f, 15f, -1f, typeof(tk2dSprite));
@@ -93,6 +93,22 @@ public static partial class GamePrefabs
 		tk2dSprite.AddComponent(ring, tk2dSpriteCollectionData.Get("Ring"), 0);
 		At(ring, "Sparkles", 0f, 0f, 0f, typeof(ParticleSystem));
 		ring.AddComponent<BloodRing>();
+	}
+
+	// the panel's own camera over the six-cell view at height Y, just in front of the interface camera: only it takes clicks on
+	// the cells (layer 16, as the slider puts them), so a cell outside the view takes none
+	static Camera PreCuttingCamera(Camera cam, float y)
+	{
+		Camera view = At(cam.gameObject, "InventoryPreCuttingCamera", 0f, y, -1f, typeof(Camera)).GetComponent<Camera>();
+		view.isOrthoGraphic = true;
+		view.orthographicSize = 10f;
+		view.clearFlags = CameraClearFlags.Depth;
+		view.farClipPlane = cam.farClipPlane;
+		float width = 2f * cam.orthographicSize * Screen.width / Screen.height;
+		view.rect = new Rect(0.5f - 60f / width, (cam.orthographicSize + y - 10f) / (2f * cam.orthographicSize), 120f / width, 10f / cam.orthographicSize);
+		view.cullingMask = view.eventMask = 1 << 16;
+		cam.eventMask = ~(1 << 16);
+		return view;
 	}
 
 	static void Tip(GameObject group)

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
@@ -151,6 +152,8 @@ public class DeskObject : MonoBehaviour
         BuildSheets(game);
         
         game.CountOfObjectDelegateFunction = CountOfObjectsLeft;
+        AHint.globalHintDelegate = HintAnObject;
+        StartCoroutine(ChargeHint(0f));
         
         if (DeskObjectSheetIndicator.instance != null)
         {
@@ -358,6 +361,24 @@ public class DeskObject : MonoBehaviour
                 result.Add(ho);
         }
         return result;
+    }
+    
+    // the group's hint, once it is set up (the frame after), charges with the mini-game hint's times
+    IEnumerator ChargeHint(float delay)
+    {
+        yield return new WaitForSeconds(delay);
+        ((MGHint)AHint.instance).StartHintCharge();
+    }
+
+    // the hint used: it lights an object not found yet, and charges again once it is down
+    bool HintAnObject()
+    {
+        List<HiddenObject> left = ReturnParticipatorHiddenObjects();
+        if (left.Count == 0)
+            return false;
+        left[0].RunHintParticalEffect();
+        StartCoroutine(ChargeHint(((MGHint)AHint.instance).GetDownTime()));
+        return true;
     }
     
     public void ShowNextSheet()
