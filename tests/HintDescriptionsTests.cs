@@ -33,7 +33,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void InThePrisonTheHintFollowsTheStepsAndFindsNothingOnceAllAreDone()
+		public void InThePrisonTheHintFollowsTheStepsAndOnceAllAreDoneLeadsThroughTheTunnelToTheVault()
 		{
 			GoTo("Prison", "Door", "HO_Pliers", "Grates/GrateClose");
 			Assert.Equal("Door", Hinted());
@@ -43,9 +43,8 @@ namespace Tests
 			Assert.Equal("GrateClose", Hinted());
 
 			Triggers.SetLevelTriggerTrue("Prison", "GrateOpen");
-			HintManager.HintResult done = Hint();
-			Assert.Null(done.hintedObjects);
-			Assert.Equal(string.Empty, done.locationName);
+			Assert.Equal("Vault", Hint().locationName);
+			Assert.Equal("Game/Vault/MG_Puzzle", Save.hintCurrentAimPath);
 			Assert.Empty(EngineHost.Exceptions);
 		}
 

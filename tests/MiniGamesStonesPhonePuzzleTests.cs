@@ -210,38 +210,44 @@ namespace Tests
 			Assert.Empty(EngineHost.Exceptions);
 		}
 
-		// ---- Drag objects: papers on the table are pushed aside until the one looked for shows; clicking it wins ----
+		// ---- Drag objects: papers fallen on the key are pushed aside until the key shows; clicking it wins ----
 
 		[Fact]
 		public void DragObjectsUncoveredTargetClickedWins()
 		{
 			Scene("JessRoom");
 			GameObject handlerObj = new GameObject("MGHandler");
-			GameObject target = Sprite("Letter", new Vector3(-40, 0, 5), 40, typeof(ObjectPassType));
-			GameObject cover = Sprite("Newspaper", new Vector3(-40, 0, 0), 100);
-			foreach (GameObject paper in new[] { target, cover })
+			GameObject target = Sprite("Key", new Vector3(-40, 0, 5), 40, typeof(ObjectPassType));
+			GameObject[] papers = { Sprite("Magazine", new Vector3(-30, 0, 3), 100), Sprite("Newspaper", new Vector3(-40, 0, 4), 100) };
+			// the table, the key and the papers a unit thick
+			Sprite("Table", new Vector3(0, 0, 7), 640).GetComponent<BoxCollider>().size += Vector3.forward;
+			foreach (GameObject paper in new[] { target, papers[0], papers[1] })
 			{
+				paper.GetComponent<BoxCollider>().size += Vector3.forward;
 				paper.transform.parent = handlerObj.transform;
 				paper.AddComponent<DragObject>().isTargetObject = paper == target;
-				// lying on the table: the table holds them in depth; friction slows them
-				paper.AddComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezePositionZ | RigidbodyConstraints.FreezeRotation;
-				paper.rigidbody.drag = 10;
+				paper.AddComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezeRotation;
+				paper.rigidbody.drag = 10; // friction slows them
 			}
 			DragObjectHandler handler = handlerObj.AddComponent<DragObjectHandler>();
-			EngineHost.RunFrames(2);
-			Assert.Equal(ObjectPassType.PassType.None, target.GetComponent<ObjectPassType>().Type);
+			// gravity turned to +z: the key falls onto the table, each paper onto the one below
+			EngineHost.RunSeconds(1);
+			Assert.Equal(new[] { 4f, 5f, 6f }, Array.ConvertAll(new[] { papers[0], papers[1], target }, p => Mathf.Round(p.transform.position.z)));
 
 			// a click on the pile takes the paper on top
 			Click(target.transform.position);
 			Assert.False(handler.isCompleted);
-			// the newspaper pushed aside, held there a moment
-			Vector3 from = cover.transform.position, to = from + new Vector3(160, 0, 0);
-			Mouse(from, true);
-			for (int i = 1; i <= 20; i++)
-				Mouse(Vector3.Lerp(from, to, i / 20f), true);
-			EngineHost.RunSeconds(2);
-			Mouse(to, false);
-			Assert.True(cover.transform.position.x > 60);
+			// each paper pushed aside, held there a moment: the key is not found while one covers it
+			foreach (GameObject paper in papers)
+			{
+				Assert.Equal(ObjectPassType.PassType.None, target.GetComponent<ObjectPassType>().Type);
+				Vector3 from = paper.transform.position, to = from + new Vector3(160, 0, 0);
+				Mouse(from, true);
+				for (int i = 1; i <= 20; i++)
+					Mouse(Vector3.Lerp(from, to, i / 20f), true);
+				EngineHost.RunSeconds(2);
+				Mouse(to, false);
+			}
 			EngineHost.RunFrames(2);
 			Assert.Equal(ObjectPassType.PassType.Item, target.GetComponent<ObjectPassType>().Type);
 

@@ -258,6 +258,7 @@ namespace Tests
 				EngineHost.RunSeconds(0.6f); // the net flies, the crossbow reloads
 			}
 			Assert.True(handler.isCompleted);
+			handler.OnBatCatched(); // a net still in flight when the tenth was caught nets one more
 			Assert.Equal(10, Saved(s => s.MGBatCatcherBatCount));
 			Assert.Equal(20 - shots, Saved(s => s.MGBatCatcherAmmoCount));
 			Assert.Equal("10/10", GameObject.Find("GUI/BatsLabel").GetComponent<tk2dTextMesh>().text);

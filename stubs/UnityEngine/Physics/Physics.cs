@@ -303,6 +303,8 @@ namespace UnityEngine
 						PushOut(ra, bounds[i], bounds[j]);
 					else if (!trigger && rb != null && !rb.isKinematic && (ra == null || ra.isKinematic))
 						PushOut(rb, bounds[j], bounds[i]);
+					else if (!trigger)
+						PushApart(ra, rb, bounds[i], bounds[j]);
 					Contact c = new Contact();
 					c.a = a;
 					c.b = b;
@@ -332,11 +334,40 @@ namespace UnityEngine
 		// along a frozen axis) and its velocity into it is cancelled. No spin and no joints from contacts.
 		static void PushOut(Rigidbody body, Bounds self, Bounds other)
 		{
-			int axis = -1;
-			float best = float.PositiveInfinity, move = 0f;
+			int axis;
+			float move;
+			if (!LeastOverlap(body.constraints, self, other, out axis, out move)) return;
+			body.transform.position += AxisVector(axis, move);
+			float inward = Axis(body.velocity, axis);
+			if (inward * move < 0f)
+				body.velocity -= AxisVector(axis, inward);
+		}
+
+		// Two overlapping non-kinematic bodies are pushed apart, each by half, along the axis of least penetration (frozen
+		// for neither), and each one's velocity along it toward the other is cancelled.
+		static void PushApart(Rigidbody a, Rigidbody b, Bounds ab, Bounds bb)
+		{
+			int axis;
+			float move;
+			if (!LeastOverlap(a.constraints | b.constraints, ab, bb, out axis, out move)) return;
+			a.transform.position += AxisVector(axis, move * 0.5f);
+			b.transform.position -= AxisVector(axis, move * 0.5f);
+			float inA = Axis(a.velocity, axis), inB = Axis(b.velocity, axis);
+			if (inA * move < 0f)
+				a.velocity -= AxisVector(axis, inA);
+			if (inB * move > 0f)
+				b.velocity -= AxisVector(axis, inB);
+		}
+
+		// The free axis along which self overlaps other least, and the move that takes self out of other along it.
+		static bool LeastOverlap(RigidbodyConstraints frozen, Bounds self, Bounds other, out int axis, out float move)
+		{
+			axis = -1;
+			move = 0f;
+			float best = float.PositiveInfinity;
 			for (int i = 0; i < 3; i++)
 			{
-				if ((body.constraints & (RigidbodyConstraints)(2 << i)) != 0) continue;
+				if ((frozen & (RigidbodyConstraints)(2 << i)) != 0) continue;
 				float back = Axis(self.max, i) - Axis(other.min, i), forth = Axis(other.max, i) - Axis(self.min, i);
 				if (Mathf.Min(back, forth) < best)
 				{
@@ -345,11 +376,7 @@ namespace UnityEngine
 					move = back < forth ? -back : forth;
 				}
 			}
-			if (axis < 0 || best <= 0f) return;
-			body.transform.position += AxisVector(axis, move);
-			float inward = Axis(body.velocity, axis);
-			if (inward * move < 0f)
-				body.velocity -= AxisVector(axis, inward);
+			return axis >= 0 && best > 0f;
 		}
 
 		static void Notify(Contact c, string message, bool withContacts)

@@ -180,7 +180,7 @@ public class BatCatchHandler : MGMainHandler
 	{
 		GlobalsBridge.Instance.AudioManager.PlaySoundInGroup("Bog", "BatCatched");	
 		
-		if (!tutorialHandler.isActive)
+		if (!tutorialHandler.isActive && !isFinished)
 		{
 			batsCount++;
 			
