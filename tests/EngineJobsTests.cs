@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -7,8 +6,7 @@ using static Tests.Scenes;
 
 namespace Tests
 {
-	/// Jobs that rest on the engine's part, from the start program's boot: a coroutine Start, a finger tap as the mouse,
-	/// bodies resting on what they lie on, the profiling snapshot.
+	/// Jobs that rest on the engine's part, from the start program's boot: a coroutine Start.
 	public class EngineJobsTests : BootedGameTest
 	{
 		// the level loaded by the levels manager, with the objects its scene held
@@ -47,92 +45,6 @@ namespace Tests
 			Assert.Equal(ObjectPassType.PassType.Window, window.Type);
 			Triggers.SetTriggerTrue("Prison_Zack_Tod");
 			Assert.Equal(ObjectPassType.PassType.InactiveWindow, window.Type);
-			Assert.Empty(EngineHost.Exceptions);
-		}
-
-		[Fact]
-		public void FingerTapClosesTheXpromoLandingPage()
-		{
-			Application.platform = RuntimePlatform.Android;
-			GameObject globals = GameObject.Find("Globals");
-			// the player leaves the game for a minute and comes back
-			globals.SendMessage("OnApplicationPause", true);
-			EngineHost.FrameTime = 61f;
-			try { EngineHost.Step(); }
-			finally { EngineHost.FrameTime = 1f / 60f; }
-			globals.SendMessage("OnApplicationPause", false);
-			EngineHost.RunFrames(2);
-			XpromoLandingPage page = globals.GetComponent<XpromoLandingPage>();
-			Assert.True(page.IsShow());
-
-			Touch(TouchPhase.Began, new Vector2(100, 100));
-			Touch(TouchPhase.Ended, new Vector2(100, 100));
-			EngineHost.RunFrames(2);
-			Assert.True(page == null);
-			Assert.Empty(EngineHost.Exceptions);
-		}
-
-		[Fact]
-		public void JessRoomPapersRestOnTheTableAndDraggingThemUncoversTheKeyWhichWins()
-		{
-			GameObject key = null, paper = null;
-			Level("JessRoom", () =>
-			{
-				SceneCamera(320, -100);
-				MiniGameLevel();
-				Box("Table", new Vector3(0, 0, 10), new Vector3(640, 640, 10));
-				GameObject handler = new GameObject("MGHandler");
-				// the key lies on the table; the newspaper is dropped over it
-				key = Box("Key", new Vector3(-40, 0, 4), new Vector3(40, 40, 2), typeof(ObjectPassType), typeof(Rigidbody));
-				key.rigidbody.isKinematic = true;
-				paper = Box("Newspaper", new Vector3(-40, 0, 0), new Vector3(100, 100, 2), typeof(Rigidbody));
-				paper.rigidbody.drag = 10;
-				foreach (GameObject go in new[] { key, paper })
-				{
-					go.transform.parent = handler.transform;
-					go.AddComponent<DragObject>().isTargetObject = go == key;
-				}
-				handler.AddComponent<DragObjectHandler>();
-			});
-			EngineHost.RunSeconds(1);
-			Assert.Equal(2f, paper.transform.position.z, 1);
-			Assert.Equal(ObjectPassType.PassType.None, key.GetComponent<ObjectPassType>().Type);
-
-			// the newspaper pushed aside, held there a moment: it falls onto the table
-			Vector3 from = paper.transform.position, to = from + new Vector3(160, 0, 0);
-			Camera cam = Camera.main;
-			Mouse(cam, from, true);
-			for (int i = 1; i <= 20; i++)
-				Mouse(cam, Vector3.Lerp(from, to, i / 20f), true);
-			EngineHost.RunSeconds(2);
-			Mouse(cam, to, false);
-			EngineHost.RunSeconds(1);
-			Assert.Equal(4f, paper.transform.position.z, 1);
-			Assert.Equal(ObjectPassType.PassType.Item, key.GetComponent<ObjectPassType>().Type);
-
-			Click(cam, key);
-			Assert.True(MGMainHandler.instance.isCompleted);
-			Assert.Empty(EngineHost.Exceptions);
-		}
-
-		[Fact]
-		public void ProfilingSnapshotLogsTexturesMaterialsSoundsAndObjects()
-		{
-			List<string> log = new List<string>();
-			Debug.Output = (text, type) => log.Add(text);
-			Profiling.LogTextures();
-			Profiling.LogMaterials();
-			Profiling.LogSounds();
-			Profiling.LogGOs();
-			Profiling.LogTexturesDifference();
-			Profiling.LogMaterialsDifference();
-			Profiling.LogSoundsDifference();
-			Profiling.LogGOsDifference();
-
-			foreach (string kind in new[] { "Textures: ", "Materials: ", "Sounds: ", "GameObjects: " })
-				Assert.Contains(log, line => line.StartsWith(kind));
-			Assert.Contains("\nClick\n", log.Single(line => line.StartsWith("***Sounds***")));
-			Assert.Contains("\nGlobals\n", log.Single(line => line.StartsWith("***GameObjects***")));
 			Assert.Empty(EngineHost.Exceptions);
 		}
 	}

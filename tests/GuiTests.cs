@@ -9,7 +9,6 @@ namespace Tests
 		public GuiTests()
 		{
 			GamePrefabs.Register();
-			CursorPrefabs.RegisterAll();
 			GlobalsBridge.Instance = null;
 		}
 

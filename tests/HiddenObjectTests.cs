@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using static Tests.Scenes;
 
 namespace Tests
 {
@@ -12,7 +13,6 @@ namespace Tests
 		public HiddenObjectTests()
 		{
 			GamePrefabs.Register();
-			CursorPrefabs.RegisterAll();
 			GlobalsBridge.Instance = null;
 			GameInterfaceManager.CurrentState = GameInterfaceManager.InterfaceState.None;
 			sceneCamera = new GameObject("SceneCamera").AddComponent<Camera>();
@@ -20,17 +20,6 @@ namespace Tests
 			sceneCamera.orthographicSize = Screen.height / 2f;
 			sceneCamera.transform.position = new Vector3(0f, 0f, -10f);
 			sceneCamera.gameObject.AddComponent<OrthoCameraZoomer>();
-		}
-
-		static void Click(Vector3 screen)
-		{
-			Input.SetMousePosition(screen);
-			Input.SetMouseButton(0, false);
-			EngineHost.Step();
-			Input.SetMouseButton(0, true);
-			EngineHost.Step();
-			Input.SetMouseButton(0, false);
-			EngineHost.Step();
 		}
 
 		// the desk of the game's interface (in its hidden-object group), which the started scene brought in
@@ -102,7 +91,7 @@ namespace Tests
 			Assert.Equal(new[] { "Apple", "Axe" }, names);
 			Assert.Equal(2, game.GetCurrentObjectsCountFromDesk());
 
-			Click(sceneCamera.WorldToScreenPoint(apple.transform.position));
+			Click(sceneCamera, apple.gameObject);
 			Assert.True(desk.Sheets.ItemOf(apple).Crossed);
 			Assert.NotNull(desk.Sheets.ItemOf(apple).Text.baseText.GetComponentInChildren<tk2dSprite>());
 			Assert.False(desk.Sheets.ItemOf(axe).Crossed);
@@ -111,7 +100,7 @@ namespace Tests
 			Assert.Equal(1, game.GetCurrentObjectsCountFromDesk());
 			Assert.False(Trigger("HO_Done"));
 
-			Click(sceneCamera.WorldToScreenPoint(axe.transform.position));
+			Click(sceneCamera, axe.gameObject);
 			Assert.True(EngineHost.RunUntil(() => !axe, 5f));
 			Assert.Equal(0, game.GetCurrentObjectsCountFromDesk());
 			Assert.True(Trigger("HO_Done"));
@@ -131,10 +120,10 @@ namespace Tests
 
 			DeskObject.DeskItem item = Assert.Single(desk.Sheets.Items());
 			Assert.Equal("Key (2)", item.Text.baseText.text);
-			Click(sceneCamera.WorldToScreenPoint(key1.transform.position));
+			Click(sceneCamera, key1.gameObject);
 			Assert.Equal("Key", item.Text.baseText.text);
 			Assert.False(item.Crossed);
-			Click(sceneCamera.WorldToScreenPoint(key2.transform.position));
+			Click(sceneCamera, key2.gameObject);
 			Assert.True(item.Crossed);
 			Assert.Empty(EngineHost.Exceptions);
 		}
@@ -181,12 +170,11 @@ namespace Tests
 		{
 			ObjectPassType door = Door();
 			ObjectPassTypeBlocker blocker = door.FalseCollider.GetComponent<ObjectPassTypeBlocker>();
-			Vector3 at = sceneCamera.WorldToScreenPoint(door.transform.position);
 
-			Click(at);
+			Click(sceneCamera, door.gameObject);
 			Assert.NotNull(blocker.ACursor);
 			Assert.False(Trigger("Door_Passed"));
-			Click(at);
+			Click(sceneCamera, door.gameObject);
 			Assert.True(Trigger("Door_Passed"));
 			Assert.Null(blocker.ACursor);
 			Assert.Empty(EngineHost.Exceptions);
@@ -197,16 +185,15 @@ namespace Tests
 		{
 			ObjectPassType door = Door();
 			ObjectPassTypeBlocker blocker = door.FalseCollider.GetComponent<ObjectPassTypeBlocker>();
-			Vector3 at = sceneCamera.WorldToScreenPoint(door.transform.position);
 
-			Click(at);
+			Click(sceneCamera, door.gameObject);
 			GlobalsBridge.Instance.WindowsManager.ShowWindow(GlobalsBridge.Instance.WindowsManager.CreateWindow("Popup"));
 			Assert.Null(blocker.ACursor);
-			Click(at);
+			Click(sceneCamera, door.gameObject);
 			Assert.NotNull(blocker.ACursor);
 			EngineHost.RunSeconds(ObjectPassTypeBlocker.IconShowTime + 0.1f);
 			Assert.Null(blocker.ACursor);
-			Click(at);
+			Click(sceneCamera, door.gameObject);
 			Assert.False(Trigger("Door_Passed"));
 			Assert.Empty(EngineHost.Exceptions);
 		}

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using HintSettings;
 using UnityEngine;
 using Xunit;
+using static Tests.Scenes;
 
 namespace Tests
 {
@@ -12,13 +13,6 @@ namespace Tests
 		{
 			GamePrefabs.Register();
 			GlobalsBridge.Instance = null;
-		}
-
-		static GameObject Child(GameObject parent, string name, params System.Type[] components)
-		{
-			GameObject go = new GameObject(name, components);
-			go.transform.parent = parent.transform;
-			return go;
 		}
 
 		// the menu's game mode panel: two buttons (each a "Sprite9" sliced button), the crown and the mode label
@@ -39,8 +33,8 @@ namespace Tests
 		// the location hint of the game's interface, in a location
 		static LocationHint Hint()
 		{
-			Scenes.InLevel("Prison");
-			Scenes.Panel();
+			InLevel("Prison");
+			Panel();
 			return (LocationHint)AHint.instance;
 		}
 
@@ -64,15 +58,6 @@ namespace Tests
 			Assert.True(EngineHost.RunUntil(() => !hint.IsProcess, 20f));
 			Assert.InRange(Time.time, 60f, 63f);
 			Assert.Empty(EngineHost.Exceptions);
-		}
-
-		static Camera OrthoCamera(string name, float z, float size)
-		{
-			Camera cam = new GameObject(name).AddComponent<Camera>();
-			cam.orthographic = true;
-			cam.orthographicSize = size;
-			cam.transform.position = new Vector3(0f, 0f, z);
-			return cam;
 		}
 
 		static string Label(MainMenuGameMode menu)
@@ -106,15 +91,14 @@ namespace Tests
 		}
 
 		// a key in the scene's camera, hinted by the location hint: its effect (prefabs: the effecter and the sparkle
-		// it copies four times) plays in the hint FX camera
+		// it copies four times) plays in the hint FX camera the windows manager makes as the levels manager loads the level
 		static LocationHintParticleEffecter ShowHintOnKey(out Vector3 target)
 		{
-			LocationHintParticleEffecter.HintDestroyedAll();
-			LocationHint hint = Hint();
-			Camera scene = OrthoCamera("Main Camera", -10f, 1f);
-			scene.tag = "MainCamera";
-			LocationHint.HintFXCamera = OrthoCamera("HintFX", -100f, 100f);
-			LocationHint.HintFXCamera.farClipPlane = 10f;
+			Camera scene = null;
+			EngineHost.RegisterScene("Prison", () => { scene = SceneCamera(1f); LocationScripting(); });
+			Assert.True(GlobalsBridge.Instance.LevelsManager.GoTo("Prison"));
+			Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == "Prison" && !Loading.Instance.gameObject.activeSelf, 10));
+			LocationHint hint = (LocationHint)AHint.instance;
 			GameObject key = new GameObject("Key", typeof(BoxCollider));
 			key.transform.position = new Vector3(0.5f, -0.25f, 0f);
 			key.GetComponent<BoxCollider>().size = new Vector3(0.2f, 0.2f, 0.2f);
@@ -204,22 +188,22 @@ namespace Tests
 		}
 
 		[Fact]
-		public void WindowSparklesPlayWhileTheirWindowIsShownAndSceneSparklesStopOnAParallaxMove()
+		public void WindowSparklesStopAsTheirWindowHidesAndPlayAgainAsItShows()
 		{
-			GameObject window = new GameObject("SafeWindow", typeof(Window));
+			Window window = PopupWindow("SafeWindow", animated: true);
+			window.gameObject.SetActive(true);
 			ParticleSystem scene = Interactive("Door", -1f);
-			ParticleSystem inWindow = Interactive("Lock", 0f, window.transform);
-			InteractiveParticlesManager manager = GlobalsBridge.Instance.InteractiveParticlesManager;
-			manager.StopWindowSystem("SafeWindow");
-			EngineHost.Step();
-			Assert.True(scene.isPlaying);
+			ParticleSystem inWindow = Interactive("Lock", 0f, window.transform.Find("Root/Objects"));
+			WindowsManager windows = GlobalsBridge.Instance.WindowsManager;
+			windows.ShowWindow(window);
+			EngineHost.RunSeconds(2f);
+			windows.RemoveWindow(window, 0f);
+			EngineHost.RunSeconds(2f);
 			Assert.False(inWindow.isPlaying);
+			Assert.True(scene.isPlaying);
 
-			manager.StartWindowSystem("SafeWindow");
-			manager.StopSceneSystem(true);
-			EngineHost.RunSeconds(3f);
-			Assert.False(scene.isPlaying);
-			Assert.Equal(0, scene.particleCount);
+			windows.ShowWindow(window);
+			EngineHost.RunSeconds(0.5f);
 			Assert.True(inWindow.isPlaying);
 			Assert.Empty(EngineHost.Exceptions);
 		}

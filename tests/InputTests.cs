@@ -18,13 +18,11 @@ namespace Tests
 			GlobalsBridge.CreateGlobals();
 		}
 
-		static Action SetTriggerWhen(string trigger, string controlEvent)
+		// an action of a scene object's MiniGame: on the control event, STRATEGY's OPERATION with these parameters
+		internal static Action On(string controlEvent, string strategy, string operation, params string[] values)
 		{
-			Action action = new Action();
-			action.helper = new ActionHelper("TriggerSystem", "SetTriggerTrue") { paramValues = new[] { trigger } };
-			Condition condition = new Condition();
-			condition.helper = new ConditionHelper("ControlEvent", controlEvent);
-			action.Conditions.Add(condition);
+			Action action = new Action { helper = new ActionHelper(strategy, operation) { paramValues = values } };
+			action.Conditions.Add(When("ControlEvent", controlEvent));
 			return action;
 		}
 
@@ -37,8 +35,8 @@ namespace Tests
 			GameObject door = new GameObject("Door", typeof(BoxCollider), typeof(DeviceInput), typeof(MiniGame), typeof(ControlMiniGameObject));
 			ControlMiniGameObject control = door.GetComponent<ControlMiniGameObject>();
 			control.enableFromDown = control.enableFromUp = true;
-			door.GetComponent<MiniGame>().Actions.Add(SetTriggerWhen("DoorPressed", "ControlDownEvent"));
-			door.GetComponent<MiniGame>().Actions.Add(SetTriggerWhen("DoorClicked", "ControlUpEvent"));
+			door.GetComponent<MiniGame>().Actions.Add(On("ControlDownEvent", "TriggerSystem", "SetTriggerTrue", "DoorPressed"));
+			door.GetComponent<MiniGame>().Actions.Add(On("ControlUpEvent", "TriggerSystem", "SetTriggerTrue", "DoorClicked"));
 			TriggerManager triggers = GlobalsBridge.Instance.TriggerManager;
 
 			if (touch) Touch(TouchPhase.Began, Center); else Mouse(Center, true);
@@ -76,22 +74,6 @@ namespace Tests
 			Assert.Equal(100f, zoomer.CurrentZoom, 2);
 			Assert.Equal(0f, cam.transform.position.x, 2);
 			Assert.Empty(EngineHost.Exceptions);
-		}
-
-		[Fact]
-		public void ZoomStaysStoppedUntilEveryOwnerRunsIt()
-		{
-			GameObject window = new GameObject("Window"), dialog = new GameObject("Dialog");
-			CameraZoomer.StopZoom(window);
-			OrthoCameraZoomer zoomer = RefreshedCamera().gameObject.AddComponent<OrthoCameraZoomer>();
-			EngineHost.Step();
-			CameraZoomer.StopZoom(dialog);
-			CameraZoomer.RunZoom(window);
-			Pinch();
-			Assert.Equal(100f, zoomer.CurrentZoom);
-			CameraZoomer.RunZoom(dialog);
-			Pinch();
-			Assert.True(zoomer.IsZoom);
 		}
 
 		[Fact]

@@ -8,8 +8,6 @@ namespace Tests
 	/// The game's core systems as the player drives them: main menu profiles, settings, journal and map, the tutorial.
 	public class MenuJournalTutorialTests : EngineTest, System.IDisposable
 	{
-		static readonly Vector2 Center = new Vector2(512, 384);
-
 		public MenuJournalTutorialTests()
 		{
 			GlobalsBridge.Instance = null;
@@ -27,25 +25,10 @@ namespace Tests
 		}
 
 		static PlayersManager Players { get { return GlobalsBridge.Instance.PlayersManager; } }
-		static void Touch(TouchPhase phase, Vector2 at)
-		{
-			Input.SetTouches(new Touch { fingerId = 0, position = at, phase = phase });
-			EngineHost.Step();
-			Input.SetTouches();
-		}
-
 		static void Tap(Vector2 at)
 		{
 			Touch(TouchPhase.Began, at);
 			Touch(TouchPhase.Ended, at);
-		}
-
-		static GameObject Child(GameObject parent, string name, Vector3 local, params System.Type[] components)
-		{
-			GameObject go = new GameObject(name, components);
-			go.transform.parent = parent.transform.Find("Root") ?? parent.transform;
-			go.transform.localPosition = local;
-			return go;
 		}
 
 		#region Main menu profiles
@@ -60,43 +43,50 @@ namespace Tests
 			GameObject deleteWnd = PopupWindow("AreYouSureDeleteWindow", animated: true).gameObject;
 			enter = enterWnd.GetComponent<Window>();
 			delete = deleteWnd.GetComponent<Window>();
+			GameObject enterRoot = enterWnd.transform.Find("Root").gameObject, deleteRoot = deleteWnd.transform.Find("Root").gameObject;
 
-			GameObject parser = Child(enterWnd, "KeyParser", Vector3.zero);
-			GameObject cursor = Child(parser, "Cursor", Vector3.zero, typeof(tk2dTextMesh));
+			GameObject parser = Child(enterRoot, "KeyParser");
+			GameObject cursor = Child(parser, "Cursor", typeof(tk2dTextMesh));
 			cursor.AddComponent<LocalizationStyleStringMounter>().Style = "MainMenu";
 			KeyParserEnterNewName kp = parser.AddComponent<KeyParserEnterNewName>();
 			kp.window = enter;
 			kp.Cursor = cursor;
-			kp.ShadowOfWord = Child(parser, "Shadow", Vector3.zero, typeof(tk2dSprite), typeof(tk2dSpritePositioner));
-			kp.focusControl = Child(parser, "Focus", Vector3.zero, typeof(BoxCollider));
+			kp.ShadowOfWord = Child(parser, "Shadow", typeof(tk2dSprite), typeof(tk2dSpritePositioner));
+			kp.focusControl = Child(parser, "Focus", typeof(BoxCollider));
 			kp.focusControl.collider.enabled = false;
-			GameObject ok = Child(Child(enterWnd, "OKButton", new Vector3(0, -3, 0)), "Button", Vector3.zero, typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput));
+			GameObject ok = Child(Child(enterRoot, "OKButton"), "Button", typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput));
+			ok.transform.parent.localPosition = new Vector3(0, -3, 0);
 			MainMenuEnterNewPlayer okButton = ok.AddComponent<MainMenuEnterNewPlayer>();
 			okButton.KeyParserConcreate = parser;
 			okButton.window = enter;
 			kp.mainMenuEnterNewPlayerButton = okButton;
 
-			GameObject shadowText = Child(deleteWnd, "ShadowText", new Vector3(0, 1, 0), typeof(tk2dTextMesh));
-			Child(Child(deleteWnd, "OKButton", new Vector3(0, -3, 0)), "Button", Vector3.zero, typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput), typeof(MainMenuAreYouSureDelete))
-				.GetComponent<MainMenuAreYouSureDelete>().window = delete;
+			GameObject shadowText = Child(deleteRoot, "ShadowText", typeof(tk2dTextMesh));
+			shadowText.transform.localPosition = new Vector3(0, 1, 0);
+			GameObject sure = Child(Child(deleteRoot, "OKButton"), "Button", typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput), typeof(MainMenuAreYouSureDelete));
+			sure.transform.parent.localPosition = new Vector3(0, -3, 0);
+			sure.GetComponent<MainMenuAreYouSureDelete>().window = delete;
 
-			GameObject list = Child(menu, "PlayersList", Vector3.zero);
+			GameObject list = Child(menu, "PlayersList");
 			for (int i = 0; i < 3; i++)
 			{
-				GameObject note = Child(list, "Player" + i, new Vector3(-2, 2 - 1.5f * i, 0), typeof(BoxCollider), typeof(DeviceInput));
-				Child(note, "Name", Vector3.zero, typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>().text = "Create new player";
+				GameObject note = Child(list, "Player" + i, typeof(BoxCollider), typeof(DeviceInput));
+				note.transform.localPosition = new Vector3(-2, 2 - 1.5f * i, 0);
+				Child(note, "Name", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>().text = "Create new player";
 				MainMenuChoosePlayer choose = note.AddComponent<MainMenuChoosePlayer>();
 				choose.devInput = note.GetComponent<DeviceInput>();
-				choose.substrateHalf = Child(note, "Half", Vector3.zero);
-				choose.checkCurrent = Child(note, "Check", Vector3.zero);
-				choose.deleteCurrent = Child(note, "Delete", new Vector3(2, 0, 0), typeof(BoxCollider), typeof(DeviceInput));
+				choose.substrateHalf = Child(note, "Half");
+				choose.checkCurrent = Child(note, "Check");
+				choose.deleteCurrent = Child(note, "Delete", typeof(BoxCollider), typeof(DeviceInput));
+				choose.deleteCurrent.transform.localPosition = new Vector3(2, 0, 0);
 				MainMenuChoosePlayerDeleter deleter = choose.deleteCurrent.AddComponent<MainMenuChoosePlayerDeleter>();
 				deleter.window = delete;
 				deleter.ShadowText = shadowText;
 				choose.window = enter;
 			}
 			MainMenuChoosePlayerController controller = list.AddComponent<MainMenuChoosePlayerController>();
-			GameObject welcome = Child(menu, "Welcome", new Vector3(0, 4, 0));
+			GameObject welcome = Child(menu, "Welcome");
+			welcome.transform.localPosition = new Vector3(0, 4, 0);
 			FreemiumArtController art = welcome.AddComponent<FreemiumArtController>();
 			art.Freemium = controller.WelcomMessageFreemium = Welcome(welcome, "WelcomeFreemium");
 			art.NotFreemium = controller.WelcomMessageNotFreemium = Welcome(welcome, "WelcomeNotFreemium");
@@ -108,10 +98,10 @@ namespace Tests
 
 		static GameObject Welcome(GameObject parent, string name)
 		{
-			GameObject go = Child(parent, name, Vector3.zero);
-			Child(go, "Text", Vector3.zero, typeof(tk2dTextMesh));
+			GameObject go = Child(parent, name);
+			Child(go, "Text", typeof(tk2dTextMesh));
 			MainMenuChangePlayerButton button = go.AddComponent<MainMenuChangePlayerButton>();
-			button.TextSubstrateTexture = Child(go, "Substrate", Vector3.zero, typeof(tk2dSprite));
+			button.TextSubstrateTexture = Child(go, "Substrate", typeof(tk2dSprite));
 			button.TextCamera = Camera.main;
 			return go;
 		}
@@ -182,11 +172,9 @@ namespace Tests
 		// a click at a point given in units of a camera of orthographic size 5 centred on the screen
 		static void Click(float worldX, float worldY)
 		{
-			Input.SetMousePosition(new Vector3(512 + worldX * 76.8f, 384 + worldY * 76.8f, 0));
-			Input.SetMouseButton(0, true);
-			EngineHost.Step();
-			Input.SetMouseButton(0, false);
-			EngineHost.Step();
+			Vector3 at = new Vector3(512 + worldX * 76.8f, 384 + worldY * 76.8f, 0);
+			Mouse(at, true);
+			Mouse(at, false);
 		}
 
 		[Fact]
@@ -247,16 +235,6 @@ namespace Tests
 			return msg;
 		}
 
-		static Action On(string controlEvent, string strategy, string operation)
-		{
-			Action action = new Action();
-			action.helper = new ActionHelper(strategy, operation) { paramValues = new string[0] };
-			Condition condition = new Condition();
-			condition.helper = new ConditionHelper("ControlEvent", controlEvent);
-			action.Conditions.Add(condition);
-			return action;
-		}
-
 		[Fact]
 		public void TutorialAdvancesItsPhasesAsThePlayerDoesTheSteps()
 		{
@@ -264,7 +242,7 @@ namespace Tests
 			GameObject door = new GameObject("Door", typeof(BoxCollider), typeof(DeviceInput), typeof(MiniGame), typeof(ControlMiniGameObject));
 			door.GetComponent<ControlMiniGameObject>().enableFromUp = true;
 			// the door's scene action: clicking it finishes the step and shows the next phase
-			door.GetComponent<MiniGame>().Actions.Add(On("ControlUpEvent", "Tutorial", "ShowNextPhase"));
+			door.GetComponent<MiniGame>().Actions.Add(InputTests.On("ControlUpEvent", "Tutorial", "ShowNextPhase"));
 			BoxCollider chest = new GameObject("Chest", typeof(BoxCollider)).GetComponent<BoxCollider>();
 			chest.transform.position = new Vector3(3, 0, 0);
 			TutorialMessage tap = Message("TapTap", null, true);

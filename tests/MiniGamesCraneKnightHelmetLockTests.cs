@@ -287,7 +287,7 @@ namespace Tests
 			// the stand-in's physics has no contact response: while the claw grips (piston spring let go) a toy in it is held under it
 			EngineHost.OnEngineFrame += () =>
 			{
-				if (spring.spring == 0 && clawTrigger.collider.bounds.Intersects(bear.collider.bounds))
+				if (spring.spring == 0 && clawTrigger.collider.bounds.Contains(bear.transform.position))
 				{
 					bear.transform.position = clawTrigger.transform.position;
 					bear.rigidbody.velocity = Vector3.zero;

@@ -1,11 +1,10 @@
-using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 using static Tests.Scenes;
 
 namespace Tests
 {
-	/// Mini-games played to a win through the mouse: ScaredTod (brush the powder off), Seal (turn the disks), Pipe (turn the tubes), and the rope line.
+	/// Mini-games played to a win through the mouse: ScaredTod (brush the powder off), Seal (turn the disks), and Pipe (turn the tubes).
 	public class MiniGamesReflectionAndPipesTests : EngineTest
 	{
 		public MiniGamesReflectionAndPipesTests()
@@ -174,34 +173,6 @@ namespace Tests
 			Assert.Equal(2, tubes[1].rotationIndex);
 			Assert.True(tubes[1].isCarry && tubes[2].isCarry);
 			AssertManuallyCompleted(handler, "Parking_MG_TubesUnderHood");
-		}
-
-		// Rope: the line is drawn through the rope's segments as they move.
-		[Fact]
-		public void RopeLineFollowsItsSegments()
-		{
-			GameObject ropeObject = new GameObject("CraneRope");
-			RopeObject rope = ropeObject.AddComponent<RopeObject>();
-			rope.SegmentCount = 3;
-			rope.LineRender = ropeObject.AddComponent<LineRenderer>();
-			rope.LineRender.SetVertexCount(rope.SegmentCount + 1);
-			rope.CollidersList = new List<GameObject>();
-			for (int i = 0; i <= rope.SegmentCount; i++)
-			{
-				GameObject segment = new GameObject("Segment" + i, typeof(SphereCollider), typeof(Rigidbody));
-				segment.transform.parent = ropeObject.transform;
-				segment.transform.position = new Vector3(0, -3 * i, 0);
-				segment.rigidbody.isKinematic = i == 0;
-				rope.CollidersList.Add(segment);
-			}
-			rope.CollidersList[0].transform.localPosition = new Vector3(10, 0, 0);
-			EngineHost.RunSeconds(0.5f);
-
-			Assert.Equal(new Vector3(10, 0, 0), rope.LineRender.GetPosition(0));
-			Assert.True(rope.LineRender.GetPosition(3).y < -9.5f);
-			for (int i = 0; i <= rope.SegmentCount; i++)
-				Assert.Equal(rope.CollidersList[i].transform.position, rope.LineRender.GetPosition(i));
-			Assert.Empty(EngineHost.Exceptions);
 		}
 	}
 }

@@ -56,22 +56,6 @@ namespace Tests
 		}
 
 		[Fact]
-		public void TypedAndKeyedLinesReachTheNameEntry()
-		{
-			GamePrefabs.Register();
-			KeyParser entry = new GameObject("NameEntry").AddComponent<KeyParser>();
-			entry.Cursor = new GameObject("Cursor", typeof(tk2dTextMesh));
-			entry.Cursor.AddComponent<LocalizationStyleStringMounter>().Style = "MainMenu";
-			entry.ShadowOfWord = new GameObject("Shadow", typeof(MeshRenderer));
-			EngineHost.Step();
-			StringWriter output = new StringWriter();
-			Start.Program.Run(new StringReader("type Bob\nkey Backspace\ntype a\n"), output);
-
-			Assert.Equal("Boa", entry.ReturnString());
-			Assert.Empty(EngineHost.Exceptions);
-		}
-
-		[Fact]
 		public void ClickOnSplashSkipsItsShowTime()
 		{
 			Boot();

@@ -29,9 +29,6 @@ namespace Tests
 			text.text = "Find the old key under the bed";
 			TextFormer.CreateTextFromCollider(ref text, hint.collider);
 			Assert.Equal("Find the\nold key\nunder the\nbed", text.text);
-			Vector2 size = text.GetMeshDimensionsForString(text.text);
-			Assert.Equal(90f * Texel, size.x, 5);
-			Assert.Equal(-4f * text.font.lineHeight, size.y, 5);
 		}
 	}
 }

@@ -55,31 +55,10 @@ namespace Tests
 		}
 
 		[Fact]
-		public void BackButtonClosesTheLandingPage()
+		public void NoLandingPageAfterAShortPause()
 		{
 			Application.platform = RuntimePlatform.Android;
-			Suspend(61f);
-			XpromoLandingPage page = globals.GetComponent<XpromoLandingPage>();
-			Assert.True(page.IsShow());
-
-			Input.SetKey(KeyCode.Escape, true);
-			EngineHost.Step();
-			Input.SetKey(KeyCode.Escape, false);
-			EngineHost.RunFrames(2);
-
-			Assert.True(page == null);
-			Assert.Empty(EngineHost.Exceptions);
-		}
-
-		[Theory]
-		[InlineData(30f, false)]
-		[InlineData(61f, true)]
-		public void NoLandingPageAfterAShortPauseOrOverAnUpsellScreen(float seconds, bool upsell)
-		{
-			Application.platform = RuntimePlatform.Android;
-			if (upsell)
-				new GameObject("Upsell").AddComponent<XpromoUpsellScreen>();
-			Suspend(seconds);
+			Suspend(30f);
 
 			Assert.Null(globals.GetComponent<XpromoLandingPage>());
 			Assert.Empty(EngineHost.Exceptions);

@@ -28,12 +28,6 @@ namespace pumpkin.display
 		{
 			return children[index];
 		}
-
-		public DisplayObject addChild(DisplayObject child)
-		{
-			children.Add(child);
-			return child;
-		}
 	}
 
 	public class GraphicsDrawOP
@@ -54,8 +48,8 @@ namespace pumpkin.display
 	public class MovieClip : Sprite
 	{
 		public bool looping = true;
-		public float width;
-		public float height;
+		public float width = 1f;
+		public float height = 1f;
 		internal object owner;
 
 		string symbol;
@@ -70,12 +64,8 @@ namespace pumpkin.display
 			symbol = symbolName;
 			name = symbolName;
 			totalFrames = def.totalFrames;
-			width = def.width;
-			height = def.height;
 			foreach (FrameLabel fl in def.labels)
 				labels[fl.name] = Math.Clamp(fl.frame - 1, 0, totalFrames - 1);
-			foreach (string child in def.children)
-				addChild(new MovieClip(child));
 			label = LabelAt(frame);
 		}
 
@@ -137,16 +127,10 @@ namespace pumpkin.display
 			playing = false;
 		}
 
-		// Stops this clip and every clip inside it.
+		// Stops this clip and every clip inside it (a placeholder clip holds none).
 		public void stopAll()
 		{
 			playing = false;
-			foreach (DisplayObject child in children)
-			{
-				MovieClip clip = child as MovieClip;
-				if (clip != null)
-					clip.stopAll();
-			}
 		}
 
 		// One engine frame: playing clips move on one frame, looping or stopping at the end.
@@ -160,12 +144,6 @@ namespace pumpkin.display
 					MoveTo(0);
 				else
 					playing = false;
-			}
-			foreach (DisplayObject child in children.ToArray())
-			{
-				MovieClip clip = child as MovieClip;
-				if (clip != null)
-					clip.advance();
 			}
 		}
 

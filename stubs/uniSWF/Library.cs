@@ -1,4 +1,4 @@
-// Stand-in for uniSWF's symbol library (pumpkin.swf): clip frames, labels and size by symbol name, registered by the host.
+// Stand-in for uniSWF's symbol library (pumpkin.swf): clip frames and labels by symbol name, registered by the host.
 using System;
 using System.Collections.Generic;
 using pumpkin.movieclips;
@@ -25,9 +25,6 @@ namespace pumpkin.swf
 		public string symbolName;
 		public int totalFrames = 1;
 		public List<FrameLabel> labels = new List<FrameLabel>();
-		public float width = 1f;
-		public float height = 1f;
-		public List<string> children = new List<string>();
 	}
 
 	public static class MovieClipLibrary

@@ -5,7 +5,6 @@
 #define MAX_UI 64
 
 enum { MINIMIZED = 0, INDETERMINATE = 50, MAXIMIZED = 100 };
-enum { KEY_ANDROID_BACK = 4, KEY_ESCAPE = 27 };
 
 typedef struct
 {
@@ -56,19 +55,11 @@ EXPORT void xpromoShutdown(void)
 EXPORT void xpromoSuspend(void) { suspended = 1; }
 EXPORT void xpromoResume(void) { suspended = 0; }
 
-/* Reports go to the publisher's servers and these open the SDK's own screens: this stand-in has neither. */
+/* Reports go to the publisher's servers: this stand-in has none. */
 EXPORT void xpromoReport(const char* text) {}
-EXPORT void xpromoTellAFriend(void) {}
-EXPORT void xpromoSignUp(void) {}
 
-/* The more-games button starts minimized; landing pages and upsell screens open maximized. */
-EXPORT int xpromoCreateMoreGamesUI(void) { return create(MINIMIZED); }
+/* A landing page opens maximized. */
 EXPORT int xpromoCreateLandingPageUI(void) { return create(MAXIMIZED); }
-
-EXPORT int xpromoCreateUpsellScreenUI(const char* path)
-{
-	return path && *path ? create(MAXIMIZED) : 0;
-}
 
 /* Nothing is drawn and the pointer's moves change nothing but a press and release. */
 EXPORT void xpromoRenderUI(int handle) {}
@@ -115,24 +106,3 @@ EXPORT void xpromoOnPointerReleased(int handle, int x, int y)
 	if (ui)
 		ui->pressed = 0;
 }
-
-/* A maximized screen takes the keys; back/escape closes it. */
-EXPORT int xpromoOnKeyPressed(int handle, int keyCode)
-{
-	UI* ui = find(handle);
-	return ui && !suspended && ui->state == MAXIMIZED;
-}
-
-EXPORT int xpromoOnKeyReleased(int handle, int keyCode)
-{
-	UI* ui = find(handle);
-	if (!ui || suspended || ui->state != MAXIMIZED)
-		return 0;
-	if (keyCode == KEY_ANDROID_BACK || keyCode == KEY_ESCAPE)
-		ui->state = MINIMIZED;
-	return 1;
-}
-
-/* No image is ever created by this stand-in, so there is no pixel data to hand over nor a texture size to allow. */
-EXPORT void xpromoFillTextureData(void* data) {}
-EXPORT void xpromoAllowNPOT(int allow) {}

@@ -66,16 +66,6 @@ namespace UnityEngine
 			invokes.RemoveAll(i => i.method == methodName);
 		}
 
-		public bool IsInvoking()
-		{
-			return invokes.Count > 0;
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return invokes.Exists(i => i.method == methodName);
-		}
-
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			if (!gameObject.activeInHierarchy)

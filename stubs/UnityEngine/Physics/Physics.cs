@@ -35,10 +35,6 @@ namespace UnityEngine
 		static LayerMask()
 		{
 			names[0] = "Default";
-			names[1] = "TransparentFX";
-			names[2] = "Ignore Raycast";
-			names[4] = "Water";
-			names[5] = "UI";
 		}
 
 		public static int NameToLayer(string layerName)

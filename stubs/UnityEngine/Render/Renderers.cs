@@ -208,11 +208,6 @@ namespace UnityEngine
 			positions[index] = position;
 		}
 
-		public Vector3 GetPosition(int index)
-		{
-			return positions[index];
-		}
-
 		public void SetColors(Color start, Color end)
 		{
 			startColor = start;

@@ -60,8 +60,6 @@ public class LevelsManager : GlobalManager
 		// target level: levelID wins (the resume path writes it), levelName is the data's fallback
 		public string levelName = string.Empty;
 		public int levelID = -1;
-		// loaded into a window (additively) instead of replacing the scene
-		public bool additive;
 	}
 
 	public delegate void OnLevelLoadedDelegate(Level loadedLevel);
@@ -142,7 +140,6 @@ public class LevelsManager : GlobalManager
 			Way way = new Way();
 			way.name = node.Attributes["name"].Value;
 			way.levelName = node.Attributes["to"].Value;
-			way.additive = node.Attributes["additive"] != null && node.Attributes["additive"].Value == "true";
 			ways.Add(way);
 		}
 	}
@@ -245,7 +242,7 @@ public class LevelsManager : GlobalManager
 		}
 
 		Level target = GetTarget(way);
-		if(way.additive || forWindow)
+		if(forWindow)
 			return LoadIntoWindow(target);
 		return Move(target, delay);
 	}
