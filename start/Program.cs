@@ -35,7 +35,12 @@ namespace Start
 
 		static void BuildFirstScene()
 		{
-			new GameObject("Globals").AddComponent<GlobalsBridge>();
+			GameObject globals = new GameObject("Globals");
+			globals.AddComponent<GlobalsBridge>();
+			// the controller of Jess's window, kept across levels with the globals: it shows her on the levels her callers name
+			GameObject jess = new GameObject("JessicaOnTheHand");
+			jess.transform.parent = globals.transform;
+			jess.AddComponent<JessicaOnTheHand>().Levels = new[] { "LawrenceRoom", "TheLakeBoat", "ZackRoom" };
 			GameObject splash = new GameObject("Splash", typeof(tk2dSprite), typeof(BoxCollider));
 			splash.AddComponent<Splash>();
 		}
