@@ -9,10 +9,6 @@ namespace Tests
 	/// The journal and map: notes the game adds show on the journal's pages and the pages turn; the map takes the player to a location.
 	public class JournalMapTests : EngineTest
 	{
-		// the journal notes of the JournalManager prefab: one a board, each shown once its trigger is set, with a localized text
-		static readonly string[] NoteTriggers = { "prison_note_scroll", "prison_note_phone", "tunnel_note_map" };
-		static readonly string[] NoteTexts = { "I_ScrollWithACode", "I_PhoneNote", "I_Map" };
-
 		public JournalMapTests()
 		{
 			GlobalsBridge.Instance = null;
@@ -23,30 +19,19 @@ namespace Tests
 			Application.LoadLevel("Prison");
 			EngineHost.Step();
 		}
-		// children are attached before their components, so that under an inactive parent they wake once their fields are set
-		static GameObject Child(GameObject parent, string name, float x, float y, params System.Type[] components)
+		// a part of the scene at (X, Y) of its parent, in front of the camera; a box it has is 20 units square
+		static GameObject At(GameObject parent, string name, float x, float y, params System.Type[] components)
 		{
-			GameObject go = new GameObject(name);
-			go.transform.parent = parent.transform;
+			GameObject go = Child(parent, name, components);
 			go.transform.localPosition = new Vector3(x, y, 5f);
-			foreach (System.Type type in components)
-				go.AddComponent(type);
 			if (go.GetComponent<BoxCollider>() != null)
 				go.GetComponent<BoxCollider>().size = new Vector3(20f, 20f, 1f);
 			return go;
 		}
 
-		// the notes, and the game's interface in its inventory state: its journal button with the bubble counting the notes not read yet
+		// the game's interface in its inventory state: its journal button with the bubble counting the notes not read yet
 		static GameObject Interface()
 		{
-			JournalManager journal = GlobalsBridge.Instance.JournalManager;
-			for (int i = 0; i < NoteTriggers.Length; i++)
-			{
-				JournalManager.JournalNote note = new JournalManager.JournalNote("Note" + i) { UseTrigger = true, Trigger = NoteTriggers[i] };
-				note.EndMarker = JournalManager.JournalNote.JOURNAL_NOTE_MARKER.NEW_PAGE;
-				note.AddItem(new TextJournalObject { Localized = true, LocalizsedParameter = NoteTexts[i] });
-				journal.AddItem(note);
-			}
 			Triggers.SetTriggerTrue("Tutorial_Was_Choosed");
 			Panel();
 			return JournalButton.instance.gameObject;
@@ -60,38 +45,38 @@ namespace Tests
 			wnd.SetActive(false);
 			Window window = wnd.AddComponent<Window>();
 			window.preloaded = true;
-			GameObject root = Child(wnd, "Root", 0f, 0f, typeof(Camera));
+			GameObject root = At(wnd, "Root", 0f, 0f, typeof(Camera));
 			Camera cam = root.GetComponent<Camera>();
 			cam.isOrthoGraphic = true;
 			cam.orthographicSize = 100f;
 			cam.farClipPlane = 10f;
-			GameObject journal = Child(root, "Journal", 0f, 0f);
+			GameObject journal = At(root, "Journal", 0f, 0f);
 			JournalFiller filler = journal.AddComponent<JournalFiller>();
 			filler.ViewCamera = cam;
-			filler.FirstPage = Child(journal, "FirstPage", -45f, 0f, typeof(BoxCollider));
-			filler.SecondPage = Child(journal, "SecondPage", 45f, 0f, typeof(BoxCollider));
+			filler.FirstPage = At(journal, "FirstPage", -45f, 0f, typeof(BoxCollider));
+			filler.SecondPage = At(journal, "SecondPage", 45f, 0f, typeof(BoxCollider));
 			filler.FirstPage.GetComponent<BoxCollider>().size = filler.SecondPage.GetComponent<BoxCollider>().size = new Vector3(80f, 140f, 1f);
-			filler.FirstNumber = Child(journal, "FirstNumber", -45f, -80f);
-			filler.SecondNumber = Child(journal, "SecondNumber", 45f, -80f);
+			filler.FirstNumber = At(journal, "FirstNumber", -45f, -80f);
+			filler.SecondNumber = At(journal, "SecondNumber", 45f, -80f);
 			filler.PrevPageButton = Button(journal, "PrevPage", -90f, -80f, "Journal_PrevPage");
 			filler.NextPageButton = Button(journal, "NextPage", 90f, -80f, "Journal_NextPage");
 
-			GameObject map = Child(root, "Map", 0f, 0f);
+			GameObject map = At(root, "Map", 0f, 0f);
 			CrossManager crosses = map.AddComponent<CrossManager>();
-			crosses.Marker = Child(map, "Marker", 0f, 0f, typeof(MovieClipBehaviour)).GetComponent<MovieClipBehaviour>();
-			crosses.MarkerMouse = Child(map, "MarkerMouse", 0f, 0f, typeof(MovieClipBehaviour)).GetComponent<MovieClipBehaviour>();
+			crosses.Marker = At(map, "Marker", 0f, 0f, typeof(MovieClipBehaviour)).GetComponent<MovieClipBehaviour>();
+			crosses.MarkerMouse = At(map, "MarkerMouse", 0f, 0f, typeof(MovieClipBehaviour)).GetComponent<MovieClipBehaviour>();
 			Cross(map, "Prison", -60f, cam);
 			Cross(map, "Tunnel", 60f, cam);
 			Cross(map, "Vault", 0f, cam);
 
-			JournalAndMapManager manager = Child(root, "JournalAndMapManager", 0f, 0f).AddComponent<JournalAndMapManager>();
+			JournalAndMapManager manager = At(root, "JournalAndMapManager", 0f, 0f).AddComponent<JournalAndMapManager>();
 			manager.Journal = journal;
 			manager.Map = map;
-			manager.Clouds = Child(root, "Clouds", 0f, 0f, typeof(tk2dSprite));
+			manager.Clouds = At(root, "Clouds", 0f, 0f, typeof(tk2dSprite));
 			manager.JournalButton = Button(root, "JournalButton", 130f, 40f, "ShowJournal");
-			manager.JournalButtonIsOpen = Child(root, "JournalButtonIsOpen", 130f, 40f, typeof(tk2dSprite));
+			manager.JournalButtonIsOpen = At(root, "JournalButtonIsOpen", 130f, 40f, typeof(tk2dSprite));
 			manager.MapButton = Button(root, "MapButton", 130f, -40f, "ShowMap");
-			manager.MapButtonIsOpen = Child(root, "MapButtonIsOpen", 130f, -40f, typeof(tk2dSprite));
+			manager.MapButtonIsOpen = At(root, "MapButtonIsOpen", 130f, -40f, typeof(tk2dSprite));
 			manager.JournalAndMapWindow = window;
 			manager.filler = filler;
 			wnd.SetActive(true);
@@ -100,7 +85,7 @@ namespace Tests
 		// a button whose scene action runs an operation of the journal and map strategy when released on it
 		static GameObject Button(GameObject parent, string name, float x, float y, string operation)
 		{
-			GameObject go = Child(parent, name, x, y, typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput), typeof(MiniGame), typeof(ControlMiniGameObject));
+			GameObject go = At(parent, name, x, y, typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput), typeof(MiniGame), typeof(ControlMiniGameObject));
 			go.GetComponent<ControlMiniGameObject>().enableFromUp = true;
 			Action action = new Action();
 			action.helper = new ActionHelper("StrategyJournalAndMapType", operation) { paramValues = new string[0] };
@@ -113,15 +98,15 @@ namespace Tests
 
 		static void Cross(GameObject map, string location, float x, Camera cam)
 		{
-			GameObject go = Child(map, location, x, 20f, typeof(BoxCollider));
+			GameObject go = At(map, location, x, 20f, typeof(BoxCollider));
 			Cross cross = go.AddComponent<Cross>();
 			cross.rootLocationName = location;
 			cross.childLocationName = new[] { location };
-			cross.Clouds = new[] { Child(go, "Cloud", 0f, 0f, typeof(tk2dSprite)) };
-			cross.Text = Child(go, "Text", 0f, -15f, typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>();
+			cross.Clouds = new[] { At(go, "Cloud", 0f, 0f, typeof(tk2dSprite)) };
+			cross.Text = At(go, "Text", 0f, -15f, typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>();
 			cross.Text.text = location;
 			cross.Text.viewCamera = cam;
-			cross.Ramka = Child(go, "Ramka", 0f, -15f, typeof(tk2dSlicedSprite)).GetComponent<tk2dSlicedSprite>();
+			cross.Ramka = At(go, "Ramka", 0f, -15f, typeof(tk2dSlicedSprite)).GetComponent<tk2dSlicedSprite>();
 			cross.Ramka.dimensions = new Vector2(60f, 20f);
 		}
 
@@ -136,8 +121,11 @@ namespace Tests
 		{
 			GameObject button = Interface();
 			tk2dTextMesh bubble = button.GetComponentInChildren<JournalNumericInInventoryPanel>().numericText;
-			foreach (string trigger in NoteTriggers)
-				Triggers.SetTriggerTrue(trigger);
+			// the shipped journal's first three notes, one a page
+			List<JournalManager.JournalNote> notes = GlobalsBridge.Instance.JournalManager.Notes.GetRange(0, 3);
+			string[] texts = notes.Select(note => note.Content[0].Text.Text).ToArray();
+			foreach (JournalManager.JournalNote note in notes)
+				Triggers.SetTriggerTrue(note.Trigger);
 			EngineHost.RunSeconds(3.5f);
 			Assert.Equal("3", bubble.text);
 
@@ -145,8 +133,8 @@ namespace Tests
 			EngineHost.RunSeconds(2f);
 			Assert.Equal("JournalAndMap", Application.loadedLevelName);
 			JournalFiller filler = GlobalsBridge.Instance.JournalManager.JourFiller;
-			Assert.Equal(new[] { "Scroll with a code" }, Texts(filler.FirstPage));
-			Assert.Equal(new[] { "Phone note" }, Texts(filler.SecondPage));
+			Assert.Equal(new[] { texts[0] }, Texts(filler.FirstPage));
+			Assert.Equal(new[] { texts[1] }, Texts(filler.SecondPage));
 			Assert.Equal("1/3", filler.FirstNumber.GetComponentInChildren<tk2dTextMesh>().text);
 			Assert.Equal("2/3", filler.SecondNumber.GetComponentInChildren<tk2dTextMesh>().text);
 			Assert.Equal(3, Save.JournalCountOfOpenNotes);
@@ -155,7 +143,7 @@ namespace Tests
 			Click(filler.ViewCamera, filler.NextPageButton);
 			EngineHost.RunSeconds(1f);
 			Assert.Equal(1, Save.JournalCurrentTurn);
-			Assert.Equal(new[] { "Map" }, Texts(filler.FirstPage));
+			Assert.Equal(new[] { texts[2] }, Texts(filler.FirstPage));
 			Assert.Empty(Texts(filler.SecondPage));
 			Assert.Equal("3/3", filler.FirstNumber.GetComponentInChildren<tk2dTextMesh>().text);
 			Assert.False(filler.NextPageButton.collider.enabled);

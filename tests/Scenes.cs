@@ -12,12 +12,15 @@ namespace Tests
 
 		public static bool IsTrue(string trigger) { return Triggers.GetTriggerState(trigger) == TriggerManager.TriggerState.TrueState; }
 
-		// a child at its parent's origin (a root object when PARENT is null)
+		// a child at its parent's origin (a root object when PARENT is null), attached before its components, so that under an
+		// inactive parent they wake once their fields are set
 		public static GameObject Child(GameObject parent, string name, params System.Type[] components)
 		{
-			GameObject go = new GameObject(name, components);
+			GameObject go = new GameObject(name);
 			go.transform.parent = parent != null ? parent.transform : null;
 			go.transform.localPosition = Vector3.zero;
+			foreach (System.Type type in components)
+				go.AddComponent(type);
 			return go;
 		}
 
