@@ -140,7 +140,7 @@ namespace Tests
 			DialogHelper.DialogProcess("Prison_Zack_Tod", () => finished++);
 			Window dialog = GlobalsBridge.Instance.WindowsManager.GetWindow("DialogWindow");
 			EngineHost.RunSeconds(4f);
-			Click(dialog.GetComponentInChildren<Camera>(), dialog.transform.Find("Root/Done").gameObject);
+			ReadDialog(dialog);
 			Assert.True(EngineHost.RunUntil(() => finished == 1, 5f));
 
 			Boot("Vault_MG_Puzzle", () =>

@@ -15,26 +15,43 @@ namespace Tests
 
 		#region Dialogs
 
-		[Fact]
-		public void ADialogShowsItsHeroAndLocalizedReplicaAndEndsOnDone()
+		// a two-speaker dialog: Tod's replica, then Lawrence's; a click on the projector beside its window starts no other
+		// dialog; Next, then Done ends it, or Skip at once
+		[Theory]
+		[InlineData("Done")]
+		[InlineData("Skip")]
+		public void ADialogShowsItsHeroesLocalizedReplicasInTurnTakesNoTapBesideAndEndsOnDoneOrSkip(string end)
 		{
 			InLevel("JessRoom");
 			SceneCamera();
 			Panel();
+			GameObject projector = Target(null, "Projector", new Vector3(3f, 0f, 0f), null, null);
+			projector.GetComponent<MiniGame>().Actions[0].helper = new ActionHelper("DialogSystem", "ShowDialog") { paramValues = new[] { "Pub_Tod_Bar_2" } };
 			int finished = 0;
 
-			// the shipped dialog: one replica said by Lawrence, its text the EN string D_JessRoom_Tod_Law_1
+			// the shipped dialog, its texts the EN strings D_JessRoom_Tod_Law_1 and D_JessRoom_Tod_Law_1_2
 			DialogHelper.DialogProcess("JessRoom_Tod_Law_1", () => finished++);
 			Window window = GlobalsBridge.Instance.WindowsManager.GetWindow("DialogWindow");
 			Camera cam = window.GetComponentInChildren<Camera>();
-			Transform panel = window.transform.Find("Root/Panel");
 			EngineHost.RunSeconds(4f);
-			Assert.NotNull(window.transform.Find("Root/Lawrence(Clone)"));
-			Assert.Contains(panel.GetComponentsInChildren<tk2dTextMesh>(), text => text.text == "I see.");
-			Assert.False(window.transform.Find("Root/Next").gameObject.activeSelf);
-			Assert.Equal(0, finished);
+			HeroController tod = window.transform.Find("Root/Tod(Clone)").GetComponent<HeroController>();
+			HeroController lawrence = window.transform.Find("Root/Lawrence(Clone)").GetComponent<HeroController>();
+			Assert.Contains(window.transform.Find("Root/Panel").GetComponentsInChildren<tk2dTextMesh>(), text => text.text == "I see.");
+			Assert.Equal((false, true), (tod.Hidden, lawrence.Hidden));
+			Assert.False(window.transform.Find("Root/Done").collider.enabled);
+			Click(Camera.main, projector);
+			Assert.Equal("JessRoom_Tod_Law_1", GlobalsBridge.Instance.DialogsManager.CurrentDialog.Name);
 
-			Click(cam, window.transform.Find("Root/Done").gameObject);
+			if (end == "Done")
+			{
+				Click(cam, window.transform.Find("Root/Next").gameObject);
+				EngineHost.RunSeconds(3f);
+				Assert.Equal((true, false), (tod.Hidden, lawrence.Hidden));
+				Assert.Equal("I see.", GlobalsBridge.Instance.DialogsManager.CurrentDialog.Replicas[1].LocalizedText);
+				Assert.False(window.transform.Find("Root/Next").collider.enabled);
+			}
+			Assert.Equal(0, finished);
+			Click(cam, window.transform.Find("Root/" + end).gameObject);
 			Assert.True(EngineHost.RunUntil(() => finished == 1, 5f));
 			EngineHost.Step();
 			Assert.False(window);

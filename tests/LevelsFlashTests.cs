@@ -7,7 +7,7 @@ using static Tests.Scenes;
 namespace Tests
 {
 	/// Level scripts driven by uniSWF clips: Zack in the sitting
-	/// room and Zack's room, the crossbow's ammo counter.
+	/// room and Zack's room.
 	public class LevelsFlashTests : EngineTest
 	{
 		InventoryPanel panel;
@@ -42,7 +42,7 @@ namespace Tests
 		{
 			EngineHost.RunSeconds(3f);
 			Window window = GlobalsBridge.Instance.WindowsManager.GetWindow("DialogWindow");
-			Click(window.GetComponentInChildren<Camera>(), window.transform.Find("Root/Done").gameObject);
+			ReadDialog(window);
 			EngineHost.RunSeconds(2f);
 		}
 
@@ -199,38 +199,6 @@ namespace Tests
 			Assert.False(window.visible);
 			Assert.True(window.activated);
 			Assert.True(JessicaOnTheHand.instance.Window.visible);
-			Assert.Empty(EngineHost.Exceptions);
-		}
-
-		[Fact]
-		public void CrossbowWindowCountsTheLoadedAmmoInTheLocalizedStyleAndTheLoadedCrossbowKeepsTheCount()
-		{
-			Location("Bridge", ("Arbalet_uncompleted", 1), ("Ammo", 5));
-			Save.Inventory.Add("Arbalet", new InventoryPanel.InventoryInfo("Arbalet", "I_Crossbow", 1));	// the loaded crossbow: not in the shipped item list
-			Window window = Popup("Arbalet_uncompleted", out GameObject objects);
-			GameObject crossbow = Target(objects, "Crossbow", Vector3.zero, null, "StartAnimation", "Ammo");
-			ArbaletReloading reloading = crossbow.AddComponent<ArbaletReloading>();	// before the swap: it counts the ammo the swap uses up
-			SwapItems swap = crossbow.AddComponent<SwapItems>();
-			swap.uncompletedItem = crossbow.GetComponent<tk2dSprite>();
-			swap.completedItem = Child(objects, "LoadedCrossbow", typeof(tk2dSprite), typeof(BoxCollider)).GetComponent<tk2dSprite>();
-			swap.completedItem.viewCamera = ViewCamera(crossbow);
-			swap.completedItem.gameObject.AddComponent<InventoryToPanelObject>().info = new InventoryPanel.InventoryInfo("Arbalet", 1);
-			reloading.closeButton = Child(Child(objects, "Close"), "Button", typeof(tk2dSprite)).GetComponent<tk2dSprite>();
-			reloading.closeButton.transform.parent.localPosition = new Vector3(0f, 3f, 0f);
-			EngineHost.Step();
-			tk2dTextMesh counter = crossbow.GetComponentInChildren<tk2dTextMesh>();
-			Assert.Equal("Ammo: 0.", counter.text);
-			Assert.Equal("Georgia24", counter.font.name);
-			Assert.True(counter.transform.localPosition.y > 3f);
-
-			GlobalsBridge.Instance.WindowsManager.ShowWindow(window);
-			UseItemOn(panel, "Ammo", crossbow);
-			Assert.Equal("Ammo: 5.", counter.text);
-			Assert.Equal(5, swap.completedItem.GetComponent<InventoryToPanelObject>().info.count);
-			Assert.False(window.activated);
-			Assert.True(EngineHost.RunUntil(() => !panel.InventoryObjects.ContainsKey("Arbalet_uncompleted"), 2f));
-			Assert.False(panel.InventoryObjects.ContainsKey("Ammo"));
-			Assert.Equal(5, panel.InventoryObjects["Arbalet"].count);
 			Assert.Empty(EngineHost.Exceptions);
 		}
 	}

@@ -284,7 +284,7 @@ namespace Tests
 			Assert.Equal(0f, hood.lawrence.GetComponent<tk2dSprite>().color.a);
 			Window window = GlobalsBridge.Instance.WindowsManager.GetWindow("DialogWindow");
 			EngineHost.RunSeconds(3f);
-			Click(window.GetComponentInChildren<Camera>(), window.transform.Find("Root/Done").gameObject);
+			ReadDialog(window);
 			Assert.True(EngineHost.RunUntil(() => !window, 5f));
 			Assert.Equal(TriggerManager.TriggerState.TrueState, Triggers.GetLevelTriggerState("Parking", "CarDriveStarted"));
 			Assert.True(hood.car.animation.IsPlaying("C4D Animation Take"));

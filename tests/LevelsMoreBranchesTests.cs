@@ -6,7 +6,7 @@ using static Tests.Scenes;
 namespace Tests
 {
 	/// More level-script branches: the side street's way to Jess's house (sun burn, ToD game, cut scene), its wrench, the
-	/// dark forest's flashlight and crow, the prison's first visit, the rasp on the saw and the sitting room's HO window.
+	/// dark forest's flashlight and crow, the prison's first visit and the sitting room's HO window.
 	public class LevelsMoreBranchesTests : EngineTest
 	{
 		Camera cam;
@@ -262,42 +262,7 @@ namespace Tests
 
 		#endregion
 
-		#region Item and HO windows
-
-		[Fact]
-		public void TheRaspFilesTheUncompletedSawIntoTheHacksaw()
-		{
-			Location("OutDoors", ("Hacksaw_uncompleted", 1), ("Rasp", 1), ("Hacksaw", 0));
-			QuickReplicaController quick = QuickReplicas();
-			Window window = Popup("Hacksaw_uncompleted", out GameObject objects);
-			Camera view = window.transform.Find("Root/Camera").camera;
-			GameObject saw = Target(objects, "SawUncompleted", Vector3.zero, "Rasping", "StartAnimation", "Rasp");
-			GameObject rasping = Child(objects, "Rasping");
-			Clips(rasping, "Rasping").clip.length = 2f;
-			RaspAnimation rasp = rasping.AddComponent<RaspAnimation>();
-			rasp.uncompleted = saw.GetComponent<tk2dSprite>();
-			rasp.completed = Child(objects, "Hacksaw", typeof(tk2dSprite), typeof(BoxCollider), typeof(InventoryToPanelObject)).GetComponent<tk2dSprite>();
-			rasp.completed.viewCamera = view;
-			rasp.completed.color = new Color(1f, 1f, 1f, 0f);
-			rasp.completed.GetComponent<InventoryToPanelObject>().info = new InventoryPanel.InventoryInfo("Hacksaw", 1);
-			EngineHost.Step();
-			Assert.False(rasp.completed.collider.enabled);
-			GlobalsBridge.Instance.WindowsManager.ShowWindow(window);
-			EngineHost.RunSeconds(1f);
-			Assert.Same(Replica("InventorySaw"), quick.curReplica);
-
-			UseItemOn(panel, "Rasp", saw);
-			Assert.False(window.activated);
-			Assert.True(panel.Slider.IsBlocked);
-			EngineHost.RunSeconds(2.5f);
-			Assert.Equal(0f, Alpha(saw), 2);
-			Assert.Equal(1f, rasp.completed.color.a, 2);
-			Assert.False(panel.InventoryObjects.ContainsKey("Hacksaw_uncompleted"));
-			Assert.False(panel.InventoryObjects.ContainsKey("Rasp"));
-			rasping.SendMessage("AquireItem");		// the clip's end
-			Assert.True(EngineHost.RunUntil(() => panel.InventoryObjects.ContainsKey("Hacksaw"), 3f));
-			Clean();
-		}
+		#region HO windows
 
 		[Fact]
 		public void SittingRoomHOWindowOpensAndClosesThroughItsSpriteSequences()

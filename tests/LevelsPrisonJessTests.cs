@@ -31,7 +31,7 @@ namespace Tests
 		{
 			EngineHost.RunSeconds(3f);
 			Window window = GlobalsBridge.Instance.WindowsManager.GetWindow("DialogWindow");
-			Click(window.GetComponentInChildren<Camera>(), window.transform.Find("Root/Done").gameObject);
+			ReadDialog(window);
 			EngineHost.RunSeconds(2f);
 		}
 

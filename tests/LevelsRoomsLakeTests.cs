@@ -4,7 +4,7 @@ using static Tests.Scenes;
 
 namespace Tests
 {
-	/// Location scripts of the sitting room, Zack's room, the lake (table, boat, barn) and a few item windows.
+	/// Location scripts of the sitting room, Zack's room, the lake (table, boat, barn).
 	public class LevelsRoomsLakeTests : EngineTest
 	{
 		public LevelsRoomsLakeTests()
@@ -151,41 +151,6 @@ namespace Tests
 			Assert.True(picture.internalAnim.isPlaying);
 			Assert.False(sparkles);
 			Assert.Equal(ObjectPassType.PassType.None, pass.Type);
-			Assert.Empty(EngineHost.Exceptions);
-		}
-
-		[Fact]
-		public void NoteShowsTheSavedCodeAndReadingItAtTheOpenLockPinsItThere()
-		{
-			InLevel("SittingRoom");
-			SceneCamera(320f, -100f);
-			Save.SittingRoomSecretCode = "2468";
-			InventoryPanel panel = Panel("NoteWithSittingRoomCode");
-			GameObject lockObj = Obj("Lock", 0f);
-			lockObj.SetActive(false);
-			SittingRoomButtonsController controller = lockObj.AddComponent<SittingRoomButtonsController>();
-			controller.Note = Sprite("NoteOnLock", 0f, lockObj.transform).gameObject;
-			lockObj.SetActive(true);
-			lockObj.BroadcastMessage("OnShowWindow");
-			EngineHost.Step();
-			Assert.Equal(0f, controller.Note.GetComponent<tk2dSprite>().color.a, 2);
-
-			Window window = PopupWindow("NoteWindow", z: -100f, size: 320f, animated: true);
-			NoteWithSittingRoomCode note = Obj("Note", 0f, window.transform.Find("Root")).AddComponent<NoteWithSittingRoomCode>();
-			note.window = window;
-			tk2dSprite[] digits = new tk2dSprite[4];
-			for (int i = 0; i < 4; i++)
-				digits[i] = Sprite("Digit" + i, 0f, note.transform, "NoteDigits/0");
-			window.gameObject.SetActive(true);
-			EngineHost.Step();
-			Assert.Equal("NoteDigits/2 NoteDigits/4 NoteDigits/6 NoteDigits/8", string.Join(" ", System.Array.ConvertAll(digits, d => d.GetSpriteTextureName())));
-
-			GlobalsBridge.Instance.WindowsManager.ShowWindow(window);
-			EngineHost.RunSeconds(2f);
-			Assert.Equal(TriggerManager.TriggerState.TrueState, Triggers.GetTriggerState("SittingRoomSecretCode"));
-			Assert.False(panel.InventoryObjects.ContainsKey("NoteWithSittingRoomCode"));
-			Assert.Equal(1f, controller.Note.GetComponent<tk2dSprite>().color.a, 2);
-			Assert.False(window.visible);
 			Assert.Empty(EngineHost.Exceptions);
 		}
 
@@ -357,43 +322,6 @@ namespace Tests
 			EngineHost.RunSeconds(4f);
 			Assert.Equal("CutSceneSailing", Application.loadedLevelName);
 			Assert.True(JessicaOnTheHand.GetJessicaOnHandTrigger());
-			Assert.Empty(EngineHost.Exceptions);
-		}
-
-		#endregion
-
-		#region Item windows
-
-		[Fact]
-		public void RaspUsedOnTheUncompletedSawSwapsItForTheHacksawAndClosingHidesTheDesk()
-		{
-			InLevel("OutDoors");
-			SceneCamera(320f, -100f);
-			InventoryPanel panel = Panel("Hacksaw_uncompleted", "Rasp");
-			Window window = PopupWindow("Hacksaw_uncompleted", z: -100f, size: 320f, animated: true);
-			Camera wndCam = window.transform.Find("Root/Camera").camera;
-			GameObject saw = Obj("Saw", 0f, window.transform.Find("Root"), typeof(WindowClosingSignaller));
-			SwapItems swap = saw.AddComponent<SwapItems>();
-			swap.uncompletedItem = Sprite("SawUncompleted", 0f, saw.transform);
-			swap.completedItem = Sprite("Hacksaw", 0f, saw.transform);
-			swap.completedItem.viewCamera = wndCam;
-			swap.completedItem.color = new Color(1f, 1f, 1f, 0f);
-			swap.completedItem.gameObject.AddComponent<InventoryToPanelObject>().info = new InventoryPanel.InventoryInfo("Hacksaw", 1);
-			window.gameObject.SetActive(true);
-			EngineHost.Step();
-			Assert.False(swap.completedItem.collider.enabled);
-			GlobalsBridge.Instance.WindowsManager.ShowWindow(window);
-			EngineHost.RunSeconds(1f);
-
-			panel.ActivateObjectFromPanel("Rasp");
-			saw.BroadcastMessage("StartAnimation");	// the scene's action for the rasp released on the saw
-			Assert.False(window.activated);
-			Assert.True(EngineHost.RunUntil(() => panel.InventoryObjects.ContainsKey("Hacksaw"), 3f));
-			Assert.True(EngineHost.RunUntil(() => !panel.InventoryObjects.ContainsKey("Hacksaw_uncompleted") && !panel.InventoryObjects.ContainsKey("Rasp"), 3f));
-			EngineHost.RunSeconds(2f);
-
-			GlobalsBridge.Instance.WindowsManager.RemoveWindow(window);
-			Assert.True(EngineHost.RunUntil(() => panel.DeskShowState == InventoryPanel.InventoryDeskShowState.HIDE, panel.WaitTimeForDown + 3f));
 			Assert.Empty(EngineHost.Exceptions);
 		}
 

@@ -49,7 +49,7 @@ namespace Tests
 			Assert.Equal(dialog, GlobalsBridge.Instance.DialogsManager.CurrentDialog.Name);
 			EngineHost.RunSeconds(3f);
 			Window window = GlobalsBridge.Instance.WindowsManager.GetWindow("DialogWindow");
-			Click(window.GetComponentInChildren<Camera>(), window.transform.Find("Root/Done").gameObject);
+			ReadDialog(window);
 			EngineHost.RunSeconds(2f);
 		}
 

@@ -136,6 +136,16 @@ namespace Tests
 			Click(ViewCamera(target), target);
 		}
 
+		// the player reads the open dialog: Next after the first of two speakers' replicas, then Done
+		public static void ReadDialog(Window dialog)
+		{
+			Camera cam = dialog.GetComponentInChildren<Camera>();
+			GameObject next = dialog.transform.Find("Root/Next").gameObject;
+			if (next.activeSelf && next.collider.enabled)
+				Click(cam, next);
+			Click(cam, dialog.transform.Find("Root/Done").gameObject);
+		}
+
 		public static Condition When(string strategy, string operation, params string[] values)
 		{
 			Condition condition = new Condition();
@@ -195,7 +205,7 @@ namespace Tests
 		}
 
 		// a preloaded pop-up window as its prefab holds it, at (X, 0, 0): Window, and under Root its camera (at local z Z);
-		// built inactive unless ACTIVE (then it loads its Root and hides itself at once); ANIMATED adds its appearance
+		// built inactive unless ACTIVE (then it loads its Root and hides itself at once); ANIMATED adds its appearance (and so the shipped dark background behind it)
 		public static Window PopupWindow(string name, bool active = false, float x = 0f, float z = -10f, float size = 5f, bool animated = false)
 		{
 			GameObject go = new GameObject(name);
@@ -215,11 +225,7 @@ namespace Tests
 			if (!active)
 				wnd.visible = false;
 			if (animated)
-			{
-				WindowAppearance appearance = go.AddComponent<WindowAppearance>();
-				appearance.DefaultBackground = string.Empty;
-				appearance.moveCamera = cam;
-			}
+				go.AddComponent<WindowAppearance>().moveCamera = cam;
 			return wnd;
 		}
 

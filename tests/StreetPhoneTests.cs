@@ -132,7 +132,7 @@ namespace Tests
 			// Lawrence's line is read and the dialog closed: the phone takes clicks again
 			Window dialog = GlobalsBridge.Instance.WindowsManager.GetWindow("DialogWindow");
 			EngineHost.RunSeconds(3f);
-			Click(dialog.GetComponentInChildren<Camera>(), dialog.transform.Find("Root/Done").gameObject);
+			ReadDialog(dialog);
 			Assert.True(EngineHost.RunUntil(() => !dialog, 5f));
 			Assert.True(phone.collider.enabled);
 			Assert.Empty(EngineHost.Exceptions);

@@ -32,6 +32,15 @@ namespace Tests
 			return Windows.GetWindow(item);
 		}
 
+		// the device's back button
+		static void Escape()
+		{
+			Input.SetKey(KeyCode.Escape, true);
+			EngineHost.Step();
+			Input.SetKey(KeyCode.Escape, false);
+			EngineHost.Step();
+		}
+
 		[Fact]
 		public void WithJessOnTheHandLawrenceRoomLoadsAndShowsHerWindow()
 		{
@@ -71,23 +80,27 @@ namespace Tests
 		}
 
 		[Fact]
-		public void TheRaspReleasedOnTheUncompletedSawInItsWindowFilesItIntoTheHacksaw()
+		public void EscapeClosesTheSawsWindowAndTheRaspReleasedOnTheSawFilesItIntoTheHacksawAndClosesIt()
 		{
 			GoTo("OutDoors");
 			Items(("Hacksaw_uncompleted", 1), ("Rasp", 1), ("Hacksaw", 0));
 			InventoryPanel panel = Panel();
 			Window window = OpenItem(panel, "Hacksaw_uncompleted");
-			RaspAnimation rasp = window.GetComponentInChildren<RaspAnimation>();
 			EngineHost.RunSeconds(1f);
 			Assert.True(window.visible);
+			Assert.Equal("Rasp", window.transform.Find("Root/Objects/Item").GetComponent<ObjectPassType>().worksWithObject);
+			Assert.Same(GlobalsBridge.Instance.DialogsManager.GetDialog("InventorySaw").Replicas[0], Object.FindObjectOfType<QuickReplicaController>().curReplica);
+			Escape();
+			Assert.True(EngineHost.RunUntil(() => !window.visible, 2f));
 
+			Assert.Same(window, OpenItem(panel, "Hacksaw_uncompleted"));
+			RaspAnimation rasp = window.GetComponentInChildren<RaspAnimation>();
 			UseItemOn(panel, "Rasp", rasp.uncompleted.gameObject);
 			Assert.False(window.activated);
-			EngineHost.RunSeconds(2.5f);
-			Assert.False(panel.InventoryObjects.ContainsKey("Hacksaw_uncompleted"));
-			Assert.False(panel.InventoryObjects.ContainsKey("Rasp"));
+			Assert.True(EngineHost.RunUntil(() => !window.visible, 5f));
 			Assert.Equal(0f, rasp.uncompleted.color.a, 2);
-			Assert.Equal(1f, rasp.completed.color.a, 2);
+			Assert.Equal(new[] { "Hacksaw" }, panel.InventoryObjects.Keys);
+			Assert.True(EngineHost.RunUntil(() => panel.DeskShowState == InventoryPanel.InventoryDeskShowState.HIDE, panel.WaitTimeForDown + 3f));
 			Assert.Empty(EngineHost.Exceptions);
 		}
 
@@ -110,6 +123,11 @@ namespace Tests
 			Assert.False(panel.InventoryObjects.ContainsKey("Ampula_uncompleted"));
 			EngineHost.RunSeconds(1f);
 			Assert.Equal("Start_2", ring.FlashRing.movieClip.currentLabel);
+
+			// the lit stone shown, a click on the ring: it goes back to the panel and the window closes
+			Click(GameInterfaceManager.Instance.mainInterfaceCamera, ring.FlashRing.gameObject);
+			Assert.True(EngineHost.RunUntil(() => !ring.FlashRing && Windows.GetWindow("Ampula_uncompleted") == null, 5f));
+			Assert.Equal(1f, Alpha(ring.gameObject), 2);
 			Assert.Empty(EngineHost.Exceptions);
 		}
 
@@ -147,19 +165,34 @@ namespace Tests
 			Assert.Empty(EngineHost.Exceptions);
 		}
 
+		// in a mini-game with a lever beside the pause window: Resume, a tap on the lever (which it does not reach) and Escape
+		// each close the window and time runs again, in the mini-game
 		[Fact]
-		public void ThePauseWindowStopsTimeAndResumeStartsItAgain()
+		public void ThePauseWindowStopsTimeAndResumeATapBesideItOrEscapeStartsItAgain()
 		{
-			GoTo("Vault");
-			// as the interface's pause button opens it
-			Window pause = StrategyVampiresWindowsMgrType.ShowWindowFromPrefab("PauseMenuWindow", "Prefabs/Interface/PauseMenuWindow");
-			EngineHost.RunSeconds(1f);
-			Assert.True(pause.visible);
-			Assert.Equal(0f, Time.timeScale);
+			GameObject lever = null;
+			GoTo("Vault_MG_Puzzle", () =>
+			{
+				MiniGameLevel();
+				lever = Target(null, "Lever", new Vector3(3f, 0f, 0f), null, null);
+				lever.GetComponent<MiniGame>().Actions[0].helper = new ActionHelper("TriggerSystem", "SetTriggerTrue") { paramValues = new[] { "LeverPulled" } };
+			});
+			foreach (System.Action close in new System.Action[] { () => Press(Windows.GetWindow("PauseMenuWindow"), "Resume"), () => Click(Camera.main, lever), Escape })
+			{
+				// as the interface's pause button opens it
+				Window pause = StrategyVampiresWindowsMgrType.ShowWindowFromPrefab("PauseMenuWindow", "Prefabs/Interface/PauseMenuWindow");
+				EngineHost.RunSeconds(1f);
+				Assert.True(pause.visible);
+				Assert.Equal(0f, Time.timeScale);
 
-			Press(pause, "Resume");
-			Assert.True(EngineHost.RunUntil(() => !pause.visible, 2f));
-			Assert.Equal(1f, Time.timeScale);
+				close();
+				Assert.True(EngineHost.RunUntil(() => !pause.visible, 2f));
+				Assert.Equal(1f, Time.timeScale);
+			}
+			Assert.Equal("Vault_MG_Puzzle", Application.loadedLevelName);
+			Assert.False(IsTrue("LeverPulled"));
+			Click(Camera.main, lever);
+			Assert.True(IsTrue("LeverPulled"));
 			Assert.Empty(EngineHost.Exceptions);
 		}
 

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// Stack of the objects that answer the device's back button (Escape); the newest live one acts.
+/// Stack of the objects that answer the device's back button (Escape): the newest key parser answers first, else the newest live one acts.
 /// </summary>
 public class BackButtonController
 {
@@ -39,12 +39,16 @@ public class BackButtonController
             return;
 
         nodes.RemoveAll(n => n == null);
-        if (nodes.Count == 0)
-            return;
+        MonoBehaviour node = nodes.Count > 0 ? nodes[nodes.Count - 1] : null;
+        List<KeyParser> parsers = KeyParser.parsersController.Parsers;
 
-        MonoBehaviour node = nodes[nodes.Count - 1];
-
-        if (node is ISimulateBackButton)
+        // the newest key parser (a pop-up's background, a window's keyboard) answers first, as in the main menu, unless an
+        // xpromo screen is over it
+        if (parsers.Count > 0 && !(node is XpromoDemo))
+        {
+            parsers[parsers.Count - 1].SimulateBackButton();
+        }
+        else if (node is ISimulateBackButton)
         {
             ((ISimulateBackButton)node).SimulateBackButton();
         }

@@ -65,11 +65,15 @@ public static partial class GamePrefabs
 		return go;
 	}
 
-	// the dialog window: its camera, the replica panel with its text area, and the next, skip and done buttons below it
+	// the dialog window: its camera, the replica panel with its text area, and the next, skip and done buttons below it;
+	// behind them a collider over the screen takes the taps beside them
 	static GameObject DialogWindow()
 	{
 		GameObject go = new GameObject("DialogWindow");
 		Camera cam = PopupWindowRoot(go, Window.WindowStyle.TopMost);
+		GameObject blocker = Child(cam.gameObject, "Blocker", typeof(BoxCollider));
+		blocker.transform.localPosition = new Vector3(0f, 0f, 9f);
+		blocker.GetComponent<BoxCollider>().size = new Vector3(ScreenCover, ScreenCover, 1f);
 		GameObject panel = Child(cam.gameObject, "Panel", typeof(tk2dSprite));
 		panel.transform.localPosition = new Vector3(0f, 0f, 5f);
 		DialogController dialog = panel.AddComponent<DialogController>();
@@ -154,7 +158,8 @@ public static partial class GamePrefabs
 	}
 
 	// the heroes who speak ("*": the main hero, Tod) and the dialogs and quick replicas the code starts by name, each one
-	// replica said by the hero of its line, its text the localization id "D_" + the dialog's name
+	// replica said by the hero of its line, its text the localization id "D_" + the dialog's name; a dialog whose name
+	// names Tod beside the hero of its line holds a replica of each, in the order named, the second's text "D_" + name + "_2"
 	static readonly string[] HeroDialogs = {
 		"Tod* Bog_Sticks_Crochet_Replica Bog_Sticks_Nests_Replica Bridge_TodFirstDialog CenterStreet_Tod_Replica_2 CenterStreet_Tod_Replica_3 CenterStreet_Tod_Replica_4 CenterStreet_WrongPhoneNumber_Replica Corridor_Knight DarkForest_AlreadyWasHere DarkForest_Crow_Replica DarkForest_SoDark InventorySaw JessHouse_Tod_Replica_2 JessRoom_Tod_Replica_1 JessRoom_Tod_Replica_2 JessRoom_Tod_Replica_4 Laboratory_Tod_Replica_1 Pub_Tod_Replica_1 Pub_Tod_Replica_2 SideStreet_GartlicInPub SideStreet_SunBurn TheLakeBoat_Tod_Replica_2 ZackRoom_Tod_Replica_1 WrongAppliance_0 WrongAppliance_1 WrongAppliance_2",
 		"Lawrence Bridge_LawrenceBlood_2 Bridge_Lawrence_BatCatch_1 Bridge_TalkDialog Bridge_TalkDialog_2 CenterStreet_Tod_Law_1 JessHouse_Tod_Law_1 JessHouse_Tod_Law_4 JessRoom_Tod_Law_1 JessRoom_Tod_Law_2 JessRoom_Tod_Law_3 JessRoom_Tod_Law_4 Parking_Tod_Law_1 TheLake_Law_Dialog1",
@@ -176,7 +181,11 @@ public static partial class GamePrefabs
 			for (int i = 1; i < names.Length; i++)
 			{
 				DialogsManager.Dialog dialog = new DialogsManager.Dialog(names[i]);
-				dialog.Replicas.Add(new DialogsManager.Replica(hero, "D_" + names[i], 1f));
+				List<string> speakers = new List<string> { hero };
+				if (hero != "Tod" && (names[i] + "_").Contains("_Tod_"))
+					speakers.Insert(names[i].EndsWith("_Tod") ? 1 : 0, "Tod");
+				for (int s = 0; s < speakers.Count; s++)
+					dialog.Replicas.Add(new DialogsManager.Replica(speakers[s], "D_" + names[i] + (s > 0 ? "_2" : string.Empty), 1f));
 				dialogs.Dialogs.Add(dialog);
 			}
 		}

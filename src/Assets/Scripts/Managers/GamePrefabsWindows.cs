@@ -9,15 +9,19 @@ using UnityEngine;
 /// </summary>
 public static partial class GamePrefabs
 {
-	// the items whose window swaps them for a finished item (SwapItems): item, the item applied to it, the finished item
+	// the side of a collider over all the screen a window's camera shows (a pop-up's dark background, the dialog's blocker)
+	const float ScreenCover = 2000f;
+
+	// the items whose window swaps them for a finished item (SwapItems) when the item the inventory list names for them is
+	// applied: item, the finished item
 	static readonly string[] SwapItemWindows = {
-		"FlashLight_uncompleted Battaries FlashLight",
-		"FishingRod_uncompleted Reel FishingRodReel_uncompleted",
-		"FishingRodReel_uncompleted Hook FishingRod",
-		"TorchStick_uncompleted Scarf Torch",
-		"Monocle_uncompleted Prism Monocle",
-		"Branch Garrot Catapult",
-		"Spear ScoopOfShovel Shovel",
+		"FlashLight_uncompleted FlashLight",
+		"FishingRod_uncompleted FishingRodReel_uncompleted",
+		"FishingRodReel_uncompleted FishingRod",
+		"TorchStick_uncompleted Torch",
+		"Monocle_uncompleted Monocle",
+		"Branch Catapult",
+		"Spear Shovel",
 	};
 
 	static partial void RegisterWindows()
@@ -28,9 +32,14 @@ public static partial class GamePrefabs
 		EngineHost.RegisterPrefab("Prefabs/Interface/RateItDialog", RateItDialogWindow);
 		EngineHost.RegisterPrefab("Prefabs/Interface/MainInterfaceJessWindow", JessWindow);
 		EngineHost.RegisterPrefab("Prefabs/Interface/BloodRingWindow", BloodRingWindow);
-		// the dark background behind a pop-up window: a tap on it (or the back button) closes the window
-		EngineHost.RegisterPrefab("Prefabs/Effects/Shadow/BlackBackgoundSimple",
-			() => new GameObject("BlackBackgoundSimple", typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput), typeof(BackgroundFilter)));
+		// the dark background behind a pop-up window, over all the screen its camera shows: a tap on it (or the back button)
+		// closes the window, and reaches nothing behind it
+		EngineHost.RegisterPrefab("Prefabs/Effects/Shadow/BlackBackgoundSimple", () =>
+		{
+			GameObject go = new GameObject("BlackBackgoundSimple", typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput), typeof(BackgroundFilter));
+			go.GetComponent<tk2dSprite>().scale = new Vector3(ScreenCover, ScreenCover, 1f);
+			return go;
+		});
 		MovieClipLibrary.Register("FlashRing", 70, new FrameLabel("Start_0", 1), new FrameLabel("Start_1", 10), new FrameLabel("Start_2", 20),
 			new FrameLabel("Start_3", 30), new FrameLabel("Start_4", 40), new FrameLabel("Start_5", 50), new FrameLabel("End", 60));
 		MovieClipLibrary.Register("AmpulaDrink", 40, new FrameLabel("Start", 1), new FrameLabel("End", 30));
@@ -43,7 +52,7 @@ public static partial class GamePrefabs
 		foreach (string line in SwapItemWindows)
 		{
 			string[] names = line.Split(' ');
-			ItemWindow(names[0], wnd => SwapWindow(wnd, names[1], names[2]));
+			ItemWindow(names[0], wnd => SwapWindow(wnd, names[1]));
 		}
 	}
 
@@ -68,11 +77,11 @@ public static partial class GamePrefabs
 	}
 
 	// the pause: game time stops while it is shown (its PauseMenu hears of the showing before the appearance starts),
-	// Resume closes it, the other button leaves for the main menu
+	// Resume (or a tap beside it) closes it, the other button leaves for the main menu
 	static GameObject PauseMenuWindow()
 	{
 		GameObject go = new GameObject("PauseMenuWindow");
-		Camera cam = PopupWindowRoot(go, Window.WindowStyle.TopMost);
+		Camera cam = PopupWindowRoot(go, Window.WindowStyle.Normal);
 		go.AddComponent<PauseMenu>();
 		PopupAppearance(go, cam);
 		DialogButton(cam.gameObject, "Resume", 0f).gameObject.AddComponent<CloseButton>();
@@ -117,17 +126,35 @@ public static partial class GamePrefabs
 		return go;
 	}
 
-	// the blood ring's window: the ring's flash clip, a label per stone
+	// the blood ring's window: the ring's flash clip, a label per stone; a click on it (in the window, or where the ring
+	// shows it once taken out of it) is the ring's (SpriteRing, on the interface's inventory desk)
 	static GameObject BloodRingWindow()
 	{
 		GameObject go = new GameObject("BloodRingWindow");
 		Camera cam = PopupWindowRoot(go, Window.WindowStyle.Normal);
-		Child(cam.gameObject, "FlashRing", typeof(BoxCollider), typeof(MovieClipBehaviour)).transform.localPosition = new Vector3(0f, 0f, 5f);
+		GameObject flash = Child(cam.gameObject, "FlashRing", typeof(BoxCollider), typeof(MovieClipBehaviour), typeof(DeviceInput), typeof(MiniGame));
+		flash.transform.localPosition = new Vector3(0f, 0f, 5f);
+		flash.AddComponent<ControlMiniGameObject>().enableFromUp = true;
+		flash.GetComponent<MiniGame>().Actions.Add(OnRelease(null, new ActionHelper("MethodCaller", "CallMethodGlobal") { paramValues = new[] { "SpriteRing", "OnRingMouseUp" } }));
 		return go;
 	}
 
-	// the window an unfinished inventory item opens, named after the item: its objects under Root, the part that takes an
-	// item named "Item"
+	// an action that runs on a release on its object (with the item TAKES active, if given)
+	static Action OnRelease(string takes, ActionHelper helper)
+	{
+		Action action = new Action();
+		action.helper = helper;
+		action.Conditions.Add(new Condition { helper = new ConditionHelper("ControlEvent", "ControlUpEvent") });
+		if (takes != null)
+		{
+			action.ConditionSigns.Add(SIGN_LOGIC.AND);
+			action.Conditions.Add(new Condition { helper = new ConditionHelper("Inventory", "GetActiveObject") { valueValues = new[] { takes } } });
+		}
+		return action;
+	}
+
+	// the window an unfinished inventory item opens, named after the item: its objects, which its appearance puts under
+	// Root/Objects as the window is made, the part that takes an item named "Item"
 	static void ItemWindow(string item, System.Action<GameObject> objects)
 	{
 		EngineHost.RegisterPrefab("Prefabs/Inventory/ItemsWindows/" + item, () =>
@@ -158,23 +185,24 @@ public static partial class GamePrefabs
 		note.AddComponent<NoteWithSittingRoomCode>().window = root.transform.parent.GetComponent<Window>();
 	}
 
-	// the unfinished item: released on it, the item it takes (the one the inventory names) starts the window's script
-	static GameObject ItemWindowTarget(GameObject root, string takes)
+	// the unfinished item: released on it, the item the inventory list names for it (the game sets the item's
+	// worksWithObject from it as the window opens) starts the window's script
+	static GameObject ItemWindowTarget(GameObject root)
 	{
-		GameObject go = ItemWindowSprite(root, "Item", typeof(BoxCollider), typeof(DeviceInput), typeof(MiniGame));
+		GameObject go = ItemWindowSprite(root, "Item", typeof(BoxCollider), typeof(DeviceInput), typeof(MiniGame), typeof(ObjectPassType));
 		go.GetComponent<BoxCollider>().size = new Vector3(60f, 60f, 1f);
 		go.AddComponent<ControlMiniGameObject>().enableFromUp = true;
-		go.AddComponent<ObjectPassType>().worksWithObject = takes;
-		Action action = new Action();
-		action.helper = new ActionHelper("MethodCaller", "CallMethod") { paramValues = new[] { string.Empty, "StartAnimation" } };
-		action.Conditions.Add(new Condition { helper = new ConditionHelper("ControlEvent", "ControlUpEvent") });
-		action.ConditionSigns.Add(SIGN_LOGIC.AND);
-		action.Conditions.Add(new Condition { helper = new ConditionHelper("Inventory", "GetActiveObject") { valueValues = new[] { takes } } });
-		go.GetComponent<MiniGame>().Actions = new System.Collections.Generic.List<Action> { action };
+		go.GetComponent<MiniGame>().Actions.Add(OnRelease(Takes(root), new ActionHelper("MethodCaller", "CallMethod") { paramValues = new[] { string.Empty, "StartAnimation" } }));
 		return go;
 	}
 
-	// the finished item, hidden until the swap, which then flies to the inventory
+	// the item the inventory list names for the window's unfinished item
+	static string Takes(GameObject root)
+	{
+		return new SaveGame(true).Inventory[root.transform.parent.name].modifierObjectName;
+	}
+
+	// the finished item, hidden until the swap, which then flies to the inventory and the window closes
 	static tk2dSprite FinishedItem(GameObject item, string name)
 	{
 		GameObject go = ItemWindowSprite(item, name, typeof(BoxCollider));
@@ -182,22 +210,25 @@ public static partial class GamePrefabs
 		tk2dSprite sprite = go.GetComponent<tk2dSprite>();
 		sprite.color = new Color(1f, 1f, 1f, 0f);
 		sprite.viewCamera = item.transform.parent.GetComponent<Camera>();
-		go.AddComponent<InventoryToPanelObject>().info = new InventoryPanel.InventoryInfo(name, 1);
+		InventoryToPanelObject fly = go.AddComponent<InventoryToPanelObject>();
+		fly.info = new InventoryPanel.InventoryInfo(name, 1);
+		fly.isRemoveWindow = true;
 		return sprite;
 	}
 
-	static void SwapWindow(GameObject root, string takes, string finished)
+	static void SwapWindow(GameObject root, string finished)
 	{
-		GameObject item = ItemWindowTarget(root, takes);
+		GameObject item = ItemWindowTarget(root);
 		SwapItems swap = item.AddComponent<SwapItems>();
 		swap.uncompletedItem = item.GetComponent<tk2dSprite>();
 		swap.completedItem = FinishedItem(item, finished);
 	}
 
-	// the saw and the rasp: Tod's remark when it opens, the rasping (two seconds) swaps it for the hacksaw
+	// the saw and the rasp: Tod's remark when it opens, the rasping (two seconds) swaps it for the hacksaw; the rasp's
+	// release also starts the saw's fading as a named tween, at whose end the hacksaw is taken
 	static void HacksawWindow(GameObject root)
 	{
-		GameObject item = ItemWindowTarget(root, "Rasp");
+		GameObject item = ItemWindowTarget(root);
 		Animation rasping = item.AddComponent<Animation>();
 		rasping.playAutomatically = false;
 		rasping.AddClip(new AnimationClip { name = "Rasping", length = 2f }, "Rasping");
@@ -205,6 +236,11 @@ public static partial class GamePrefabs
 		RaspAnimation rasp = item.AddComponent<RaspAnimation>();
 		rasp.uncompleted = item.GetComponent<tk2dSprite>();
 		rasp.completed = FinishedItem(item, "Hacksaw");
+		iTweenEvent fading = item.AddComponent<iTweenEvent>();
+		fading.tweenName = "Rasping";
+		fading.type = iTweenEvent.TweenType.ColorTo;
+		fading.values = iTween.Hash("a", 0f, "time", 2f, "easetype", iTween.EaseType.linear, "includechildren", false, "oncomplete", "AquireItem");
+		item.GetComponent<MiniGame>().Actions.Add(OnRelease(Takes(root), new ActionHelper("EffectStarter", "StartNamedTween") { paramValues = new[] { "Rasping" } }));
 	}
 
 	// the ampula of blood, which the ring drinks
