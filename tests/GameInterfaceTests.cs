@@ -140,7 +140,7 @@ namespace Tests
 			DialogHelper.DialogProcess("Prison_Zack_Tod", () => finished++);
 			Window dialog = GlobalsBridge.Instance.WindowsManager.GetWindow("DialogWindow");
 			EngineHost.RunSeconds(4f);
-			Click(dialog.GetComponentInChildren<Camera>(), dialog.transform.Find("Root/Done").gameObject);
+			ReadDialog(dialog);
 			Assert.True(EngineHost.RunUntil(() => finished == 1, 5f));
 
 			// two mini-games in a row, each left by a tap on the interface's back button, which takes over its own scene's way
