@@ -12,14 +12,6 @@ namespace Tests
 	{
 		static Camera Interface { get { return GameInterfaceManager.Instance.mainInterfaceCamera; } }
 
-		// booted as the start program boots (BootedGameTest), in the main menu; then the way to LEVEL, whose scene holds what SCENE builds
-		static void Boot(string level, System.Action scene)
-		{
-			EngineHost.RegisterScene(level, () => scene());
-			Assert.True(GlobalsBridge.Instance.LevelsManager.GoTo(level));
-			Assert.True(EngineHost.RunUntil(() => GlobalsBridge.Instance.LevelsManager.CurLevel.GetName() == level && !Loading.Instance.gameObject.activeSelf, 10f));
-		}
-
 		static GameObject Part(GameInterfaceManager.InterfaceState state, string name)
 		{
 			return GameInterfaceManager.Instance.GetObjectsOfState(state).objectsGroup.transform.Find(name).gameObject;
@@ -28,7 +20,7 @@ namespace Tests
 		[Fact]
 		public void AMiniGameStartsWithTheInterfacesHintWhichChargesAndAnswers()
 		{
-			Boot("Vault_MG_Puzzle", () =>
+			GoTo("Vault_MG_Puzzle", () =>
 			{
 				SceneCamera();
 				Child(null, "MGLevel", typeof(MGLevel));
@@ -78,7 +70,7 @@ namespace Tests
 		[Fact]
 		public void APickedKeyFliesToThePanelIsRefusedWithAQuickReplicaByTheWrongDoorAndOpensItsOwn()
 		{
-			Boot("JessRoom", () =>
+			GoTo("JessRoom", () =>
 			{
 				Camera scene = SceneCamera();
 				LocationScripting();
@@ -126,7 +118,7 @@ namespace Tests
 		[Fact]
 		public void ALocationsScriptingBringsItsInterfaceWhoseHintChargesADialogEndsAndAMiniGameReturnsToIt()
 		{
-			Boot("Vault", () => { SceneCamera(); LocationScripting(); });
+			GoTo("Vault", () => { SceneCamera(); LocationScripting(); });
 			Triggers.SetTriggerTrue("Tutorial_Was_Choosed");
 			EngineHost.RunSeconds(1f);
 			Assert.Equal(GameInterfaceManager.InterfaceState.Inventory, GameInterfaceManager.CurrentState);
@@ -147,7 +139,7 @@ namespace Tests
 			// back (the interface of the level before, destroyed, hears no taps)
 			foreach (string game in new[] { "Vault_MG_Puzzle", "Vault_MG_TwistStones" })
 			{
-				Boot(game, () =>
+				GoTo(game, () =>
 				{
 					SceneCamera();
 					Child(null, "MGLevel", typeof(MGLevel));
@@ -179,7 +171,7 @@ namespace Tests
 		public void NineItemsPageByThePageButtonsAndNoCellOutsideTheViewTakesAClick()
 		{
 			Items("Amber", "Ammo", "Amulet", "Apple", "Axe", "Bat", "Battaries", "Book", "Brick");
-			Boot("Prison", () => { SceneCamera(); LocationScripting(); });
+			GoTo("Prison", () => { SceneCamera(); LocationScripting(); });
 			InventoryPanel panel = InventoryPanel.Instance;
 			InventorySlider slider = panel.Slider;
 			EngineHost.RunSeconds(1f);
@@ -197,7 +189,7 @@ namespace Tests
 		[Fact]
 		public void TheLocationFindsTheHintAndJournalButtonAndThePauseButtonOpensThePauseWindow()
 		{
-			Boot("Prison", () => { SceneCamera(); LocationScripting(); });
+			GoTo("Prison", () => { SceneCamera(); LocationScripting(); });
 			Triggers.SetTriggerTrue("Tutorial_Was_Choosed");
 			EngineHost.RunSeconds(1f);
 			Assert.Same(Part(GameInterfaceManager.InterfaceState.Inventory, "Hint"), Assert.IsType<LocationHint>(AHint.instance).gameObject);
@@ -214,7 +206,7 @@ namespace Tests
 		[Fact]
 		public void AHiddenObjectScenesHintLightsAnObjectNotFoundTheSceneBlocksAfterTheAntiClickTapsAndTheBackButtonTakesItsWay()
 		{
-			Boot("Prison_HO_Pliers", () =>
+			GoTo("Prison_HO_Pliers", () =>
 			{
 				Camera cam = SceneCamera(Screen.height / 2f);
 				cam.gameObject.AddComponent<OrthoCameraZoomer>();

@@ -168,10 +168,10 @@ namespace Tests
 		[Fact]
 		public void ZackRoomTheWireOpensJesssHandcuffAndSheGoesOnTheHand()
 		{
+			BootedGameTest.Boot(Application.persistentDataPath);
 			Location("ZackRoom", ("Wire", 1));
 			foreach (string done in new[] { "ZackRoom_FirstDialogIsCompleted", "ZackRoom_MG_FinalBattlePassed", "ZackRoom_FirstEntranceAfterBattle" })
 				Triggers.SetTriggerTrue(done);
-			Child(null, "JessicaOnTheHand").AddComponent<JessicaOnTheHand>().Levels = new[] { "ZackRoom" };
 			ZackRoomSitting zack = ZackRoom();
 			Window window = Popup("JessWindow", out GameObject objects);
 			zack.JessWindow = window;
@@ -190,7 +190,7 @@ namespace Tests
 			Assert.True(zack.Blocker.activeSelf);
 			Assert.False(panel.InventoryObjects.ContainsKey("Wire"));
 
-			EngineHost.RunSeconds(3f);
+			EngineHost.RunSeconds(3.2f);
 			Assert.False(zack.Blocker.activeSelf);
 			EngineHost.RunSeconds(1.5f);
 			Assert.Equal(0f, Alpha(zack.CloseHandCuff), 2);

@@ -303,10 +303,8 @@ namespace Tests
 		[Fact]
 		public void BoatSailsOnlyWithBothJessicaAndThePaddleAboard()
 		{
-			GlobalsBridge.Instance = null;
-			Application.LoadLevel("TheLakeBoat");
-			EngineHost.Step();
-			new GameObject("JessWindowController").AddComponent<JessicaOnTheHand>().Levels = new string[0];
+			BootedGameTest.Boot(Application.persistentDataPath);
+			GoTo("TheLakeBoat");
 			Boat boat = Obj("Boat", 0f).AddComponent<Boat>();
 			boat.jessica = Sprite("JessicaInBoat", 0f).gameObject;
 			boat.jessica.GetComponent<tk2dSprite>().color = new Color(1f, 1f, 1f, 0f);

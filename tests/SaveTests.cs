@@ -17,10 +17,11 @@ namespace Tests
 			GlobalsBridge.Instance = null;
 			Apsalar.SentEvents.Clear();
 			PushNotificationsAndroid.Tags.Clear();
-			Boot();
+			Boot(data);
 		}
 
-		void Boot()
+		// booted as the start program boots, in the main menu
+		public static void Boot(string data)
 		{
 			Start.Program.Boot(data);
 			Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == "MainMenu" && !Loading.Instance.gameObject.activeSelf, 15));
@@ -38,7 +39,7 @@ namespace Tests
 			Application.Quit();
 			GlobalsBridge.Instance = null;
 			EngineHost.Reset();
-			Boot();
+			Boot(data);
 		}
 
 		public new void Dispose()
@@ -113,12 +114,6 @@ namespace Tests
 				mo.TargetPosition = new Vector2(-100 + 200 * i, 50);
 			}
 			handler.AddComponent<MoveObjectHandler>();
-		}
-
-		static void GoTo(string level)
-		{
-			Assert.True(GlobalsBridge.Instance.LevelsManager.GoTo(level));
-			Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == level && !Loading.Instance.gameObject.activeSelf, 10));
 		}
 
 		[Fact]

@@ -92,6 +92,15 @@ namespace Tests
 			return Child(null, "MGLevel", typeof(MGLevel)).GetComponent<MGLevel>();
 		}
 
+		// the way to LEVEL taken through the levels manager (its scene, if given, holds what SCENE builds), the loading screen gone
+		public static void GoTo(string level, System.Action scene = null)
+		{
+			if (scene != null)
+				EngineHost.RegisterScene(level, () => scene());
+			Xunit.Assert.True(GlobalsBridge.Instance.LevelsManager.GoTo(level));
+			Xunit.Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == level && !Loading.Instance.gameObject.activeSelf, 10f));
+		}
+
 		// the level loaded (as the game loads it, with its scene empty)
 		public static void InLevel(string level)
 		{

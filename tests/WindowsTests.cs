@@ -10,14 +10,6 @@ namespace Tests
 	{
 		static WindowsManager Windows { get { return GlobalsBridge.Instance.WindowsManager; } }
 
-		// the level loaded through the levels manager (its scene: a camera and these objects) and its loading screen gone
-		static void GoTo(string level, System.Action scene = null)
-		{
-			EngineHost.RegisterScene(level, () => { SceneCamera(); scene?.Invoke(); });
-			Assert.True(GlobalsBridge.Instance.LevelsManager.GoTo(level));
-			Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == level && !Loading.Instance.gameObject.activeSelf, 10));
-		}
-
 		// the window's button clicked through the window's camera
 		static void Press(Window window, string button)
 		{
@@ -42,13 +34,22 @@ namespace Tests
 		}
 
 		[Fact]
-		public void WithJessOnTheHandLawrenceRoomLoadsAndShowsHerWindow()
+		public void JessOnTheHandShowsInHerLevelsAndLaidOnTheSofaSheHidesAndTheRoomAnswersAgain()
 		{
 			JessicaOnTheHand.SetJessicaOnHandTrigger(true);
-			GoTo("LawrenceRoom", () => Child(null, "JessicaOnTheHand").AddComponent<JessicaOnTheHand>().Levels = new[] { "LawrenceRoom" });
+			GoTo("TheLakeBoat", () => SceneCamera());
 			Window jess = JessicaOnTheHand.instance.Window;
 			Assert.True(jess.visible);
-			Assert.Same(jess.GetComponentInChildren<JessicaWnd>().JessCamera, LocationHint.HintFXCamera);
+
+			GameObject sofa = null, book = null;
+			GoTo("LawrenceRoom", () => { SceneCamera(); sofa = Child(null, "Jessica", typeof(tk2dSprite), typeof(Jessica)); book = Child(null, "Book", typeof(BoxCollider), typeof(ObjectPassType)); });
+			Assert.True(jess.visible);
+			Assert.False(book.collider.enabled);
+			sofa.SendMessage("JessicaDropped");	// the room's action for Jess released on the sofa
+			EngineHost.RunSeconds(1f);
+			Assert.False(jess.visible);
+			Assert.True(book.collider.enabled);
+			Assert.False(JessicaOnTheHand.GetJessicaOnHandTrigger());
 			Assert.Empty(EngineHost.Exceptions);
 		}
 
@@ -59,6 +60,7 @@ namespace Tests
 			Window lockWindow = null;
 			GoTo("SittingRoom", () =>
 			{
+				SceneCamera();
 				lockWindow = PopupWindow("CodeLockWindow");
 				GameObject lockObj = Child(lockWindow.transform.Find("Root").gameObject, "Lock");
 				lockObj.AddComponent<SittingRoomButtonsController>().Note = Child(lockObj, "Note", typeof(tk2dSprite));
@@ -82,7 +84,7 @@ namespace Tests
 		[Fact]
 		public void EscapeClosesTheSawsWindowAndTheRaspReleasedOnTheSawFilesItIntoTheHacksawAndClosesIt()
 		{
-			GoTo("OutDoors");
+			GoTo("OutDoors", () => SceneCamera());
 			Items(("Hacksaw_uncompleted", 1), ("Rasp", 1), ("Hacksaw", 0));
 			InventoryPanel panel = Panel();
 			Window window = OpenItem(panel, "Hacksaw_uncompleted");
@@ -107,7 +109,7 @@ namespace Tests
 		[Fact]
 		public void DrinkingTheAmpulaFromTheInventoryLightsTheRingsNextStone()
 		{
-			GoTo("Bridge");
+			GoTo("Bridge", () => SceneCamera());
 			Items(("Ampula_uncompleted", 1));
 			InventoryPanel panel = Panel();
 			foreach (string trigger in new[] { "BloodRing_Found", "BloodRing_0" })
@@ -134,7 +136,7 @@ namespace Tests
 		[Fact]
 		public void TheMapInJessRoomShowsKonstantinesMarkerAndIsUsedUp()
 		{
-			GoTo("JessRoom");
+			GoTo("JessRoom", () => SceneCamera());
 			Triggers.SetTriggerTrue("JessRoom_KonstantineDialogMapShowCoplete");
 			Items(("Map", 1));
 			InventoryPanel panel = Panel();
@@ -153,7 +155,7 @@ namespace Tests
 		[InlineData("Rate")]
 		public void TheRateItDialogComesUpInLawrenceHouseAndItsButtonsAnswer(string button)
 		{
-			GoTo("LawrenceHouse", () => Child(null, "FlowersWindow").AddComponent<FlowersWindow>());
+			GoTo("LawrenceHouse", () => { SceneCamera(); Child(null, "FlowersWindow").AddComponent<FlowersWindow>(); });
 			EngineHost.RunSeconds(1f);
 			Window dialog = Windows.GetWindow("RateItDialog");
 			Assert.True(dialog.visible);
@@ -173,6 +175,7 @@ namespace Tests
 			GameObject lever = null;
 			GoTo("Vault_MG_Puzzle", () =>
 			{
+				SceneCamera();
 				MiniGameLevel();
 				lever = Target(null, "Lever", new Vector3(3f, 0f, 0f), null, null);
 				lever.GetComponent<MiniGame>().Actions[0].helper = new ActionHelper("TriggerSystem", "SetTriggerTrue") { paramValues = new[] { "LeverPulled" } };
