@@ -56,7 +56,7 @@ namespace Tests
 			return cam;
 		}
 
-		// the scene camera as the windows manager knows it (after a refresh of its scene cameras)
+		// the screen's center, in pixels
 		public static readonly Vector2 Center = new Vector2(512, 384);
 
 		// one frame of touches at these positions
@@ -79,6 +79,7 @@ namespace Tests
 			Touch(TouchPhase.Ended, Center - new Vector2(450, 0), Center + new Vector2(450, 0));
 		}
 
+		// the scene camera as the windows manager knows it (after a refresh of its scene cameras)
 		public static Camera RefreshedCamera()
 		{
 			Camera cam = SceneCamera(name: "Camera");
