@@ -136,7 +136,7 @@ namespace Tests
 			Assert.True(EngineHost.RunUntil(() => finished == 1, 5f));
 
 			// two mini-games in a row, each left by a tap on the interface's back button, which takes over its own scene's way
-			// back (the interface of the level before, destroyed, hears no taps)
+			// back (the back button of the level before, destroyed, hears no taps)
 			foreach (string game in new[] { "Vault_MG_Puzzle", "Vault_MG_TwistStones" })
 			{
 				GoTo(game, () =>
@@ -147,7 +147,7 @@ namespace Tests
 					BackWay("PassControlBack", game + "_To_Vault");
 				});
 				Assert.Equal(GameInterfaceManager.InterfaceState.MiniGame, GameInterfaceManager.CurrentState);
-				Vector2 back = Interface.WorldToScreenPoint(Part(GameInterfaceManager.InterfaceState.MiniGame, "BackButton").transform.position);
+				Vector2 back = Interface.WorldToScreenPoint(Part(GameInterfaceManager.InterfaceState.MiniGame, "BackButtons/BackButton").transform.position);
 				Touch(TouchPhase.Began, back);
 				Touch(TouchPhase.Ended, back);
 				Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == "Vault" && !Loading.Instance.gameObject.activeSelf, 10f));
@@ -187,8 +187,9 @@ namespace Tests
 		}
 
 		[Fact]
-		public void TheLocationFindsTheHintAndJournalButtonAndThePauseButtonOpensThePauseWindow()
+		public void TheLocationFindsTheHintAndJournalButtonAndThePauseButtonOpensThePauseWindowWhoseExitDestroysTheInterface()
 		{
+			EngineHost.RegisterScene("MainMenu", () => new GameObject("MainMenu").AddComponent<MainMenuScene>());
 			GoTo("Prison", () => { SceneCamera(); LocationScripting(); });
 			Triggers.SetTriggerTrue("Tutorial_Was_Choosed");
 			EngineHost.RunSeconds(1f);
@@ -200,6 +201,14 @@ namespace Tests
 			EngineHost.Step();
 			Assert.True(GlobalsBridge.Instance.WindowsManager.GetWindow("PauseMenuWindow").visible);
 			Assert.True(PauseMenu.Instance.GetPause());
+			// the way to the main menu: the interface, kept over the game's levels, goes there
+			Window pause = GlobalsBridge.Instance.WindowsManager.GetWindow("PauseMenuWindow");
+			EngineHost.RunSeconds(1f);
+			Click(pause.GetComponentInChildren<Camera>(), System.Array.Find(pause.GetComponentsInChildren<AButton>(), b => b.name == "ExitToMainMenu").gameObject);
+			Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == "MainMenu", 5f));
+			EngineHost.RunFrames(2);
+			Assert.Null(GameInterfaceManager.Instance);
+			Assert.Null(GameObject.Find("GameInterface"));
 			Assert.Empty(EngineHost.Exceptions);
 		}
 
@@ -254,7 +263,7 @@ namespace Tests
 			Assert.True(Part(GameInterfaceManager.InterfaceState.HiddenObject, "Blocker").activeSelf);
 			Assert.True(EngineHost.RunUntil(() => !Part(GameInterfaceManager.InterfaceState.HiddenObject, "Blocker").activeSelf, 3f));
 
-			Click(Interface, Part(GameInterfaceManager.InterfaceState.HiddenObject, "BackButton"));
+			Click(Interface, Part(GameInterfaceManager.InterfaceState.HiddenObject, "BackButtons/BackButton"));
 			Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == "Prison", 5f));
 			Assert.Empty(EngineHost.Exceptions);
 		}

@@ -106,18 +106,35 @@ namespace Tests
 			Assert.Empty(EngineHost.Exceptions);
 		}
 
+		// the ampula lying in SideStreet: picked, its scene action leaves the ring's next stone pending; the stone stays
+		// pending through the way to the Pub, where the ampula drunk from the inventory lights it
 		[Fact]
-		public void DrinkingTheAmpulaFromTheInventoryLightsTheRingsNextStone()
+		public void AnAmpulaPickedInOneLevelAndDrunkInTheNextLightsTheRingsPendingStone()
 		{
-			GoTo("Bridge", () => SceneCamera());
-			Items(("Ampula_uncompleted", 1));
-			InventoryPanel panel = Panel();
 			foreach (string trigger in new[] { "BloodRing_Found", "BloodRing_0" })
 				Triggers.SetTriggerTrue(trigger);
-			BloodRing ring = panel.GetComponentInChildren<BloodRing>();
-			EngineHost.RunFrames(2);
-			Triggers.SetTriggerFalse("BloodRing_1");	// the stone the ampula brings, not lit yet
+			GoTo("SideStreet", () =>
+			{
+				Camera cam = SceneCamera();
+				LocationScripting();
+				GameObject ampula = Child(null, "Ampula", typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput), typeof(MiniGame));
+				ampula.GetComponent<tk2dSprite>().viewCamera = cam;
+				ampula.AddComponent<InventoryToPanelObject>().info = new InventoryPanel.InventoryInfo("Ampula_uncompleted", 1);
+				ampula.AddComponent<ControlMiniGameObject>().enableFromUp = true;
+				Action pending = new Action { helper = new ActionHelper("TriggerSystem", "SetTriggerlFalse") { paramValues = new[] { "BloodRing_1" } } };
+				pending.Conditions.Add(When("ControlEvent", "ControlUpEvent"));
+				ampula.GetComponent<MiniGame>().Actions.Add(pending);
+			});
+			EngineHost.RunSeconds(1f);
+			Click(Camera.main, GameObject.Find("Ampula"));
+			Assert.True(EngineHost.RunUntil(() => InventoryPanel.Instance.InventoryObjects.ContainsKey("Ampula_uncompleted"), 5f));
+			Assert.Equal(TriggerManager.TriggerState.FalseState, Triggers.GetTriggerState("BloodRing_1"));
 
+			GoTo("Pub", () => { SceneCamera(); LocationScripting(); });
+			EngineHost.RunSeconds(1f);
+			Assert.Equal(TriggerManager.TriggerState.FalseState, Triggers.GetTriggerState("BloodRing_1"));
+			InventoryPanel panel = InventoryPanel.Instance;
+			BloodRing ring = panel.GetComponentInChildren<BloodRing>();
 			OpenItem(panel, "Ampula_uncompleted");
 			Assert.True(EngineHost.RunUntil(() => IsTrue("BloodRing_1"), 6f));
 			Assert.Equal("BloodRing_1", ring.GetComponent<tk2dSprite>().CurrentSprite.name);

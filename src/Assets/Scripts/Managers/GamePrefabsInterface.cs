@@ -12,7 +12,7 @@ public static partial class GamePrefabs
 		EngineHost.RegisterPrefab(GameInterfaceManager.PrefabPath, GameInterface);
 	}
 
-	// the interface window a level loads: its camera (200 units high) and under it a group per interface state,
+	// the interface window a game's first level loads: its camera (200 units high) and under it a group per interface state,
 	// each holding the parts the game's code finds in it; the screen's edges are x = +-133, y = +-100
 	static GameObject GameInterface()
 	{
@@ -44,7 +44,7 @@ public static partial class GamePrefabs
 		GameObject hiddenObject = Group(gim, GameInterfaceManager.InterfaceState.HiddenObject);
 		Desk(hiddenObject, cam);
 		Hint<MGHint>(hiddenObject);
-		Back<HOBackButton>(hiddenObject);
+		Back<HOBackButton>(gim.GetObjectsOfState(GameInterfaceManager.InterfaceState.HiddenObject));
 		Pause(hiddenObject);
 
 		GameObject miniGame = Group(gim, GameInterfaceManager.InterfaceState.MiniGame);
@@ -53,7 +53,7 @@ public static partial class GamePrefabs
 		MGDesk instructions = Button(At(miniGame, "Instructions", -160f, 0f, 0f), typeof(MGDesk)).GetComponent<MGDesk>();
 		instructions.arrowOpen = Button(At(instructions.gameObject, "ArrowOpen", 20f, 0f, -1f)).GetComponent<tk2dSprite>();
 		instructions.arrowClose = Button(At(instructions.gameObject, "ArrowClose", 20f, 0f, -1f)).GetComponent<tk2dSprite>();
-		Back<MGBackButton>(miniGame);
+		Back<MGBackButton>(gim.GetObjectsOfState(GameInterfaceManager.InterfaceState.MiniGame));
 		Pause(miniGame);
 		return go;
 	}
@@ -141,11 +141,15 @@ public static partial class GamePrefabs
 		hint.Ellipse = At(At(go, "Lens", 0f, 0f, -1f), "Ellipse", 0f, 0f, 0f, typeof(tk2dSprite));
 	}
 
-	// the back buttons: the one that takes the scene's way back, and the second that its Start looks for
-	static void Back<T>(GameObject group) where T : MonoBehaviour
+	// the back buttons, the group's parts that each level gets anew (an inactive prefab): the one that takes the scene's way
+	// back, and the second that its Start looks for
+	static void Back<T>(GameInterfaceManager.InterfaceStateObjects objects) where T : MonoBehaviour
 	{
-		Button(At(group, "BackButton", -115f, 85f, 0f), typeof(ControlMiniGameObject), typeof(T)).GetComponent<ControlMiniGameObject>().enableFromUp = true;
-		At(group, "BackLink", -115f, 85f, 1f, typeof(T));
+		GameObject parts = new GameObject("BackButtons");
+		parts.SetActive(false);
+		Button(At(parts, "BackButton", -115f, 85f, 0f), typeof(ControlMiniGameObject), typeof(T)).GetComponent<ControlMiniGameObject>().enableFromUp = true;
+		At(parts, "BackLink", -115f, 85f, 1f, typeof(T));
+		objects.levelParts = parts;
 	}
 
 	// the pause button at the top right and the blocker over the screen that it shows while the scene shakes

@@ -296,9 +296,6 @@ public class LevelsManager : GlobalManager
 		Debug.Log("LevelsManager: OnLevelEnding (loading screen shown)");
 		if(OnLevelEnding != null)
 			OnLevelEnding();
-		// each level brings its own interface
-		if(GameInterfaceManager.Instance != null)
-			GameInterfaceManager.Instance.DestroyAllGameInterface();
 
 		levelLoadingState = LoadingState.LevelPhysicallyLoading;
 		StartCoroutine(LoadLevel(levelToLoad));

@@ -3,8 +3,8 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// The in-game interface window of a level (destroyed as the level ends): one object group per interface state
-/// (inventory panel, hidden-object desk, mini-game desk), of which at most one is shown.
+/// The in-game interface window of a game (kept across its levels; the main menu destroys it): one object group per
+/// interface state (inventory panel, hidden-object desk, mini-game desk), of which at most one is shown.
 /// </summary>
 public class GameInterfaceManager : MonoBehaviour
 {
@@ -29,6 +29,8 @@ public class GameInterfaceManager : MonoBehaviour
 	{
 		public InterfaceState state;
 		public GameObject objectsGroup;
+		// the prefab of the group's parts that each level gets anew (the back buttons, whose Start takes over the level's way back)
+		public GameObject levelParts;
 	}
 
 	public delegate void OnInterfaceEventDelegate();
@@ -66,6 +68,7 @@ public class GameInterfaceManager : MonoBehaviour
 		DontDestroyOnLoad(go);
 
 		Instance = go.GetComponentsInChildren<GameInterfaceManager>(true)[0];
+		Instance.RenewLevelParts();
 
 		Window wnd = go.GetComponent<Window>();
 		if(wnd != null)
@@ -125,6 +128,37 @@ public class GameInterfaceManager : MonoBehaviour
 			OnInterfaceEnabled();
 	}
 
+	void Awake()
+	{
+		LevelsManager.OnLevelEnding += OnLevelEnding;
+	}
+
+	// as a level ends, the shown group lets go (the next level's scene shows its state again) and the level parts are made anew
+	void OnLevelEnding()
+	{
+		CurrentState = InterfaceState.None;
+		RenewLevelParts();
+	}
+
+	void RenewLevelParts()
+	{
+		for(int i = 0; i < statesObjects.Count; ++i)
+		{
+			GameObject prefab = statesObjects[i].levelParts;
+			if(prefab == null)
+				continue;
+			Transform group = statesObjects[i].objectsGroup.transform;
+			Transform last = group.Find(prefab.name);
+			if(last != null)
+				Destroy(last.gameObject);
+			GameObject parts = (GameObject)Instantiate(prefab);
+			parts.name = prefab.name;
+			parts.transform.parent = group;
+			parts.transform.localPosition = Vector3.zero;
+			parts.SetActive(true);
+		}
+	}
+
 	public void DestroyAllGameInterface()
 	{
 		// the shown group lets go first, as a switch of state does
@@ -144,6 +178,7 @@ public class GameInterfaceManager : MonoBehaviour
 
 	void OnDestroy()
 	{
+		LevelsManager.OnLevelEnding -= OnLevelEnding;
 		if(Instance == this)
 			Instance = null;
 	}
