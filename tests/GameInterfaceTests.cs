@@ -20,11 +20,14 @@ namespace Tests
 		[Fact]
 		public void AMiniGameStartsWithTheInterfacesHintWhichChargesAndAnswers()
 		{
+			GameObject lever = null;
 			GoTo("Vault_MG_Puzzle", () =>
 			{
 				SceneCamera();
 				Child(null, "MGLevel", typeof(MGLevel));
 				Child(null, "_MG_Handler", typeof(MiniGame), typeof(MGMainHandler));
+				lever = Target(null, "Lever", new Vector3(3f, 0f, 0f), null, null);
+				lever.GetComponent<MiniGame>().Actions[0].helper = new ActionHelper("TriggerSystem", "SetTriggerTrue") { paramValues = new[] { "LeverPulled" } };
 			});
 			EngineHost.RunFrames(2);
 			MGHint hint = Assert.IsType<MGHint>(AHint.instance);
@@ -40,6 +43,18 @@ namespace Tests
 			Window skip = GlobalsBridge.Instance.WindowsManager.GetWindow("PauseMenuSkipMiniGame");
 			Assert.True(skip.visible);
 			Assert.Equal(0f, Time.timeScale);
+			// a tap beside it reaches nothing behind; Escape answers as Cancel: time runs and the hint is ready again
+			Click(Camera.main, lever);
+			Assert.False(IsTrue("LeverPulled"));
+			Assert.True(skip.visible);
+			Escape();
+			Assert.True(EngineHost.RunUntil(() => !skip.visible, 2f));
+			Assert.Equal(1f, Time.timeScale);
+			Assert.False(hint.IsProcess);
+			Assert.Equal("Vault_MG_Puzzle", Application.loadedLevelName);
+			Click(Interface, hint.gameObject);
+			EngineHost.RunFrames(2);
+			Assert.True(skip.visible);
 			Click(skip.GetComponentInChildren<Camera>(), System.Array.Find(skip.GetComponentsInChildren<AButton>(), b => b.name == "Skip").gameObject);
 			Assert.Equal(1f, Time.timeScale);
 			MGMainHandler handler = Object.FindObjectOfType<MGMainHandler>();
@@ -157,32 +172,29 @@ namespace Tests
 			Assert.Empty(EngineHost.Exceptions);
 		}
 
-		// the scene's way back: a passage under its scripting object, which the interface's back button takes over
-		static void BackWay(string name, string way)
-		{
-			MiniGame back = Child(null, name).AddComponent<MiniGame>();
-			Action action = new Action { helper = new ActionHelper("LevelSystem", "GoByWay") { paramValues = new[] { way } } };
-			action.Conditions.Add(When("ControlEvent", "ControlUpEvent"));
-			back.Actions.Add(action);
-			Child(back.gameObject, "Passage", typeof(BoxCollider)).AddComponent<ObjectPassType>().Type = ObjectPassType.PassType.LevelBackward;
-		}
-
 		[Fact]
-		public void NineItemsPageByThePageButtonsAndNoCellOutsideTheViewTakesAClick()
+		public void NineItemsPageByThePageButtonsAHeldItemGoesBackFromAnotherPageAndNoCellOutsideTheViewTakesAClick()
 		{
 			Items("Amber", "Ammo", "Amulet", "Apple", "Axe", "Bat", "Battaries", "Book", "Brick");
 			GoTo("Prison", () => { SceneCamera(); LocationScripting(); });
 			InventoryPanel panel = InventoryPanel.Instance;
 			InventorySlider slider = panel.Slider;
 			EngineHost.RunSeconds(1f);
+			// the axe taken from the first page, the last page (three items) shown: a tap on the batteries sends the axe back and takes them
+			Click(Interface, slider.GetSubstrateItem("Axe").transform.Find("Picture").gameObject);
+			Assert.Equal("Axe", panel.ActiveObject.name);
+			EngineHost.RunSeconds(1f);
 			Click(Interface, slider.rightButton.gameObject);
 			Assert.True(EngineHost.RunUntil(() => !slider.IsMove, 10f));
 			Assert.Equal(6, slider.CurrentPosition);
 			EngineHost.RunSeconds(1f);
+			Click(Interface, slider.GetSubstrateItem("Battaries").transform.Find("Picture").gameObject);
+			Assert.Equal("Battaries", panel.ActiveObject.name);
+			EngineHost.RunSeconds(2f);
 			Click(Interface, slider.leftButton.gameObject);
 			Assert.True(EngineHost.RunUntil(() => !slider.IsMove, 10f));
 			Assert.Equal(0, slider.CurrentPosition);
-			Assert.Null(panel.ActiveObject);
+			Assert.Equal("Battaries", panel.ActiveObject.name);
 			Assert.Empty(EngineHost.Exceptions);
 		}
 

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Xunit;
+using static Tests.Scenes;
 
 namespace Tests
 {
@@ -36,9 +37,7 @@ namespace Tests
 			Assert.Equal(GameInterfaceManager.InterfaceState.MiniGame, GameInterfaceManager.CurrentState);
 			Assert.Equal(112, SavedLevelID);
 
-			Input.SetKey(KeyCode.Escape, true);
-			EngineHost.Step();
-			Input.SetKey(KeyCode.Escape, false);
+			Escape();
 			EngineHost.RunSeconds(2f);
 			Assert.Equal("Pub", Application.loadedLevelName);
 			Assert.Equal(26, SavedLevelID);

@@ -113,7 +113,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void ContinueTakesANewPlayerToTheFirstLevelAndAnOldOneToHers()
+		public void ContinueTakesANewPlayerToTheFirstLevelAndAnOldOneToHersWhereEscapeLeavesAMiniGameByItsWay()
 		{
 			PlayersManager.Player old = GlobalsBridge.Instance.PlayersManager.Players.CurrentPlayer;
 			Reach(Levels.GoTo("JessHouse"), "JessHouse");
@@ -124,6 +124,13 @@ namespace Tests
 
 			Become(old);
 			Continue("JessHouse");
+
+			// resumed straight into a mini-game, Escape leaves it by its scene's way back, as its back button does
+			EngineHost.RegisterScene("Vault_MG_Puzzle", () => { SceneCamera(); MiniGameLevel(); BackWay("PassControlBack", "Vault_MG_Puzzle_To_Vault"); });
+			Reach(Levels.GoTo("Vault_MG_Puzzle"), "Vault_MG_Puzzle");
+			Continue("Vault_MG_Puzzle");
+			Escape();
+			Reach(true, "Vault");
 			Assert.Empty(EngineHost.Exceptions);
 		}
 

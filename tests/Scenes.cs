@@ -56,6 +56,25 @@ namespace Tests
 			return cam;
 		}
 
+		// the device's back button (Escape) pressed for a frame
+		public static void Escape()
+		{
+			Input.SetKey(KeyCode.Escape, true);
+			EngineHost.Step();
+			Input.SetKey(KeyCode.Escape, false);
+			EngineHost.Step();
+		}
+
+		// the scene's way back: a passage under its scripting object NAME, which the interface's back button takes over
+		public static void BackWay(string name, string way)
+		{
+			MiniGame back = Child(null, name).AddComponent<MiniGame>();
+			Action action = new Action { helper = new ActionHelper("LevelSystem", "GoByWay") { paramValues = new[] { way } } };
+			action.Conditions.Add(When("ControlEvent", "ControlUpEvent"));
+			back.Actions.Add(action);
+			Child(back.gameObject, "Passage", typeof(BoxCollider)).AddComponent<ObjectPassType>().Type = ObjectPassType.PassType.LevelBackward;
+		}
+
 		// the screen's center, in pixels
 		public static readonly Vector2 Center = new Vector2(512, 384);
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static Tests.Scenes;
 
 namespace Tests
 {
@@ -74,9 +75,7 @@ namespace Tests
 		{
 			Boot();
 			EngineHost.RunSeconds(0.2f);
-			Input.SetKey(KeyCode.Escape, true);
-			EngineHost.Step();
-			Input.SetKey(KeyCode.Escape, false);
+			Escape();
 			Assert.True(EngineHost.RunUntil(() => events.Contains("FadeHidden"), 2.5f));
 			Assert.Empty(EngineHost.Exceptions);
 		}

@@ -24,15 +24,6 @@ namespace Tests
 			return Windows.GetWindow(item);
 		}
 
-		// the device's back button
-		static void Escape()
-		{
-			Input.SetKey(KeyCode.Escape, true);
-			EngineHost.Step();
-			Input.SetKey(KeyCode.Escape, false);
-			EngineHost.Step();
-		}
-
 		[Fact]
 		public void JessOnTheHandShowsInHerLevelsAndLaidOnTheSofaSheHidesAndTheRoomAnswersAgain()
 		{

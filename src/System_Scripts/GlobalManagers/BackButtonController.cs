@@ -32,6 +32,17 @@ public class BackButtonController
         nodes.Remove(node);
     }
 
+    // the interface's back button that took over the mini-game scene's way back (its MiniGame runs the scene's actions)
+    static MGBackButton TakenBackButton()
+    {
+        foreach (MGBackButton button in Object.FindObjectsOfType(typeof(MGBackButton)))
+        {
+            if (button.GetComponent<MiniGame>() != null)
+                return button;
+        }
+        return null;
+    }
+
     public void BackButtonPressed()
     {
         // a move is already under way
@@ -60,9 +71,14 @@ public class BackButtonController
         {
             StrategyVampiresJournalAndMapType.CloseJournalAndMapSubstrate();
         }
+        else if (node is MGLevel && TakenBackButton() != null)
+        {
+            // a mini-game leaves as the interface's back button does, by the way back that its scene holds
+            TakenBackButton().SendMessage("OnMouseUpAsButtonFromIM", SendMessageOptions.DontRequireReceiver);
+        }
         else if (node is HiddenObjectGame || node is MGLevel)
         {
-            // a hidden-object scene leaves by its way, a mini-game back to the level it came from
+            // a hidden-object scene leaves by its way, a mini-game with no way of its own back to the level it came from
             string way = node is HiddenObjectGame ? ((HiddenObjectGame)node).GoByWay : string.Empty;
             GlobalsBridge.Instance.LevelsManager.GoByWay(string.IsNullOrEmpty(way) ? LevelsManager.GoBackWay : way);
         }

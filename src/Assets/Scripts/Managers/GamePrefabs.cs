@@ -71,9 +71,7 @@ public static partial class GamePrefabs
 	{
 		GameObject go = new GameObject("DialogWindow");
 		Camera cam = PopupWindowRoot(go, Window.WindowStyle.TopMost);
-		GameObject blocker = Child(cam.gameObject, "Blocker", typeof(BoxCollider));
-		blocker.transform.localPosition = new Vector3(0f, 0f, 9f);
-		blocker.GetComponent<BoxCollider>().size = new Vector3(ScreenCover, ScreenCover, 1f);
+		Blocker(cam);
 		GameObject panel = Child(cam.gameObject, "Panel", typeof(tk2dSprite));
 		panel.transform.localPosition = new Vector3(0f, 0f, 5f);
 		DialogController dialog = panel.AddComponent<DialogController>();
@@ -91,6 +89,14 @@ public static partial class GamePrefabs
 		go.transform.localPosition = new Vector3(x, -60f, 4f);
 		go.GetComponent<BoxCollider>().size = new Vector3(40f, 10f, 1f);
 		return go.GetComponent<TextButton>();
+	}
+
+	// a collider over the screen behind a window's buttons, which takes the taps beside them
+	static void Blocker(Camera cam)
+	{
+		GameObject blocker = Child(cam.gameObject, "Blocker", typeof(BoxCollider));
+		blocker.transform.localPosition = new Vector3(0f, 0f, 9f);
+		blocker.GetComponent<BoxCollider>().size = new Vector3(ScreenCover, ScreenCover, 1f);
 	}
 
 	static void Manager<T>() where T : GlobalManager

@@ -89,14 +89,18 @@ public static partial class GamePrefabs
 		return go;
 	}
 
-	// the mini-game's hint asks whether to skip the game: Skip solves it, Cancel gives the hint back
+	// the mini-game's hint asks whether to skip the game: Skip solves it, Cancel (or the device's back button) gives the hint
+	// back; behind them a collider over the screen takes the taps beside them
 	static GameObject SkipMiniGameWindow()
 	{
 		GameObject go = new GameObject("PauseMenuSkipMiniGame");
 		Camera cam = PopupWindowRoot(go, Window.WindowStyle.TopMost);
 		go.AddComponent<PauseMenu>();
+		Blocker(cam);
 		DialogButton(cam.gameObject, "Skip", -60f).gameObject.AddComponent<SkipMGButton>();
-		DialogButton(cam.gameObject, "Cancel", 60f).gameObject.AddComponent<SkipMGButton>().cancel = true;
+		GameObject cancel = DialogButton(cam.gameObject, "Cancel", 60f).gameObject;
+		cancel.AddComponent<SkipMGButton>().cancel = true;
+		cancel.AddComponent<KeyParserSimulateBackButton>().SimulateBackButtonObject = cancel;
 		return go;
 	}
 

@@ -247,7 +247,7 @@ public class InventorySlider : MonoBehaviour
 		{
 			if (pos >= CurrentPosition && pos < CurrentPosition + numberOfViewObjects) return ConvertSubstratePosition(panelObj.transform.position);
 			Int32 pPos = pos - Mathf.FloorToInt((Single)pos/(Single)pageSize)*pageSize;
-			return ConvertSubstratePosition(InventoryObjectsFrom[CurrentPosition + pPos].transform.position);
+			return ConvertSubstratePosition(InventoryObjectsFrom[Mathf.Min(CurrentPosition + pPos, InventoryObjectsFrom.Count - 1)].transform.position);
 		}
 		return Vector3.zero;
 	}
