@@ -242,6 +242,8 @@ public class LevelsManager : GlobalManager
 		}
 
 		Level target = GetTarget(way);
+		// a level that the resume path wrote on the way serves this move only: the way leads to its data's level again
+		way.levelID = -1;
 		if(forWindow)
 			return LoadIntoWindow(target);
 		return Move(target, delay);

@@ -56,7 +56,6 @@ class StrategyLevelSystemType : StrategyType {
         string wayName = Parameters[0];
         LevelsManager.Way way = manager.GetWayFromCurrentLevel(wayName);
         var player = GlobalsBridge.Instance.PlayersManager.Players.CurrentPlayer;
-        way.levelID = -1; // the way's own level, unless the player has a saved one
         if (player != null) {
             if (player.save.curLevelID != 0) {
                 way.levelID = player.save.curLevelID;
