@@ -9,14 +9,6 @@ namespace Tests
 	/// Jobs that rest on the engine's part, from the start program's boot: a coroutine Start.
 	public class EngineJobsTests : BootedGameTest
 	{
-		// the level loaded by the levels manager, with the objects its scene held
-		static void Level(string name, System.Action scene)
-		{
-			EngineHost.RegisterScene(name, scene);
-			Assert.True(GlobalsBridge.Instance.LevelsManager.GoTo(name));
-			Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == name && !Loading.Instance.gameObject.activeSelf, 10));
-		}
-
 		static GameObject Box(string name, Vector3 at, Vector3 size, params System.Type[] more)
 		{
 			GameObject go = new GameObject(name, typeof(tk2dSprite));
@@ -31,7 +23,7 @@ namespace Tests
 		public void TutorialWindowPassageTurnsInactiveOnceBothItsTriggersAreSet()
 		{
 			ObjectPassType window = null;
-			Level("Prison", () =>
+			GoTo("Prison", () =>
 			{
 				window = Box("Window", Vector3.zero, Vector3.one, typeof(ObjectPassType)).GetComponent<ObjectPassType>();
 				window.Type = ObjectPassType.PassType.Window;

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Xunit;
+using static Tests.Scenes;
 
 namespace Tests
 {
@@ -20,13 +21,6 @@ namespace Tests
 			cam.orthographicSize = Screen.height / 2f;
 			cam.transform.position = new Vector3(0f, 0f, -10f);
 			return cam;
-		}
-
-		static void Mouse(float x, float y, bool down)
-		{
-			Input.SetMousePosition(new Vector3(Screen.width / 2f + x, Screen.height / 2f + y, 0f));
-			Input.SetMouseButton(0, down);
-			EngineHost.Step();
 		}
 
 		static SpriteButton Button(string name, Transform parent)
@@ -56,15 +50,15 @@ namespace Tests
 			Window window = windows.CreateWindow("Popup");
 			SpriteButton button = Button("CloseButton", window.transform);
 			button.gameObject.AddComponent<CloseButton>();
-			Mouse(300f, 300f, false);
+			Mouse(Center + new Vector2(300f, 300f), false);
 
-			Mouse(0f, 0f, false);
+			Mouse(Center, false);
 			Assert.Equal("CloseHover", SpriteName(button));
-			Mouse(0f, 0f, true);
+			Mouse(Center, true);
 			Assert.Equal("CloseDown", SpriteName(button));
-			Mouse(0f, 0f, false);
+			Mouse(Center, false);
 			Assert.Equal("CloseHover", SpriteName(button));
-			Mouse(300f, 300f, false);
+			Mouse(Center + new Vector2(300f, 300f), false);
 			Assert.Equal("Close", SpriteName(button));
 
 			Assert.True(EngineHost.RunUntil(() => !windows.Windows.Contains(window), 2f));
@@ -78,18 +72,18 @@ namespace Tests
 			SpriteButton button = Button("Button", null);
 			int clicks = 0;
 			button.OnButtonClicked += sender => clicks++;
-			Mouse(300f, 300f, false);
+			Mouse(Center + new Vector2(300f, 300f), false);
 			button.Enabled = false;
 
-			Mouse(0f, 0f, false);
-			Mouse(0f, 0f, true);
-			Mouse(0f, 0f, false);
+			Mouse(Center, false);
+			Mouse(Center, true);
+			Mouse(Center, false);
 			Assert.Equal(0, clicks);
 			Assert.Equal("Close", SpriteName(button));
 
 			button.Enabled = true;
-			Mouse(0f, 0f, true);
-			Mouse(0f, 0f, false);
+			Mouse(Center, true);
+			Mouse(Center, false);
 			Assert.Equal(1, clicks);
 			Assert.Empty(EngineHost.Exceptions);
 		}
@@ -102,14 +96,14 @@ namespace Tests
 			door.transform.localScale = new Vector3(100f, 50f, 1f);
 			door.AddComponent<ObjectPassType>().Type = ObjectPassType.PassType.LevelForward;
 			CursorManager cursors = GlobalsBridge.Instance.CursorManager;
-			Mouse(-20f, 0f, false);
-			Mouse(-20f, 0f, false);
+			Mouse(Center + new Vector2(-20f, 0f), false);
+			Mouse(Center + new Vector2(-20f, 0f), false);
 			Assert.Equal("DirectTop", cursors.CurrentCursor.name);
 			float x = cursors.CurrentCursor.transform.position.x;
-			Mouse(20f, 0f, false);
-			Mouse(20f, 0f, false);
+			Mouse(Center + new Vector2(20f, 0f), false);
+			Mouse(Center + new Vector2(20f, 0f), false);
 			Assert.True(cursors.CurrentCursor.transform.position.x > x);
-			Mouse(300f, 300f, false);
+			Mouse(Center + new Vector2(300f, 300f), false);
 			Assert.Equal("Arrow", cursors.CurrentCursor.name);
 			Assert.Empty(EngineHost.Exceptions);
 		}
@@ -126,9 +120,9 @@ namespace Tests
 			swap.transform.localScale = new Vector3(100f, 50f, 1f);
 			swap.firstItem = lamp;
 			swap.secondItem = broken;
-			Mouse(0f, 0f, false);
-			Mouse(0f, 0f, true);
-			Mouse(0f, 0f, false);
+			Mouse(Center, false);
+			Mouse(Center, true);
+			Mouse(Center, false);
 			Assert.False(lamp.collider.enabled);
 			EngineHost.RunSeconds(1.1f);
 			Assert.Equal(0f, lamp.GetComponent<tk2dSprite>().color.a, 3);

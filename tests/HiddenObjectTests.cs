@@ -53,11 +53,6 @@ namespace Tests
 			return mg;
 		}
 
-		static bool Trigger(string name)
-		{
-			return GlobalsBridge.Instance.TriggerManager.IsTriggerStateTrue(name);
-		}
-
 		// a hidden-object scene of the given objects (name, localization key), started; the game ends by setting HO_Done
 		HiddenObjectGame Scene(params string[] objects)
 		{
@@ -98,12 +93,12 @@ namespace Tests
 			Assert.Equal(1, desk.Sheets.HowMuchObjects());
 			Assert.True(EngineHost.RunUntil(() => !apple, 5f));
 			Assert.Equal(1, game.GetCurrentObjectsCountFromDesk());
-			Assert.False(Trigger("HO_Done"));
+			Assert.False(IsTrue("HO_Done"));
 
 			Click(sceneCamera, axe.gameObject);
 			Assert.True(EngineHost.RunUntil(() => !axe, 5f));
 			Assert.Equal(0, game.GetCurrentObjectsCountFromDesk());
-			Assert.True(Trigger("HO_Done"));
+			Assert.True(IsTrue("HO_Done"));
 			Assert.Empty(EngineHost.Exceptions);
 		}
 
@@ -173,9 +168,9 @@ namespace Tests
 
 			Click(sceneCamera, door.gameObject);
 			Assert.NotNull(blocker.ACursor);
-			Assert.False(Trigger("Door_Passed"));
+			Assert.False(IsTrue("Door_Passed"));
 			Click(sceneCamera, door.gameObject);
-			Assert.True(Trigger("Door_Passed"));
+			Assert.True(IsTrue("Door_Passed"));
 			Assert.Null(blocker.ACursor);
 			Assert.Empty(EngineHost.Exceptions);
 		}
@@ -194,7 +189,7 @@ namespace Tests
 			EngineHost.RunSeconds(ObjectPassTypeBlocker.IconShowTime + 0.1f);
 			Assert.Null(blocker.ACursor);
 			Click(sceneCamera, door.gameObject);
-			Assert.False(Trigger("Door_Passed"));
+			Assert.False(IsTrue("Door_Passed"));
 			Assert.Empty(EngineHost.Exceptions);
 		}
 	}

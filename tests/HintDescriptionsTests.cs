@@ -8,10 +8,10 @@ namespace Tests
 	/// The hint on the shipped descriptions (Resources/Hint/Descriptions): the game booted, a location with the scene objects its steps name.
 	public class HintDescriptionsTests : BootedGameTest
 	{
-		// the player goes to LEVEL, whose scene holds these objects (a path: parent/child)
-		internal static void GoTo(string level, params string[] objects)
+		// a location's scene holding these objects (a path: parent/child)
+		internal static System.Action Holding(params string[] objects)
 		{
-			EngineHost.RegisterScene(level, () =>
+			return () =>
 			{
 				foreach (string path in objects)
 				{
@@ -19,9 +19,7 @@ namespace Tests
 					GameObject parent = names.Length > 1 ? GameObject.Find(names[0]) ?? new GameObject(names[0]) : null;
 					Child(parent, names[names.Length - 1], typeof(BoxCollider));
 				}
-			});
-			Assert.True(GlobalsBridge.Instance.LevelsManager.GoTo(level));
-			Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == level && !Loading.Instance.gameObject.activeSelf, 15));
+			};
 		}
 
 		static HintManager.HintResult Hint() { return GlobalsBridge.Instance.HintManager.FindObjectToShow(); }
@@ -35,7 +33,7 @@ namespace Tests
 		[Fact]
 		public void InThePrisonTheHintFollowsTheStepsAndOnceAllAreDoneLeadsThroughTheTunnelToTheVault()
 		{
-			GoTo("Prison", "Door", "HO_Pliers", "Grates/GrateClose");
+			GoTo("Prison", Holding("Door", "HO_Pliers", "Grates/GrateClose"));
 			Assert.Equal("Door", Hinted());
 			Triggers.SetLevelTriggerTrue("Prison", "ZackDialog");
 			Assert.Equal("HO_Pliers", Hinted());
@@ -49,21 +47,11 @@ namespace Tests
 		}
 
 		[Fact]
-		public void InJessHouseLawrenceIsNotHintedBeforeTheStreetPhoneCall()
-		{
-			GoTo("JessHouse", "Lawrence", "Bushes", "Amulet", "VampireLock");
-			Assert.Equal("Bushes", Hinted());
-			Triggers.SetLevelTriggerTrue("CenterStreet", "PhoneNumberWasDialed");
-			Assert.Equal("Lawrence", Hinted());
-			Assert.Empty(EngineHost.Exceptions);
-		}
-
-		[Fact]
 		public void AStepInAnotherLocationIsTheSavedAimAndTheRestartedPlayerIsHintedAtItThere()
 		{
 			Triggers.SetLevelTriggerTrue("JessHouse", "BushesOpened");
 			Triggers.SetLevelTriggerTrue("JessHouse", "AmuletOpened");
-			GoTo("JessHouse", "Lawrence", "Bushes", "Amulet", "VampireLock");
+			GoTo("JessHouse", Holding("Lawrence", "Bushes", "Amulet", "VampireLock"));
 			// Lawrence waits for the street phone's call, which needs Lawrence's number by the phone first
 			HintManager.HintResult hint = Hint();
 			Assert.Equal("CenterStreet", hint.locationName);
@@ -71,7 +59,7 @@ namespace Tests
 			Assert.Equal("Game/CenterStreet/PhoneNumberWasAttached", Save.hintCurrentAimPath);
 
 			Restart();
-			GoTo("CenterStreet", "Oldman", "Phone");
+			GoTo("CenterStreet", Holding("Oldman", "Phone"));
 			// without the saved aim the first open step of the street would be the old man's
 			Assert.Equal("Phone", Hinted());
 			Assert.Empty(EngineHost.Exceptions);

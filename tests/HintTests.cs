@@ -95,9 +95,7 @@ namespace Tests
 		static LocationHintParticleEffecter ShowHintOnKey(out Vector3 target)
 		{
 			Camera scene = null;
-			EngineHost.RegisterScene("Prison", () => { scene = SceneCamera(1f); LocationScripting(); });
-			Assert.True(GlobalsBridge.Instance.LevelsManager.GoTo("Prison"));
-			Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == "Prison" && !Loading.Instance.gameObject.activeSelf, 10));
+			GoTo("Prison", () => { scene = SceneCamera(1f); LocationScripting(); });
 			LocationHint hint = (LocationHint)AHint.instance;
 			GameObject key = new GameObject("Key", typeof(BoxCollider));
 			key.transform.position = new Vector3(0.5f, -0.25f, 0f);

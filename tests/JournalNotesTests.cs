@@ -11,7 +11,7 @@ namespace Tests
 		public void AStoryStepsTriggerAddsItsNoteToTheJournalsCountAndEveryNoteHasItsText()
 		{
 			Triggers.SetTriggerTrue("Tutorial_Was_Choosed");
-			HintDescriptionsTests.GoTo("Prison", "Door");
+			GoTo("Prison", HintDescriptionsTests.Holding("Door"));
 			Panel();
 			JournalNumericInInventoryPanel count = JournalButton.instance.Bubble.GetComponent<JournalNumericInInventoryPanel>();
 			EngineHost.Step();

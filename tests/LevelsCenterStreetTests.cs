@@ -30,15 +30,6 @@ namespace Tests
 			return go;
 		}
 
-		static void CloseDialog()
-		{
-			Window window = GlobalsBridge.Instance.WindowsManager.GetWindow("DialogWindow");
-			Assert.NotNull(window);
-			EngineHost.RunSeconds(3f);
-			Click(window.GetComponentInChildren<Camera>(), window.transform.Find("Root/Done").gameObject);
-			Assert.True(EngineHost.RunUntil(() => !window, 5f));
-		}
-
 		// ---- CenterStreet ----
 
 		[Theory]

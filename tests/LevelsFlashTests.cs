@@ -37,15 +37,6 @@ namespace Tests
 			return Child(parent, symbol, typeof(BoxCollider)).AddComponent<MovieClipBehaviour>();
 		}
 
-		// the player reads the dialog's replica and closes it
-		static void CloseDialog()
-		{
-			EngineHost.RunSeconds(3f);
-			Window window = GlobalsBridge.Instance.WindowsManager.GetWindow("DialogWindow");
-			ReadDialog(window);
-			EngineHost.RunSeconds(2f);
-		}
-
 		[Fact]
 		public void ZackInTheSittingRoomTalksRisesAndHoversThenVanishesWhenTheDialogEnds()
 		{

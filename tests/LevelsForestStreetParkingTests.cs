@@ -32,17 +32,6 @@ namespace Tests
 			panel = Panel();
 		}
 
-		static void Clean()
-		{
-			Assert.True(EngineHost.Exceptions.Count == 0, string.Join("\n", EngineHost.Exceptions));
-		}
-
-		static string Loaded(float seconds = 3f)
-		{
-			EngineHost.RunSeconds(seconds);
-			return Application.loadedLevelName;
-		}
-
 		[Fact]
 		public void CorridorTheOilerOilsTheKnightAndOpensItsMiniGame()
 		{
@@ -72,7 +61,8 @@ namespace Tests
 			Assert.Equal("Corridor_MG_Knight", Loaded());
 			Clean();
 		}
-			[Fact]
+
+		[Fact]
 		public void CorridorAfterTheirMiniGamesTheChestOpensAndTheSpearGoesToTheInventory()
 		{
 			Triggers.SetTriggerTrue("Corridor_MG_SymbolsPassed");
@@ -188,7 +178,8 @@ namespace Tests
 			Assert.Equal("Parking_MG_GearEngine", Loaded());
 			Clean();
 		}
-			// the side street as its scene holds it: the ToD and pipes preview windows and the objects the script is given
+
+		// the side street as its scene holds it: the ToD and pipes preview windows and the objects the script is given
 		SideStreetScript SideStreet(params (string name, int count)[] items)
 		{
 			Location("SideStreet", items);
@@ -292,7 +283,8 @@ namespace Tests
 			Assert.Equal("TheLake", Loaded());
 			Clean();
 		}
-			[Theory]
+
+		[Theory]
 		[InlineData(true)]
 		[InlineData(false)]
 		public void DarkForestTheRightWayLeadsToTheBogOnlyOnceTheSpiderNestsAreCleared(bool nestsCleared)
@@ -342,7 +334,8 @@ namespace Tests
 			Assert.Equal(nestsCleared ? "Bog" : "DarkForest2", Loaded());
 			Clean();
 		}
-			[Fact]
+
+		[Fact]
 		public void TheValveTurnedStopsTheWaterAndFreesThePrismAndTheSecurityDoorOpenedClosesItsWindow()
 		{
 			Location("SideStreet");

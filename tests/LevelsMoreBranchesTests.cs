@@ -34,17 +34,6 @@ namespace Tests
 
 		static DialogsManager.Replica Replica(string name) { return GlobalsBridge.Instance.DialogsManager.GetDialog(name).Replicas[0]; }
 
-		static string Loaded(float seconds = 3f)
-		{
-			EngineHost.RunSeconds(seconds);
-			return Application.loadedLevelName;
-		}
-
-		static void Clean()
-		{
-			Assert.True(EngineHost.Exceptions.Count == 0, string.Join("\n", EngineHost.Exceptions.ConvertAll(e => e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace)));
-		}
-
 		#region Side street
 
 		// the side street with its zoomer, the ToD preview window and the objects the script is given

@@ -26,15 +26,6 @@ namespace Tests
 			panel = Panel();
 		}
 
-		// the player reads the dialog's replica and closes it
-		void CloseDialog()
-		{
-			EngineHost.RunSeconds(3f);
-			Window window = GlobalsBridge.Instance.WindowsManager.GetWindow("DialogWindow");
-			ReadDialog(window);
-			EngineHost.RunSeconds(2f);
-		}
-
 		[Fact]
 		public void PrisonPliersCutTheGrateLockAndTheGrateOpens()
 		{

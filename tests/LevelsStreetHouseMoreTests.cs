@@ -43,16 +43,6 @@ namespace Tests
 			return pick;
 		}
 
-		// the player reads the dialog's replica and closes it
-		static void CloseDialog(string dialog)
-		{
-			Assert.Equal(dialog, GlobalsBridge.Instance.DialogsManager.CurrentDialog.Name);
-			EngineHost.RunSeconds(3f);
-			Window window = GlobalsBridge.Instance.WindowsManager.GetWindow("DialogWindow");
-			ReadDialog(window);
-			EngineHost.RunSeconds(2f);
-		}
-
 		// ---- Cemetery ----
 
 		[Fact]

@@ -116,12 +116,12 @@ namespace Tests
 			Assert.Equal(first, menu.transform.Find("Player0/Name").GetComponent<tk2dTextMesh>().text);
 
 			// a free note opens the new name window; the player types a name on the keyboard and presses OK
-			Click(-2, 0.5f);
+			Click(Camera.main, new Vector3(-2, 0.5f, 0f));
 			EngineHost.RunSeconds(1f);
 			Assert.True(enter.visible);
 			TouchScreenKeyboard.lastOpened.text = "Anna";
 			EngineHost.RunFrames(2);
-			Click(0, -3);
+			Click(Camera.main, new Vector3(0, -3, 0f));
 			EngineHost.RunSeconds(1f);
 			Assert.False(enter.visible);
 			Assert.Equal("Anna", Players.Players.CurrentPlayer.name);
@@ -129,15 +129,15 @@ namespace Tests
 			Assert.NotNull(Players.Players.CurrentPlayer.save);
 
 			// choosing the first player again
-			Click(-2, 2);
+			Click(Camera.main, new Vector3(-2, 2, 0f));
 			Assert.Equal(first, Players.Players.CurrentPlayer.name);
 			Assert.True(menu.transform.Find("Player0/Check").gameObject.activeSelf);
 
 			// Anna's delete mark, then OK in the question window
-			Click(0, 0.5f);
+			Click(Camera.main, new Vector3(0, 0.5f, 0f));
 			EngineHost.RunSeconds(1f);
 			Assert.True(delete.visible);
-			Click(0, -3);
+			Click(Camera.main, new Vector3(0, -3, 0f));
 			EngineHost.RunSeconds(1f);
 			Assert.False(delete.visible);
 			Assert.Equal(first, Players.Players.CurrentPlayer.name);
@@ -169,14 +169,6 @@ namespace Tests
 			return slider;
 		}
 
-		// a click at a point given in units of a camera of orthographic size 5 centred on the screen
-		static void Click(float worldX, float worldY)
-		{
-			Vector3 at = new Vector3(512 + worldX * 76.8f, 384 + worldY * 76.8f, 0);
-			Mouse(at, true);
-			Mouse(at, false);
-		}
-
 		[Fact]
 		public void OptionsSlidersStoreTheVolumesInThePlayersSaveAndApplyThem()
 		{
@@ -191,8 +183,8 @@ namespace Tests
 			EngineHost.Step();
 			Assert.Equal(50, musicSlider.position);
 
-			Click(0.5f, 1);
-			Click(-0.6f, -1);
+			Click(Camera.main, new Vector3(0.5f, 1, 0f));
+			Click(Camera.main, new Vector3(-0.6f, -1, 0f));
 
 			Settings settings = Players.Players.CurrentPlayer.save.gameSettings;
 			Assert.Equal(75, musicSlider.position);

@@ -42,13 +42,6 @@ namespace Tests
 			return mg;
 		}
 
-		static void Press(Vector3 screen, bool down)
-		{
-			Input.SetMousePosition(screen);
-			Input.SetMouseButton(0, down);
-			EngineHost.Step();
-		}
-
 		#region Battle of Battletown: Tod throws fireballs at Zack
 
 		// ZackRoom_MG_FinalBattle as its scene holds it: Tod's view camera with the damage receiver, Tod's arm, the fireball and
@@ -98,12 +91,12 @@ namespace Tests
 			Vector3 pad = new Vector3(Screen.width / 2, Screen.height / 2, 0);
 			for (int throws = 0; throws < 30 && zack.isAlive; throws++)
 			{
-				Press(pad, true);
+				Mouse(pad, true);
 				EngineHost.RunSeconds(6f); // holding charges the fireball up to its full damage
 				// aim: dragging along the pad turns Tod's view toward Zack, who dodges after hits
 				Vector3 aim = pad + new Vector3((zack.transform.position.x - Camera.main.transform.position.x) * Screen.width / 66f, 0, 0);
-				Press(aim, true);
-				Press(aim, false);
+				Mouse(aim, true);
+				Mouse(aim, false);
 				EngineHost.RunSeconds(1f);
 			}
 			Assert.False(zack.isAlive);
@@ -195,22 +188,15 @@ namespace Tests
 			return h.gameObject.AddComponent<LaboratoryHandler>();
 		}
 
-		static void Click(Vector3 world)
-		{
-			Vector3 screen = Camera.main.WorldToScreenPoint(world);
-			Press(screen, true);
-			Press(screen, false);
-		}
-
 		static void Drag(string piece, float x, float y, float thenWait)
 		{
 			Camera cam = Camera.main;
 			Vector3 from = cam.WorldToScreenPoint(GameObject.Find("_MG_Handler/" + piece).transform.position);
 			Vector3 to = cam.WorldToScreenPoint(new Vector3(x, y, 20));
-			Press(from, true);
+			Mouse(from, true);
 			for (int i = 1; i <= 10; i++)
-				Press(Vector3.Lerp(from, to, i / 10f), true);
-			Press(to, false);
+				Mouse(Vector3.Lerp(from, to, i / 10f), true);
+			Mouse(to, false);
 			EngineHost.RunSeconds(thenWait);
 		}
 
@@ -223,13 +209,13 @@ namespace Tests
 			Assert.True(lab.wasHerbariumSticked);
 			Drag("Spoon", -250, 50, 3.5f);
 			Assert.True(lab.wasHerbariumOnPan);
-			Click(new Vector3(-350, 250, 20)); // fire on
+			Click(Camera.main, new Vector3(-350, 250, 20)); // fire on
 			Assert.True(lab.isFireEnabled);
 			Drag("Pan", 0, 0, 3.5f);
 			Assert.True(lab.wasHerbariumFried);
 			Drag("Spoon", 0, -195, 5.5f);
 			Assert.True(lab.isBottle1WithDrugs);
-			Click(new Vector3(-250, 250, 20)); // water on
+			Click(Camera.main, new Vector3(-250, 250, 20)); // water on
 			Drag("Bottle1", 300, 150, 1.5f);
 			Assert.True(lab.isBottle1WithWater);
 			Assert.False(lab.isWaterEnabled);

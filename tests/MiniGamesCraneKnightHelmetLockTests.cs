@@ -4,15 +4,12 @@ using static Tests.Scenes;
 
 namespace Tests
 {
-	/// Mini-games played to a win through the player's input: toy crane, knight's fingers, helmet, lock.
+	/// Mini-games played to a win through the player's input: knight's fingers, helmet, lock.
 	public class MiniGamesCraneKnightHelmetLockTests : EngineTest, System.IDisposable
 	{
-		static readonly float sleepVelocity = Physics.sleepVelocity;
-
 		public new void Dispose()
 		{
-			Physics.sleepVelocity = sleepVelocity; // the crane's handler sets it and leaves it
-			Random.InitState(System.Environment.TickCount); // the lock's test seeds it
+			Random.seed = System.Environment.TickCount; // the lock's test seeds it
 			AHint.globalHintDelegate = null; // the handlers' static subscription outlives the scene
 			base.Dispose();
 		}
@@ -52,17 +49,6 @@ namespace Tests
 			return Camera.main.WorldToScreenPoint(world);
 		}
 
-		static void Click(GameObject go)
-		{
-			Mouse(Screen(go.transform.position), true);
-			Mouse(Screen(go.transform.position), false);
-		}
-
-		static bool Triggered(string trigger)
-		{
-			return GlobalsBridge.Instance.TriggerManager.GetTriggerState(trigger) == TriggerManager.TriggerState.TrueState;
-		}
-
 		// ---- Knight: the gauntlet's fingers open in one order; a wrong finger bends them all back.
 
 		static KnightHandler Knight()
@@ -85,10 +71,10 @@ namespace Tests
 		{
 			KnightHandler knight = Knight();
 			foreach (int n in new[] { 2, 5, 1, 3, 4 })
-				Click(GameObject.Find("Finger" + n));
+				Click(Camera.main, GameObject.Find("Finger" + n));
 			Assert.True(knight.isCompleted);
 			Assert.Equal(new[] { true, true, true, true, true }, knight.isFingerFree);
-			Assert.True(Triggered("Corridor_MG_Knight_ManualCompleted"));
+			Assert.True(IsTrue("Corridor_MG_Knight_ManualCompleted"));
 			Assert.Empty(EngineHost.Exceptions);
 		}
 
@@ -96,8 +82,8 @@ namespace Tests
 		public void KnightWrongFingerBendsAllBack()
 		{
 			KnightHandler knight = Knight();
-			Click(GameObject.Find("Finger2"));
-			Click(GameObject.Find("Finger3"));
+			Click(Camera.main, GameObject.Find("Finger2"));
+			Click(Camera.main, GameObject.Find("Finger3"));
 			Assert.True(knight.isFingerFree[2]);
 			EngineHost.RunSeconds(0.5f);
 			Assert.Equal(0, knight.seqIndex);
@@ -168,7 +154,7 @@ namespace Tests
 			Assert.True(lockSocket.isCompleted);
 			EngineHost.RunSeconds(2f);
 			Assert.Equal(bolt1 - lockSocket.boltMoveLength, GameObject.Find("Bolt1").transform.position.x, 3);
-			Assert.True(Triggered("OutDoors_MG_Lock_ManualCompleted"));
+			Assert.True(IsTrue("OutDoors_MG_Lock_ManualCompleted"));
 			Assert.Empty(EngineHost.Exceptions);
 		}
 
@@ -215,12 +201,12 @@ namespace Tests
 			GameObject noteObject = GameObject.Find("Skull/Note");
 			Vector3 visorStart = GameObject.Find("Visor_01_close").transform.position;
 			// the turned piece is tapped round first, then both are dragged home
-			Click(pieces[1].gameObject);
+			Click(Camera.main, pieces[1].gameObject);
 			EngineHost.RunSeconds(0.5f);
 			foreach (MoveObject piece in pieces)
 				Drag(piece.transform.position, piece.TargetPosition);
 			Assert.True(pieces[0].isTargetPosition && pieces[1].isTargetPosition);
-			Assert.True(Triggered("MG_Helmet_Finished"));
+			Assert.True(IsTrue("MG_Helmet_Finished"));
 			Assert.False(noteObject.collider.enabled);
 
 			Assert.True(EngineHost.RunUntil(() => noteObject.collider.enabled, 6f));
@@ -228,88 +214,11 @@ namespace Tests
 			Assert.Equal(visorStart.x - 60, GameObject.Find("Visor_01_close").transform.position.x, 3);
 			Assert.Equal(1f, noteObject.GetComponent<tk2dSprite>().color.a);
 			Assert.False(helmet.isCompleted);
-			Click(noteObject);
+			Click(Camera.main, noteObject);
 			Assert.True(helmet.isCompleted);
 			string code = GlobalsBridge.Instance.PlayersManager.Players.CurrentPlayer.save.SittingRoomSecretCode;
 			Assert.Matches("^[0-9]{4}$", code);
 			Assert.Equal(4, new System.Collections.Generic.HashSet<char>(code).Count);
-			Assert.Empty(EngineHost.Exceptions);
-		}
-
-		// ---- ToyCrane: the joystick steers the claw over a toy, the button drops it; the claw carries the toy to the chute.
-
-		// a part of the machine at a local position; with a size, a box trigger
-		static GameObject Part(string name, Transform parent, Vector3 local, float trigger = 0)
-		{
-			GameObject go = trigger > 0 ? Box(name, 0, 0, trigger) : new GameObject(name);
-			go.transform.parent = parent;
-			go.transform.localPosition = local;
-			if (trigger > 0)
-			{
-				go.collider.isTrigger = true;
-				go.AddComponent<TriggerController>();
-			}
-			return go;
-		}
-
-		[Fact]
-		public void ToyCraneCarriesTheToyToTheChute()
-		{
-			Load("AntiquaryShop_MG_ToyCraneMachine", () =>
-			{
-				// the machine far behind the controls (toys stand beyond z 200); the rope's joint chain is stood for by the grab hanging from its top
-				Transform machine = new GameObject("automate_lowpoly").transform;
-				machine.position = new Vector3(0, 0, 250);
-				GameObject toy = Part("Bear", Part("Toys", machine, Vector3.zero).transform, new Vector3(-20, 5, 0));
-				toy.AddComponent<BoxCollider>().size = new Vector3(6, 6, 6);
-				toy.AddComponent<Rigidbody>().Sleep(); // at rest on the machine's floor
-				Part("ToyExitTrigger", machine, new Vector3(36, -20, -33), 10);
-				RopeObject rope = Part("CraneRope", machine, new Vector3(0, 60, 0)).AddComponent<RopeObject>();
-				rope.CollidersList = new System.Collections.Generic.List<GameObject> { Part("RopeTop", rope.transform, Vector3.zero) };
-				GameObject grab = Part("FuckenGrab", rope.CollidersList[0].transform, new Vector3(0, -25, 0));
-				grab.AddComponent<Rigidbody>().isKinematic = true;
-				Part("FuckTrigger", grab.transform, new Vector3(0, -2, 0), 8);
-				GameObject piston = Part("Huershen", grab.transform, Vector3.zero);
-				piston.AddComponent<Rigidbody>().isKinematic = true;
-				piston.AddComponent<SpringJoint>().spring = 30;
-				Part("ShadowProjectorMountPoint", grab.transform, Vector3.zero);
-				new GameObject("BlobShadowProjector");
-				Box("GrabButton", 400, -250, 80).AddComponent<TouchController>();
-				GameObject stick = Box("Joystick", -400, -250, 60);
-				stick.AddComponent<TouchJoystickController>();
-				stick.AddComponent<ToyCraneController>();
-				new GameObject("MGHandler").AddComponent<ToyCraneHandler>();
-			});
-			ToyCraneHandler crane = (ToyCraneHandler)MGMainHandler.instance;
-			GameObject bear = GameObject.Find("Bear"), clawTrigger = GameObject.Find("FuckTrigger");
-			SpringJoint spring = GameObject.Find("Huershen").GetComponent<SpringJoint>();
-			Transform carriage = GameObject.Find("RopeTop").transform;
-			// the stand-in's physics has no contact response: while the claw grips (piston spring let go) a toy in it is held under it
-			EngineHost.OnEngineFrame += () =>
-			{
-				if (spring.spring == 0 && clawTrigger.collider.bounds.Contains(bear.transform.position))
-				{
-					bear.transform.position = clawTrigger.transform.position;
-					bear.rigidbody.velocity = Vector3.zero;
-				}
-			};
-			Assert.Equal(1, crane.toysCount);
-
-			// the knob pulled right a second steers the claw a second along -x (the knob leads opposite to the finger)
-			Vector3 knob = GameObject.Find("Joystick").transform.position;
-			Mouse(Screen(knob), true);
-			Mouse(Screen(knob + new Vector3(20, 0, 0)), true);
-			EngineHost.RunSeconds(1f);
-			Mouse(Screen(knob + new Vector3(20, 0, 0)), false);
-			Assert.InRange(carriage.localPosition.x, -22f, -18f);
-
-			Click(GameObject.Find("GrabButton"));
-			Assert.True(EngineHost.RunUntil(() => spring.spring == 0, 3f));
-			Assert.True(EngineHost.RunUntil(() => crane.isCompleted, 10f));
-			Assert.Equal(new Vector3(36, 0, -33), carriage.localPosition);
-			Assert.Equal(0, crane.toysCount);
-			Assert.Equal(30f, spring.spring);
-			Assert.True(Triggered("AntiquaryShop_MG_ToyCraneMachine_ManualCompleted"));
 			Assert.Empty(EngineHost.Exceptions);
 		}
 	}

@@ -48,19 +48,6 @@ namespace Tests
 			return go;
 		}
 
-		static void Press(Vector3 world, bool down)
-		{
-			Input.SetMousePosition(Camera.main.WorldToScreenPoint(world));
-			Input.SetMouseButton(0, down);
-			EngineHost.Step();
-		}
-
-		static void Click(Vector3 world)
-		{
-			Press(world, true);
-			Press(world, false);
-		}
-
 		// a play button as the scene wired it (a click sends OnPlayButtonClick to the handler)
 		static GameObject PlayButton(Vector3 position, float size, System.Action onClick)
 		{
@@ -101,7 +88,7 @@ namespace Tests
 			bool missed = false;
 			while (handler.playerWinCount < 5)
 			{
-				Click(play.transform.position);
+				Click(Camera.main, play.transform.position);
 				Assert.True(EngineHost.RunUntil(() => handler.isWaitingSelect, 20f));
 				Assert.True(ball.activeSelf);
 				// the player sees the ball under one cup once they stop
@@ -110,13 +97,13 @@ namespace Tests
 				if (!missed)
 				{
 					missed = true;
-					Click(handler.cups.First(c => c != right).transform.position);
+					Click(Camera.main, handler.cups.First(c => c != right).transform.position);
 					Assert.Equal(wins, handler.playerWinCount);
 					Assert.True(EngineHost.RunUntil(() => right.isOpen, 3f));
 				}
 				else
 				{
-					Click(right.transform.position);
+					Click(Camera.main, right.transform.position);
 					Assert.Equal(wins + 1, handler.playerWinCount);
 				}
 				EngineHost.RunSeconds(2.5f);
@@ -124,7 +111,7 @@ namespace Tests
 			Assert.True(handler.isCompleted);
 			Assert.False(handler.isActive);
 			Assert.True(EngineHost.RunUntil(() => GameObject.Find("BallIcon5").GetComponent<tk2dSprite>().color.a == 1f, 2f));
-			Click(play.transform.position);
+			Click(Camera.main, play.transform.position);
 			Assert.False(handler.isCupsMoving);
 			Assert.Empty(EngineHost.Exceptions);
 		}
@@ -170,7 +157,7 @@ namespace Tests
 			EngineHost.RunFrames(2);
 			BeerGlass beerGlass = glass.GetComponent<BeerGlass>();
 
-			Click(play.transform.position);
+			Click(Camera.main, play.transform.position);
 			for (int frame = 0; frame < 60 * 120 && !handler.isCompleted && !handler.isFailed; frame++)
 			{
 				EngineHost.Step();
@@ -179,10 +166,10 @@ namespace Tests
 				if (tap != null && beerGlass.isActive && Mathf.Abs(glass.transform.position.x - tap.transform.position.x) > 0.1f)
 				{
 					Vector3 from = glass.transform.position;
-					Press(from, true);
-					Press((from + new Vector3(tap.transform.position.x, from.y, 0f)) / 2f, true);
-					Press(new Vector3(tap.transform.position.x, from.y, 0f), true);
-					Press(new Vector3(tap.transform.position.x, from.y, 0f), false);
+					Mouse(Camera.main, from, true);
+					Mouse(Camera.main, (from + new Vector3(tap.transform.position.x, from.y, 0f)) / 2f, true);
+					Mouse(Camera.main, new Vector3(tap.transform.position.x, from.y, 0f), true);
+					Mouse(Camera.main, new Vector3(tap.transform.position.x, from.y, 0f), false);
 				}
 			}
 			Assert.True(handler.isCompleted);
@@ -208,10 +195,10 @@ namespace Tests
 
 		static void Drag(Vector3 from, Vector3 to)
 		{
-			Press(from, true);
-			Press((from + to) / 2f, true);
-			Press(to, true);
-			Press(to, false);
+			Mouse(Camera.main, from, true);
+			Mouse(Camera.main, (from + to) / 2f, true);
+			Mouse(Camera.main, to, true);
+			Mouse(Camera.main, to, false);
 		}
 
 		[Fact]
@@ -287,12 +274,12 @@ namespace Tests
 			Assert.NotNull(handler.startTube.GetComponentInChildren<ParticleEmitter>());
 			Assert.False(handler.isCompleted);
 
-			Click(middle.transform.position);
+			Click(Camera.main, middle.transform.position);
 			Assert.True(EngineHost.RunUntil(() => handler.isCompleted, 2f));
 			Assert.Equal(1, middle.rotationIndex);
 			Assert.True(handler.endTube.isCarry);
 			Assert.Equal(-90f, Mathf.DeltaAngle(0f, middle.transform.eulerAngles.z), 3);
-			Click(middle.transform.position);
+			Click(Camera.main, middle.transform.position);
 			EngineHost.RunSeconds(1f);
 			Assert.Equal(1, middle.rotationIndex);
 			Assert.Empty(EngineHost.Exceptions);

@@ -49,23 +49,10 @@ namespace Tests
 		// Presses at one point, drags there in small steps and lets go.
 		void Drag(Vector3 from, Vector3 to)
 		{
-			Mouse(from, true);
+			Mouse(cam, from, true);
 			for (int i = 1; i <= 20; i++)
-				Mouse(Vector3.Lerp(from, to, i / 20f), true);
-			Mouse(to, false);
-		}
-
-		void Mouse(Vector3 world, bool down)
-		{
-			Input.SetMousePosition(cam.WorldToScreenPoint(world));
-			Input.SetMouseButton(0, down);
-			EngineHost.Step();
-		}
-
-		void Click(Vector3 world)
-		{
-			Mouse(world, true);
-			Mouse(world, false);
+				Mouse(cam, Vector3.Lerp(from, to, i / 20f), true);
+			Mouse(cam, to, false);
 		}
 
 		// ---- Picture stones: each stone clicked flies to its place in the picture; all placed wins ----
@@ -94,12 +81,12 @@ namespace Tests
 			EngineHost.RunFrames(2);
 			Assert.False(switches[0].SwitchToObject.activeSelf);
 
-			Click(switches[0].transform.position);
+			Click(cam, switches[0].transform.position);
 			Assert.True(switches[0].isSwitched);
 			Assert.True(EngineHost.RunUntil(() => switches[0].isOnTarget, 5));
 			Assert.Equal(1, handler.onTargetCount);
 			Assert.False(handler.isCompleted);
-			Click(switches[1].transform.position);
+			Click(cam, switches[1].transform.position);
 			Assert.True(EngineHost.RunUntil(() => handler.isCompleted, 5));
 			for (int i = 0; i < 2; i++)
 			{
@@ -116,10 +103,10 @@ namespace Tests
 		void Dial(Transform disc, int n)
 		{
 			Func<float, Vector3> at = deg => disc.position + 150 * new Vector3(Mathf.Cos(deg * Mathf.Deg2Rad), Mathf.Sin(deg * Mathf.Deg2Rad), 0);
-			Mouse(at(30 * (n - 1)), true);
+			Mouse(cam, at(30 * (n - 1)), true);
 			for (int deg = 30 * (n - 1) - 5; deg >= -30; deg -= 5)
-				Mouse(at(deg), true);
-			Mouse(at(-30), false);
+				Mouse(cam, at(deg), true);
+			Mouse(cam, at(-30), false);
 			EngineHost.RunSeconds(3);
 		}
 
@@ -157,7 +144,7 @@ namespace Tests
 			PhoneHandler handler = disc.AddComponent<PhoneHandler>();
 			EngineHost.RunFrames(2);
 
-			Click(lever.transform.position);
+			Click(cam, lever.transform.position);
 			List<int> shown = Watch(disc.transform, 4);
 			EngineHost.RunSeconds(1);
 			if (!right)
@@ -235,23 +222,23 @@ namespace Tests
 			Assert.Equal(new[] { 4f, 5f, 6f }, Array.ConvertAll(new[] { papers[0], papers[1], target }, p => Mathf.Round(p.transform.position.z)));
 
 			// a click on the pile takes the paper on top
-			Click(target.transform.position);
+			Click(cam, target.transform.position);
 			Assert.False(handler.isCompleted);
 			// each paper pushed aside, held there a moment: the key is not found while one covers it
 			foreach (GameObject paper in papers)
 			{
 				Assert.Equal(ObjectPassType.PassType.None, target.GetComponent<ObjectPassType>().Type);
 				Vector3 from = paper.transform.position, to = from + new Vector3(160, 0, 0);
-				Mouse(from, true);
+				Mouse(cam, from, true);
 				for (int i = 1; i <= 20; i++)
-					Mouse(Vector3.Lerp(from, to, i / 20f), true);
+					Mouse(cam, Vector3.Lerp(from, to, i / 20f), true);
 				EngineHost.RunSeconds(2);
-				Mouse(to, false);
+				Mouse(cam, to, false);
 			}
 			EngineHost.RunFrames(2);
 			Assert.Equal(ObjectPassType.PassType.Item, target.GetComponent<ObjectPassType>().Type);
 
-			Click(target.transform.position);
+			Click(cam, target.transform.position);
 			Assert.True(handler.isCompleted);
 			Assert.True(EngineHost.RunUntil(() => target == null, 2)); // it fades out and goes
 			Assert.Empty(EngineHost.Exceptions);

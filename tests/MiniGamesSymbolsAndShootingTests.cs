@@ -52,13 +52,6 @@ namespace Tests
 			return new tk2dSpriteCollectionData(name, sprites.Select(n => new tk2dSpriteDefinition(n, pixels, pixels, tk2dSpriteDefinition.DefaultTexel)).ToArray());
 		}
 
-		static void Click(Camera cam, Vector3 world)
-		{
-			Mouse(cam, world, false);
-			Mouse(cam, world, true);
-			Mouse(cam, world, false);
-		}
-
 		#region Symbols: pick the same spider symbol in each of the three columns, four lines
 		static SymbolsHandler SymbolsScene(out Camera cam)
 		{
@@ -202,7 +195,7 @@ namespace Tests
 
 		static BatCatchHandler BatScene(out Camera cam)
 		{
-			Random.InitState(7);
+			Random.seed = 7;
 			cam = Level("Bog", 30);
 			cam.transform.position = new Vector3(0, 0, -10);
 			Transform gui = new GameObject("GUI").transform;

@@ -11,13 +11,6 @@ namespace Tests
 	{
 		static LevelsManager Levels { get { return GlobalsBridge.Instance.LevelsManager; } }
 
-		// the move started and the level reached, its loading screen gone
-		static void Reach(bool moved, string level)
-		{
-			Assert.True(moved);
-			Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == level && !Loading.Instance.gameObject.activeSelf, 5f));
-		}
-
 		[Fact]
 		public void TheBridgePassReachesCenterStreet()
 		{
@@ -33,17 +26,17 @@ namespace Tests
 				new GameObject("BridgeLevel").AddComponent<BridgeLevel>();
 				Target(null, "PassControlToCenterStreet", Vector3.zero, "BridgeLevel", "PassToCenterStreet");
 			});
-			Reach(Levels.GoTo("Bridge"), "Bridge");
+			GoTo("Bridge");
 			Click(Camera.main, GameObject.Find("PassControlToCenterStreet"));
-			Reach(true, "CenterStreet");
+			Reached(true, "CenterStreet");
 			Assert.Empty(EngineHost.Exceptions);
 		}
 
 		[Fact]
 		public void ThePubFilmUnlocksItsMapLocation()
 		{
-			Reach(Levels.GoTo("Pub"), "Pub");
-			Reach(Levels.GoByWay("Pub_To_Pub_Film"), "Pub_Film");
+			GoTo("Pub");
+			Reached(Levels.GoByWay("Pub_To_Pub_Film"), "Pub_Film");
 			// what the map's cross of the pub film reads
 			Assert.True(Triggers.GetLevelTriggerState("Pub_Film", "Active") == TriggerManager.TriggerState.TrueState);
 			Assert.Empty(EngineHost.Exceptions);
@@ -60,11 +53,11 @@ namespace Tests
 				starter.pin = Child(starter.gameObject, "Arbalet", typeof(tk2dSprite)).GetComponent<tk2dSprite>();
 				starter.screwdriver = Child(starter.gameObject, "Ammo", typeof(tk2dSprite)).GetComponent<tk2dSprite>();
 			});
-			Reach(Levels.GoTo("Bog"), "Bog");
+			GoTo("Bog");
 			Save.BogLockWindowArbalet = true;
 			Save.MGBatCatcherAmmoCount = 0;
 			GameObject.Find("BatsWindow").GetComponent<BatsStarter>().ScrewdriverDropped();
-			Reach(true, "Bog_MG_BatCatch");
+			Reached(true, "Bog_MG_BatCatch");
 			Assert.Equal(20, Save.MGBatCatcherAmmoCount);
 			Assert.Empty(EngineHost.Exceptions);
 		}
@@ -78,8 +71,8 @@ namespace Tests
 				MiniGameLevel();
 				new GameObject("MGHandler").AddComponent<MGMainHandler>();
 			});
-			Reach(Levels.GoTo("CenterStreet"), "CenterStreet");
-			Reach(Levels.GoByWay("CenterStreet_To_CenterStreet_MG_Thimblerig"), "CenterStreet_MG_Thimblerig");
+			GoTo("CenterStreet");
+			Reached(Levels.GoByWay("CenterStreet_To_CenterStreet_MG_Thimblerig"), "CenterStreet_MG_Thimblerig");
 			MGMainHandler.instance.OnGameCompleted(0.5f);
 			Assert.True(IsTrue("CenterStreet_MG_Thimblerig_ManualCompleted"));
 			Assert.False(IsTrue("CenterStreet_ManualCompleted"));
@@ -101,7 +94,7 @@ namespace Tests
 		// the main menu's Continue: its action goes by the "StartGame" way to the player's level
 		static void Continue(string level)
 		{
-			Reach(Levels.GoTo("MainMenu"), "MainMenu");
+			GoTo("MainMenu");
 			GameObject button = Child(null, "Continue", typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput), typeof(MiniGame));
 			button.AddComponent<ControlMiniGameObject>().enableFromUp = true;
 			Action action = new Action();
@@ -109,14 +102,14 @@ namespace Tests
 			action.Conditions.Add(When("ControlEvent", "ControlUpEvent"));
 			button.GetComponent<MiniGame>().Actions = new List<Action> { action };
 			Click(SceneCamera(), button);
-			Reach(true, level);
+			Reached(true, level);
 		}
 
 		[Fact]
 		public void ContinueTakesANewPlayerToTheFirstLevelAndAnOldOneToHersWhereEscapeLeavesAMiniGameByItsWay()
 		{
 			PlayersManager.Player old = GlobalsBridge.Instance.PlayersManager.Players.CurrentPlayer;
-			Reach(Levels.GoTo("JessHouse"), "JessHouse");
+			GoTo("JessHouse");
 			Continue("JessHouse");
 
 			Become(GlobalsBridge.Instance.PlayersManager.Players.AddPlayer("Anna"));
@@ -127,10 +120,10 @@ namespace Tests
 
 			// resumed straight into a mini-game, Escape leaves it by its scene's way back, as its back button does
 			EngineHost.RegisterScene("Vault_MG_Puzzle", () => { SceneCamera(); MiniGameLevel(); BackWay("PassControlBack", "Vault_MG_Puzzle_To_Vault"); });
-			Reach(Levels.GoTo("Vault_MG_Puzzle"), "Vault_MG_Puzzle");
+			GoTo("Vault_MG_Puzzle");
 			Continue("Vault_MG_Puzzle");
 			Escape();
-			Reach(true, "Vault");
+			Reached(true, "Vault");
 			Assert.Empty(EngineHost.Exceptions);
 		}
 
@@ -150,14 +143,14 @@ namespace Tests
 			Triggers.SetTriggerTrue("Vault_DoorOpen");
 			Assert.Equal(new[] { "Prison", "Tunnel", "Vault" }, locator.ShortPath("Prison", "Vault").ConvertAll(d => d.Name));
 
-			Reach(Levels.GoTo("Prison"), "Prison");
+			GoTo("Prison");
 			List<string> visited = new List<string> { "Prison" };
 			while (Levels.CurLevel.GetName() != "Vault" && visited.Count < 4)
 			{
 				// the hint's way there: the scene's passage toward the next place on the path, taken by its way
 				ObjectPassType pass = locator.FindPassWay("Vault");
 				Assert.NotNull(pass);
-				Reach(Levels.GoByWay(pass.name), pass.Destination);
+				Reached(Levels.GoByWay(pass.name), pass.Destination);
 				visited.Add(Levels.CurLevel.GetName());
 			}
 			Assert.Equal(new[] { "Prison", "Tunnel", "Vault" }, visited);

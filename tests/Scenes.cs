@@ -24,16 +24,15 @@ namespace Tests
 			return go;
 		}
 
-		// a press and release of the mouse on the object as the camera shows it
-		public static void Click(Camera camera, GameObject target)
+		// the mouse moved to the world point (or object) as the camera shows it, then pressed and released there
+		public static void Click(Camera camera, Vector3 world)
 		{
-			Input.SetMousePosition(camera.WorldToScreenPoint(target.transform.position));
-			EngineHost.Step();
-			Input.SetMouseButton(0, true);
-			EngineHost.Step();
-			Input.SetMouseButton(0, false);
-			EngineHost.Step();
+			Mouse(camera, world, false);
+			Mouse(camera, world, true);
+			Mouse(camera, world, false);
 		}
+
+		public static void Click(Camera camera, GameObject target) { Click(camera, target.transform.position); }
 
 		// the mouse at a screen point, its left button down or up, for a frame
 		public static void Mouse(Vector3 screen, bool down)
@@ -117,8 +116,27 @@ namespace Tests
 		{
 			if (scene != null)
 				EngineHost.RegisterScene(level, () => scene());
-			Xunit.Assert.True(GlobalsBridge.Instance.LevelsManager.GoTo(level));
-			Xunit.Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == level && !Loading.Instance.gameObject.activeSelf, 10f));
+			Reached(GlobalsBridge.Instance.LevelsManager.GoTo(level), level);
+		}
+
+		// a move under way (MOVED) that ends in LEVEL, the loading screen gone
+		public static void Reached(bool moved, string level)
+		{
+			Xunit.Assert.True(moved);
+			Xunit.Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == level && !Loading.Instance.gameObject.activeSelf, 15f));
+		}
+
+		// the level loaded after SECONDS
+		public static string Loaded(float seconds = 3f)
+		{
+			EngineHost.RunSeconds(seconds);
+			return Application.loadedLevelName;
+		}
+
+		// no exception so far (the exceptions listed otherwise)
+		public static void Clean()
+		{
+			Xunit.Assert.True(EngineHost.Exceptions.Count == 0, string.Join("\n", EngineHost.Exceptions));
 		}
 
 		// the level loaded (as the game loads it, with its scene empty)
@@ -176,6 +194,18 @@ namespace Tests
 			if (next.activeSelf && next.collider.enabled)
 				Click(cam, next);
 			Click(cam, dialog.transform.Find("Root/Done").gameObject);
+		}
+
+		// the player reads the dialog that the game opened (named DIALOG, if given) to its end and closes it
+		public static void CloseDialog(string dialog = null)
+		{
+			if (dialog != null)
+				Xunit.Assert.Equal(dialog, GlobalsBridge.Instance.DialogsManager.CurrentDialog.Name);
+			EngineHost.RunSeconds(3f);
+			Window window = GlobalsBridge.Instance.WindowsManager.GetWindow("DialogWindow");
+			Xunit.Assert.NotNull(window);
+			ReadDialog(window);
+			EngineHost.RunSeconds(2f);
 		}
 
 		public static Condition When(string strategy, string operation, params string[] values)
