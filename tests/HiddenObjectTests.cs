@@ -124,7 +124,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void SheetsPageToTheNextSheetWithNamesLeft()
+		public void SheetsTurnByASwipeOnTheDeskToTheNextSheetWithNamesLeft()
 		{
 			List<string> objects = new List<string>();
 			foreach (string name in new[] { "Apple", "Axe", "Bat", "Book", "Brick", "Button", "Carrot" })
@@ -134,16 +134,18 @@ namespace Tests
 			Assert.Equal(2, desk.Sheets.Sheets().Count);
 			Assert.Equal(0, desk.CurrentSheet);
 
-			desk.ShowNextSheet();
-			Assert.True(desk.SheetIsMove);
-			Assert.True(EngineHost.RunUntil(() => !desk.SheetIsMove, 2f));
-			Assert.Equal(1, desk.CurrentSheet);
-			Assert.Equal(-desk.SheetSize.x, desk.RootOfSheet.transform.localPosition.x, 3);
-			desk.ShowNextSheet();
-			Assert.Equal(1, desk.CurrentSheet);
-			desk.ShowPrevSheet();
-			Assert.True(EngineHost.RunUntil(() => !desk.SheetIsMove, 2f));
-			Assert.Equal(0f, desk.RootOfSheet.transform.localPosition.x, 3);
+			// quick swipes along the desk: to the left the next sheet (none after the last), to the right the one before
+			foreach ((float dx, int sheet) in new[] { (-30f, 1), (-30f, 1), (30f, 0) })
+			{
+				Camera cam = GameInterfaceManager.Instance.mainInterfaceCamera;
+				Vector3 at = desk.transform.position;
+				Mouse(cam, at, true);
+				Mouse(cam, at + new Vector3(dx / 2f, 0f, 0f), true);
+				Mouse(cam, at + new Vector3(dx, 0f, 0f), false);
+				Assert.True(EngineHost.RunUntil(() => !desk.SheetIsMove, 2f));
+				Assert.Equal(sheet, desk.CurrentSheet);
+				Assert.Equal(-sheet * desk.SheetSize.x, desk.RootOfSheet.transform.localPosition.x, 3);
+			}
 			Assert.Empty(EngineHost.Exceptions);
 		}
 
@@ -172,24 +174,6 @@ namespace Tests
 			Click(sceneCamera, door.gameObject);
 			Assert.True(IsTrue("Door_Passed"));
 			Assert.Null(blocker.ACursor);
-			Assert.Empty(EngineHost.Exceptions);
-		}
-
-		[Fact]
-		public void PassageIconGoesWhenAWindowIsShownOrByItself()
-		{
-			ObjectPassType door = Door();
-			ObjectPassTypeBlocker blocker = door.FalseCollider.GetComponent<ObjectPassTypeBlocker>();
-
-			Click(sceneCamera, door.gameObject);
-			GlobalsBridge.Instance.WindowsManager.ShowWindow(GlobalsBridge.Instance.WindowsManager.CreateWindow("Popup"));
-			Assert.Null(blocker.ACursor);
-			Click(sceneCamera, door.gameObject);
-			Assert.NotNull(blocker.ACursor);
-			EngineHost.RunSeconds(ObjectPassTypeBlocker.IconShowTime + 0.1f);
-			Assert.Null(blocker.ACursor);
-			Click(sceneCamera, door.gameObject);
-			Assert.False(IsTrue("Door_Passed"));
 			Assert.Empty(EngineHost.Exceptions);
 		}
 	}

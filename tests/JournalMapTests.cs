@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using pumpkin.movieclips;
+using pumpkin.swf;
 using UnityEngine;
 using Xunit;
 using static Tests.Scenes;
@@ -63,6 +65,7 @@ namespace Tests
 
 			GameObject map = At(root, "Map", 0f, 0f);
 			CrossManager crosses = map.AddComponent<CrossManager>();
+			MovieClipLibrary.Register("Marker", 30, new FrameLabel("start", 1), new FrameLabel("end", 20));
 			crosses.Marker = At(map, "Marker", 0f, 0f, typeof(MovieClipBehaviour)).GetComponent<MovieClipBehaviour>();
 			crosses.MarkerMouse = At(map, "MarkerMouse", 0f, 0f, typeof(MovieClipBehaviour)).GetComponent<MovieClipBehaviour>();
 			Cross(map, "Prison", -60f, cam);
@@ -173,9 +176,11 @@ namespace Tests
 			Assert.True(Triggers.IsTriggerStateTrue("Prison_MarkerShow"));
 			Assert.True(crosses["Vault"].Clouds[0].activeSelf);
 			Assert.False(crosses["Vault"].collider.enabled);
-			// the marker stands on the location the player came from
+			// the marker stands on the location the player came from, its clip played to its end label, where it stops
 			Assert.True(CrossManager.instance.Marker.renderer.enabled);
 			Assert.Equal(crosses["Tunnel"].transform.position.x, CrossManager.instance.Marker.transform.position.x);
+			Assert.False(CrossManager.instance.runMarker);
+			Assert.Equal("end", CrossManager.instance.Marker.movieClip.currentLabel);
 
 			Click(cam, crosses["Prison"].gameObject);
 			EngineHost.RunSeconds(2f);

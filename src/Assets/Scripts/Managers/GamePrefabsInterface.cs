@@ -166,7 +166,8 @@ public static partial class GamePrefabs
 	{
 		GameObject go = At(group, "Desk", 0f, -80f, 0f, typeof(tk2dSprite), typeof(BoxCollider));
 		DeskObject desk = go.AddComponent<DeskObject>();
-		go.GetComponent<BoxCollider>().size = new Vector3(desk.SheetSize.x, desk.SheetSize.y, 1f);
+		// its blank sprite as large as a sheet, which the collider fits
+		go.GetComponent<tk2dSprite>().scale = new Vector3(desk.SheetSize.x, desk.SheetSize.y, 1f);
 		go.AddComponent<DeskObjectSheetTurning>();
 		desk.HOPreCuttingCamera = cam;
 		desk.RootOfSheet = At(go, "RootOfSheet", 0f, 0f, -1f);
