@@ -84,10 +84,10 @@ namespace Serialization
 			return t.Namespace != null && t.Namespace.StartsWith("UnityEngine", StringComparison.Ordinal);
 		}
 
-		// Members of these types are not written: engine object references (also inside arrays and generic collections), delegates, pointers.
+		// Members of these types are not written: engine object references (also inside arrays and generic collections), delegates.
 		static bool Skipped(Type t)
 		{
-			if (IsEngineObject(t) || typeof(Delegate).IsAssignableFrom(t) || t.IsPointer || t == typeof(IntPtr) || t == typeof(UIntPtr) || typeof(MemberInfo).IsAssignableFrom(t))
+			if (IsEngineObject(t) || typeof(Delegate).IsAssignableFrom(t) || typeof(MemberInfo).IsAssignableFrom(t))
 				return true;
 			if (t.IsArray)
 				return Skipped(t.GetElementType());
@@ -104,7 +104,7 @@ namespace Serialization
 
 		static bool IsSimple(Type t)
 		{
-			return t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(decimal) || t == typeof(DateTime) || t == typeof(TimeSpan) || t == typeof(Guid);
+			return t.IsPrimitive || t.IsEnum || t == typeof(string);
 		}
 
 		internal static List<Member> Members(Type t)
@@ -254,18 +254,12 @@ namespace Serialization
 				return JsonValue.Create((string)v);
 			if (v is bool)
 				return JsonValue.Create((bool)v);
-			if (t.IsEnum || v is char)
+			if (t.IsEnum)
 				return JsonValue.Create(v.ToString());
 			if (v is float)
 				return float.IsFinite((float)v) ? JsonValue.Create((float)v) : JsonValue.Create(((float)v).ToString(CultureInfo.InvariantCulture));
 			if (v is double)
 				return double.IsFinite((double)v) ? JsonValue.Create((double)v) : JsonValue.Create(((double)v).ToString(CultureInfo.InvariantCulture));
-			if (v is DateTime)
-				return JsonValue.Create(((DateTime)v).ToString("o", CultureInfo.InvariantCulture));
-			if (v is TimeSpan)
-				return JsonValue.Create(((TimeSpan)v).ToString("c", CultureInfo.InvariantCulture));
-			if (v is Guid)
-				return JsonValue.Create(v.ToString());
 			return JsonValue.Create(Convert.ToDecimal(v, CultureInfo.InvariantCulture));
 		}
 
@@ -413,18 +407,10 @@ namespace Serialization
 				return kind == JsonValueKind.True || (kind == JsonValueKind.String && bool.Parse(s));
 			if (t.IsEnum)
 				return kind == JsonValueKind.Number ? Enum.ToObject(t, long.Parse(s, inv)) : Enum.Parse(t, s);
-			if (t == typeof(char))
-				return s.Length > 0 ? s[0] : '\0';
 			if (t == typeof(float))
 				return float.Parse(s, NumberStyles.Float, inv);
 			if (t == typeof(double))
 				return double.Parse(s, NumberStyles.Float, inv);
-			if (t == typeof(DateTime))
-				return DateTime.Parse(s, inv, DateTimeStyles.RoundtripKind);
-			if (t == typeof(TimeSpan))
-				return TimeSpan.Parse(s, inv);
-			if (t == typeof(Guid))
-				return Guid.Parse(s);
 			return Convert.ChangeType(decimal.Parse(s, NumberStyles.Float, inv), t, inv);
 		}
 

@@ -5,25 +5,25 @@ namespace UnityEngine
 {
 	public struct Bounds : IEquatable<Bounds>
 	{
-		Vector3 m_Center;
-		Vector3 m_Extents;
+		Vector3 centerPoint;
+		Vector3 halfSize;
 
 		public Bounds(Vector3 center, Vector3 size)
 		{
-			m_Center = center;
-			m_Extents = size * 0.5f;
+			centerPoint = center;
+			halfSize = size * 0.5f;
 		}
 
-		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
-		public Vector3 size { get { return m_Extents * 2f; } set { m_Extents = value * 0.5f; } }
-		public Vector3 extents { get { return m_Extents; } set { m_Extents = value; } }
-		public Vector3 min { get { return m_Center - m_Extents; } set { SetMinMax(value, max); } }
-		public Vector3 max { get { return m_Center + m_Extents; } set { SetMinMax(min, value); } }
+		public Vector3 center { get { return centerPoint; } }
+		public Vector3 size { get { return halfSize * 2f; } }
+		public Vector3 extents { get { return halfSize; } }
+		public Vector3 min { get { return centerPoint - halfSize; } }
+		public Vector3 max { get { return centerPoint + halfSize; } }
 
 		public void SetMinMax(Vector3 min, Vector3 max)
 		{
-			m_Extents = (max - min) * 0.5f;
-			m_Center = min + m_Extents;
+			halfSize = (max - min) * 0.5f;
+			centerPoint = min + halfSize;
 		}
 
 		public void Encapsulate(Vector3 point)
@@ -79,16 +79,11 @@ namespace UnityEngine
 			return true;
 		}
 
-		public static bool operator ==(Bounds a, Bounds b) { return a.m_Center == b.m_Center && a.m_Extents == b.m_Extents; }
+		public static bool operator ==(Bounds a, Bounds b) { return a.centerPoint == b.centerPoint && a.halfSize == b.halfSize; }
 		public static bool operator !=(Bounds a, Bounds b) { return !(a == b); }
 
-		public bool Equals(Bounds other) { return m_Center.Equals(other.m_Center) && m_Extents.Equals(other.m_Extents); }
+		public bool Equals(Bounds other) { return centerPoint.Equals(other.centerPoint) && halfSize.Equals(other.halfSize); }
 		public override bool Equals(object other) { return other is Bounds && Equals((Bounds)other); }
-		public override int GetHashCode() { return HashCode.Combine(m_Center, m_Extents); }
-
-		public override string ToString()
-		{
-			return "Center: " + m_Center + ", Extents: " + m_Extents;
-		}
+		public override int GetHashCode() { return HashCode.Combine(centerPoint, halfSize); }
 	}
 }

@@ -5,25 +5,20 @@ namespace UnityEngine
 {
 	public struct Plane
 	{
-		Vector3 m_Normal;
-		float m_Distance;
+		Vector3 normalVector;
+		float distance;
 
 		public Plane(Vector3 inNormal, Vector3 inPoint)
 		{
-			m_Normal = inNormal.normalized;
-			m_Distance = -Vector3.Dot(m_Normal, inPoint);
+			normalVector = inNormal.normalized;
+			distance = -Vector3.Dot(normalVector, inPoint);
 		}
 
-		public Vector3 normal { get { return m_Normal; } set { m_Normal = value; } }
+		public Vector3 normal { get { return normalVector; } }
 
 		public float GetDistanceToPoint(Vector3 inPt)
 		{
-			return Vector3.Dot(m_Normal, inPt) + m_Distance;
-		}
-
-		public override string ToString()
-		{
-			return "(normal:" + m_Normal + ", distance:" + m_Distance.ToString("F1", System.Globalization.CultureInfo.InvariantCulture) + ")";
+			return Vector3.Dot(normalVector, inPt) + distance;
 		}
 	}
 }

@@ -5,25 +5,25 @@ namespace UnityEngine
 {
 	public static class Random
 	{
-		static int s_Seed = Environment.TickCount;
-		static System.Random s_Rng = new System.Random(s_Seed);
+		static int seedValue = Environment.TickCount;
+		static System.Random generator = new System.Random(seedValue);
 
 		public static int seed
 		{
-			get { return s_Seed; }
+			get { return seedValue; }
 			set { InitState(value); }
 		}
 
 		public static void InitState(int newSeed)
 		{
-			s_Seed = newSeed;
-			s_Rng = new System.Random(newSeed);
+			seedValue = newSeed;
+			generator = new System.Random(newSeed);
 		}
 
 		// 0..1 inclusive.
 		public static float value
 		{
-			get { return (float)(s_Rng.Next() / (double)(int.MaxValue - 1)); }
+			get { return (float)(generator.Next() / (double)(int.MaxValue - 1)); }
 		}
 
 		// min inclusive, max inclusive.
@@ -38,8 +38,8 @@ namespace UnityEngine
 			if (min == max)
 				return min;
 			if (min < max)
-				return (int)(min + (long)(s_Rng.NextDouble() * ((long)max - min)));
-			return (int)(min - (long)(s_Rng.NextDouble() * ((long)min - max)));
+				return (int)(min + (long)(generator.NextDouble() * ((long)max - min)));
+			return (int)(min - (long)(generator.NextDouble() * ((long)min - max)));
 		}
 	}
 }

@@ -6,61 +6,55 @@ namespace UnityEngine
 {
 	public struct Rect : IEquatable<Rect>
 	{
-		float m_XMin;
-		float m_YMin;
-		float m_Width;
-		float m_Height;
+		float x0;
+		float y0;
+		float spanX;
+		float spanY;
 
 		public Rect(float x, float y, float width, float height)
 		{
-			m_XMin = x;
-			m_YMin = y;
-			m_Width = width;
-			m_Height = height;
+			x0 = x;
+			y0 = y;
+			spanX = width;
+			spanY = height;
 		}
 
 		public void Set(float x, float y, float width, float height)
 		{
-			m_XMin = x;
-			m_YMin = y;
-			m_Width = width;
-			m_Height = height;
+			x0 = x;
+			y0 = y;
+			spanX = width;
+			spanY = height;
 		}
 
-		public float x { get { return m_XMin; } set { m_XMin = value; } }
-		public float y { get { return m_YMin; } set { m_YMin = value; } }
-		public float width { get { return m_Width; } set { m_Width = value; } }
-		public float height { get { return m_Height; } set { m_Height = value; } }
+		public float x { get { return x0; } set { x0 = value; } }
+		public float y { get { return y0; } set { y0 = value; } }
+		public float width { get { return spanX; } set { spanX = value; } }
+		public float height { get { return spanY; } set { spanY = value; } }
 
 		public Vector2 center
 		{
-			get { return new Vector2(m_XMin + m_Width / 2f, m_YMin + m_Height / 2f); }
-			set { m_XMin = value.x - m_Width / 2f; m_YMin = value.y - m_Height / 2f; }
+			get { return new Vector2(x0 + spanX / 2f, y0 + spanY / 2f); }
 		}
 
-		// Setting a min edge keeps the opposite edge where it was.
 		public float xMin
 		{
-			get { return Math.Min(m_XMin, m_XMin + m_Width); }
-			set { float old = xMax; m_XMin = value; m_Width = old - m_XMin; }
+			get { return Math.Min(x0, x0 + spanX); }
 		}
 
 		public float yMin
 		{
-			get { return Math.Min(m_YMin, m_YMin + m_Height); }
-			set { float old = yMax; m_YMin = value; m_Height = old - m_YMin; }
+			get { return Math.Min(y0, y0 + spanY); }
 		}
 
 		public float xMax
 		{
-			get { return Math.Max(m_XMin, m_XMin + m_Width); }
-			set { m_Width = value - m_XMin; }
+			get { return Math.Max(x0, x0 + spanX); }
 		}
 
 		public float yMax
 		{
-			get { return Math.Max(m_YMin, m_YMin + m_Height); }
-			set { m_Height = value - m_YMin; }
+			get { return Math.Max(y0, y0 + spanY); }
 		}
 
 		public bool Contains(Vector2 point)
@@ -78,11 +72,11 @@ namespace UnityEngine
 
 		public bool Equals(Rect other)
 		{
-			return m_XMin.Equals(other.m_XMin) && m_YMin.Equals(other.m_YMin) && m_Width.Equals(other.m_Width) && m_Height.Equals(other.m_Height);
+			return x0.Equals(other.x0) && y0.Equals(other.y0) && spanX.Equals(other.spanX) && spanY.Equals(other.spanY);
 		}
 
 		public override bool Equals(object other) { return other is Rect && Equals((Rect)other); }
-		public override int GetHashCode() { return HashCode.Combine(m_XMin, m_YMin, m_Width, m_Height); }
+		public override int GetHashCode() { return HashCode.Combine(x0, y0, spanX, spanY); }
 
 		public override string ToString()
 		{

@@ -1,6 +1,5 @@
 // Stand-in for Unity's UnityEngine: Vector4 value type.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -36,13 +35,5 @@ namespace UnityEngine
 		public bool Equals(Vector4 other) { return x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z) && w.Equals(other.w); }
 		public override bool Equals(object other) { return other is Vector4 && Equals((Vector4)other); }
 		public override int GetHashCode() { return HashCode.Combine(x, y, z, w); }
-
-		public override string ToString() { return ToString("F1"); }
-
-		public string ToString(string format)
-		{
-			CultureInfo c = CultureInfo.InvariantCulture;
-			return "(" + x.ToString(format, c) + ", " + y.ToString(format, c) + ", " + z.ToString(format, c) + ", " + w.ToString(format, c) + ")";
-		}
 	}
 }
