@@ -11,13 +11,11 @@ namespace UnityEngine
 		public static int seed
 		{
 			get { return seedValue; }
-			set { InitState(value); }
-		}
-
-		public static void InitState(int newSeed)
-		{
-			seedValue = newSeed;
-			generator = new System.Random(newSeed);
+			set
+			{
+				seedValue = value;
+				generator = new System.Random(value);
+			}
 		}
 
 		// 0..1 inclusive.
