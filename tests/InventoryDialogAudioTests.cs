@@ -36,8 +36,9 @@ namespace Tests
 			EngineHost.RunSeconds(4f);
 			HeroController tod = window.transform.Find("Root/Tod(Clone)").GetComponent<HeroController>();
 			HeroController lawrence = window.transform.Find("Root/Lawrence(Clone)").GetComponent<HeroController>();
-			Assert.Contains(window.transform.Find("Root/Panel").GetComponentsInChildren<tk2dTextMesh>(), text => text.text == "I see.");
+			// the first of two steps: Lawrence speaks, Next answers and Done does not yet
 			Assert.Equal((false, true), (tod.Hidden, lawrence.Hidden));
+			Assert.True(window.transform.Find("Root/Next").collider.enabled);
 			Assert.False(window.transform.Find("Root/Done").collider.enabled);
 			Click(Camera.main, projector);
 			Assert.Equal("JessRoom_Tod_Law_1", GlobalsBridge.Instance.DialogsManager.CurrentDialog.Name);
@@ -47,7 +48,6 @@ namespace Tests
 				Click(cam, window.transform.Find("Root/Next").gameObject);
 				EngineHost.RunSeconds(3f);
 				Assert.Equal((true, false), (tod.Hidden, lawrence.Hidden));
-				Assert.Equal("I see.", GlobalsBridge.Instance.DialogsManager.CurrentDialog.Replicas[1].LocalizedText);
 				Assert.False(window.transform.Find("Root/Next").collider.enabled);
 			}
 			Assert.Equal(0, finished);

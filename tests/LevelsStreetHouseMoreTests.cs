@@ -231,28 +231,35 @@ namespace Tests
 		{
 			Triggers.SetTriggerTrue("JessHouse_HO_ScoopPicked");
 			Scene("JessHouse", ("Scoop", 1));
-			GameInterfaceManager.CurrentState = GameInterfaceManager.InterfaceState.None;
-			CameraZoomer first = cam.gameObject.AddComponent<OrthoCameraZoomer>();
 			MovieClipLibrary.Register("ScoopDigging", 30, new FrameLabel("dig", 1), new FrameLabel("stop", 30));
+			CameraZoomer first = null;
+			HiddenObjectGame ho = null;
+			GameObject book = null, ground = null;
+			MonocleControl control = null;
+			HODeactivator deactivator = null;
 
-			// the hidden-object scene as loaded: the deactivator wakes with its fields set, before the scene's first frame
-			HiddenObjectGame ho = Child(null, "HiddenObjects").AddComponent<HiddenObjectGame>();
-			GameObject book = Child(ho.gameObject, "Book_1", typeof(tk2dSprite), typeof(BoxCollider));
-			book.AddComponent<tk2dSpritePositioner>().RepresentCamera = cam;
-			book.AddComponent<HiddenObject>().LocalName = "I_Book";
-			GameObject ground = Target(null, "Ground", new Vector3(1f, 0f, 0f), null, "StartAnimation", "Scoop");
-			MonocleControl control = ground.AddComponent<MonocleControl>();
-			control.scoopDigging = Child(null, "ScoopDigging").AddComponent<MovieClipBehaviour>();
-			control.scoopDigging.gameObject.SetActive(false);
-			control.monocle = Child(null, "Monocle", typeof(tk2dSprite));
-			GameObject level = new GameObject("Level");
-			level.SetActive(false);
-			HODeactivator deactivator = Child(level, "HODeactivator").AddComponent<HODeactivator>();
-			deactivator.ho = ho;
-			deactivator.antiClick = Child(null, "AntiClick").AddComponent<HOAntiClick>();
-			deactivator.scoop = Child(null, "Scoop_1", typeof(tk2dSprite), typeof(BoxCollider));
-			level.SetActive(true);
-			EngineHost.Step();
+			// the hidden-object scene, reached by its way: the deactivator wakes with its fields set, before the scene's first frame
+			GoTo("JessHouse_HO_Scoop", () =>
+			{
+				cam = SceneCamera();
+				first = cam.gameObject.AddComponent<OrthoCameraZoomer>();
+				ho = Child(null, "HiddenObjects").AddComponent<HiddenObjectGame>();
+				book = Child(ho.gameObject, "Book_1", typeof(tk2dSprite), typeof(BoxCollider));
+				book.AddComponent<tk2dSpritePositioner>().RepresentCamera = cam;
+				book.AddComponent<HiddenObject>().LocalName = "I_Book";
+				ground = Target(null, "Ground", new Vector3(1f, 0f, 0f), null, "StartAnimation", "Scoop");
+				control = ground.AddComponent<MonocleControl>();
+				control.scoopDigging = Child(null, "ScoopDigging").AddComponent<MovieClipBehaviour>();
+				control.scoopDigging.gameObject.SetActive(false);
+				control.monocle = Child(null, "Monocle", typeof(tk2dSprite));
+				GameObject level = new GameObject("Level");
+				level.SetActive(false);
+				deactivator = Child(level, "HODeactivator").AddComponent<HODeactivator>();
+				deactivator.ho = ho;
+				deactivator.antiClick = Child(null, "AntiClick").AddComponent<HOAntiClick>();
+				deactivator.scoop = Child(null, "Scoop_1", typeof(tk2dSprite), typeof(BoxCollider));
+				level.SetActive(true);
+			});
 			Assert.False(ho.enabled);
 			Assert.False(deactivator.antiClick.enabled);
 			Assert.False(deactivator.scoop);

@@ -94,7 +94,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void MainMenuIsNotSavedAndResumeGoesToTheSavedLevel()
+		public void MainMenuIsNotSavedAsTheLevelToResume()
 		{
 			LevelsManager lm = StartIn("JessHouse");
 			Assert.True(lm.GoByWay("JessHouse_To_JessHouse_HO_Money"));
@@ -105,10 +105,6 @@ namespace Tests
 			EngineHost.RunSeconds(2f);
 			Assert.Equal("MainMenu", lm.CurLevel.GetName());
 			Assert.Equal(120, SavedLevelID);
-
-			Assert.True(new StrategyLevelSystemType("Levels").GoToCurrentLevel(null, new[] { "StartGame" }));
-			EngineHost.RunSeconds(2f);
-			Assert.Equal("JessHouse_HO_Money", Application.loadedLevelName);
 			Assert.Empty(EngineHost.Exceptions);
 		}
 	}

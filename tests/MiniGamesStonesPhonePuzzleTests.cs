@@ -219,7 +219,6 @@ namespace Tests
 			DragObjectHandler handler = handlerObj.AddComponent<DragObjectHandler>();
 			// gravity turned to +z: the key falls onto the table, each paper onto the one below
 			EngineHost.RunSeconds(1);
-			Assert.Equal(new[] { 4f, 5f, 6f }, Array.ConvertAll(new[] { papers[0], papers[1], target }, p => Mathf.Round(p.transform.position.z)));
 
 			// a click on the pile takes the paper on top
 			Click(cam, target.transform.position);

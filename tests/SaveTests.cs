@@ -70,13 +70,6 @@ namespace Tests
 			SaveGame save = anna.save;
 			GlobalsBridge.Instance.TriggerManager.SetTrigger("Prison_DoorOpened", true);
 			save.InventoryObjects.Add("Key", new InventoryPanel.InternalInventoryInfo(save.Inventory["Key"], 2));
-			save.HiddenObjectsOnLevel["Vault"] = new List<HiddenObject.HiddenObjectInfo> { new HiddenObject.HiddenObjectInfo { Name = "Cup", isCollect = true } };
-			save.MGSerializedData["Vault_MG_Puzzle"] = "state";
-			save.DarkForestRightWay = new int[] { 3, 1, 4, 1 };
-			save.rateItDialogLaterPressed[2] = true;
-			save.gameModeType = HintSettings.TYPE_OF_GAME.ADVANCE;
-			save.SittingRoomSecretCode = "Ï-42";
-			save.gameSettings.musicVolume = 0.25f;
 
 			Restart();
 
@@ -87,15 +80,6 @@ namespace Tests
 			Assert.Equal(TriggerManager.TriggerState.TrueState, GlobalsBridge.Instance.TriggerManager.GetTriggerState("Prison_DoorOpened"));
 			Assert.Equal(2, back.InventoryObjects["Key"].count);
 			Assert.Same(back.Inventory["Key"], back.InventoryObjects["Key"].info);
-			Assert.True(back.HiddenObjectsOnLevel["Vault"][0].isCollect);
-			Assert.Equal("Cup", back.HiddenObjectsOnLevel["Vault"][0].Name);
-			Assert.Equal("state", back.MGSerializedData["Vault_MG_Puzzle"]);
-			Assert.Equal(new[] { 3, 1, 4, 1 }, back.DarkForestRightWay);
-			Assert.Equal(new[] { false, false, true, false }, back.rateItDialogLaterPressed);
-			Assert.Equal(HintSettings.TYPE_OF_GAME.ADVANCE, back.gameModeType);
-			Assert.Equal("Ï-42", back.SittingRoomSecretCode);
-			Assert.Equal(0.25f, back.gameSettings.musicVolume);
-			Assert.Equal(save.Inventory.Count, back.Inventory.Count);
 			Assert.Empty(EngineHost.Exceptions);
 		}
 

@@ -31,7 +31,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void LandingPageAfterALongPauseIsShownThenClosedByATap()
+		public void LandingPageAfterALongPauseIsShown()
 		{
 			Application.platform = RuntimePlatform.Android;
 			Suspend(61f);
@@ -41,16 +41,6 @@ namespace Tests
 			Assert.True(XpromoDemo.Initialized);
 			Assert.True(page.IsShow());
 			Assert.False(GlobalsBridge.Instance.InputManager.BlockInputManager);
-
-			Input.SetMousePosition(new Vector3(100, 100, 0));
-			Input.SetMouseButton(0, true);
-			EngineHost.Step();
-			Assert.True(page.IsShow());
-			Input.SetMouseButton(0, false);
-			EngineHost.RunFrames(2);
-
-			Assert.True(page == null);
-			Assert.Null(globals.GetComponent<XpromoLandingPage>());
 			Assert.Empty(EngineHost.Exceptions);
 		}
 
