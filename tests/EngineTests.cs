@@ -20,6 +20,7 @@ namespace Tests
 			LevelsManager.levelLoadingState = LevelsManager.LoadingState.None;
 			ForgetStaticSubscriptions();
 			LocationHintParticleEffecter.HintDestroyedAll();
+			LocationTransferHintParticalEffecter.HintDestroyedAll();
 			UnityEngine.Random.seed = 1;
 			AudioListener.pause = false;
 			AudioListener.volume = 1f;

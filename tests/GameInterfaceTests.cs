@@ -151,17 +151,23 @@ namespace Tests
 			Assert.True(EngineHost.RunUntil(() => finished == 1, 5f));
 
 			// two mini-games in a row, each left by a tap on the interface's back button, which takes over its own scene's way
-			// back (the back button of the level before, destroyed, hears no taps)
+			// back (the back button of the level before, destroyed, hears no taps); the stone at the screen's centre takes
+			// its tap in each (the instructions desk, moved there as the first game ended, takes none)
 			foreach (string game in new[] { "Vault_MG_Puzzle", "Vault_MG_TwistStones" })
 			{
+				GameObject stone = null;
 				GoTo(game, () =>
 				{
 					SceneCamera();
 					Child(null, "MGLevel", typeof(MGLevel));
 					Child(null, "_MG_Handler", typeof(MiniGame), typeof(MGMainHandler));
 					BackWay("PassControlBack", game + "_To_Vault");
+					stone = Target(null, "Stone", Vector3.zero, null, null);
+					stone.GetComponent<MiniGame>().Actions[0].helper = new ActionHelper("TriggerSystem", "SetTriggerTrue") { paramValues = new[] { game + "_Stone" } };
 				});
 				Assert.Equal(GameInterfaceManager.InterfaceState.MiniGame, GameInterfaceManager.CurrentState);
+				Click(Camera.main, stone);
+				Assert.True(IsTrue(game + "_Stone"));
 				Vector2 back = Interface.WorldToScreenPoint(Part(GameInterfaceManager.InterfaceState.MiniGame, "BackButtons/BackButton").transform.position);
 				Touch(TouchPhase.Began, back);
 				Touch(TouchPhase.Ended, back);
@@ -209,7 +215,7 @@ namespace Tests
 			Assert.Same(Part(GameInterfaceManager.InterfaceState.Inventory, "JournalButton"), JournalButton.instance.gameObject);
 			Assert.True(JournalButton.instance.collider.enabled);
 
-			Click(Interface, Part(GameInterfaceManager.InterfaceState.Inventory, "PauseMenuButton"));
+			Click(Interface, Interface.transform.Find("PauseMenuButton").gameObject);
 			EngineHost.Step();
 			Assert.True(GlobalsBridge.Instance.WindowsManager.GetWindow("PauseMenuWindow").visible);
 			Assert.True(PauseMenu.Instance.GetPause());
@@ -227,6 +233,7 @@ namespace Tests
 		[Fact]
 		public void AHiddenObjectScenesHintLightsAnObjectNotFoundTheSceneBlocksAfterTheAntiClickTapsAndTheBackButtonTakesItsWay()
 		{
+			// the scene entered again after a mini-game, whose group's pause button started after this scene's
 			GoTo("Prison_HO_Pliers", () =>
 			{
 				Camera cam = SceneCamera(Screen.height / 2f);
@@ -250,6 +257,8 @@ namespace Tests
 				game.TargetsObjectsList.Add(new HiddenObjectGame.TargetObjectData { inventObject = pliers, name = "Pliers", trigger = pliers.isPickedTrigger });
 				BackWay("BackCamera", "Prison_HO_Pliers_To_Prison");
 			});
+			GoTo("Vault_MG_Puzzle", () => { SceneCamera(); MiniGameLevel(); });
+			GoTo("Prison_HO_Pliers");
 			EngineHost.RunFrames(2);
 			Assert.Equal(GameInterfaceManager.InterfaceState.HiddenObject, GameInterfaceManager.CurrentState);
 			// the hint charges; used after the axe is found, it lights the apple, the scene's no-hint award is lost, and it charges again
@@ -264,7 +273,8 @@ namespace Tests
 			Assert.Contains(Object.FindObjectsOfType<ParticleSystem>(), p => p.name == "HOHintParticalTemplate(Clone)" && p.transform.parent.position.x == apple.transform.position.x);
 			Assert.True(hint.IsProcess);
 			Assert.True(EngineHost.RunUntil(() => !hint.IsProcess, 60f));
-			// taps on nothing: past five, the scene shakes and the interface's pause blocker holds the input until it stops
+			// taps on nothing: past five, the scene shakes and the interface's pause blocker, shown in every state, holds the
+			// input until it stops
 			Vector2 nothing = new Vector2(512f, 500f);
 			Input.SetMousePosition(nothing);
 			for (int i = 0; i < 6; i++)
@@ -272,8 +282,11 @@ namespace Tests
 				Touch(TouchPhase.Began, nothing);
 				Touch(TouchPhase.Ended, nothing);
 			}
-			Assert.True(Part(GameInterfaceManager.InterfaceState.HiddenObject, "Blocker").activeSelf);
-			Assert.True(EngineHost.RunUntil(() => !Part(GameInterfaceManager.InterfaceState.HiddenObject, "Blocker").activeSelf, 3f));
+			GameObject blocker = PauseMenuButton.instance.Blocker;
+			Assert.True(blocker.activeInHierarchy);
+			Click(Camera.main, apple);
+			Assert.True(apple);
+			Assert.True(EngineHost.RunUntil(() => !blocker.activeSelf, 3f));
 
 			Click(Interface, Part(GameInterfaceManager.InterfaceState.HiddenObject, "BackButtons/BackButton"));
 			Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == "Prison", 5f));

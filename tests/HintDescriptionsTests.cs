@@ -30,10 +30,30 @@ namespace Tests
 			return hinted != null ? hinted.name : null;
 		}
 
+		// a location's scripting with its scene camera and the passage forward to DESTINATION
+		static System.Action Location(string destination)
+		{
+			return () =>
+			{
+				SceneCamera();
+				LocationScripting();
+				GameObject way = Child(null, "To" + destination, typeof(BoxCollider));
+				way.transform.position = new Vector3(3f, 0f, 0f);
+				ObjectPassType pass = way.AddComponent<ObjectPassType>();
+				pass.Type = ObjectPassType.PassType.LevelForward;
+				pass.Destination = destination;
+			};
+		}
+
+		// the icon of the passage's tip
+		static GameObject Tip(string passage) { return GameObject.Find(passage).GetComponentInChildren<ObjectPassTypeBlocker>().ACursor; }
+
 		[Fact]
 		public void InThePrisonTheHintFollowsTheStepsAndOnceAllAreDoneLeadsThroughTheTunnelToTheVault()
 		{
-			GoTo("Prison", Holding("Door", "HO_Pliers", "Grates/GrateClose"));
+			// come from the Tunnel: the interface is kept from the level before
+			GoTo("Tunnel", Location("Vault"));
+			GoTo("Prison", Holding("Door", "HO_Pliers", "Grates/GrateClose") + Location("Tunnel"));
 			Assert.Equal("Door", Hinted());
 			Triggers.SetLevelTriggerTrue("Prison", "ZackDialog");
 			Assert.Equal("HO_Pliers", Hinted());
@@ -43,6 +63,18 @@ namespace Tests
 			Triggers.SetLevelTriggerTrue("Prison", "GrateOpen");
 			Assert.Equal("Vault", Hint().locationName);
 			Assert.Equal("Game/Vault/MG_Puzzle", Save.hintCurrentAimPath);
+
+			// the interface's hint tapped shows the way to the Tunnel; the passage taken at once, the hint's first tap there
+			// shows the way on
+			Camera interfaceCamera = GameInterfaceManager.Instance.mainInterfaceCamera;
+			LocationHint hint = Assert.IsType<LocationHint>(AHint.instance);
+			Assert.True(EngineHost.RunUntil(() => !hint.IsProcess, 300f));
+			Click(interfaceCamera, hint.gameObject);
+			Assert.NotNull(Tip("ToTunnel"));
+			GoTo("Tunnel", Location("Vault"));
+			Assert.Null(Tip("ToVault"));
+			Click(interfaceCamera, hint.gameObject);
+			Assert.NotNull(Tip("ToVault"));
 			Assert.Empty(EngineHost.Exceptions);
 		}
 

@@ -18,8 +18,7 @@ namespace Tests
 			JournalAndMapManager.CurrentType = JournalAndMapManager.TypeOfCurrentJournalOrMap.JOURNAL;
 			GamePrefabs.Register();
 			EngineHost.RegisterScene("JournalAndMap", JournalScene);
-			Application.LoadLevel("Prison");
-			EngineHost.Step();
+			InLevel("Prison");
 		}
 		// a part of the scene at (X, Y) of its parent, in front of the camera; a box it has is 20 units square
 		static GameObject At(GameObject parent, string name, float x, float y, params System.Type[] components)

@@ -16,8 +16,7 @@ namespace Tests
 		// the location loaded with its camera
 		static Camera Location(string level)
 		{
-			Application.LoadLevel(level);
-			EngineHost.Step();
+			InLevel(level);
 			return SceneCamera();
 		}
 

@@ -22,8 +22,7 @@ namespace Tests
 		// the location loaded, its camera and the inventory panel holding the items
 		void Location(string level, params (string, int)[] items)
 		{
-			Application.LoadLevel(level);
-			EngineHost.Step();
+			InLevel(level);
 			SceneCamera();
 			Items(items);
 			panel = Panel();

@@ -22,8 +22,7 @@ namespace Tests
 		// count 0: an item to pick up, not held yet); loaded again, the interface stays as it was)
 		void Location(string level, params (string name, int count)[] items)
 		{
-			Application.LoadLevel(level);
-			EngineHost.Step();
+			InLevel(level);
 			bool again = panel;
 			cam = SceneCamera();
 			if (again)

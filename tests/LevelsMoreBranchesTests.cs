@@ -21,8 +21,7 @@ namespace Tests
 		// the location loaded with its camera (known to the windows manager) and the interface's inventory panel with the items
 		void Location(string level, params (string name, int count)[] items)
 		{
-			Application.LoadLevel(level);
-			EngineHost.Step();
+			InLevel(level);
 			cam = RefreshedCamera();
 			cam.fieldOfView = 60f;
 			Items(items);

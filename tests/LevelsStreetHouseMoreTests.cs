@@ -24,8 +24,7 @@ namespace Tests
 		{
 			if (level != null)
 			{
-				Application.LoadLevel(level);
-				EngineHost.Step();
+				InLevel(level);
 			}
 			cam = SceneCamera();
 			Items(items);

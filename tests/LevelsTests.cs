@@ -13,8 +13,7 @@ namespace Tests
 			GameInterfaceManager.CurrentState = GameInterfaceManager.InterfaceState.None;
 			GamePrefabs.Register();
 			EngineHost.RegisterScene("Pub_MG_BeerBar", () => new GameObject("MiniGame").AddComponent<MGLevel>());
-			Application.LoadLevel(level);
-			EngineHost.Step();
+			InLevel(level);
 			return GlobalsBridge.Instance.LevelsManager;
 		}
 

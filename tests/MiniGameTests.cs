@@ -70,8 +70,7 @@ namespace Tests
 		[Fact]
 		public void AFinishedMiniGameRunsItsExitActions()
 		{
-			Application.LoadLevel("Vault_MG_Puzzle");
-			EngineHost.Step();
+			InLevel("Vault_MG_Puzzle");
 			Condition completed = new Condition();
 			completed.helper = new ConditionHelper("StrategyMGType", "OnGameCompleted");
 			MiniGame mg = Scene("HOGameMix", When(Act("TriggerSystem", "SetTriggerTrue", "VaultOpened"), completed));

@@ -25,8 +25,7 @@ namespace Tests
 		// The level as LevelsManager knows it, the interface's mini-game hint, and the handler's exit action (back by the way).
 		static void StartLevel(string level)
 		{
-			Application.LoadLevel(level);
-			EngineHost.Step();
+			InLevel(level);
 			MiniGameLevel();
 		}
 

@@ -22,8 +22,7 @@ namespace Tests
 		// The mini-game's level with the interface's mini-game hint and a pixel-sized orthographic camera.
 		static Camera Level(string level, float cameraSize = 384f)
 		{
-			Application.LoadLevel(level);
-			EngineHost.Step();
+			InLevel(level);
 			MiniGameLevel();
 			return SceneCamera(cameraSize, -500f, "Camera");
 		}

@@ -17,8 +17,7 @@ namespace Tests
 		// The mini-game's level as its scene holds it: the level loaded, the camera (one unit a pixel) and the interface's hint.
 		static Camera Level(string level)
 		{
-			Application.LoadLevel(level);
-			EngineHost.Step();
+			InLevel(level);
 			Camera cam = SceneCamera(Screen.height / 2f, -100);
 			MiniGameLevel();
 			return cam;

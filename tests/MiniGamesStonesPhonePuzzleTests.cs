@@ -29,8 +29,7 @@ namespace Tests
 		// The mini-game's level loaded, its camera and the interface's hint button, as its scene holds them.
 		void Scene(string level)
 		{
-			Application.LoadLevel(level);
-			EngineHost.Step();
+			InLevel(level);
 			cam = SceneCamera(320, -10); // the game's pixel camera (in front of the windows): a unit is a pixel of its 640-high screen
 			MiniGameLevel();
 		}

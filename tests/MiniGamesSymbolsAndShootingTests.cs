@@ -28,8 +28,7 @@ namespace Tests
 		// The mini-game's level as the interface leaves it: its camera, the mini-game hint and the tutorial hand (finished).
 		static Camera Level(string level, float size)
 		{
-			Application.LoadLevel(level);
-			EngineHost.Step();
+			InLevel(level);
 			Camera cam = SceneCamera(size, -100);
 			MiniGameLevel();
 			new GameObject("TutorialHand").AddComponent<TutorialHandHandler>().TutorialFinished();

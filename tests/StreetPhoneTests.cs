@@ -26,8 +26,7 @@ namespace Tests
 		// the street with its camera and the game interface's inventory panel holding the coin and the phone note
 		void StreetWithInventory(params string[] items)
 		{
-			Application.LoadLevel("CenterStreet");
-			EngineHost.Step();
+			InLevel("CenterStreet");
 			cam = SceneCamera();
 			Items(items);
 			panel = Panel();

@@ -175,8 +175,9 @@ namespace Tests
 			Assert.Empty(EngineHost.Exceptions);
 		}
 
-		// in a mini-game with a lever beside the pause window: Resume, a tap on the lever (which it does not reach) and Escape
-		// each close the window and time runs again, in the mini-game
+		// in a mini-game with a lever beside the pause window: Resume, a tap on the lever or on the interface's back button (in
+		// front of the window, yet neither takes it) and Escape each close the window and time runs again, in the mini-game;
+		// then the back button leaves
 		[Fact]
 		public void ThePauseWindowStopsTimeAndResumeATapBesideItOrEscapeStartsItAgain()
 		{
@@ -187,8 +188,11 @@ namespace Tests
 				MiniGameLevel();
 				lever = Target(null, "Lever", new Vector3(3f, 0f, 0f), null, null);
 				lever.GetComponent<MiniGame>().Actions[0].helper = new ActionHelper("TriggerSystem", "SetTriggerTrue") { paramValues = new[] { "LeverPulled" } };
+				BackWay("PassControlBack", "Vault_MG_Puzzle_To_Vault");
 			});
-			foreach (System.Action close in new System.Action[] { () => Press(Windows.GetWindow("PauseMenuWindow"), "Resume"), () => Click(Camera.main, lever), Escape })
+			Camera interfaceCamera = GameInterfaceManager.Instance.mainInterfaceCamera;
+			GameObject back = GameInterfaceManager.Instance.GetObjectsOfState(GameInterfaceManager.InterfaceState.MiniGame).objectsGroup.transform.Find("BackButtons/BackButton").gameObject;
+			foreach (System.Action close in new System.Action[] { () => Press(Windows.GetWindow("PauseMenuWindow"), "Resume"), () => Click(Camera.main, lever), () => Click(interfaceCamera, back), Escape })
 			{
 				// as the interface's pause button opens it
 				Window pause = StrategyVampiresWindowsMgrType.ShowWindowFromPrefab("PauseMenuWindow", "Prefabs/Interface/PauseMenuWindow");
@@ -204,6 +208,9 @@ namespace Tests
 			Assert.False(IsTrue("LeverPulled"));
 			Click(Camera.main, lever);
 			Assert.True(IsTrue("LeverPulled"));
+			Click(interfaceCamera, back);
+			Reached(true, "Vault");
+			Assert.Equal(1f, Time.timeScale);
 			Assert.Empty(EngineHost.Exceptions);
 		}
 

@@ -39,22 +39,24 @@ public static partial class GamePrefabs
 		GameObject bubble = At(journal, "Bubble", 8f, 8f, -1f, typeof(tk2dSprite), typeof(Animation));
 		journal.GetComponent<JournalButton>().Bubble = bubble;
 		bubble.AddComponent<JournalNumericInInventoryPanel>().numericText = At(bubble, "Number", 0f, 0f, -1f, typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>();
-		Pause(inventory);
 
 		GameObject hiddenObject = Group(gim, GameInterfaceManager.InterfaceState.HiddenObject);
 		Desk(hiddenObject, cam);
 		Hint<MGHint>(hiddenObject);
 		Back<HOBackButton>(gim.GetObjectsOfState(GameInterfaceManager.InterfaceState.HiddenObject));
-		Pause(hiddenObject);
 
 		GameObject miniGame = Group(gim, GameInterfaceManager.InterfaceState.MiniGame);
 		Hint<MGHint>(miniGame);
-		// the instructions desk, off the left edge until a mini-game with instructions places it and its arrows
+		// the instructions desk, off the left edge until a mini-game with instructions places it and its arrows: until then
+		// neither takes a tap
 		MGDesk instructions = Button(At(miniGame, "Instructions", -160f, 0f, 0f), typeof(MGDesk)).GetComponent<MGDesk>();
 		instructions.arrowOpen = Button(At(instructions.gameObject, "ArrowOpen", 20f, 0f, -1f)).GetComponent<tk2dSprite>();
 		instructions.arrowClose = Button(At(instructions.gameObject, "ArrowClose", 20f, 0f, -1f)).GetComponent<tk2dSprite>();
+		foreach (Collider collider in instructions.GetComponentsInChildren<Collider>())
+			collider.enabled = false;
 		Back<MGBackButton>(gim.GetObjectsOfState(GameInterfaceManager.InterfaceState.MiniGame));
-		Pause(miniGame);
+		// one pause button for every state, outside the groups
+		Pause(cam.gameObject);
 		return go;
 	}
 
@@ -152,11 +154,12 @@ public static partial class GamePrefabs
 		objects.levelParts = parts;
 	}
 
-	// the pause button at the top right and the blocker over the screen that it shows while the scene shakes
-	static void Pause(GameObject group)
+	// the pause button at the top right (as deep as the groups' parts) and the blocker over the screen that it shows while the
+	// scene shakes
+	static void Pause(GameObject root)
 	{
-		PauseMenuButton pause = Button(At(group, "PauseMenuButton", 115f, 85f, 0f), typeof(SpriteButton), typeof(PauseMenuButton)).GetComponent<PauseMenuButton>();
-		pause.Blocker = At(group, "Blocker", 0f, 0f, -4f, typeof(BoxCollider));
+		PauseMenuButton pause = Button(At(root, "PauseMenuButton", 115f, 85f, 5f), typeof(SpriteButton), typeof(PauseMenuButton)).GetComponent<PauseMenuButton>();
+		pause.Blocker = At(root, "Blocker", 0f, 0f, 1f, typeof(BoxCollider));
 		pause.Blocker.GetComponent<BoxCollider>().size = new Vector3(270f, 200f, 1f);
 		pause.Blocker.SetActive(false);
 	}

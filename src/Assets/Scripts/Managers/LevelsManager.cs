@@ -57,7 +57,8 @@ public class LevelsManager : GlobalManager
 	public class Way
 	{
 		public string name = string.Empty;
-		// target level: levelID wins (the resume path writes it), levelName is the data's fallback
+		// target level: levelID (set from levelName as the data loads, or written by the resume path) serves the next move
+		// only and is cleared by it; after that, levelName
 		public string levelName = string.Empty;
 		public int levelID = -1;
 	}

@@ -212,6 +212,8 @@ public class PassTipInventoryInterface : MonoBehaviour {
     }
 
     private void OnEnableInterface() {
+        LevelsManager.OnLevelEnding -= OnLevelStartEnding;
+        LevelsManager.OnLevelEnding += OnLevelStartEnding;
         if (GameInterfaceManager.CurrentState == GameInterfaceManager.InterfaceState.Inventory && StrategyVampiresTutorial.IsTutorialActive() && StrategyVampiresTutorial.GetCurrentPhase() == TutorialMessage.Phases.GoDown && !StrategyVampiresTutorial.IsPhaseCompleted(TutorialMessage.Phases.GoDown)) {
             ShowTips();
         }

@@ -34,10 +34,24 @@ public class PauseMenu : MonoBehaviour
 	void OnShowWindow()
 	{
 		SetPause(true);
+		ActivateInterface(false);
 	}
 
 	void OnHideWindow()
 	{
 		SetPause(false);
+		ActivateInterface(true);
+	}
+
+	// the game interface, ordered in front of every pop-up, takes no taps while the window is shown
+	static void ActivateInterface(bool activate)
+	{
+		if(GameInterfaceManager.Instance == null)
+			return;
+		Window wnd = GameInterfaceManager.Instance.transform.root.GetComponent<Window>();
+		if(activate)
+			wnd.ActivateWindow();
+		else
+			wnd.DeactivateWindow();
 	}
 }
