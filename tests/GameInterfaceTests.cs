@@ -28,6 +28,7 @@ namespace Tests
 				Child(null, "_MG_Handler", typeof(MiniGame), typeof(MGMainHandler));
 				lever = Target(null, "Lever", new Vector3(3f, 0f, 0f), null, null);
 				lever.GetComponent<MiniGame>().Actions[0].helper = new ActionHelper("TriggerSystem", "SetTriggerTrue") { paramValues = new[] { "LeverPulled" } };
+				BackWay("PassControlBack", "Vault_MG_Puzzle_To_Vault");
 			});
 			EngineHost.RunFrames(2);
 			MGHint hint = Assert.IsType<MGHint>(AHint.instance);
@@ -46,6 +47,23 @@ namespace Tests
 			// a tap beside it reaches nothing behind; Escape answers as Cancel: time runs and the hint is ready again
 			Click(Camera.main, lever);
 			Assert.False(IsTrue("LeverPulled"));
+			Assert.True(skip.visible);
+			// the pause window over it, as the device's home button brings it; Escape closes the pause, yet the question holds
+			// the game: time stays stopped and the interface's back button takes no tap
+			GameObject globals = GameObject.Find("Globals");
+			globals.SendMessage("OnApplicationPause", true);
+			EngineHost.Step();
+			globals.SendMessage("OnApplicationPause", false);
+			Window pause = GlobalsBridge.Instance.WindowsManager.GetWindow("PauseMenuWindow");
+			EngineHost.RunSeconds(1f);
+			Assert.True(pause.visible);
+			Escape();
+			Assert.True(EngineHost.RunUntil(() => !pause.visible, 2f));
+			Assert.True(skip.visible);
+			Assert.Equal(0f, Time.timeScale);
+			Click(Interface, Part(GameInterfaceManager.InterfaceState.MiniGame, "BackButtons/BackButton"));
+			EngineHost.RunSeconds(1f);
+			Assert.Equal("Vault_MG_Puzzle", Application.loadedLevelName);
 			Assert.True(skip.visible);
 			Escape();
 			Assert.True(EngineHost.RunUntil(() => !skip.visible, 2f));
@@ -152,22 +170,46 @@ namespace Tests
 
 			// two mini-games in a row, each left by a tap on the interface's back button, which takes over its own scene's way
 			// back (the back button of the level before, destroyed, hears no taps); the stone at the screen's centre takes
-			// its tap in each (the instructions desk, moved there as the first game ended, takes none)
+			// its tap in each (the instructions desk, moved there as the first game ended, takes none); the first has
+			// instructions, whose desk its arrows open and close; in the second, without, the scene's object at the place of
+			// the arrow takes its tap
+			Vector3 arrow = Vector3.zero;
 			foreach (string game in new[] { "Vault_MG_Puzzle", "Vault_MG_TwistStones" })
 			{
-				GameObject stone = null;
+				GameObject stone = null, under = null;
 				GoTo(game, () =>
 				{
-					SceneCamera();
+					Camera cam = SceneCamera();
 					Child(null, "MGLevel", typeof(MGLevel));
 					Child(null, "_MG_Handler", typeof(MiniGame), typeof(MGMainHandler));
 					BackWay("PassControlBack", game + "_To_Vault");
 					stone = Target(null, "Stone", Vector3.zero, null, null);
 					stone.GetComponent<MiniGame>().Actions[0].helper = new ActionHelper("TriggerSystem", "SetTriggerTrue") { paramValues = new[] { game + "_Stone" } };
+					if (game == "Vault_MG_Puzzle")
+						Child(null, "Instructions", typeof(MGInstructions));
+					else
+					{
+						under = Target(null, "Under", cam.ScreenToWorldPoint(arrow - Vector3.forward * cam.transform.position.z), null, null);
+						under.GetComponent<MiniGame>().Actions[0].helper = new ActionHelper("TriggerSystem", "SetTriggerTrue") { paramValues = new[] { "UnderTheArrow" } };
+					}
 				});
 				Assert.Equal(GameInterfaceManager.InterfaceState.MiniGame, GameInterfaceManager.CurrentState);
 				Click(Camera.main, stone);
 				Assert.True(IsTrue(game + "_Stone"));
+				if (under == null)
+				{
+					MGDesk desk = MGDesk.instance;
+					Click(Interface, desk.arrowOpen.gameObject);
+					Assert.True(EngineHost.RunUntil(() => desk.arrowClose.collider.enabled, 3f));
+					Click(Interface, desk.arrowClose.gameObject);
+					Assert.True(EngineHost.RunUntil(() => desk.arrowOpen.collider.enabled, 3f));
+					arrow = Interface.WorldToScreenPoint(desk.arrowOpen.transform.position);
+				}
+				else
+				{
+					Click(Camera.main, under);
+					Assert.True(IsTrue("UnderTheArrow"));
+				}
 				Vector2 back = Interface.WorldToScreenPoint(Part(GameInterfaceManager.InterfaceState.MiniGame, "BackButtons/BackButton").transform.position);
 				Touch(TouchPhase.Began, back);
 				Touch(TouchPhase.Ended, back);
@@ -205,7 +247,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void TheLocationFindsTheHintAndJournalButtonAndThePauseButtonOpensThePauseWindowWhoseExitDestroysTheInterface()
+		public void TheLocationFindsTheHintAndJournalButtonAndThePauseButtonOpensThePauseWindowWhoseExitDestroysTheInterfaceAndAfterContinueOnlyTheNewWaysButtonHearsALevelEnd()
 		{
 			EngineHost.RegisterScene("MainMenu", () => new GameObject("MainMenu").AddComponent<MainMenuScene>());
 			GoTo("Prison", () => { SceneCamera(); LocationScripting(); });
@@ -227,6 +269,14 @@ namespace Tests
 			EngineHost.RunFrames(2);
 			Assert.Null(GameInterfaceManager.Instance);
 			Assert.Null(GameObject.Find("GameInterface"));
+			// Continue, then a passage: the level's end reaches the ways button of the live interface only, once
+			Continue("Prison");
+			EngineHost.RegisterScene("Tunnel", () => { SceneCamera(); LocationScripting(); });
+			Reached(GlobalsBridge.Instance.LevelsManager.GoByWay("Prison_To_Tunnel"), "Tunnel");
+			EngineHost.RunSeconds(1f);
+			System.Delegate ending = (System.Delegate)typeof(LevelsManager).GetField("OnLevelEnding", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+			Assert.Same(PassTipInventoryInterface.Instance, Assert.Single(ending.GetInvocationList(), handler => handler.Target is PassTipInventoryInterface).Target);
+			Assert.True(PassTipInventoryInterface.Instance);
 			Assert.Empty(EngineHost.Exceptions);
 		}
 

@@ -91,20 +91,6 @@ namespace Tests
 			Triggers.UpdateTriggersToCurrentPlayer();
 		}
 
-		// the main menu's Continue: its action goes by the "StartGame" way to the player's level
-		static void Continue(string level)
-		{
-			GoTo("MainMenu");
-			GameObject button = Child(null, "Continue", typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput), typeof(MiniGame));
-			button.AddComponent<ControlMiniGameObject>().enableFromUp = true;
-			Action action = new Action();
-			action.helper = new ActionHelper("LevelSystem", "GoToCurrentLevel") { paramValues = new[] { "StartGame" } };
-			action.Conditions.Add(When("ControlEvent", "ControlUpEvent"));
-			button.GetComponent<MiniGame>().Actions = new List<Action> { action };
-			Click(SceneCamera(), button);
-			Reached(true, level);
-		}
-
 		[Fact]
 		public void ContinueTakesANewPlayerToTheFirstLevelAndAnOldOneToHersWhereEscapeLeavesAMiniGameByItsWay()
 		{

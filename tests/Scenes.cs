@@ -133,6 +133,20 @@ namespace Tests
 			return Application.loadedLevelName;
 		}
 
+		// the main menu's Continue: its action goes by the "StartGame" way to the player's level
+		public static void Continue(string level)
+		{
+			GoTo("MainMenu");
+			GameObject button = Child(null, "Continue", typeof(tk2dSprite), typeof(BoxCollider), typeof(DeviceInput), typeof(MiniGame));
+			button.AddComponent<ControlMiniGameObject>().enableFromUp = true;
+			Action action = new Action();
+			action.helper = new ActionHelper("LevelSystem", "GoToCurrentLevel") { paramValues = new[] { "StartGame" } };
+			action.Conditions.Add(When("ControlEvent", "ControlUpEvent"));
+			button.GetComponent<MiniGame>().Actions = new List<Action> { action };
+			Click(SceneCamera(), button);
+			Reached(true, level);
+		}
+
 		// no exception so far (the exceptions listed otherwise)
 		public static void Clean()
 		{

@@ -47,14 +47,15 @@ public static partial class GamePrefabs
 
 		GameObject miniGame = Group(gim, GameInterfaceManager.InterfaceState.MiniGame);
 		Hint<MGHint>(miniGame);
-		// the instructions desk, off the left edge until a mini-game with instructions places it and its arrows: until then
-		// neither takes a tap
-		MGDesk instructions = Button(At(miniGame, "Instructions", -160f, 0f, 0f), typeof(MGDesk)).GetComponent<MGDesk>();
+		Back<MGBackButton>(gim.GetObjectsOfState(GameInterfaceManager.InterfaceState.MiniGame));
+		// the instructions desk, a part that each level gets anew as the back buttons: off the left edge until a mini-game with
+		// instructions places it and its arrows; until then neither takes a tap
+		GameObject parts = gim.GetObjectsOfState(GameInterfaceManager.InterfaceState.MiniGame).levelParts;
+		MGDesk instructions = Button(At(parts, "Instructions", -160f, 0f, 0f), typeof(MGDesk)).GetComponent<MGDesk>();
 		instructions.arrowOpen = Button(At(instructions.gameObject, "ArrowOpen", 20f, 0f, -1f)).GetComponent<tk2dSprite>();
 		instructions.arrowClose = Button(At(instructions.gameObject, "ArrowClose", 20f, 0f, -1f)).GetComponent<tk2dSprite>();
-		foreach (Collider collider in instructions.GetComponentsInChildren<Collider>())
+		foreach (Collider collider in instructions.GetComponentsInChildren<Collider>(true))
 			collider.enabled = false;
-		Back<MGBackButton>(gim.GetObjectsOfState(GameInterfaceManager.InterfaceState.MiniGame));
 		// one pause button for every state, outside the groups
 		Pause(cam.gameObject);
 		return go;

@@ -161,10 +161,10 @@ public class GameInterfaceManager : MonoBehaviour
 
 	public void DestroyAllGameInterface()
 	{
-		// the shown group lets go first, as a switch of state does
-		CurrentState = InterfaceState.None;
+		// the shown group hears of it first, then lets go, as a switch of state does
 		GameObject root = transform.root.gameObject;
 		root.BroadcastMessage("OnGameInterfaceDestroy", SendMessageOptions.DontRequireReceiver);
+		CurrentState = InterfaceState.None;
 
 		Window wnd = root.GetComponent<Window>();
 		if(wnd != null)

@@ -22,6 +22,7 @@ public class PassTipInventoryInterface : MonoBehaviour {
     }
 
     void Start() {
+        LevelsManager.OnLevelEnding -= OnLevelStartEnding;
         LevelsManager.OnLevelEnding += OnLevelStartEnding;
     }
 

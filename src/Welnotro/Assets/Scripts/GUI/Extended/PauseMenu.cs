@@ -39,6 +39,12 @@ public class PauseMenu : MonoBehaviour
 
 	void OnHideWindow()
 	{
+		// the other pause window (the pause over the skip question, or the question under the pause) still holds the game
+		foreach(PauseMenu other in FindObjectsOfType(typeof(PauseMenu)))
+		{
+			if(other != this && other.GetComponent<Window>().visible)
+				return;
+		}
 		SetPause(false);
 		ActivateInterface(true);
 	}
