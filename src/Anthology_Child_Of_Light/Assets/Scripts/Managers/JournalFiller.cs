@@ -262,8 +262,9 @@ public class JournalFiller : MonoBehaviour
 				}
 			}
 			
-			if(newPage.visObjects.Count > 0){
+			if(newPage.visObjects.Count > 0)
 				pages.Add(newPage);
+			if(pages.Exists(p => p.visObjects.Count > 0)){
 				var pageNote 		= new PageNote();
 				pageNote.Pages  	= pages;
 				pageNote.Trigger	= cluster.Key.Notes[0].Trigger;
