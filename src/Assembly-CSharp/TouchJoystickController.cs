@@ -49,7 +49,7 @@ public class TouchJoystickController : MonoBehaviour
 		prevMousePos = currMousePos;
 		
 		currPosition += deltaMousePos;
-		deltaPosition = centerPosition - currPosition;
+		deltaPosition = currPosition - centerPosition;
 		
 		Vector3 axisDir = deltaPosition.normalized;
 		float posRadius = Math.Min(deltaPosition.magnitude, MaxDeltaRadius);
