@@ -158,6 +158,7 @@ public class PrisonScript : MonoBehaviour
 				Invoke("DisableBlocker", 1);
 				
 				Destroy(toddEyes.gameObject);
+				enabled = false;
 			}
 		}
 	}
