@@ -148,6 +148,7 @@ namespace Tests
 			EngineHost.RunSeconds(1);
 			if (!right)
 				shown[2] = shown[2] % 10 + 1;
+			Click(cam, disc.transform.position + new Vector3(150, 0, 0)); // a tap that turns nothing dials nothing
 			foreach (int n in shown)
 				Dial(disc.transform, n);
 			Assert.Equal(right, handler.isCompleted);

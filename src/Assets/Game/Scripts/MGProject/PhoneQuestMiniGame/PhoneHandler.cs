@@ -111,7 +111,7 @@ public class PhoneHandler : MGMainHandler
 		
 		if (state == PhoneState.estimate)
 		{
-			if (userShowNumIndex < NumCount)
+			if (userShowNumIndex < NumCount && Mathf.Abs(Mathf.DeltaAngle(0, transform.eulerAngles.z)) > 1)
 			{
 				int userNum = Mathf.RoundToInt((360 - transform.eulerAngles.z) / 30);
 				if (numbers[userShowNumIndex] != userNum)
