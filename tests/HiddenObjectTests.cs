@@ -134,8 +134,9 @@ namespace Tests
 			Assert.Equal(2, desk.Sheets.Sheets().Count);
 			Assert.Equal(0, desk.CurrentSheet);
 
-			// quick swipes along the desk: to the left the next sheet (none after the last), to the right the one before
-			foreach ((float dx, int sheet) in new[] { (-30f, 1), (-30f, 1), (30f, 0) })
+			// quick swipes along the desk: to the left the next sheet (none after the last), to the right the one before;
+			// a tap turns none
+			foreach ((float dx, int sheet) in new[] { (-30f, 1), (0f, 1), (-30f, 1), (30f, 0) })
 			{
 				Camera cam = GameInterfaceManager.Instance.mainInterfaceCamera;
 				Vector3 at = desk.transform.position;

@@ -62,7 +62,7 @@ public class DeskObjectSheetTurning : MonoBehaviour
         }
 
         this.endPositionOfTouch = GlobalsBridge.Instance.InputManager.GetMousePosition( sender );
-        if( Time.realtimeSinceStartup - this.dragStartTime < 0.25f )
+        if( Time.realtimeSinceStartup - this.dragStartTime < 0.25f && this.endPositionOfTouch.x != this.beginPositionOfTouch.x )
         {
             if( this.endPositionOfTouch.x < this.beginPositionOfTouch.x )
             {
