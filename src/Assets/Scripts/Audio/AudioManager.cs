@@ -68,7 +68,7 @@ public class AudioManager : GlobalManager {
 				if (_muted != value) {
 					if (soundType == SoundType.Music) {
 						for (int i = 0; i < playingSources.Count; i++) {
-							if (playingSources[i].audio != null && playingSources[i].audio.isPlaying) {
+							if (playingSources[i].audio != null) {
 								playingSources[i].audio.mute = value;
 							}
 						}
@@ -389,8 +389,9 @@ public class AudioManager : GlobalManager {
 			}
 			if (curPlaying != null && tracks.Contains(curPlaying.sound)) {
 				// search all next tracks
-				for (int i = 1; tracks.IndexOf(curPlaying.sound) + i < tracks.Count; i++) {
-					Sound nextSnd = tracks[tracks.IndexOf(curPlaying.sound) + i];
+				int curIndex = tracks.IndexOf(curPlaying.sound);
+				for (int i = 1; curIndex + i < tracks.Count; i++) {
+					Sound nextSnd = tracks[curIndex + i];
 					curPlaying = nextSnd.Play(UseFading, FadingTime);
 					if (curPlaying != null) {
 						state = PlaylistState.Playing;
@@ -417,8 +418,9 @@ public class AudioManager : GlobalManager {
 			}
 			if (curPlaying != null && tracks.Contains(curPlaying.sound)) {
 				// search all previous tracks
-				for (int i = 1; tracks.IndexOf(curPlaying.sound) - i >= 0; i++) {
-					Sound nextSnd = tracks[tracks.IndexOf(curPlaying.sound) - i];
+				int curIndex = tracks.IndexOf(curPlaying.sound);
+				for (int i = 1; curIndex - i >= 0; i++) {
+					Sound nextSnd = tracks[curIndex - i];
 					curPlaying = nextSnd.Play(UseFading, FadingTime);
 					if (curPlaying != null) {
 						state = PlaylistState.Playing;
@@ -445,6 +447,10 @@ public class AudioManager : GlobalManager {
 			tracks.AddRange(list.Tracks);
 			Repeat = list.Repeat;
 			Shuffling = list.Shuffling;
+			if (state == PlaylistState.Paused && curPlaying != null) {
+				curPlaying.Stop();
+				state = PlaylistState.Stopped;
+			}
 			if (state == PlaylistState.Stopped) {
 				Play();
 			} else {
