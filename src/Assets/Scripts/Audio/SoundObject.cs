@@ -148,6 +148,7 @@ public class SoundObject : MonoBehaviour {
 
 	protected void PauseImmediate() {
 		audio.Pause();
+		CancelInvoke("Stop");
 		curState = AudioManager.SoundState.Paused;
 		nextState = AudioManager.SoundState.FadeIn;
 	}
