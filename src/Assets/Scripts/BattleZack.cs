@@ -347,6 +347,9 @@ public class BattleZack : MonoBehaviour, IDeserialized {
     }
 
     void ReceiveDamage(float damage) {
+        if (!isAlive) {
+            return;
+        }
         isDamaged = true;
         damagedTime = 0.0f;
 
