@@ -123,6 +123,7 @@ public class QuickReplicaController : MonoBehaviour
     #region Some Actions
     protected void OnUp(GameObject sender)
     {
+        this.CancelInvoke("Hide");
         Hide();
     }
 
