@@ -117,7 +117,6 @@ public static class TextFormer
 	   new_pixel = new Vector2( Mathf.Ceil( pixels.x ), Mathf.Floor( pixels.y ) );
 	   
 	   Vector3 size = sprite.GetComponent<MeshRenderer>().bounds.size;
-	   size.Scale( sprite.transform.lossyScale ) ;
 	   
 	   
 	   Bounds bounds = new Bounds( sprite.GetComponent<MeshRenderer>().bounds.center, size );
