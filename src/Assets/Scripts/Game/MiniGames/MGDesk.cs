@@ -108,7 +108,7 @@ public class MGDesk : MonoBehaviour
 			GameInterfaceManager.Instance.mainInterfaceCamera.aspect,
 			GameInterfaceManager.Instance.mainInterfaceCamera.orthographicSize );
 		iTween.MoveTo(this.gameObject,	iTween.Hash("x", -size.x + Mathf.Abs(gameObject.Sprite().GetBounds().extents.x - 0.1f),
-			"time", showTime, "easetype", iTween.EaseType.easeInOutExpo, "oncompletetarget", this.gameObject, "oncomplete", "OnDeskWasShown"));
+			"islocal", true, "time", showTime, "easetype", iTween.EaseType.easeInOutExpo, "oncompletetarget", this.gameObject, "oncomplete", "OnDeskWasShown"));
 		
 		iTween.ColorTo(arrowOpen.gameObject, new Color(1f, 1f, 1f, 0f), showTime);
 		arrowOpen.collider.enabled = false;
