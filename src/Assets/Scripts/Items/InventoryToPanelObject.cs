@@ -242,6 +242,8 @@ public class InventoryToPanelObject : MonoBehaviour
                 InventoryToPanelObject comp = flyingObject.GetComponent<InventoryToPanelObject>();
                 comp.internEndPlace = endPlace;
                 comp.dstCam = dstCam;
+                comp.ObjectStartMoving = this.ObjectStartMoving;
+                comp.ObjectWasInstalled = this.ObjectWasInstalled;
 
                 InventoryPanel.Instance.OnInventoryDeskHiding -= comp.RemovingVisualEffect;
 
@@ -354,8 +356,8 @@ public class InventoryToPanelObject : MonoBehaviour
 		GameObject sprObj = InventoryFromPanelObject.GetItemSprite(info);
 		if (sprObj != null)
 		{
-            Vector3 srcSize = sprite.renderer.bounds.size;
             Vector3 myPrevSize = sprObj.Sprite().GetBounds().size;
+            Vector3 srcSize = (sprite != null) ? sprite.renderer.bounds.size : myPrevSize;
             sprObj.TransparentSprite();
             sprObj.transform.localScale = CalcScale(srcSize, myPrevSize);
 
