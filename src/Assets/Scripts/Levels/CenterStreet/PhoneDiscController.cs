@@ -94,7 +94,7 @@ public class PhoneDiscController : MonoBehaviour {
 			RollDiskBack();
 		}
 		
-		if (state == PhoneState.estimate && userShowNumIndex < numbers.Length)
+		if (state == PhoneState.estimate && userShowNumIndex < numbers.Length && Mathf.Abs(Mathf.DeltaAngle(0, transform.eulerAngles.z)) > 1)
 		{
 			int uN = Mathf.RoundToInt((360f - transform.eulerAngles.z)/ 30f);
 			Debug.Log("User Input " + uN);			
