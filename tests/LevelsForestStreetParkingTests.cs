@@ -130,6 +130,23 @@ namespace Tests
 		}
 
 		[Fact]
+		public void VaultThePolyhedralCanStillBeTakenOnAReturnAfterTheTombOpened()
+		{
+			Location("Vault");
+			foreach (string trigger in new[] { "Vault_MG_PuzzlePassed", "Vault_TombOpened", "Vault_SpiritusShown" })
+				Triggers.SetTriggerTrue(trigger);
+			foreach (string name in new[] { "Spiritus", "ColumnRebuldAnimation", "Column_Stand", "Column_Broken", "Door" })
+				Child(null, name, typeof(tk2dSprite));
+			Popup("PuzzlePreviewWindow", out GameObject objects);
+			VaultScript vault = Child(null, "Vault").AddComponent<VaultScript>();
+			vault.polyhedral = Child(null, "Polyhedral", typeof(BoxCollider));
+			vault.blocker = Child(null, "Blocker");
+			EngineHost.RunFrames(2);
+			Assert.True(vault.polyhedral.collider.enabled);
+			Clean();
+		}
+
+		[Fact]
 		public void OutDoorsLockOpensItsMiniGameOnceThePinAndTheScrewdriverAreSet()
 		{
 			Location("OutDoors", ("Pin", 1), ("Screwdriver", 1));

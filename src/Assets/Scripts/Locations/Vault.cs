@@ -43,7 +43,7 @@ public class VaultScript : MonoBehaviour
 		NeedItemsTextPuzzle = LocalizationStringMounter.GetRightName("G_Vault_Puzzle_MiniGame_Counter");
 		NeedItemsTextStones = LocalizationStringMounter.GetRightName("G_Vault_Stones_MiniGame_Counter");
 		
-		polyhedral.collider.enabled = false;
+		polyhedral.collider.enabled = TriggerMgr.GetTriggerState("Vault_TombOpened") == TriggerManager.TriggerState.TrueState;
 		
 		CheckToShowSpiritus();
 		CheckToOpenTheDoor();
