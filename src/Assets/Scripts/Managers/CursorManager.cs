@@ -55,6 +55,8 @@ public class CursorManager
 			currentCursor = null;
 			before.DeInit();
 			Object.Destroy(before.gameObject);
+			if (currentCursor != null)
+				Object.Destroy(currentCursor.gameObject);
 		}
 		
 		GameObject go = (GameObject)Object.Instantiate(prefab.gameObject);
