@@ -809,7 +809,7 @@ public class GlobalsBridge : MonoBehaviour
 	{
 		if(monitorScreen)
 		{
-		keepScreenTimer += Time.deltaTime * 1000;
+		keepScreenTimer += Time.unscaledDeltaTime * 1000;
 		
 		bool keepScreen = (keepScreenTimer < keepScreenTimeout);
 		
@@ -880,6 +880,7 @@ public class GlobalsBridge : MonoBehaviour
 		{
 			GlobalsBridge.Instance.Reset();
 			DestroyImmediate(globals);
+			instance = null;
 		}
 	}
 }
