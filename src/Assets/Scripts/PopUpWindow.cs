@@ -40,11 +40,11 @@ public class PopUpWindow : MonoBehaviour
         {
             header = transform.FindChild("Header").gameObject.GetComponent<tk2dSlicedSprite>();
         }
-        if (transform.parent.FindChild("FoundDescription/Description"))
+        if (transform.parent != null && transform.parent.FindChild("FoundDescription/Description"))
         {
             note = transform.parent.FindChild("FoundDescription/Description").gameObject;
         }
-        if (transform.parent.FindChild("FoundDescription/ShadowBorder"))
+        if (transform.parent != null && transform.parent.FindChild("FoundDescription/ShadowBorder"))
         {
             noteBack = transform.parent.FindChild("FoundDescription/ShadowBorder").gameObject.GetComponent<tk2dSlicedSprite>();
         }
