@@ -63,7 +63,7 @@ public class StrategyVampiresWindowsMgrType : StrategyType
     public bool AddWindow(MiniGame mg, string[] Parameters)
     {
         GameObject WindowObject = GameObject.Find(Parameters[0]);
-        Window win = WindowObject.GetComponent<Window>();
+        Window win = WindowObject != null ? WindowObject.GetComponent<Window>() : null;
         if (win)
         {
             GlobalsBridge.Instance.WindowsManager.AddWindow(win, mg.gameObject);
@@ -76,7 +76,7 @@ public class StrategyVampiresWindowsMgrType : StrategyType
     public bool ShowWindow(MiniGame mg, string[] Parameters)
     {
         GameObject WindowObject = GameObject.Find(Parameters[0]);
-        Window win = WindowObject.GetComponent<Window>();
+        Window win = WindowObject != null ? WindowObject.GetComponent<Window>() : null;
         if (win)
         {
             GlobalsBridge.Instance.WindowsManager.ShowWindow(win, mg.gameObject);
@@ -132,7 +132,7 @@ public class StrategyVampiresWindowsMgrType : StrategyType
     public bool HideWindow(MiniGame mg, string[] Parameters)
     {
         GameObject WindowObject = GameObject.Find(Parameters[0]);
-        Window win = WindowObject.GetComponent<Window>();
+        Window win = WindowObject != null ? WindowObject.GetComponent<Window>() : null;
         if (win)
         {
             win.Hide();
@@ -145,7 +145,7 @@ public class StrategyVampiresWindowsMgrType : StrategyType
     public bool RemoveWindow(MiniGame mg, string[] Parameters)
     {
         GameObject WindowObject = GameObject.Find(Parameters[0]);
-        Window win = WindowObject.GetComponent<Window>();
+        Window win = WindowObject != null ? WindowObject.GetComponent<Window>() : null;
         if (win)
         {
             GlobalsBridge.Instance.WindowsManager.RemoveWindow(win, Parameters[1] == "1" ? true : false);
@@ -158,7 +158,7 @@ public class StrategyVampiresWindowsMgrType : StrategyType
     public bool HideWindowDelayed(MiniGame mg, string[] Parameters)
     {
         GameObject WindowObject = GameObject.Find(Parameters[0]);
-        Window win = WindowObject.GetComponent<Window>();
+        Window win = WindowObject != null ? WindowObject.GetComponent<Window>() : null;
         if (win)
         {
             GlobalsBridge.Instance.WindowsManager.RemoveWindow(win,
