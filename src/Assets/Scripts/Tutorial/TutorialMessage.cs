@@ -86,7 +86,10 @@ public class TutorialMessage : MonoBehaviour, TriggerManager.ITriggerListener
 		if (visible)
 			return;
 		if (tapToContinue)
+		{
+			GlobalsBridge.Instance.InputManager.OnTouchEnded -= OnTouchEnded;
 			GlobalsBridge.Instance.InputManager.OnTouchEnded += OnTouchEnded;
+		}
 		if (showAfterWindowWasShown && !gameObject.transform.root.GetComponent<Window>().visible)
 		{
 			if (autoShowWindow)
@@ -138,6 +141,8 @@ public class TutorialMessage : MonoBehaviour, TriggerManager.ITriggerListener
     private void OnDestroy()
     {
         GameInterfaceManager.OnMainInterfaceLoaded -= OnMainInterfaceLoaded;
+        if (tapToContinue)
+            GlobalsBridge.Instance.InputManager.OnTouchEnded -= OnTouchEnded;
         if(!Application.isEditor)
             GlobalsBridge.Instance.TriggerManager.RemoveListener(this);
     }
