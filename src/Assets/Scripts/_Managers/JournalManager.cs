@@ -246,7 +246,7 @@ public class JournalManager : GlobalManager
             {
                 if (jn.trigger == Trigger)
                 {
-                    numberOfPages++;
+                    break;
                 }                
                 numberOfPages += jn.pages.Count;
             }        
