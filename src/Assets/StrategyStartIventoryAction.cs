@@ -123,7 +123,8 @@ public class StrategyVampiresInventoryType : StrategyType
 		if(InventoryPanel.Instance != null && InventoryPanel.Instance.ActiveObject != null)
 		{
 			return OperationComparator.CompareFromCondition
-				(InventoryPanel.Instance.ActiveObject.count, int.Parse(Values[0]), Sign);
+				(InventoryPanel.Instance.ActiveObject.count, string.IsNullOrEmpty(Values[0]) ? 0 : int.Parse(Values[0]), Sign)
+				&& (!string.IsNullOrEmpty(Values[0]) || Sign == SIGN_COMPARE.NOTEQUAL);
 		}
 		else if(InventoryPanel.Instance != null && InventoryPanel.Instance.ActiveObject == null)
 		{
