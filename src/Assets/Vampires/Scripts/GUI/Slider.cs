@@ -63,7 +63,7 @@ public class Slider : MonoBehaviour
 		
 		if (abs) 
 		{
-			float x =  barSizeInUnits/2 + (transform.position.x - sizeInUnits/2) + ((pos) * unitPerOneRange);
+			float x =  barSizeInUnits/2 + (transform.position.x - sizeInUnits/2) + ((pos - rangeFrom) * unitPerOneRange);
 			if (bar != null) 
 			{
 				bar.transform.position = new Vector3 ( x, bar.transform.position.y, bar.transform.position.z );
@@ -97,7 +97,7 @@ public class Slider : MonoBehaviour
 			wPos = Camera.main.ScreenToWorldPoint(new Vector3(mousePosition.x, mousePosition.y, transform.position.z));
 		}
 		
-		return Mathf.RoundToInt ( (wPos.x - transform.position.x + sizeInUnits/2 - barSizeInUnits/2) / unitPerOneRange);
+		return rangeFrom + Mathf.RoundToInt ( (wPos.x - transform.position.x + sizeInUnits/2 - barSizeInUnits/2) / unitPerOneRange);
 	}
 	
 	public void OnDown(GameObject sender)
