@@ -417,7 +417,7 @@ public class MoveObject : MonoBehaviour, IDeserialized
             if ((RelativePosition - TargetPosition).magnitude < DistanceToTarget)
             {
                 //Если обьект еще не целевом положением перемещается к ней
-                if ((TrueRotation > 359 || TrueRotation < 1))
+                if (Mathf.Abs(Mathf.DeltaAngle(TrueRotation, TargetRotation)) < 1)
                 {
                     //Если нужно просто проверяем смонтированость соседних обьектов
                     if (!needAdjacentToMount || HaveMountedAdjacents())
@@ -433,7 +433,7 @@ public class MoveObject : MonoBehaviour, IDeserialized
 
                             SetPosition(TargetPosition);
                             SetDepth(21f);
-                            transform.rotation = Quaternion.Euler(0, 0, 0);
+                            transform.rotation = Quaternion.Euler(0, 0, TargetRotation);
 
                             if (disableColliderOnTarget)
                             collider.enabled = false;
