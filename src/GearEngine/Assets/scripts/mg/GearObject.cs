@@ -152,13 +152,15 @@ public class GearObject : MonoBehaviour
 	        currPosition = objX;
 	        	        
 	        isMountedToAxis = false;	        
+	        axis = null;
 
 	        RaycastHit hit;
 	        Physics.Raycast(currPosition + Vector3.forward * 0.5f, Vector3.forward, out hit);
 	        
 	        if (hit.collider != null && hit.collider.name.IndexOf("Axis") >= 0) {
-	        	axis = hit.collider.GetComponent<GearAxis>();
-	        	if(!axis.IsClosed) {
+	        	GearAxis hitAxis = hit.collider.GetComponent<GearAxis>();
+	        	if(!hitAxis.IsClosed) {
+	        		axis = hitAxis;
 	        		objX = hit.collider.transform.position;
 		        	objX.z = -2;
 		        	objX += SpriteDragOffset;
@@ -239,6 +241,7 @@ public class GearObject : MonoBehaviour
     	isFixedToAxis = false;
     	if (axis != null)
     		axis.IsClosed = false;
+    	axis = null;
     } 
     
     public void MoveToTargetPositionStarted() {
