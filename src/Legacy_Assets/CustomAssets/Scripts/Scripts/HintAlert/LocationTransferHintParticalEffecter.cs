@@ -5,6 +5,8 @@ public class LocationTransferHintParticalEffecter : HintParticalEffecter {
 	protected static GameObject hintParticles = null;
 	protected static Dictionary<int, LocationTransferHintParticalEffecter> effects = new Dictionary<int, LocationTransferHintParticalEffecter>();
 	protected static GameObject mainObject = null;
+	private float baseEmissionRate1;
+	private float baseEmissionRate2;
 
 	public override void Awake() {
 		if (mainObject == null) {
@@ -20,6 +22,8 @@ public class LocationTransferHintParticalEffecter : HintParticalEffecter {
 		internalHintPartical1.transform.parent = gameObject.transform;
 		internalHintPartical2 = (GameObject)GameObject.Instantiate(hintParticles);
 		internalHintPartical2.transform.parent = gameObject.transform;
+		baseEmissionRate1 = internalHintPartical1.GetComponent<ParticleSystem>().emissionRate;
+		baseEmissionRate2 = internalHintPartical2.GetComponent<ParticleSystem>().emissionRate;
 
 		DontDestroyOnLoad(mainObject);
 		gameObject.transform.parent = mainObject.transform;
@@ -65,14 +69,14 @@ public class LocationTransferHintParticalEffecter : HintParticalEffecter {
 			// 0 degrees (right)
 			Vector3 tmp = gameObject.transform.position + new Vector3(radius, 0.0f, 0.0f);
 			internalHintPartical1.transform.position = tmp;
-			float val = firstHint.emissionRate;
+			float val = baseEmissionRate1;
 			firstHint.emissionRate = val * factor;
 			firstHint.Play();
 			firstHint.startLifetime = time;
 			// 180 degrees (left)
 			tmp = gameObject.transform.position - new Vector3(radius, 0.0f, 0.0f);
 			internalHintPartical2.transform.position = tmp;
-			float val2 = secondHint.emissionRate;
+			float val2 = baseEmissionRate2;
 			secondHint.emissionRate = val2 * factor;
 			secondHint.Play();
 			secondHint.startLifetime = time;
