@@ -117,6 +117,7 @@ public class InventorySlider : MonoBehaviour
 		if (PageCount < indicators.Count)
 		{
 			for(Int32 i=PageCount; i<indicators.Count; i++) indicators[i].SetActive(false);
+			for(Int32 i=0; i<PageCount; i++) if (!indicators[i].activeSelf) indicators[i].SetActive(true);
 		}
 		else
 		{
