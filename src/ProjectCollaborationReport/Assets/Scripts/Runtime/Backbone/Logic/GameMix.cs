@@ -36,7 +36,9 @@ public abstract class GameMix : IName {
         }
         else {
             StrategyTypes = Registration<MixRegistration, GameMix>.Extract(Name).StrategyTypes;
-            return getStrategyNames();
+            if (StrategyTypes != null && StrategyTypes.Count > 0) {
+                return getStrategyNames();
+            }
         }
         return listOfNames;
     }
