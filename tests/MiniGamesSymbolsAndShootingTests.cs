@@ -113,6 +113,29 @@ namespace Tests
 			Assert.False(handler.isCompleted);
 			Assert.Empty(EngineHost.Exceptions);
 		}
+
+		[Fact]
+		public void SymbolsKeepsAMatchedLineGoneThroughTheShuffleOfAWrongOne()
+		{
+			SymbolsHandler handler = SymbolsScene(out Camera cam);
+			// the scene's glow template: a matched symbol fades out under it
+			new GameObject("LightTemplate").AddComponent<tk2dSprite>().Collection = Column(handler, 0)[0].GetComponent<tk2dSprite>().Collection;
+			int id = Column(handler, 0)[0].symbolId;
+			for (int x = 0; x < 3; x++)
+				Click(cam, Column(handler, x).First(s => s.symbolId == id).transform.position);
+			SymbolObject[] matched = handler.GetComponentsInChildren<SymbolObject>().Where(s => s.isMatched).ToArray();
+			Assert.True(EngineHost.RunUntil(() => !handler.isLocked, 5f));
+			EngineHost.RunSeconds(1.2f);
+			id = Column(handler, 0)[0].symbolId;
+			Click(cam, Column(handler, 0)[0].transform.position);
+			Click(cam, Column(handler, 1).First(s => s.symbolId == id).transform.position);
+			Click(cam, Column(handler, 2).First(s => s.symbolId != id).transform.position);
+			Assert.True(EngineHost.RunUntil(() => !handler.isLocked, 10f));
+			EngineHost.RunSeconds(1.5f);
+			Assert.Equal(1, handler.matchedLinesCount);
+			Assert.All(matched, s => Assert.Equal(0f, s.GetComponent<tk2dSprite>().color.a));
+			Assert.Empty(EngineHost.Exceptions);
+		}
 		#endregion
 
 		#region GarlicShooting: pull the catapult's plate down and let go; each garlic hit counts

@@ -105,7 +105,7 @@ public class SymbolsHandler : MGMainHandler, IDeserialized
             this.symbols[index1, index2].isRotating = false;
             iTween.MoveTo(this.symbols[index1, index2].gameObject, iTween.Hash((object) "y", (object) (120f - (float) (index2 + 1) * (240f / (float) (this.linesCount + 1))), (object) "easetype", (object) iTween.EaseType.easeOutCubic, (object) "speed", (object) (float) ((double) this.vy / 2.0)));
             iTween.ColorTo(this.symbols[index1, index2].gameObject, iTween.Hash((object) "color", (object) new Color(1f, 1f, 1f, 1f), (object) "easetype", (object) iTween.EaseType.linear, (object) "time", (object) 1f, (object) "delay", (object) 0.5f, (object) "includechildren", (object) false));
-            if (index1 == 2 && index2 == 3)
+            if (index1 == 2 && index2 == this.linesCount - 1)
               this.isLocked = false;
           }
         }
@@ -325,7 +325,7 @@ public class SymbolsHandler : MGMainHandler, IDeserialized
   {
     for (int index1 = 0; index1 < 3; ++index1)
     {
-      for (int index2 = 0; index2 < 4; ++index2)
+      for (int index2 = 0; index2 < this.linesCount; ++index2)
       {
         this.symbols[index1, index2].isSelected = false;
         this.symbols[index1, index2].isRotating = true;
