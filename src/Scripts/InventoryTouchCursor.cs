@@ -362,7 +362,8 @@ public class InventoryTouchCursor : InventoryCursor
         if (this.fingerID != -1)
         {
             InputManager inputManager = GlobalsBridge.Instance.InputManager;
-            Vector2 a = inputManager.GetFingerPosition(this.fingerID);
+            Vector2 fingerPos = inputManager.GetFingerPosition(this.fingerID);
+            Vector2 a = this.myCamera.ScreenToWorldPoint(new Vector3(fingerPos.x, fingerPos.y, this.myCamera.farClipPlane / 2f));
             Vector2 b = this.activeObject.transform.position;
             Vector2 a2 = a - b;
             if (a2.sqrMagnitude != this.touchOffset.sqrMagnitude)
