@@ -222,6 +222,7 @@ namespace Tests
 			Drag("Bottle1", 150, 0, 6f);
 			Assert.True(lab.isBottle1Fried);
 			Assert.True(lab.isDrugsReady);
+			Assert.False(lab.isFireEnabled);
 			Assert.True(lab.isCompleted);
 			Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == "Laboratory", 10f));
 			Assert.Empty(EngineHost.Exceptions);

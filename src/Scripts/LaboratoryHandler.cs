@@ -383,7 +383,7 @@ public class LaboratoryHandler : MoveObjectHandler, IDeserialized
 	
 	private void Bottle1FillWithWaterFinish()
 	{
-		isWaterEnabled = true;
+		isWaterEnabled = !isLevelLoading;
 		OnWaterSwitchClicked();
 		isBottle1WithWater = true;
 		Bottle1.GetComponent<MoveObject>().MoveToStartPosition();
@@ -432,6 +432,7 @@ public class LaboratoryHandler : MoveObjectHandler, IDeserialized
 		if (Bottle1.GetComponent<MoveObject>().isTargetPosition && Bottle2.GetComponent<MoveObject>().isTargetPosition && isFireEnabled)
 		{
 			iTween.ColorTo(Bottle2Fill, iTween.Hash("a",1f, "time", fry1Time-fry2Time, "delay", fry2Time));
+			CancelInvoke("DrugReady");
 			Invoke("DrugReady", fry1Time);
 		}
 		else if (Bottle1.GetComponent<MoveObject>().isTargetPosition && isFireEnabled)
@@ -443,7 +444,10 @@ public class LaboratoryHandler : MoveObjectHandler, IDeserialized
 	private void DrugReady()
 	{
 		Bottle1Bubbles.Stop();
+		isFireEnabled = false;
+		isLevelLoading = true;
 		OnFireSwitchClicked();
+		isLevelLoading = false;
 		isDrugsReady = true;
 		iTween.ColorTo(Bottle2, iTween.Hash("a", 0f, "time", 0.5f, "delay", 1.5f, "includechildren", false));
 		iTween.ColorTo(Bottle2Fill, iTween.Hash("a", 0f, "time", 0.5f, "delay", 1.5f ));	
