@@ -10,7 +10,7 @@ public class GSShell : MonoBehaviour {
 	void OnCollisionEnter(Collision collision) {
 		foreach(ContactPoint contact in collision.contacts) {
 			GameObject target = contact.otherCollider.gameObject;
-			if(target.name.IndexOf("Garlic") == 0) {
+			if(target.name.IndexOf("Garlic") == 0 && target.collider.enabled) {
 				GameObject vfx = (GameObject)Instantiate(GameObject.Find("GarlicDestroyPices"), target.transform.position, Quaternion.identity);
 				GameObject vfx2 = (GameObject)Instantiate(GameObject.Find("GarlicDestroyParticles"), target.transform.position, Quaternion.identity);
 				vfx.GetComponent<ParticleEmitter>().emit = true;
