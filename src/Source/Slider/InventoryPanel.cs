@@ -411,7 +411,21 @@ public class InventoryPanel : MonoBehaviour, ICheats
                 this.activeObject.info.neededCount -= count;
                 if (count >= this.activeObject.count)
                 {
-                    this.RemoveFromPanel(this.activeObject.name);
+                    InventoryPanel.InternalInventoryInfo restInfo = this.GetInventoryInfo(this.activeObject.name);
+                    if (restInfo == null || restInfo.count <= 0)
+                    {
+                        this.RemoveFromPanel(this.activeObject.name);
+                    }
+                    else
+                    {
+                        InventoryFromPanelObject restItem = this.Slider.GetSubstrateItem(this.activeObject.name);
+                        if ((UnityEngine.Object) restItem != (UnityEngine.Object) null)
+                        {
+                            restItem.Deselect(true);
+                            restItem.SetNumber(restInfo.count, restInfo.info.neededCount);
+                            restItem.ShowItem();
+                        }
+                    }
                 }
                 else
                 {
@@ -447,6 +461,12 @@ public class InventoryPanel : MonoBehaviour, ICheats
         if (!this.InventoryObjects.ContainsKey(iname))
             return;
         InventoryFromPanelObject substrateItem = this.Slider.GetSubstrateItem(iname);
+        if ((UnityEngine.Object) substrateItem == (UnityEngine.Object) null)
+        {
+            this.InventoryObjects.Remove(iname);
+            this.UpdateSliderDelayed();
+            return;
+        }
         substrateItem.Deselect(true);
         if (substrateItem.isVisible)
         {
