@@ -460,7 +460,7 @@ public class ObjectPassType : MonoBehaviour, TriggerManager.ITriggerListener
 				if ( (setActive && !isRuntime) || 
 					 (setActiveRuntime && isRuntime))
 				{
-					if (!setAlpha && ChangeTriggersList[i].disableObject != null)
+					if (!(isRuntime ? setAlphaRuntime : setAlpha) && ChangeTriggersList[i].disableObject != null)
 					{
 						ChangeTriggersList[i].disableObject.SetActive(false);
 					}					
