@@ -112,6 +112,8 @@ public class RotateTubeObject : MonoBehaviour
 		
 		newPos.x = offsetX +  scaleX * cellX;
 		newPos.y = offsetY +  scaleY * cellY;
+		this.GetComponent<tk2dSpritePositioner>().VerifyCamera();
+		this.GetComponent<tk2dSpritePositioner>().Position = newPos;
 	}
 	
 	
