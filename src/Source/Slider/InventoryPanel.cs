@@ -44,7 +44,7 @@ public class InventoryPanel : MonoBehaviour, ICheats
     {
         get
         {
-            if ((UnityEngine.Object) InventoryPanel.instance != (UnityEngine.Object) null && InventoryPanel.instance.InventoryObjects == null)
+            if (InventoryPanel.instance != null && InventoryPanel.instance.InventoryObjects == null)
                 InventoryPanel.instance.InitData();
             return InventoryPanel.instance;
         }
@@ -96,7 +96,7 @@ public class InventoryPanel : MonoBehaviour, ICheats
         {
             for (int index = 0; index < GlobalsBridge.Instance.WindowsManager.currentPopupWindow.Count; ++index)
             {
-                if ((UnityEngine.Object) GlobalsBridge.Instance.WindowsManager.currentPopupWindow[index].GetComponentInChildren<WindowClosingSignaller>() != (UnityEngine.Object) null)
+                if (GlobalsBridge.Instance.WindowsManager.currentPopupWindow[index].GetComponentInChildren<WindowClosingSignaller>() != null)
                     return true;
             }
             return false;
@@ -109,7 +109,7 @@ public class InventoryPanel : MonoBehaviour, ICheats
         {
             for (int index = 0; index < GlobalsBridge.Instance.WindowsManager.currentPopupWindow.Count; ++index)
             {
-                if ((UnityEngine.Object) GlobalsBridge.Instance.WindowsManager.currentPopupWindow[index].GetComponentInChildren<WindowClosingSignaller>() != (UnityEngine.Object) null)
+                if (GlobalsBridge.Instance.WindowsManager.currentPopupWindow[index].GetComponentInChildren<WindowClosingSignaller>() != null)
                     return GlobalsBridge.Instance.WindowsManager.currentPopupWindow[index].name;
             }
             return string.Empty;
@@ -192,7 +192,7 @@ public class InventoryPanel : MonoBehaviour, ICheats
             this.ProcessHideDeskWithAnySecondsDelay(6f);
         }
         else
-            this.HideDesk(true, (GameInterfaceManager.InterfaceStateObjects) null);
+            this.HideDesk(true, null);
         GlobalsBridge.Instance.InputManager.OnTouchEnded -= new InputManager.OnTouchEndedDelegate(this.ScreenTouchEnded);
         GlobalsBridge.Instance.InputManager.OnTouchEnded += new InputManager.OnTouchEndedDelegate(this.ScreenTouchEnded);
         LevelsManager.OnLevelStartEnding -= new LevelsManager.OnLevelStartEndingDelegate(this.OnLevelStartEnding);
@@ -279,7 +279,7 @@ public class InventoryPanel : MonoBehaviour, ICheats
         else
         {
             InventoryFromPanelObject substrateItem = this.Slider.GetSubstrateItem(invInfo.name);
-            if (!((UnityEngine.Object) substrateItem != (UnityEngine.Object) null))
+            if (!(substrateItem != null))
                 return;
             substrateItem.SetNumber(info.count, info.neededCount);
         }
@@ -308,7 +308,7 @@ public class InventoryPanel : MonoBehaviour, ICheats
     public InventoryPanel.InternalInventoryInfo ActivateObjectFromPanel(string iname, int count, bool hide)
     {
         if (!this.InventoryObjects.ContainsKey(iname))
-            return (InventoryPanel.InternalInventoryInfo) null;
+            return null;
         InventoryPanel.InternalInventoryInfo inventoryObject = this.InventoryObjects[iname];
         this.InternalDisactivate();
         int obj = count < 0 ? inventoryObject.count : count;
@@ -316,7 +316,7 @@ public class InventoryPanel : MonoBehaviour, ICheats
         this.activeObjectBackup = this.activeObject;
         inventoryObject.count = inventoryObject.count - obj;
         InventoryFromPanelObject substrateItem = this.Slider.GetSubstrateItem(inventoryObject.name);
-        if ((UnityEngine.Object) substrateItem != (UnityEngine.Object) null)
+        if (substrateItem != null)
         {
             if (hide)
             {
@@ -331,7 +331,7 @@ public class InventoryPanel : MonoBehaviour, ICheats
                 GlobalsBridge.Instance.InputManager.OnTouchEnded += new InputManager.OnTouchEndedDelegate(this.HandleOnTouchEnded);
             }
         }
-        if (!StrategyVampiresTutorial.IsTutorialActive() || StrategyVampiresTutorial.IsTutorialActive() && (int) StrategyVampiresTutorial.GetCurrentPhase() > 11)
+        if (!StrategyVampiresTutorial.IsTutorialActive() || StrategyVampiresTutorial.IsTutorialActive() && StrategyVampiresTutorial.GetCurrentPhase() > TutorialMessage.Phases.GoDown)
         {
             if (this.disabledPortals != null)
                 this.disabledPortals.Clear();
@@ -350,7 +350,7 @@ public class InventoryPanel : MonoBehaviour, ICheats
     {
         this.InternalDisactivate();
         InventoryPanel.InternalInventoryInfo invInfo = this.activeObject;
-        this.activeObject = (InventoryPanel.InternalInventoryInfo) null;
+        this.activeObject = null;
         if (GlobalsBridge.Instance.CursorManager.CurrentCursor is InventoryCursor)
             GlobalsBridge.Instance.CursorManager.SetCursor("Arrow");
         GlobalsBridge.Instance.CursorManager.RaiseOnCursorChangedActiveObjectDisable(invInfo);
@@ -362,9 +362,9 @@ public class InventoryPanel : MonoBehaviour, ICheats
             return;
         this.AddToPanel(this.activeObject);
         InventoryFromPanelObject substrateItem = this.Slider.GetSubstrateItem(this.activeObject.name);
-        if ((UnityEngine.Object) substrateItem != (UnityEngine.Object) null)
+        if (substrateItem != null)
             substrateItem.Deselect();
-        if ((!StrategyVampiresTutorial.IsTutorialActive() || StrategyVampiresTutorial.IsTutorialActive() && (int) StrategyVampiresTutorial.GetCurrentPhase() > 11) && this.disabledPortals != null)
+        if ((!StrategyVampiresTutorial.IsTutorialActive() || StrategyVampiresTutorial.IsTutorialActive() && StrategyVampiresTutorial.GetCurrentPhase() > TutorialMessage.Phases.GoDown) && this.disabledPortals != null)
             ColliderWorker.EnableColliders(this.disabledPortals);
         GlobalsBridge.Instance.InputManager.OnTouchEnded -= new InputManager.OnTouchEndedDelegate(this.HandleOnTouchEnded);
     }
@@ -376,7 +376,7 @@ public class InventoryPanel : MonoBehaviour, ICheats
             this.AddToPanel(this.hiddenObject);
             this.Slider.GetSubstrateItem(this.hiddenObject.name).ShowItem();
         }
-        this.hiddenObject = (InventoryPanel.InternalInventoryInfo) null;
+        this.hiddenObject = null;
     }
 
     public void HideCurrentObject()
@@ -384,10 +384,10 @@ public class InventoryPanel : MonoBehaviour, ICheats
         if (this.activeObject == null)
             return;
         this.hiddenObject = this.activeObject;
-        this.activeObject = (InventoryPanel.InternalInventoryInfo) null;
+        this.activeObject = null;
         this.Slider.GetSubstrateItem(this.hiddenObject.name).Deselect(true);
         this.Slider.GetSubstrateItem(this.hiddenObject.name).HideItem();
-        if ((!StrategyVampiresTutorial.IsTutorialActive() || StrategyVampiresTutorial.IsTutorialActive() && (int) StrategyVampiresTutorial.GetCurrentPhase() > 11) && this.disabledPortals != null)
+        if ((!StrategyVampiresTutorial.IsTutorialActive() || StrategyVampiresTutorial.IsTutorialActive() && StrategyVampiresTutorial.GetCurrentPhase() > TutorialMessage.Phases.GoDown) && this.disabledPortals != null)
             ColliderWorker.EnableColliders(this.disabledPortals);
         GlobalsBridge.Instance.InputManager.OnTouchEnded -= new InputManager.OnTouchEndedDelegate(this.HandleOnTouchEnded);
         if (!(GlobalsBridge.Instance.CursorManager.CurrentCursor is InventoryCursor))
@@ -419,7 +419,7 @@ public class InventoryPanel : MonoBehaviour, ICheats
                     else
                     {
                         InventoryFromPanelObject restItem = this.Slider.GetSubstrateItem(this.activeObject.name);
-                        if ((UnityEngine.Object) restItem != (UnityEngine.Object) null)
+                        if (restItem != null)
                         {
                             restItem.Deselect(true);
                             restItem.SetNumber(restInfo.count, restInfo.info.neededCount);
@@ -432,15 +432,15 @@ public class InventoryPanel : MonoBehaviour, ICheats
                     this.activeObject.count -= count;
                     this.GetInventoryInfo(this.activeObject.name).count = this.activeObject.count;
                     InventoryFromPanelObject substrateItem = this.Slider.GetSubstrateItem(this.activeObject.name);
-                    if ((UnityEngine.Object) substrateItem != (UnityEngine.Object) null)
+                    if (substrateItem != null)
                     {
                         substrateItem.Deselect(true);
                         substrateItem.ShowItem();
                     }
                 }
-                this.activeObject = (InventoryPanel.InternalInventoryInfo) null;
+                this.activeObject = null;
             }
-            if ((!StrategyVampiresTutorial.IsTutorialActive() || StrategyVampiresTutorial.IsTutorialActive() && (int) StrategyVampiresTutorial.GetCurrentPhase() > 11) && this.disabledPortals != null)
+            if ((!StrategyVampiresTutorial.IsTutorialActive() || StrategyVampiresTutorial.IsTutorialActive() && StrategyVampiresTutorial.GetCurrentPhase() > TutorialMessage.Phases.GoDown) && this.disabledPortals != null)
                 ColliderWorker.EnableColliders(this.disabledPortals);
             GlobalsBridge.Instance.InputManager.OnTouchEnded -= new InputManager.OnTouchEndedDelegate(this.HandleOnTouchEnded);
             if (!(GlobalsBridge.Instance.CursorManager.CurrentCursor is InventoryCursor))
@@ -453,7 +453,7 @@ public class InventoryPanel : MonoBehaviour, ICheats
     {
         if (this.InventoryObjects.ContainsKey(iname))
             return this.InventoryObjects[iname];
-        return (InventoryPanel.InternalInventoryInfo) null;
+        return null;
     }
 
     public void RemoveFromPanel(string iname)
@@ -461,7 +461,7 @@ public class InventoryPanel : MonoBehaviour, ICheats
         if (!this.InventoryObjects.ContainsKey(iname))
             return;
         InventoryFromPanelObject substrateItem = this.Slider.GetSubstrateItem(iname);
-        if ((UnityEngine.Object) substrateItem == (UnityEngine.Object) null)
+        if (substrateItem == null)
         {
             this.InventoryObjects.Remove(iname);
             this.UpdateSliderDelayed();
@@ -489,7 +489,7 @@ public class InventoryPanel : MonoBehaviour, ICheats
     public void PreBuildPanel(InventoryPanel.InventoryInfo info)
     {
         InventoryFromPanelObject substrateItem = this.Slider.GetSubstrateItem(info.name);
-        if (!((UnityEngine.Object) substrateItem != (UnityEngine.Object) null))
+        if (!(substrateItem != null))
             return;
         this.Slider.ShowObject(substrateItem.name, false);
     }
@@ -504,7 +504,7 @@ public class InventoryPanel : MonoBehaviour, ICheats
         foreach (InventoryPanel.InternalInventoryInfo inventoryInfo in this.InventoryObjects.Values)
         {
             InventoryFromPanelObject substrateItem = this.Slider.GetSubstrateItem(inventoryInfo.name);
-            if ((UnityEngine.Object) substrateItem != (UnityEngine.Object) null)
+            if (substrateItem != null)
             {
                 if (!substrateItem.isVisible)
                 {
@@ -529,7 +529,7 @@ public class InventoryPanel : MonoBehaviour, ICheats
     public void ShowInventoryItem(InventoryPanel.InventoryInfo inventoryInfo)
     {
         InventoryFromPanelObject substrateItem = this.Slider.GetSubstrateItem(inventoryInfo.name);
-        if (!((UnityEngine.Object) substrateItem != (UnityEngine.Object) null))
+        if (!(substrateItem != null))
             return;
         substrateItem.ShowItem();
     }
@@ -543,8 +543,8 @@ public class InventoryPanel : MonoBehaviour, ICheats
 
     private IEnumerator ScrollSliderRoutine()
     {
-        yield return (object) new WaitForEndOfFrame();
-        this.scroll = (Coroutine) null;
+        yield return new WaitForEndOfFrame();
+        this.scroll = null;
         this.UpdateSlider();
     }
 
@@ -581,7 +581,7 @@ public class InventoryPanel : MonoBehaviour, ICheats
                 if (!invInfo.info.completed)
                 {
                     InventoryFromPanelObject substrateItem = this.Slider.GetSubstrateItem(invInfo.info.modifierObjectName);
-                    if ((UnityEngine.Object) substrateItem != (UnityEngine.Object) null)
+                    if (substrateItem != null)
                     {
                         string visibleUncompletedWindow = this.visibleUncompletedWindow;
                         if (string.IsNullOrEmpty(visibleUncompletedWindow))
@@ -592,7 +592,7 @@ public class InventoryPanel : MonoBehaviour, ICheats
                 }
             }
         }
-        return (GameObject) null;
+        return null;
     }
 
     private void FillPanel(bool uncompleted)
@@ -620,7 +620,7 @@ public class InventoryPanel : MonoBehaviour, ICheats
             this.AddToPanel(this.activeObjectBackup);
             this.BuildPanel();
         }
-        this.activeObjectBackup = (InventoryPanel.InternalInventoryInfo) null;
+        this.activeObjectBackup = null;
     }
 
     public void HideDesk(bool immediate, GameInterfaceManager.InterfaceStateObjects state)
@@ -630,7 +630,7 @@ public class InventoryPanel : MonoBehaviour, ICheats
         if (this.MoveTweens.Count > 0)
         {
             for (int index = 0; index < this.MoveTweens.Count; ++index)
-                UnityEngine.Object.Destroy((UnityEngine.Object) this.MoveTweens[index]);
+                UnityEngine.Object.Destroy(this.MoveTweens[index]);
             this.MoveTweens.Clear();
         }
         if (this.MoveTweens.Count != 0)
@@ -649,7 +649,7 @@ public class InventoryPanel : MonoBehaviour, ICheats
 
     public void HideDesk(bool immediately = false)
     {
-        this.HideDesk(immediately, (GameInterfaceManager.InterfaceStateObjects) null);
+        this.HideDesk(immediately, null);
     }
 
     public void ShowDesk(bool immediately, GameInterfaceManager.InterfaceStateObjects state)
@@ -661,7 +661,7 @@ public class InventoryPanel : MonoBehaviour, ICheats
         if (this.MoveTweens.Count > 0)
         {
             for (int index = 0; index < this.MoveTweens.Count; ++index)
-                UnityEngine.Object.Destroy((UnityEngine.Object) this.MoveTweens[index]);
+                UnityEngine.Object.Destroy(this.MoveTweens[index]);
             this.MoveTweens.Clear();
         }
         if (this.MoveTweens.Count == 0)
@@ -688,14 +688,14 @@ public class InventoryPanel : MonoBehaviour, ICheats
             return;
         if (StrategyVampiresTutorial.IsTutorialActive() && StrategyVampiresTutorial.GetCurrentPhase() == TutorialMessage.Phases.UsePliers)
             return;
-        if ((UnityEngine.Object) startedObject == (UnityEngine.Object) null || (UnityEngine.Object) startedObject != (UnityEngine.Object) null && (!WindowsManager.IsObjectInWindow(startedObject) || WindowsManager.IsObjectInWindow(startedObject) && (UnityEngine.Object) startedObject.transform.root != (UnityEngine.Object) this.transform.root))
+        if (startedObject == null || startedObject != null && (!WindowsManager.IsObjectInWindow(startedObject) || WindowsManager.IsObjectInWindow(startedObject) && startedObject.transform.root != this.transform.root))
         {
             this.HideDesk(false);
             GlobalsBridge.Instance.InputManager.OnTouchStarted -= new InputManager.OnTouchStartedDelegate(this.HandleOnTouchStarted);
         }
         else
         {
-            if (!((UnityEngine.Object) startedObject.transform.root == (UnityEngine.Object) this.transform.root))
+            if (!(startedObject.transform.root == this.transform.root))
                 return;
             this.CancelInvoke("HideDeskWithAnySecondsDelay");
         }
@@ -707,15 +707,15 @@ public class InventoryPanel : MonoBehaviour, ICheats
             return;
         if (StrategyVampiresTutorial.IsTutorialActive() && StrategyVampiresTutorial.GetCurrentPhase() == TutorialMessage.Phases.UsePliers)
             return;
-        if ((UnityEngine.Object) CameraZoomer.instance != (UnityEngine.Object) null && (CameraZoomer.instance.IsZooming || CameraZoomer.instance.IsMoving))
+        if (CameraZoomer.instance != null && (CameraZoomer.instance.IsZooming || CameraZoomer.instance.IsMoving))
             return;
-        if ((UnityEngine.Object) lastObject == (UnityEngine.Object) null)
+        if (lastObject == null)
         {
             this.ShowCross(position);
         }
         else
         {
-            if (WindowsManager.IsObjectInWindow(lastObject) && (!WindowsManager.IsObjectInWindow(lastObject) || lastObject.transform.root.GetComponent<Window>().style == Window.WindowStyle.TopMost || lastObject.transform.root.GetComponent<Window>().style == Window.WindowStyle.Interface) || (this.ActiveObject == null || (UnityEngine.Object) lastObject.GetComponent<ToolKit2dButton>() != (UnityEngine.Object) null || ((UnityEngine.Object) lastObject.GetComponent<ObjectPassType>() != (UnityEngine.Object) null && lastObject.GetComponent<ObjectPassType>().Type != ObjectPassType.PassType.InteractiveObject && lastObject.GetComponent<ObjectPassType>().Type != ObjectPassType.PassType.WaitForClick || (UnityEngine.Object) lastObject.GetComponent<ObjectPassTypeBlocker>() != (UnityEngine.Object) null && lastObject.GetComponent<ObjectPassTypeBlocker>().ObjType == ObjectPassType.PassType.Window)))
+            if (WindowsManager.IsObjectInWindow(lastObject) && (!WindowsManager.IsObjectInWindow(lastObject) || lastObject.transform.root.GetComponent<Window>().style == Window.WindowStyle.TopMost || lastObject.transform.root.GetComponent<Window>().style == Window.WindowStyle.Interface) || (this.ActiveObject == null || lastObject.GetComponent<ToolKit2dButton>() != null || (lastObject.GetComponent<ObjectPassType>() != null && lastObject.GetComponent<ObjectPassType>().Type != ObjectPassType.PassType.InteractiveObject && lastObject.GetComponent<ObjectPassType>().Type != ObjectPassType.PassType.WaitForClick || lastObject.GetComponent<ObjectPassTypeBlocker>() != null && lastObject.GetComponent<ObjectPassTypeBlocker>().ObjType == ObjectPassType.PassType.Window)))
                 return;
             this.ShowCross(position);
         }
@@ -723,9 +723,9 @@ public class InventoryPanel : MonoBehaviour, ICheats
 
     private void ShowCross(Vector2 pos)
     {
-        if ((UnityEngine.Object) this.cross == (UnityEngine.Object) null)
+        if (this.cross == null)
             this.cross = (GameObject) UnityEngine.Resources.Load("Prefabs/Cursors/Cross", typeof (GameObject));
-        GameObject gameObject = (GameObject) UnityEngine.Object.Instantiate((UnityEngine.Object) this.cross);
+        GameObject gameObject = (GameObject) UnityEngine.Object.Instantiate(this.cross);
         gameObject.transform.parent = GlobalsBridge.Instance.WindowsManager.guiCamera.transform;
         Vector3 vector3 = GlobalsBridge.Instance.WindowsManager.guiCamera.ScreenToWorldPoint(new Vector3(pos.x, pos.y, 1f));
         gameObject.transform.localPosition = new Vector3(vector3.x, vector3.y, 2f);
@@ -733,21 +733,21 @@ public class InventoryPanel : MonoBehaviour, ICheats
         Extensions.Sprite(gameObject).MakePixelPerfect();
         iTween.ColorTo(gameObject, iTween.Hash((object[]) new object[4]
         {
-            (object) "a",
-            (object) 1f,
-            (object) "time",
-            (object) 0.25f
+            "a",
+            1f,
+            "time",
+            0.25f
         }));
         iTween.ColorTo(gameObject, iTween.Hash((object[]) new object[8]
         {
-            (object) "a",
-            (object) 0.0f,
-            (object) "time",
-            (object) 0.25f,
-            (object) "delay",
-            (object) 0.5f,
-            (object) "oncompletedestroy",
-            (object) true
+            "a",
+            0.0f,
+            "time",
+            0.25f,
+            "delay",
+            0.5f,
+            "oncompletedestroy",
+            true
         }));
         GlobalsBridge.Instance.AudioManager.PlaySoundInGroup("Sounds", "WrongAppliance");
         this.DisActivateCurrentObject();
@@ -755,43 +755,43 @@ public class InventoryPanel : MonoBehaviour, ICheats
 
     private IEnumerator ShowDeskITween()
     {
-        yield return (object) new WaitForEndOfFrame();
+        yield return new WaitForEndOfFrame();
         this.DeskShowState = InventoryPanel.InventoryDeskShowState.MOVE_TO_SHOW;
         float time = 1f;
         iTween.MoveTo(this.gameObject, iTween.Hash((object[]) new object[10]
         {
-            (object) "y",
-            (object) this.ShowPosition.y,
-            (object) "islocal",
-            (object) true,
-            (object) "time",
-            (object) time,
-            (object) "easetype",
-            (object) iTween.EaseType.easeInOutExpo,
-            (object) "oncomplete",
-            (object) "OnDeskWasShown"
+            "y",
+            this.ShowPosition.y,
+            "islocal",
+            true,
+            "time",
+            time,
+            "easetype",
+            iTween.EaseType.easeInOutExpo,
+            "oncomplete",
+            "OnDeskWasShown"
         }));
         this.MoveTweens.Add(this.gameObject.GetComponent<iTween>());
         iTween.ColorTo(this.DownArrow, iTween.Hash((object[]) new object[8]
         {
-            (object) "a",
-            (object) 1,
-            (object) "time",
-            (object) (time * 0.5f),
-            (object) "easetype",
-            (object) iTween.EaseType.linear,
-            (object) "delay",
-            (object) (time * 0.5f)
+            "a",
+            1,
+            "time",
+            (time * 0.5f),
+            "easetype",
+            iTween.EaseType.linear,
+            "delay",
+            (time * 0.5f)
         }));
         this.MoveTweens.Add(this.DownArrow.GetComponent<iTween>());
         iTween.ColorTo(this.UpArrow, iTween.Hash((object[]) new object[6]
         {
-            (object) "a",
-            (object) 0,
-            (object) "time",
-            (object) (time * 0.5f),
-            (object) "easetype",
-            (object) iTween.EaseType.linear
+            "a",
+            0,
+            "time",
+            (time * 0.5f),
+            "easetype",
+            iTween.EaseType.linear
         }));
         this.MoveTweens.Add(this.UpArrow.GetComponent<iTween>());
         this.Slider.IsBlocked = true;
@@ -802,43 +802,43 @@ public class InventoryPanel : MonoBehaviour, ICheats
 
     private IEnumerator HideDeskITween()
     {
-        yield return (object) new WaitForEndOfFrame();
+        yield return new WaitForEndOfFrame();
         this.DeskShowState = InventoryPanel.InventoryDeskShowState.MOVE_TO_HIDE;
         float time = 1f;
         iTween.MoveTo(this.gameObject, iTween.Hash((object[]) new object[10]
         {
-            (object) "y",
-            (object) this.HidePosition.y,
-            (object) "islocal",
-            (object) true,
-            (object) "time",
-            (object) time,
-            (object) "easetype",
-            (object) iTween.EaseType.easeInOutExpo,
-            (object) "oncomplete",
-            (object) "OnDeskWasHidden"
+            "y",
+            this.HidePosition.y,
+            "islocal",
+            true,
+            "time",
+            time,
+            "easetype",
+            iTween.EaseType.easeInOutExpo,
+            "oncomplete",
+            "OnDeskWasHidden"
         }));
         this.MoveTweens.Add(this.gameObject.GetComponent<iTween>());
         iTween.ColorTo(this.DownArrow, iTween.Hash((object[]) new object[6]
         {
-            (object) "a",
-            (object) 0,
-            (object) "time",
-            (object) (time * 0.5f),
-            (object) "easetype",
-            (object) iTween.EaseType.linear
+            "a",
+            0,
+            "time",
+            (time * 0.5f),
+            "easetype",
+            iTween.EaseType.linear
         }));
         this.MoveTweens.Add(this.DownArrow.GetComponent<iTween>());
         iTween.ColorTo(this.UpArrow, iTween.Hash((object[]) new object[8]
         {
-            (object) "a",
-            (object) 1,
-            (object) "time",
-            (object) (time * 0.5f),
-            (object) "easetype",
-            (object) iTween.EaseType.linear,
-            (object) "delay",
-            (object) (time * 0.5f)
+            "a",
+            1,
+            "time",
+            (time * 0.5f),
+            "easetype",
+            iTween.EaseType.linear,
+            "delay",
+            (time * 0.5f)
         }));
         this.MoveTweens.Add(this.UpArrow.GetComponent<iTween>());
         this.Slider.IsBlocked = true;
@@ -849,7 +849,7 @@ public class InventoryPanel : MonoBehaviour, ICheats
 
     public void ShowDesk(bool immediately = false)
     {
-        this.ShowDesk(immediately, (GameInterfaceManager.InterfaceStateObjects) null);
+        this.ShowDesk(immediately, null);
     }
 
     public void OnTapFromTouch(GameObject go)
@@ -857,7 +857,7 @@ public class InventoryPanel : MonoBehaviour, ICheats
         if (this.DeskShowState == InventoryPanel.InventoryDeskShowState.HIDE)
         {
             this.DisActivateCurrentObject();
-            this.ShowDesk(false, (GameInterfaceManager.InterfaceStateObjects) null);
+            this.ShowDesk(false, null);
         }
         else
         {
@@ -865,7 +865,7 @@ public class InventoryPanel : MonoBehaviour, ICheats
                 return;
             if (StrategyVampiresTutorial.IsTutorialActive() && StrategyVampiresTutorial.GetCurrentPhase() == TutorialMessage.Phases.UsePliers)
                 return;
-            this.HideDesk(false, (GameInterfaceManager.InterfaceStateObjects) null);
+            this.HideDesk(false, null);
         }
     }
 
@@ -931,7 +931,7 @@ public class InventoryPanel : MonoBehaviour, ICheats
 
     private void ScreenTouchEnded(int fingerID, Vector2 position, GameObject lastObject)
     {
-        if (!((UnityEngine.Object) lastObject != (UnityEngine.Object) null) || !WindowsManager.IsObjectInWindow(lastObject) || !((UnityEngine.Object) lastObject.transform.root == (UnityEngine.Object) this.transform.root))
+        if (!(lastObject != null) || !WindowsManager.IsObjectInWindow(lastObject) || !(lastObject.transform.root == this.transform.root))
             return;
         this.ProcessHideDeskWithAnySecondsDelay(this.WaitTimeForDown);
     }
@@ -1095,7 +1095,7 @@ public class InventoryPanel : MonoBehaviour, ICheats
 
         public InternalInventoryInfo(string _name, int _count, bool _fake)
         {
-            this.info = (InventoryPanel.InventoryInfo) null;
+            this.info = null;
             this.name = _name;
             this.count = _count;
             this.isFake = _fake;
