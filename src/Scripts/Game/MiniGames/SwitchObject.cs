@@ -20,13 +20,13 @@ public class SwitchObject : MonoBehaviour, IDeserialized
     this.targetSpriteName = this.SwitchToObject.GetComponent<tk2dSprite>().GetSpriteTextureName();
     this.defaultSpriteCollection = this.SwitchToObject.GetComponent<tk2dSprite>().Collection;
     GameObject handlerObject = GameObject.Find("MiniGame/MGHandler");
-    if ((Object) handlerObject == (Object) null)
+    if (handlerObject == null)
       handlerObject = GameObject.Find("_MG_Handler");
     this.ParentHandler = handlerObject.GetComponent<PictureStonesHandler>();
-    if ((Object) SwitchObject.InventoryTailPartical == (Object) null)
+    if (SwitchObject.InventoryTailPartical == null)
       SwitchObject.InventoryTailPartical = (GameObject) Object.Instantiate(Resources.Load("Prefabs/Particles/Inventory/InventoryTail"));
     DeviceInput deviceInput = this.GetComponent<DeviceInput>();
-    if ((Object) deviceInput == (Object) null)
+    if (deviceInput == null)
       deviceInput = this.gameObject.AddComponent<DeviceInput>();
     deviceInput.OnUp += new DeviceInput.MouseEvent(this.OnUpAsButton);
   }
@@ -56,15 +56,15 @@ public class SwitchObject : MonoBehaviour, IDeserialized
 
   public void Switch()
   {
-    if (!((Object) this.SwitchToObject != (Object) null) || this.isSwitched)
+    if (!(this.SwitchToObject != null) || this.isSwitched)
       return;
     this.isSwitched = true;
     this.SwitchToObject.GetComponent<tk2dSprite>().color = new Color(1f, 1f, 1f, 0.0f);
     this.SwitchToObject.gameObject.SetActive(true);
-    iTween.ColorTo(this.gameObject, iTween.Hash((object) "a", (object) 0.0f, (object) "easetype", (object) iTween.EaseType.easeInOutSine, (object) "time", (object) 0.75f, (object) "delay", (object) 0.25f));
-    iTween.ColorTo(this.SwitchToObject, iTween.Hash((object) "a", (object) 1f, (object) "easetype", (object) iTween.EaseType.easeInOutSine, (object) "time", (object) 0.75f));
+    iTween.ColorTo(this.gameObject, iTween.Hash("a", 0.0f, "easetype", iTween.EaseType.easeInOutSine, "time", 0.75f, "delay", 0.25f));
+    iTween.ColorTo(this.SwitchToObject, iTween.Hash("a", 1f, "easetype", iTween.EaseType.easeInOutSine, "time", 0.75f));
     float cameraScale = 1f;
-    if ((Object) this.ParentHandler.BackCamera != (Object) null && (Object) this.ParentHandler.FrontCamera != (Object) null)
+    if (this.ParentHandler.BackCamera != null && this.ParentHandler.FrontCamera != null)
     {
       cameraScale = this.ParentHandler.FrontCamera.orthographicSize / this.ParentHandler.BackCamera.orthographicSize;
       this.transform.localScale *= cameraScale;
@@ -72,11 +72,11 @@ public class SwitchObject : MonoBehaviour, IDeserialized
     Vector2 ownSize = (Vector2) this.GetComponent<MeshRenderer>().bounds.size;
     Vector2 targetSize = (Vector2) this.SwitchToObject.GetComponent<MeshRenderer>().bounds.size;
     Vector2 sizeRatio = new Vector2(ownSize.x / targetSize.x, ownSize.y / targetSize.y);
-    iTween.ScaleFrom(this.SwitchToObject, iTween.Hash((object) "x", (object) (float) ((double) sizeRatio.x / (double) cameraScale), (object) "y", (object) (float) ((double) sizeRatio.y / (double) cameraScale), (object) "time", (object) 1f, (object) "easetype", (object) iTween.EaseType.easeOutQuad, (object) "oncomplete", (object) "OnScaleCompleted", (object) "oncompletetarget", (object) this.gameObject));
-    iTween.ScaleTo(this.gameObject, iTween.Hash((object) "x", (object) (1f / sizeRatio.x), (object) "y", (object) (1f / sizeRatio.y), (object) "time", (object) 1f, (object) "easetype", (object) iTween.EaseType.easeOutQuad));
+    iTween.ScaleFrom(this.SwitchToObject, iTween.Hash("x", (float) ((double) sizeRatio.x / (double) cameraScale), "y", (float) ((double) sizeRatio.y / (double) cameraScale), "time", 1f, "easetype", iTween.EaseType.easeOutQuad, "oncomplete", "OnScaleCompleted", "oncompletetarget", this.gameObject));
+    iTween.ScaleTo(this.gameObject, iTween.Hash("x", (1f / sizeRatio.x), "y", (1f / sizeRatio.y), "time", 1f, "easetype", iTween.EaseType.easeOutQuad));
     if (this.SwitchAndMove)
     {
-      if ((Object) this.ParentHandler.BackCamera != (Object) null && (Object) this.ParentHandler.FrontCamera != (Object) null)
+      if (this.ParentHandler.BackCamera != null && this.ParentHandler.FrontCamera != null)
       {
         Vector3 screenPoint = this.ParentHandler.BackCamera.WorldToScreenPoint(this.startPosition);
         Vector3 worldPoint = this.ParentHandler.FrontCamera.ScreenToWorldPoint(screenPoint);
@@ -99,7 +99,7 @@ public class SwitchObject : MonoBehaviour, IDeserialized
       this.Invoke("StartMove", 0.1f);
     }
     GlobalsBridge.Instance.AudioManager.PlaySoundInGroup("SittingRoom", "StoneClick");
-    if (!((Object) HOAntiClick.instance != (Object) null))
+    if (!(HOAntiClick.instance != null))
       return;
     HOAntiClick.instance.UnSetAnticlick();
   }
@@ -113,13 +113,13 @@ public class SwitchObject : MonoBehaviour, IDeserialized
     float lifetime = 1.5f;
     this.startPosition.z = -4f;
     this.targetPosition.z = -4f;
-    GameObject tail = (GameObject) Object.Instantiate((Object) SwitchObject.InventoryTailPartical, this.SwitchToObject.transform.position, Quaternion.identity);
+    GameObject tail = (GameObject) Object.Instantiate(SwitchObject.InventoryTailPartical, this.SwitchToObject.transform.position, Quaternion.identity);
     tail.transform.parent = this.SwitchToObject.transform;
     tail.GetComponent<ParticleSystem>().Play();
     tail.GetComponent<ParticleSystem>().startLifetime = lifetime;
     iTweenPath component = this.SwitchToObject.AddComponent<iTweenPath>();
     PathCreator.CreatePath(ref component, this.SwitchToObject.name, this.startPosition, this.targetPosition, 3);
-    iTween.MoveTo(this.SwitchToObject, iTween.Hash((object) "path", (object) iTweenPath.GetPath(component.pathName), (object) "time", (object) lifetime, (object) "easetype", (object) iTween.EaseType.linear, (object) "oncomplete", (object) "OnPathCompleted", (object) "oncompletetarget", (object) this.gameObject));
+    iTween.MoveTo(this.SwitchToObject, iTween.Hash("path", iTweenPath.GetPath(component.pathName), "time", lifetime, "easetype", iTween.EaseType.linear, "oncomplete", "OnPathCompleted", "oncompletetarget", this.gameObject));
     GlobalsBridge.Instance.AudioManager.PlaySoundInGroup("SittingRoom", "StoneMove");
   }
 
@@ -127,20 +127,20 @@ public class SwitchObject : MonoBehaviour, IDeserialized
   {
     GameObject gameObject = GameObject.Find("lightTemplate");
     this.SwitchToObject.transform.Translate(Vector3.forward * 2f);
-    if ((Object) gameObject != (Object) null)
+    if (gameObject != null)
     {
       int copies = 3;
       float scaleStep = 0.02f;
       for (int index = 0; index < copies; ++index)
       {
-        GameObject g = (GameObject) Object.Instantiate((Object) gameObject, this.SwitchToObject.transform.position - new Vector3(0.0f, 0.0f, 1f), this.SwitchToObject.transform.rotation);
+        GameObject g = (GameObject) Object.Instantiate(gameObject, this.SwitchToObject.transform.position - new Vector3(0.0f, 0.0f, 1f), this.SwitchToObject.transform.rotation);
         g.GetComponent<tk2dSprite>().spriteId = g.GetComponent<tk2dSprite>().GetSpriteIdByName(this.targetSpriteName);
         g.GetComponent<tk2dSprite>().color = Color.black;
-        iTween.ColorTo(g, iTween.Hash((object) "color", (object) new Color(0.5f, 0.5f, 0.5f), (object) "easetype", (object) iTween.EaseType.easeInCubic, (object) "time", (object) 0.5f));
-        iTween.ColorTo(g, iTween.Hash((object) "color", (object) new Color(0.0f, 0.0f, 0.0f), (object) "easetype", (object) iTween.EaseType.easeInCubic, (object) "time", (object) 1f, (object) "delay", (object) 0.5f));
-        iTween.ScaleTo(g, iTween.Hash((object) "scale", (object) new Vector3(1f + scaleStep * (float) index, 1f + scaleStep * (float) index, 1f), (object) "easetype", (object) iTween.EaseType.easeInOutSine, (object) "time", (object) 1f));
-        iTween.ScaleTo(g, iTween.Hash((object) "scale", (object) new Vector3(1f, 1f, 1f), (object) "easetype", (object) iTween.EaseType.easeInOutSine, (object) "time", (object) 1f, (object) "delay", (object) 0.5f));
-        Object.Destroy((Object) g, 3f);
+        iTween.ColorTo(g, iTween.Hash("color", new Color(0.5f, 0.5f, 0.5f), "easetype", iTween.EaseType.easeInCubic, "time", 0.5f));
+        iTween.ColorTo(g, iTween.Hash("color", new Color(0.0f, 0.0f, 0.0f), "easetype", iTween.EaseType.easeInCubic, "time", 1f, "delay", 0.5f));
+        iTween.ScaleTo(g, iTween.Hash("scale", new Vector3(1f + scaleStep * (float) index, 1f + scaleStep * (float) index, 1f), "easetype", iTween.EaseType.easeInOutSine, "time", 1f));
+        iTween.ScaleTo(g, iTween.Hash("scale", new Vector3(1f, 1f, 1f), "easetype", iTween.EaseType.easeInOutSine, "time", 1f, "delay", 0.5f));
+        Object.Destroy(g, 3f);
       }
     }
     GlobalsBridge.Instance.AudioManager.PlaySoundInGroup("SittingRoom", "StoneSet");

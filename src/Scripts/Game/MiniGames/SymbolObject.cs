@@ -24,7 +24,7 @@ public class SymbolObject : MonoBehaviour, IDeserialized
     this.isMatched = false;
     this.isRotating = false;
     DeviceInput deviceInput = this.GetComponent<DeviceInput>();
-    if ((Object) deviceInput == (Object) null)
+    if (deviceInput == null)
       deviceInput = this.gameObject.AddComponent<DeviceInput>();
     deviceInput.OnUp += new DeviceInput.MouseEvent(this.OnUpAsButton);
   }
@@ -80,7 +80,7 @@ public class SymbolObject : MonoBehaviour, IDeserialized
   {
     this.GetComponent<tk2dSprite>().spriteId = this.isSelected ? this.spriteSelId : this.spriteId;
     float a = this.isSelected ? 0.6f : 0.0f;
-    iTween.ColorTo(this.highlight, iTween.Hash((object) "a", (object) a, (object) "time", (object) 0.5f, (object) "easetype", (object) iTween.EaseType.linear));
+    iTween.ColorTo(this.highlight, iTween.Hash("a", a, "time", 0.5f, "easetype", iTween.EaseType.linear));
     if (this.isSelected)
       GlobalsBridge.Instance.AudioManager.PlaySoundInGroup("Corridor", "SelectSpider");
     else
@@ -98,21 +98,21 @@ public class SymbolObject : MonoBehaviour, IDeserialized
   private void PlayMatchEffect()
   {
     GameObject gameObject = GameObject.Find("LightTemplate");
-    if (!((Object) gameObject != (Object) null))
+    if (!(gameObject != null))
       return;
     int copies = 3;
     float scaleStep = 0.05f;
     for (int index = 0; index < copies; ++index)
     {
-      GameObject g = (GameObject) Object.Instantiate((Object) gameObject, this.transform.position - new Vector3(0.0f, 0.0f, 3f), this.transform.rotation);
+      GameObject g = (GameObject) Object.Instantiate(gameObject, this.transform.position - new Vector3(0.0f, 0.0f, 3f), this.transform.rotation);
       g.GetComponent<tk2dSprite>().spriteId = g.GetComponent<tk2dSprite>().GetSpriteIdByName(this.GetComponent<tk2dSprite>().GetCurrentSpriteDef().name);
       g.GetComponent<tk2dSprite>().color = Color.black;
-      iTween.ColorTo(g, iTween.Hash((object) "color", (object) new Color(0.5f, 0.5f, 0.5f), (object) "easetype", (object) iTween.EaseType.easeInCubic, (object) "time", (object) 0.5f, (object) "includechildren", (object) false));
-      iTween.ColorTo(g, iTween.Hash((object) "color", (object) new Color(0.0f, 0.0f, 0.0f), (object) "easetype", (object) iTween.EaseType.easeInCubic, (object) "time", (object) 1f, (object) "delay", (object) 1f, (object) "includechildren", (object) false));
-      iTween.ColorTo(this.gameObject, iTween.Hash((object) "a", (object) 0.0f, (object) "easetype", (object) iTween.EaseType.easeInCubic, (object) "time", (object) 1f, (object) "delay", (object) 1f, (object) "includechildren", (object) false));
-      iTween.ScaleTo(g, iTween.Hash((object) "scale", (object) new Vector3(1f + scaleStep * (float) index, 1f + scaleStep * (float) index, 1f), (object) "easetype", (object) iTween.EaseType.easeInOutSine, (object) "time", (object) 1f));
-      iTween.ScaleTo(g, iTween.Hash((object) "scale", (object) new Vector3(1f, 1f, 1f), (object) "easetype", (object) iTween.EaseType.easeInOutSine, (object) "time", (object) 1f, (object) "delay", (object) 1f));
-      Object.Destroy((Object) g, 3f);
+      iTween.ColorTo(g, iTween.Hash("color", new Color(0.5f, 0.5f, 0.5f), "easetype", iTween.EaseType.easeInCubic, "time", 0.5f, "includechildren", false));
+      iTween.ColorTo(g, iTween.Hash("color", new Color(0.0f, 0.0f, 0.0f), "easetype", iTween.EaseType.easeInCubic, "time", 1f, "delay", 1f, "includechildren", false));
+      iTween.ColorTo(this.gameObject, iTween.Hash("a", 0.0f, "easetype", iTween.EaseType.easeInCubic, "time", 1f, "delay", 1f, "includechildren", false));
+      iTween.ScaleTo(g, iTween.Hash("scale", new Vector3(1f + scaleStep * (float) index, 1f + scaleStep * (float) index, 1f), "easetype", iTween.EaseType.easeInOutSine, "time", 1f));
+      iTween.ScaleTo(g, iTween.Hash("scale", new Vector3(1f, 1f, 1f), "easetype", iTween.EaseType.easeInOutSine, "time", 1f, "delay", 1f));
+      Object.Destroy(g, 3f);
     }
   }
 }

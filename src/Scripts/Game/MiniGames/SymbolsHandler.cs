@@ -34,7 +34,7 @@ public class SymbolsHandler : MGMainHandler, IDeserialized
 
   private System.Collections.IEnumerator LateInit()
   {
-    yield return (object) new WaitForEndOfFrame();
+    yield return new WaitForEndOfFrame();
     foreach (SymbolObject symbolObject in this.GetComponentsInChildren<SymbolObject>())
     {
       this.symbols[symbolObject.posX, symbolObject.posY] = symbolObject;
@@ -103,8 +103,8 @@ public class SymbolsHandler : MGMainHandler, IDeserialized
           if ((double) this.offsetY >= (double) (260 * (2 + index1)) && (double) position.y <= -100.0)
           {
             this.symbols[index1, index2].isRotating = false;
-            iTween.MoveTo(this.symbols[index1, index2].gameObject, iTween.Hash((object) "y", (object) (120f - (float) (index2 + 1) * (240f / (float) (this.linesCount + 1))), (object) "easetype", (object) iTween.EaseType.easeOutCubic, (object) "speed", (object) (float) ((double) this.vy / 2.0)));
-            iTween.ColorTo(this.symbols[index1, index2].gameObject, iTween.Hash((object) "color", (object) new Color(1f, 1f, 1f, 1f), (object) "easetype", (object) iTween.EaseType.linear, (object) "time", (object) 1f, (object) "delay", (object) 0.5f, (object) "includechildren", (object) false));
+            iTween.MoveTo(this.symbols[index1, index2].gameObject, iTween.Hash("y", (120f - (float) (index2 + 1) * (240f / (float) (this.linesCount + 1))), "easetype", iTween.EaseType.easeOutCubic, "speed", (float) ((double) this.vy / 2.0)));
+            iTween.ColorTo(this.symbols[index1, index2].gameObject, iTween.Hash("color", new Color(1f, 1f, 1f, 1f), "easetype", iTween.EaseType.linear, "time", 1f, "delay", 0.5f, "includechildren", false));
             if (index1 == 2 && index2 == this.linesCount - 1)
               this.isLocked = false;
           }
@@ -316,7 +316,7 @@ public class SymbolsHandler : MGMainHandler, IDeserialized
     for (int index1 = 0; index1 < 3; ++index1)
     {
       for (int index2 = 0; index2 < 4; ++index2)
-        iTween.MoveTo(this.symbols[index1, index2].gameObject, iTween.Hash((object) "y", (object) (120f - (float) (index2 + 1) * (240f / (float) (this.linesCount + 1))), (object) "easetype", (object) iTween.EaseType.easeInOutCubic, (object) "time", (object) 1f));
+        iTween.MoveTo(this.symbols[index1, index2].gameObject, iTween.Hash("y", (120f - (float) (index2 + 1) * (240f / (float) (this.linesCount + 1))), "easetype", iTween.EaseType.easeInOutCubic, "time", 1f));
     }
     this.isLocked = false;
   }
@@ -330,7 +330,7 @@ public class SymbolsHandler : MGMainHandler, IDeserialized
         this.symbols[index1, index2].isSelected = false;
         this.symbols[index1, index2].isRotating = true;
         this.symbols[index1, index2].UpdateSelect();
-        iTween.ColorTo(this.symbols[index1, index2].gameObject, iTween.Hash((object) "color", (object) new Color(0.0f, 0.0f, 0.0f, 0.7f), (object) "easetype", (object) iTween.EaseType.linear, (object) "time", (object) 0.5f, (object) "delay", (object) (float) ((index1 * 4 + index2) * 0.0625), (object) "includechildren", (object) false));
+        iTween.ColorTo(this.symbols[index1, index2].gameObject, iTween.Hash("color", new Color(0.0f, 0.0f, 0.0f, 0.7f), "easetype", iTween.EaseType.linear, "time", 0.5f, "delay", (float) ((index1 * 4 + index2) * 0.0625), "includechildren", false));
       }
     }
     this.Invoke("ConfuseObjectsStartMove", 1f);

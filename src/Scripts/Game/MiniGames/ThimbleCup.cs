@@ -35,9 +35,9 @@ public class ThimbleCup : MonoBehaviour
   public void StartOpen()
   {
     this.isOpen = true;
-    iTween.MoveTo(this.sprite, iTween.Hash((object) "y", (object) (float) ((double) this.startPosY + 40.0), (object) "easetype", (object) iTween.EaseType.easeInOutSine, (object) "time", (object) 0.25f, (object) "oncomplete", (object) "FinishOpen", (object) "oncompletetarget", (object) this.gameObject));
-    iTween.ColorTo(this.shadow, iTween.Hash((object) "a", (object) 0.3f, (object) "time", (object) 0.25f));
-    iTween.ScaleTo(this.shadow, iTween.Hash((object) "scale", (object) (Vector3.one * 1.35f), (object) "time", (object) 0.25f));
+    iTween.MoveTo(this.sprite, iTween.Hash("y", (float) ((double) this.startPosY + 40.0), "easetype", iTween.EaseType.easeInOutSine, "time", 0.25f, "oncomplete", "FinishOpen", "oncompletetarget", this.gameObject));
+    iTween.ColorTo(this.shadow, iTween.Hash("a", 0.3f, "time", 0.25f));
+    iTween.ScaleTo(this.shadow, iTween.Hash("scale", (Vector3.one * 1.35f), "time", 0.25f));
   }
 
   private void FinishOpen()
@@ -48,9 +48,9 @@ public class ThimbleCup : MonoBehaviour
   public void StartClose()
   {
     this.CancelInvoke("StartClose");
-    iTween.MoveTo(this.sprite, iTween.Hash((object) "y", (object) this.startPosY, (object) "easetype", (object) iTween.EaseType.easeInOutSine, (object) "time", (object) 0.25f, (object) "oncomplete", (object) "FinishClose", (object) "oncompletetarget", (object) this.gameObject));
-    iTween.ColorTo(this.shadow, iTween.Hash((object) "a", (object) 1f, (object) "time", (object) 0.25f));
-    iTween.ScaleTo(this.shadow, iTween.Hash((object) "scale", (object) Vector3.one, (object) "time", (object) 0.25f));
+    iTween.MoveTo(this.sprite, iTween.Hash("y", this.startPosY, "easetype", iTween.EaseType.easeInOutSine, "time", 0.25f, "oncomplete", "FinishClose", "oncompletetarget", this.gameObject));
+    iTween.ColorTo(this.shadow, iTween.Hash("a", 1f, "time", 0.25f));
+    iTween.ScaleTo(this.shadow, iTween.Hash("scale", Vector3.one, "time", 0.25f));
   }
 
   private void FinishClose()
