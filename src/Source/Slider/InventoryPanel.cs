@@ -731,14 +731,14 @@ public class InventoryPanel : MonoBehaviour, ICheats
         gameObject.transform.localPosition = new Vector3(vector3.x, vector3.y, 2f);
         Extensions.Sprite(gameObject).viewCamera = GlobalsBridge.Instance.WindowsManager.guiCamera;
         Extensions.Sprite(gameObject).MakePixelPerfect();
-        iTween.ColorTo(gameObject, iTween.Hash((object[]) new object[4]
+        iTween.ColorTo(gameObject, iTween.Hash(new object[4]
         {
             "a",
             1f,
             "time",
             0.25f
         }));
-        iTween.ColorTo(gameObject, iTween.Hash((object[]) new object[8]
+        iTween.ColorTo(gameObject, iTween.Hash(new object[8]
         {
             "a",
             0.0f,
@@ -758,7 +758,7 @@ public class InventoryPanel : MonoBehaviour, ICheats
         yield return new WaitForEndOfFrame();
         this.DeskShowState = InventoryPanel.InventoryDeskShowState.MOVE_TO_SHOW;
         float time = 1f;
-        iTween.MoveTo(this.gameObject, iTween.Hash((object[]) new object[10]
+        iTween.MoveTo(this.gameObject, iTween.Hash(new object[10]
         {
             "y",
             this.ShowPosition.y,
@@ -772,7 +772,7 @@ public class InventoryPanel : MonoBehaviour, ICheats
             "OnDeskWasShown"
         }));
         this.MoveTweens.Add(this.gameObject.GetComponent<iTween>());
-        iTween.ColorTo(this.DownArrow, iTween.Hash((object[]) new object[8]
+        iTween.ColorTo(this.DownArrow, iTween.Hash(new object[8]
         {
             "a",
             1,
@@ -784,7 +784,7 @@ public class InventoryPanel : MonoBehaviour, ICheats
             (time * 0.5f)
         }));
         this.MoveTweens.Add(this.DownArrow.GetComponent<iTween>());
-        iTween.ColorTo(this.UpArrow, iTween.Hash((object[]) new object[6]
+        iTween.ColorTo(this.UpArrow, iTween.Hash(new object[6]
         {
             "a",
             0,
@@ -805,7 +805,7 @@ public class InventoryPanel : MonoBehaviour, ICheats
         yield return new WaitForEndOfFrame();
         this.DeskShowState = InventoryPanel.InventoryDeskShowState.MOVE_TO_HIDE;
         float time = 1f;
-        iTween.MoveTo(this.gameObject, iTween.Hash((object[]) new object[10]
+        iTween.MoveTo(this.gameObject, iTween.Hash(new object[10]
         {
             "y",
             this.HidePosition.y,
@@ -819,7 +819,7 @@ public class InventoryPanel : MonoBehaviour, ICheats
             "OnDeskWasHidden"
         }));
         this.MoveTweens.Add(this.gameObject.GetComponent<iTween>());
-        iTween.ColorTo(this.DownArrow, iTween.Hash((object[]) new object[6]
+        iTween.ColorTo(this.DownArrow, iTween.Hash(new object[6]
         {
             "a",
             0,
@@ -829,7 +829,7 @@ public class InventoryPanel : MonoBehaviour, ICheats
             iTween.EaseType.linear
         }));
         this.MoveTweens.Add(this.DownArrow.GetComponent<iTween>());
-        iTween.ColorTo(this.UpArrow, iTween.Hash((object[]) new object[8]
+        iTween.ColorTo(this.UpArrow, iTween.Hash(new object[8]
         {
             "a",
             1,
