@@ -131,6 +131,14 @@ namespace Tests
 			Click(Interface, cell.transform.Find("Picture").gameObject);
 			Assert.Equal("Key", panel.ActiveObject.name);
 			EngineHost.RunSeconds(1f);
+			// a second tap puts it back, a third takes it again: the selection's particles play on the new one
+			Click(Interface, cell.transform.Find("Picture").gameObject);
+			Assert.Null(panel.ActiveObject);
+			EngineHost.RunSeconds(2f);
+			Click(Interface, cell.transform.Find("Picture").gameObject);
+			Assert.Equal("Key", panel.ActiveObject.name);
+			Assert.True(Object.FindObjectOfType<InventoryToPanelObjectLite>().GetComponentInChildren<ParticleSystem>().isPlaying);
+			EngineHost.RunSeconds(1f);
 			Click(cam, GameObject.Find("Cupboard"));
 			QuickReplicaController quick = Object.FindObjectOfType<QuickReplicaController>();
 			Assert.StartsWith("WrongAppliance_", GlobalsBridge.Instance.DialogsManager.Dialogs.Find(d => d.Replicas.Contains(quick.curReplica)).Name);

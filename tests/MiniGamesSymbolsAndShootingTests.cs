@@ -167,10 +167,11 @@ namespace Tests
 			return handler;
 		}
 
-		static void Shoot(Camera cam, float x)
+		static void Shoot(Camera cam, float x, float aimSeconds = 0)
 		{
 			Mouse(cam, new Vector3(x, -20, 0), false);
 			Mouse(cam, new Vector3(x, -20, 0), true);
+			EngineHost.RunSeconds(aimSeconds);
 			for (int i = 1; i <= 10; i++)
 				Mouse(cam, new Vector3(x, -20 - 3 * i, 0), true);
 			Mouse(cam, new Vector3(x, -50, 0), false);
@@ -202,6 +203,18 @@ namespace Tests
 			Shoot(cam, 0); // no shell is left to load
 			Assert.Equal(2, handler.targetCount);
 			Assert.False(handler.isCompleted);
+			Assert.Empty(EngineHost.Exceptions);
+		}
+
+		[Fact]
+		public void GarlicShootingIsWonByTheLastShellAimedSlowly()
+		{
+			GSHandler handler = GarlicScene(2, out Camera cam);
+			Shoot(cam, 0);
+			Shoot(cam, 20, 3); // the last shell, held three seconds before it is let go
+			Assert.Equal(0, handler.shellCount);
+			Assert.True(handler.isCompleted);
+			Assert.False(handler.isFailed);
 			Assert.Empty(EngineHost.Exceptions);
 		}
 		#endregion

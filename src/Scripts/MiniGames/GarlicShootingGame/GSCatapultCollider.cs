@@ -147,6 +147,7 @@ public class GSCatapultCollider : MonoBehaviour {
 			shell.rigidbody.AddForce(GetShellImpulse(), ForceMode.Impulse);
 			
 			shell = null;
+			parentHandler.ShellFired();
 			
 			plateStartTime = Time.time;
 			

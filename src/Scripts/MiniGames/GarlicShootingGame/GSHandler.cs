@@ -36,6 +36,7 @@ public class GSHandler : MGMainHandler, IDeserialized
 			targetCount--;
         }
 		UpdateLabels();
+		ShellFired(); // a last shell still in flight when the game was left
 	}
 	
 	public bool ShellLoad() {
@@ -46,11 +47,19 @@ public class GSHandler : MGMainHandler, IDeserialized
 		shellCount--;
 		UpdateLabels();
 		
-		if(shellCount <= 0 && targetCount > 0) {
+		return true;
+	}
+	
+	// the last shell is let go: the game is lost if targets remain once it has flown
+	public void ShellFired() {
+		if(shellCount <= 0)
+			Invoke("OnLastShellFlown", 1f);
+	}
+	
+	private void OnLastShellFlown() {
+		if(targetCount > 0) {
 			OnGameFailed();	
 		}
-		
-		return true;
 	}
 	
 	public void OnTarget(GameObject target) {

@@ -485,9 +485,9 @@ public class InventoryFromPanelObject : MonoBehaviour, IToolTip
   if (selection == null)
   {
    selection = (GameObject)Instantiate(SelectionParticles) as GameObject;
-   selection.transform.parent = dummy.transform;
-   selection.transform.localPosition = new Vector3(0.0f, 0.0f, 5.0f);
   }
+  selection.transform.parent = dummy.transform;
+  selection.transform.localPosition = new Vector3(0.0f, 0.0f, 5.0f);
   selection.GetComponent<ParticleSystem>().Play();
  }
 
